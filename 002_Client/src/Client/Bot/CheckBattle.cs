@@ -1,0 +1,27 @@
+using Network.Client;
+namespace Client.Bot
+{
+  internal class CheckBattle: BaseBotMetaCommand, INetworkResponseListener
+  {
+
+    public CheckBattle(BotClientContext context): base(context)
+    {  
+    }
+
+    private void SendCheckBattle()
+    {
+      mContext.Meta.SendQuery(Common.MetaGame.MetaCommand.Battle, (short) Common.MetaGame.BattleCommand.GetBattleState, null, this)
+         .ResponseHandler(
+            msg =>
+            {
+              LogResponse("CheckBattle: Send GetBattleState: status: {0}, pid: {1}", msg, mContext);
+            });
+    }
+
+    public override void ProcessCommand()
+    {
+      SendCheckBattle();
+    }
+    
+  }
+}

@@ -1,0 +1,32 @@
+using Network.Client;
+using Network;
+using Shared.Protocol;
+using Common.MetaGame;
+using Shared.BinarySerializer;
+
+namespace Client.Bot
+{
+    class ConfirmFriendship : BaseBotMetaCommand, INetworkResponseListener
+    {
+        private long mPlayerId;
+
+        public ConfirmFriendship(BotClientContext context, long playerId)
+            : base(context)
+        {
+            mPlayerId = playerId;
+        }
+
+        public override void ProcessCommand()
+        {
+            if (!mContext.Meta.Connected)
+                return;
+
+            var request = new ObjectValueLong(mPlayerId);
+            mContext.Meta.SendQuery(MetaCommand.Social, (ushort)SocialCommand.ConfirmFriendship, request, this)
+                .ResponseHandler((ClientMessage msg) => 
+                { 
+                    LogResponse("ConfirmFriendship status={0}; pid={1}", msg, mContext); 
+                });
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System.Linq;
+using Common.MetaGame;
+using Network.Client;
+using Shared.Meta;
+using Shared.Meta.ItemMall;
+using Shared.Protocol;
+using UnityEngine;
+
+namespace Client.Bot
+{
+  internal partial class DoAllPurchases
+  {
+    #region Class Definitions
+
+    public class PurchaseRuneSets : BaseBotMetaCommand, INetworkResponseListener
+    {
+      #region Fields
+
+      public const string LOG_PREFIX = "[PURCHASE RUNESET]";
+      private readonly Product[] _boxes;
+      private readonly short _heroId;
+      private readonly System.Action<short> _onRuneSetPurchased;
+
+      #endregion
+
+      #region Constructors and Destructors
+
+      public PurchaseRuneSets(BotClientContext context, Product[] products, short heroId,
+                              System.Action<short> onRuneSetPurchased)
+         : base(context)
+      {
+        _boxes = products;
+        _heroId = heroId;
+        _onRuneSetPurchased = onRuneSetPurchased;
+      }
+
+      #endregion
+
+      #region Public Methods and Operators
+
+      public override void ProcessCommand()
+      {
+        if (_boxes == null || _boxes.Length == 0)
+        {
+          Debug.LogErrorFormat("{0} Array of boxes is empty", LOG_PREFIX);
+          return;
+        }
+
+        for (int i = 0; i < _boxes.Length; ++i)
+        {
+          Product box = _boxes[i];
+          Item item = box.Items.FirstOrDefault();
+
+          if (item == null
+              || item.ItemType != Item.Type.BattleDeck)
+          {
+            continue;
+          }
+
+          short heroId = item.ParamAs<short>("HeroID");
+
+          if (heroId != _heroId)
+          {
+            continue;
+          }
+
+          var request = new PurchaseProductRequest(box.Id, (Currencies) box.Prices[0]);
+          mContext.Meta.SendQuery(
+             MetaCommand.ItemMall,
+             (short) ItemMallCommand.PurchaseProduct,
+             request,
+             this)
+             .ResponseHandler(
+                response =>
+                {
+                  #region Debug
+
+                  Debug.LogFormat("{0} HeroID: {1}; Response: {2}",
+                     LOG_PREFIX, _heroId, response.ResponseState);
+
+                  #endregion
+                  switch (response.ResponseState)
+                  {
+                    case Error.OK:
+                    case Error.OverPurchaseDenied:
+
+                      if (_onRuneSetPurchased != null)
+                      {
+                        _onRuneSetPurchased(_heroId);
+                      }
+
+                      break;
+                  }
+                });
+        }
+      }
+
+      #endregion
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,37 @@
+using Common.MetaGame;
+using Network.Client;
+using Network.Protocol;
+using Shared;
+using Shared.Meta.ItemMall;
+using Shared.Protocol;
+using UnityEngine;
+
+namespace Client.Bot
+{
+  internal partial class DoAllPurchases : BaseBotMetaCommand, INetworkResponseListener
+  {
+    #region Fields
+
+    private System.Action _onDoneCallback;
+
+    #endregion
+
+    #region Constructors and Destructors
+
+    public DoAllPurchases(BotClientContext context, System.Action onDoneCallback)
+       : base(context)
+    {
+      _onDoneCallback = onDoneCallback;
+    }
+
+    #endregion
+
+    #region Public Methods and Operators
+
+    public override void ProcessCommand()
+    {
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,123 @@
+using Network.Client;
+using Network;
+using Shared.Meta.Quests.Common;
+using Shared.Protocol.Quests;
+using Common.MetaGame;
+using Log;
+
+namespace Client.Bot.Quests
+{   
+    class CheckSlots : BaseBotMetaCommand, INetworkResponseListener
+    {
+        private readonly int _slotId;
+
+        public CheckSlots(BotClientContext context, int slotId) : base(context)
+        {
+            _slotId = slotId;
+        }
+
+        public override void ProcessCommand()
+        {
+            var request = new CheckSlotsRequest()
+            {
+                slotIds = new int[] { _slotId }
+            };
+
+            var response = mContext.Meta.SendQuery(MetaCommand.Quests,
+                (ushort)QuestCommand.CheckSlots,
+                request,
+                this, false, 0.0)
+                .ResponseHandler((responseCheckSlots) =>
+                {
+                    LogResponse("Quests.CheckSlots", responseCheckSlots, mContext);
+                    if (responseCheckSlots.ResponseState != Error.Ok) return;
+                    var checkSlotsResponse = (CheckSlotsResponse)responseCheckSlots.ResponseData;
+                    if (checkSlotsResponse != null && checkSlotsResponse.Slots != null)
+                    {
+                        var slots = checkSlotsResponse.Slots;
+                        if (slots.DailySlotInfos != null && slots.DailySlotInfos.Length > 0)
+                        {
+                            foreach (var slot in slots.DailySlotInfos)
+                            {
+                                Log.i("[DAILY SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId,
+                                    slot.questTypeId, slot.counterValue, slot.status);
+                                if (slot.IsCompleted)
+                                {
+                                    mContext.TaskQueue.AddTask(new CheckSlots(mContext, slot.typeId));
+                                }
+                            }
+                        }
+                        if (slots.SlotInfos != null && slots.SlotInfos.Length > 0)
+                        {
+                            foreach (var slot in slots.SlotInfos)
+                            {
+                                Log.i("[SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId,
+                                    slot.questTypeId, slot.counterValue, slot.status);
+                            }
+                        }
+                    }
+                });
+        }
+    }
+
+    class GetSlotsInfo : BaseBotMetaCommand, INetworkResponseListener
+    {
+        public delegate void OnResponseCallback(bool succeeded);
+
+        OnResponseCallback _callback;
+
+        public GetSlotsInfo(BotClientContext context, OnResponseCallback callback = null)
+            : base(context)
+        {
+            _callback = callback;
+        }
+
+        public override void ProcessCommand()
+        {
+            var request = new GetSlotsInfoRequest
+            {
+                SlotType = SlotType.Daily_Or_Timed_Or_Bonus
+            };
+
+            var response = mContext.Meta.SendQuery(MetaCommand.Quests,
+                (ushort) QuestCommand.GetSlotsInfo,
+                null,
+                this)
+                .ResponseHandler((responseGetSlotsInfo) =>
+                 {
+                     LogResponse("Quests.GetSlotsInfo", responseGetSlotsInfo, mContext);
+                     if (responseGetSlotsInfo.ResponseState != Error.Ok) return;
+                     var slotsResponse = (GetSlotsInfoResponse) responseGetSlotsInfo.ResponseData;
+                     if (slotsResponse != null && slotsResponse.Slots != null)
+                     {
+                         var slots = slotsResponse.Slots;
+                         if (slots.DailySlotInfos != null && slots.DailySlotInfos.Length > 0)
+                         {
+                             foreach (var slot in slots.DailySlotInfos)
+                             {
+                                 Log.i("[DAILY SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId, slot.questTypeId,
+                                     slot.counterValue, slot.status);
+                                 if (slot.IsCompleted)
+                                 {
+                                     mContext.TaskQueue.AddTask(new CheckSlots(mContext, slot.typeId));
+                                 }
+                             }
+                         }
+                         if (slots.SlotInfos != null && slots.SlotInfos.Length > 0)
+                         {
+                             foreach (var slot in slots.SlotInfos)
+                             {
+                                 Log.i("[SLOT INFO] ST: {0}; QT: {1}; CV: {2}; C: {3}", slot.typeId, slot.questTypeId,
+                                     slot.counterValue, slot.status);
+                             }
+                         }
+                     }
+
+                     if (_callback != null)
+                     {
+                         _callback(responseGetSlotsInfo.ResponseState == Error.Ok);
+                     }
+                 });
+        }
+    }
+}

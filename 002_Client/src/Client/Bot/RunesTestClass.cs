@@ -1,0 +1,40 @@
+using Common.MetaGame;
+
+using Network.Client;
+using Network;
+
+using Shared.Meta.Upgrade;
+using Shared.Protocol;
+
+namespace Client.Bot
+{
+    class RunesTestClass : BaseBotMetaCommand 
+    {
+        public delegate void OnRuneTestClassDelegate();
+        private short mHeroId;
+        private OnRuneTestClassDelegate mCallback;
+
+        public RunesTestClass(BotClientContext context, short heroId, OnRuneTestClassDelegate callback)
+            : base(context)
+        {
+            mHeroId = heroId;
+            mCallback = callback;
+        }
+
+        private void TestUpdateRuneSet(UpdateRuneSet.SetOrUpdateRuneSetCallback callback)
+        {
+            Log.Log.i("Try to TestSetOrUpdateRuneSet for player {0} hero {1}", mContext.PlayerID, mHeroId);
+            var c = new UpdateRuneSet(mContext, mHeroId, 3, 5, callback);
+            c.ProcessCommand();
+        }
+
+        public override void ProcessCommand()
+        {
+            TestUpdateRuneSet(() =>
+            {
+                mCallback();
+            });
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace Client.CoreLoop
+{
+    public interface ISpark
+    {
+        short DescriptionId { get; }
+        int Count { get; }
+        byte Level { get; }
+        bool Unlocked { get; }
+    }
+}

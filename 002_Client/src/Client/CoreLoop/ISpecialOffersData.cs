@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Shared.Meta.Offers;
+using Shared.Meta.ItemMall;
+
+namespace Client.CoreLoop
+{
+    public interface ISpecialOffersData
+    {
+        void Update(SpecialOffer[] specialOffers);
+        IEnumerable<IOfferData> Offers { get; }
+        bool DoesFirstBuyExist { get; }
+    }
+}

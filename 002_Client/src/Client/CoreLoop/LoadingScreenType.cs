@@ -1,0 +1,9 @@
+namespace Client.CoreLoop
+{
+    public enum LoadingScreenType
+    {
+        PVE,
+        SyncPVP,
+        AsyncPVP
+    }
+}

@@ -1,0 +1,12 @@
+using Client.CoreLoop;
+
+namespace Client.Matchmaking
+{
+    public interface ILocationInfoProvider
+    {
+        LocationInfo LocationInfo
+        {
+            get;
+        }
+    }
+}

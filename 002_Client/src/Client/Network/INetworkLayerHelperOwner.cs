@@ -1,0 +1,8 @@
+namespace Client.Network
+{
+    public interface INetworkLayerHelperOwner
+    {
+        void FixedUpdate();
+        void OnDestroy();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Client.ReplayKit
+{
+    public interface IReplayKitCounterDelegate
+    {
+        void CounterFired();
+    }
+}

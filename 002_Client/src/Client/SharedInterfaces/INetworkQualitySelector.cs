@@ -1,0 +1,12 @@
+using Client.Network;
+using System;
+using Util;
+
+namespace Client.SharedInterfaces
+{
+    public interface INetworkQualitySelector
+    {
+        event Action<StressSettings> OnQualityParametersChange;
+        void SetParameters(StressSettings networkQualityParameter, bool select);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Client.Sound
+{
+    public enum WwisePluginLevel
+    {
+        Debug,
+        Profile,
+        Release
+    }
+}

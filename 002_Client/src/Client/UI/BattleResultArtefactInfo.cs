@@ -1,0 +1,11 @@
+using Meta.Battle.GameResults;
+using Shared.CommonData;
+
+namespace Client.UI
+{
+    public struct BattleResultArtefactInfo
+    {
+        public ISparkData sparkData;
+        public IItemData shardData;
+    }
+}

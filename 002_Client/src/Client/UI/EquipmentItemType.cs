@@ -1,0 +1,11 @@
+using Client.CoreLoop;
+
+namespace Client.UI
+{
+    public enum EquipmentItemType
+    {
+        None,
+        HeroItem,
+        CraftComponent
+    }
+}

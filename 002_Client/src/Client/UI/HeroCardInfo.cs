@@ -1,0 +1,14 @@
+using UnityEngine;
+using Shared.Meta.ItemMall;
+
+namespace Client.UI {
+	public struct HeroCardInfo {
+		public short ID;
+		public string heroName;
+		public short heroLevel;
+		public string heroPortraitPath;
+        public string heroRoleIconPath;
+        public Price price;
+		public UnityEngine.Color dividerColor;
+    }
+}

@@ -1,0 +1,9 @@
+using Shared.CommonData;
+
+namespace Client.UI
+{
+    public interface IAchievementsDescriptionsProvider
+    {
+        IAchievementsDescriptions AchievementsDescriptions { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using Client.BattleReplay;
+using Client.Battle.Tests;
+using Shared.CommonData;
+
+namespace Client.UI
+{
+    public interface IBattleItemsDescriptionsProvider
+    {
+        IBattleItemsDescriptions BattleItemsDescriptions { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Client.UI
+{
+    public interface IBuildsPanelsSwitchDelegate
+    {
+        void OnPanelSelected(BattleItemsBuildsPanel panel);
+    }
+}

@@ -1,0 +1,114 @@
+using Client.Core;
+using Client.Core.ChatStorage;
+using Client.CoreLoop;
+using Client.PartyService;
+using Client.PartyService.Plugin;
+using Client.Social;
+using FeaturesNotification;
+using Meta.Client.Network;
+using Meta.MetaContext;
+using Protocol = Shared.Protocol;
+using Services.Billing;
+using Services.Statistic;
+using Services.Support;
+using Shared.CommonData;
+using Shared.Meta;
+using Shared.Meta.ItemMall;
+using Shared.Protocol;
+using Shared.Protocol.Rewards;
+using Tutorial;
+using UnityEngine;
+using ScreenType = Client.UI.ScreenType;
+
+namespace Client.UI
+{
+    /// <summary>
+    /// Shared access point that main menu screens use for providers, services and player state.
+    /// </summary>
+    public interface IContextHolder
+    {
+        SocialNetworks SocialNetworks { get; }
+
+        IHeroDescriptionProvider HeroInfoProvider { get; }
+        IAvatarDescriptionProvider AvatarDescriptionProvider { get; }
+
+        IMissionsDescriptionProvider MissionsInfoProvider { get; }
+        IRewardsQueueDescriptionsProvider RewardsQueueInfoProvider { get; }
+        IInventoryDescriptionsProvider InventoryDescriptionsProvider { get; }
+        IBattleItemsDescriptionsProvider BattleItemsDescriptionsProvider { get; }
+
+        ISparksDescriptionsProvider SparksDescriptionsProvider { get; }
+
+        IQuestsDescriptionProvider QuestsInfoProvider { get; }
+
+        IStatisticProvider Statistics { get; }
+        IAchievementsDescriptionsProvider Achievements { get; }
+
+        /// <summary>
+        /// This has the same type as SparksDescriptionsProvider, so artefacts and sparks are read
+        /// through one contract.
+        /// </summary>
+        ISparksDescriptionsProvider Artefacts { get; }
+
+        // Функции взаимодействия с внешним миром
+        IMainMenuControlFrame ControlFrame { get; }
+        IFeatureAvailabilityNotifier FeatureNotifier { get; }
+
+        // Meta сетевой протокол
+        IMetaNetwork Network { get; }
+
+        // Данные пользователя для главного меню, обновляются с сервера
+        PlayerDataV2 PlayerDataV2 { get; }
+        /// <summary>
+        /// Exposed next to PlayerDataV2 as a separate contract, so screens may read from either of
+        /// the two.
+        /// </summary>
+        IPlayerData PlayerData { get; }
+
+        ITutorialManager Tutorial { get; }
+        ISupportService Support { get; }
+        IBillingManager Billing { get; }
+        IUsersStorage UsersStorage { get; }
+        INewsManager News { get; }
+
+        IGameSearchSubstate GameSearch { get; }
+        IPartySubstate Party { get; }
+
+        IChatStorage ChatStorage { get; }
+
+        /// <summary>
+        /// Read-only bindings, so screens can observe changes but cannot assign new values.
+        /// </summary>
+        IReadOnlyBindType<IMetaContext> MetaContext { get; }
+        IReadOnlyBindType<MetaGame.Leagues> Leagues { get; }
+
+        IServerTimeProvider ServerTimeProvider { get; }
+        /// <summary>
+        /// A plain DateTime snapshot; code that has to follow time as it passes goes through
+        /// ServerTimeProvider.
+        /// </summary>
+        System.DateTime ServerTime { get; }
+        /// <summary>
+        /// The flags default to Nothing, so callers can leave them out for an ordinary battle
+        /// start.
+        /// </summary>
+        void SwitchToAsyncBattle(BattleType type, string missionID, AsyncBattleContextFlags flags = AsyncBattleContextFlags.Nothing);
+        void GoToPartyLobby(JoinBattleState battleState);
+        /// <summary>
+        /// The callback is optional and defaults to null; the premium section and the chest effect
+        /// are both off unless requested.
+        /// </summary>
+        void ShowRewardWindow(Protocol.Rewards.RewardsResponse reward, System.Action callback = null, bool showPremiumSection = false, bool shoudPlayChestFx = false);
+
+        /// <summary>
+        /// Passing force = true asks for a product refresh even when one might otherwise be
+        /// skipped.
+        /// </summary>
+        void UpdateProducts(bool force = false);
+
+        /// <summary>
+        /// FromPage and fromKey record where the link was opened from.
+        /// </summary>
+        void ExecuteLinkOrURL(string url, FromPage fromPage, string fromKey);
+    }
+}

@@ -1,0 +1,12 @@
+using Shared.CommonData;
+
+namespace Client.UI
+{
+    /// <summary>
+    /// Gives access to the hero description table.
+    /// </summary>
+    public interface IHeroDescriptionProvider
+    {
+        IUnitDescriptions HeroDescription { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using Shared.CommonData;
+
+namespace Client.UI
+{
+    /// <summary>
+    /// Gives access to the inventory description table.
+    /// </summary>
+    public interface IInventoryDescriptionsProvider
+    {
+        IInventoryDescriptions InventoryDescriptions { get; }
+    }
+}

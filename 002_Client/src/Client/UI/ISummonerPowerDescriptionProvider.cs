@@ -1,0 +1,12 @@
+/*
+ * Exposes the summoner power descriptions source to whoever needs it.
+ */
+using Shared.Common;
+
+namespace Client.UI
+{
+    public interface ISummonerPowerDescriptionProvider
+    {
+        ISummonersPowerDescriptions SummonerPowerDescription { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Client.UI
+{
+    /// <summary>
+    /// Display state for one mission entry.
+    /// </summary>
+    public struct MissionInfoData
+    {
+        public bool IsEnabled;
+        public bool IsLastAvalible;
+		public int StarsAchieved;
+        public string MissionUid;
+        public string MissionIconPath;
+        /// <summary>
+        /// The hero power a player needs for this mission.
+        /// </summary>
+        public int RequiredHeroesPower;
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Text;
+using Meta;
+using Meta.UI;
+using Meta.Client.Network;
+using Log;
+using MetaGame;
+using Shared;
+using Shared.BinarySerializer;
+using Shared.Protocol;
+using Shared.Meta.ItemMall;
+using UISystem;
+using Shared.CommonData;
+
+namespace Client.UI
+{
+	/// <summary>
+	/// Modal screen for the artefact collection; it handles the paid artefact upgrade requests
+	/// coming from the info panel.
+	/// </summary>
+	public class MainMenuArtefactsCollectionScreen : MainMenuBaseScreen, INetworkResponseListener, IArtefactInfoPanelViewDelegate
+	{
+		/// <summary>
+		/// Allows only one upgrade request in flight at a time; it is cleared when the response
+		/// arrives and again on Activate.
+		/// </summary>
+		bool _inUpgradeProcess;
+
+		ArtefactsCollectionWindowController _screenController;
+		StringBuilder _builder = new StringBuilder();
+
+		public MainMenuArtefactsCollectionScreen(IScreenHolder screenHolder, IContextHolder contextHolder) : base(screenHolder, contextHolder)
+		{
+			_type = ScreenType.ArtefactsCollection;
+			_isModal = true;
+		}
+
+		void IArtefactInfoPanelViewDelegate.ShowSubscriptionWindow()
+		{
+			if (_contextHolder.billing != null && _contextHolder.playerData != null)
+			{
+				var subscriptionController = new GUIItemMallSubscriptionSectionController(null, _contextHolder.billing, _contextHolder.playerData);
+				WindowsPool.Instance.ShowWindow(subscriptionController, UISystem.Constants.WindowsLayer.System);
+			}
+		}
+
+		void IArtefactInfoPanelViewDelegate.TryToBuyUpgradeForArtefact(short artefactId)
+		{
+			// Ignores repeated taps while a request is pending, so the same upgrade is not bought
+			// twice.
+			if (_inUpgradeProcess)
+				return;
+			_inUpgradeProcess = true;
+			PurchaseArtefactUpgradeRequest request = new PurchaseArtefactUpgradeRequest(artefactId);
+			ClientMessage msg = _contextHolder.network.SendQuery(MetaCommand.InGamePurchase,	InGameMessageCode.MsgIdPurchaseArtefactItemUpgradeRequest, request, this);
+			msg.ResponseHandler(response =>
+			{
+				switch (response.ResponseState)
+				{
+				case Error.Ok:
+					_screenController.ShowUpgradeEffect();
+					break;
+				// On a low balance, offers to open the item mall at the Packs section instead of
+				// only showing an error.
+				case Error.NotEnoughResource:
+				{
+					System.Action buyCrystalsCallback = () =>
+					{
+						ItemMallContext context = new ItemMallContext();
+						context.targetSection = ItemMallSectionType.Packs;
+						_screenHolder.Reload(ScreenType.ItemMall, context);
+					};
+					GUIMessageAlertController alert = GUIMessageAlertController.CreateDialogPopup(I2.Loc.ScriptLocalization.warnings.not_enough_resources_title, StringUtil.SafeFormat(I2.Loc.ScriptLocalization.warnings.not_enough_resources_for_upgrade_item, TMPro.TextMeshInlineHelper.GetCurrencyImageFormat(CurrencyItemType.ArtefactToken)), I2.Loc.ScriptLocalization.Get("common/buttons/yes_button_text"), I2.Loc.ScriptLocalization.Get("common/buttons/close_button_text"), buyCrystalsCallback, null);
+					alert.SwitchToWarningLayout();
+					WindowsPool.Instance.ShowWindow(alert, UISystem.Constants.WindowsLayer.Blocker);
+					break;
+				}
+				default:
+					ShowErrorAlert(I2.Loc.ScriptLocalization.Get("errors/generic_error_title"), I2.Loc.ScriptLocalization.Get("errors/generic_error_text"), null);
+					break;
+				}
+				// Cleared on every response path, including errors, so the upgrade button works
+				// again.
+				_inUpgradeProcess = false;
+			});
+		}
+
+		protected override BaseWindowController screenController { get { return _screenController; } }
+
+		public override void Init()
+		{
+			base.Init();
+			_screenController = new ArtefactsCollectionWindowController(_contextHolder.playerData.ArtefactsData, _contextHolder.playerData.CommonData, _contextHolder.playerData.ProductsData, _contextHolder.featureNotifier);
+			_screenController.OnContentChanged = HandleContentChanged;
+		}
+
+		public override void Show()
+		{
+			base.Show();
+			_screenController.SetInfoPanelDelegate(this);
+		}
+
+		public override void Activate()
+		{
+			base.Activate();
+
+			_contextHolder.controlFrame.SwitchPromo(false);
+			_contextHolder.controlFrame.SwitchPlayerInfoButton(false);
+			_contextHolder.controlFrame.SwitchTextSlot(false);
+			_contextHolder.controlFrame.SwitchBottomPanel(false);
+			_contextHolder.controlFrame.SwitchToBackButton();
+			_contextHolder.controlFrame.BackButtonHandler += HandleBtnBackClick;
+			// Resets the flag on reactivation so a response that was lost earlier cannot block
+			// upgrades for good.
+			_inUpgradeProcess = false;
+		}
+
+		public override void Deactivate()
+		{
+			base.Deactivate();
+			// Unsubscribes the back button so a hidden screen does not react to it.
+			_contextHolder.controlFrame.BackButtonHandler -= HandleBtnBackClick;
+		}
+
+		void HandleBtnBackClick()
+		{
+			_screenHolder.HideScreen(_type);
+		}
+
+		void HandleContentChanged(string title)
+		{
+			// Reuses a single builder to compose the colored header with the current content
+			// title.
+			_builder.Remove(0, _builder.Length);
+			_builder.AppendFormat("<color=#2F9DE1>{0}</color> {1}", I2.Loc.ScriptLocalization.Get("artefacts_collection_screen/header_title"), title);
+			_contextHolder.controlFrame.SetTitle(_builder.ToString());
+		}
+	}
+}

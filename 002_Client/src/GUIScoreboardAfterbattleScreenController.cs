@@ -1,0 +1,55 @@
+using UnityEngine;
+using UISystem;
+using Shared.Battle.Common;
+using Shared.ParameterSerializeUtils;
+using Shared.Shop;
+using Shared.Meta.Perk;
+using Shared;
+using Client;
+using Shared.Common;
+using I2.Loc;
+
+public class GUIScoreboardAfterbattleScreenController : GUIBaseScoreBoardController
+{
+	public System.Action ClickContinueDelegate;
+	public bool IsVictory;
+	private GUIScoreboardAfterbattleScreenView _localView;
+
+	public GUIScoreboardAfterbattleScreenController (bool gameWithBots) : base (null, Constants.WindowType.GUI_4_7_scoreboardafterbattle, gameWithBots) {
+	}
+
+	GUIScoreboardAfterbattleScreenView LocalView {
+		get {
+			if (_localView == null) {
+				_localView = View as GUIScoreboardAfterbattleScreenView;
+			}
+			return _localView;
+		}
+	}
+
+	public override void ShowWindow (int priority)
+	{
+		base.ShowWindow (priority);
+		LocalView.BtnContinue.Command.Clicked += OnClickBtnContinue;
+		LocalView.Show ();
+	}
+
+	public override void OnWindowWillShow ()
+	{
+		base.OnWindowWillShow ();
+		LocalView.WinLose.SetResult (IsVictory);
+	}
+
+	public override void HideWindow ()
+	{
+		base.HideWindow ();
+		LocalView.BtnContinue.Command.Clicked -= OnClickBtnContinue;
+	}
+
+	void OnClickBtnContinue (View button)
+	{
+		if (ClickContinueDelegate != null) {
+			ClickContinueDelegate ();
+		}
+	}
+}

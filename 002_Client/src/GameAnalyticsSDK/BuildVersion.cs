@@ -1,0 +1,7 @@
+namespace GameAnalyticsSDK
+{
+	internal class BuildVersion
+	{
+		public const string BUILD_VERSION = "0.00.688";
+	}
+}

@@ -1,0 +1,7 @@
+using Client;
+
+public interface IHeroScrollDelegate
+{
+    LobbyCellState UpdateStateForCellAtIndex(int index, LobbyCellState currentState);
+    void CellStatesUpdated();
+}

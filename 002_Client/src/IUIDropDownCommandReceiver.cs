@@ -1,0 +1,7 @@
+/// <summary>
+/// Implementers hand out the drop-down command that their control binds to.
+/// </summary>
+public interface IUIDropDownCommandReceiver
+{
+    UIDropDownCommand Command();
+}

@@ -1,0 +1,4 @@
+namespace TMPro
+{
+    public enum Compute_DistanceTransform_EventTypes { Processing, Completed }
+}

@@ -1,0 +1,4 @@
+namespace TMPro
+{
+    public enum MaskingOffsetMode { Percentage, Pixel }
+}

@@ -1,0 +1,4 @@
+namespace TMPro
+{
+    public enum MaskingTypes { MaskOff, MaskHard, MaskSoft, }
+}

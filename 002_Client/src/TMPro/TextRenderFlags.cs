@@ -1,0 +1,7 @@
+namespace TMPro
+{
+    /// <summary>
+    /// GetPreferredSizes measures the text without drawing it.
+    /// </summary>
+    public enum TextRenderFlags { Render, DontRender, GetPreferredSizes }
+}

@@ -1,0 +1,4 @@
+namespace TMPro
+{
+    public enum TextureMappingOptions { Character, Line, Paragraph, MatchAspect }
+}

@@ -1,0 +1,8 @@
+namespace Tutorial
+{
+    public enum InteractionType
+    {
+        Stage = 1,
+        Step  = 2
+    }
+}

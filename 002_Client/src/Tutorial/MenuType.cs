@@ -1,0 +1,7 @@
+namespace Tutorial
+{
+    public enum MenuType
+    {
+        MainMenu = 1
+    }
+}

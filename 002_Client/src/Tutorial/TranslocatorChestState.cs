@@ -1,0 +1,10 @@
+namespace Tutorial
+{
+    public enum TranslocatorChestState
+    {
+        None,
+        ChestAvailable,
+        ChestTranslocating,
+        ChestTranslocationComplete
+    }
+}

@@ -1,0 +1,16 @@
+using Client.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using UnityEngine.Events;
+
+namespace UISystem
+{
+    public enum ButtonState
+    {
+        None,
+        Selected,
+        Unselected,
+        Disabled
+    }
+}

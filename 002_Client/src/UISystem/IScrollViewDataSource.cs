@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace UISystem
+{
+    public interface IScrollViewDataSource
+    {
+        int GetCellsCount();
+        void UpdateCellAtIndex(UIScrollViewCell cell, int index);
+        string GetCellTypeKeyForIndex(int index);
+
+        /// <summary>
+        /// Returning null leaves the cell at its default size.
+        /// </summary>
+        Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize);
+    }
+}

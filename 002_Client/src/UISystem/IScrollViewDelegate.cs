@@ -1,0 +1,11 @@
+namespace UISystem
+{
+    public interface IScrollViewDelegate
+    {
+        void CellWillDraw(UIScrollViewCell cell);
+
+        void CellWillHide(UIScrollViewCell cell);
+
+        void TableReloaded();
+    }
+}

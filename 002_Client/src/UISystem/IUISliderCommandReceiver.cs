@@ -1,0 +1,7 @@
+namespace UISystem
+{
+    public interface IUISliderCommandReceiver
+    {
+        UISliderCommand Command { get; }
+    }
+}

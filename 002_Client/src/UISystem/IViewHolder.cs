@@ -1,0 +1,10 @@
+using UISystem;
+
+namespace UISystem
+{
+    public interface IViewHolder
+    {
+        Constants.WindowsLayer Layer { get; }
+        void Reset();
+    }
+}

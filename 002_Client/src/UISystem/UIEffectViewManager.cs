@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using Rendering;
+
+namespace UISystem
+{
+	[Serializable]
+	public struct EffectStruct
+	{
+		public Renderer Renderer;
+		public int SortingOffset;
+	}
+	
+	[Serializable]
+	public struct CanvasStruct
+	{
+		public Canvas Canvas;
+		public int SortingOffset;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Utils
+{
+    public struct AnchorUnitTransformLike
+    {
+        public TransformLike AnchorTransform;
+        public TransformLike UnitTransform;
+    }
+}

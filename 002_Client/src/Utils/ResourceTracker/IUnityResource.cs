@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Utils.ResourceTracker {
+
+public interface IUnityResource {
+
+	UnityEngine.Object Resource { get; }
+
+    }
+}

@@ -1,0 +1,217 @@
+/*
+ * Byte-sized codes shared with the game server: MetaCommand picks a command group, each SubCommand
+ * enum picks an action within one group, and Error reports the outcome. Every enum except
+ * PlayerConversions reserves Undefined as 0. All but Error end with max, one past the last real
+ * value, which serves for counts and range checks.
+ */
+namespace Common.MetaGame
+{
+	public enum AdminSubCommand : byte
+	{
+		Undefined = 0,
+		Ban,
+		/// <summary>
+		/// Here max is 2, since Ban is 1.
+		/// </summary>
+		max
+	}
+
+	public enum CheatSubCommand : byte
+	{
+		Undefined = 0,
+		StrCommand,
+		max
+	}
+
+	public enum CommonSubCommand : byte
+	{
+		Undefined = 0,
+		OnlineStatistics,
+		ServerTime,
+		PlayerBaned,
+		PushInfo,
+		NewInboxMessage,
+		GeoPing,
+		StatisticId,
+		ClientInfo,
+		max
+	}
+
+	public enum Error : byte
+	{
+		/// <summary>
+		/// Success takes 0 in place of Undefined, and later codes count up in declaration order.
+		/// Inserting or reordering names therefore shifts every code after them, and client and
+		/// server would then disagree.
+		/// </summary>
+		Success = 0,
+		PlayerNotFound,
+		BadRequest,
+		AccessDenied,
+		HeroBusy,
+		PlayerBadState,
+		AcceptTeamTimeout,
+		PlayerAlreadyAcceptTeam,
+		PlayerAlreadyWaitMakeTeam,
+		PlayerInBattleMode,
+		PlayerNotBattle,
+		BreakWaitTeam,
+		TeamOtherState,
+		ConcurrentAccess,
+		PlayerAlreadySelectHero,
+		SelectHeroTimeout,
+		PlayerAlreadySelectRunes,
+		PlayerAlreadySelectSummonersPower,
+		BattleNotFound,
+		SessionLocked,
+		LockExpired,
+		LockNotFound,
+		HeroNotFound,
+		PlayerBaned,
+		BattleCreateTimeout,
+		FriendAlreadyPresent,
+		FriendListFull,
+		FriendInviteYourself,
+		FriendInviteNotFound,
+		FriendOtherStatus,
+		FriendNotFound,
+		FriendOffline,
+		FriendGroupNotFound,
+		FriendGroupLeaveFail,
+		FriendGroupDissolveFail,
+		FriendGroupRejectFail,
+		FriendGroupInviteFail,
+		FriendGroupDropFail,
+		FriendGroupAlreadyInGroup,
+		FriendGroupConfirmFail,
+		FriendGroupFull,
+		FriendGroupBadSize,
+		RuneSetListFull,
+		RuneSetNotFound,
+		RunesNotValidated,
+		AlreadyPurchased,
+		NotEnoughResources,
+		PriceNotFound,
+		PurchaseBoxEmpty,
+		PurchaseNotFound,
+		PlayerNameBusy,
+		PlayerNameIncorrect,
+		PlayerAlreadyRename,
+		InvalidBattleResults,
+		QuestNotFound,
+		SlotNotFound,
+		BasketNotFound,
+		AlreadyRegistered,
+		SummonersPowerNotAvailable,
+		SelectedHeroNotFound,
+		IncorrectHero,
+		PlayerLevelLess,
+		PromoCodeActivationsEnded,
+		PromoCodeInvalidTime,
+		PromoCodeAlreadyActivated,
+		PromoCodeInvalid,
+		InvalidPlatform,
+		HeroSkinNotFound,
+		HeroSkinNotActive,
+		HeroSkinNotExists,
+		EquipItemNotFound,
+		EquipItemUpgradePriceNotFound,
+		EquipItemNotEnoughComponents,
+		EquipItemMaxLevelAchived,
+		PveMissionNotFound,
+		/// <summary>
+		/// Undefined is pinned to 0xFF, the top byte value, so it stays fixed as codes are added;
+		/// the last real code, PveMissionNotFound, is 74.
+		/// </summary>
+		Undefined = 0xFF
+	}
+
+	public enum InventorySubCommand : byte
+	{
+		Undefined = 0,
+		InventoryItemUtilize,
+		max
+	}
+
+	public enum MetaCommand : byte
+	{
+		Undefined = 0,
+		Battle,
+		Player,
+		Heroes,
+		Runes,
+		PlayerContext,
+		Quests,
+		Inventory,
+		Common,
+		Admin,
+		Cheat,
+		PromoCodes,
+		Purchases,
+		/// <summary>
+		/// Purchases is 12, so max is 13.
+		/// </summary>
+		max
+	}
+
+	public enum PlayerContextSubCommand : byte
+	{
+		Undefined = 0,
+		UpdateCommonData,
+		UpdateHeroes,
+		UpdateRuneSets,
+		UpdateRunes,
+		StartupData,
+		HeroRunesData,
+		UpdateQuests,
+		UpdateSummonersPower,
+		UpdatePveMissions,
+		UpdateInventory,
+		UpdateTutorialMissions,
+		max
+	}
+
+	public enum PlayerConversions : byte
+	{
+		/// <summary>
+		/// There is no Undefined here, so IsNameSet is 0, the default value.
+		/// </summary>
+		IsNameSet
+	}
+
+	public enum PlayerSubCommand : byte
+	{
+		Undefined = 0,
+		Rename,
+		OfferFriendship,
+		ConfirmFriendship,
+		RejectFriendship,
+		BreakFriendships,
+		GetFriendListPart,
+		GetFriendStatistic,
+		FindPlayerByName,
+		FriendGroupCreate,
+		FriendGroupDissolve,
+		FriendGroupInvite,
+		FriendGroupDrop,
+		FriendGroupLeave,
+		FriendGroupInfo,
+		FriendGroupConfirmInvite,
+		FriendGroupRejectInvite,
+		GetPlayerInfo,
+		GetOnlineStatus,
+		SetFacebookAccount,
+		ChangeHeroSkin,
+		/// <summary>
+		/// ChangeHeroSkin is 20, making max 21.
+		/// </summary>
+		max
+	}
+
+	public enum PromoCodesSubCommand : byte
+	{
+		Undefined = 0,
+		Activate,
+		max
+	}
+}

@@ -1,0 +1,9 @@
+namespace Common.MetaGame
+{
+    public enum OfferSubCommand : byte
+    {
+        Undefined = 0,
+        Accept = 1,
+        max
+    }
+}

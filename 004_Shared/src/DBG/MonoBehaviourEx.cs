@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace DBG
+{
+	public class MonoBehaviourEx : MonoBehaviour
+	{
+		public MonoBehaviourEx()
+		{
+		}
+
+		~MonoBehaviourEx()
+		{
+		}
+	}
+}

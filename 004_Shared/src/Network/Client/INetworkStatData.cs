@@ -1,0 +1,12 @@
+using Network.Client;
+
+namespace Network.Client
+{
+    public interface INetworkStatData
+    {
+        string HostName { get; }
+        int Ping { get; }
+        int Ping2 { get; }
+        double IncomingKb { get; }
+    }
+}

@@ -1,0 +1,56 @@
+using Common.MetaGame;
+
+
+namespace Network.Core
+{
+	public enum CloseReason : byte
+	{
+		ACKNOWLEDGE_TIMEOUT = 0,
+		FORCE_MAJOR,
+		BAD_CLIENT_ACKNOWLEDGE,
+		INACTIVE_TIMEOUT,
+		KICK_CLIENT,
+		DOUBLE_ACKNOWLEDGE,
+		INVALID_OPERATION,
+		AUTHORIZATION_FAILED,
+		INVALID_CLIENT_VERSION,
+		RELIABILITY_FAILURE,
+		EXECUTE_OPERATION_EXCEPTION,
+		CONNECTED_FROM_OTHER_PLACE,
+		SERVER_SHUTDOWN,
+		PLAYER_BANNED,
+		NO_FREE_SLOTS,
+		TOO_MUCH_OPERATIONS,
+		ERROR_BATTLE_NOT_FOUND,
+		UNKNOWN_OPERATION,
+		UNSPECIFIED_ERROR,
+		BATTLE_SERVER_SHUTDOWN,
+		BATTLE_FORCE_STOP,
+		BATTLE_FINISHED,
+		DISCONNECT_BY_CLIENT,
+		CONNECTION_TIMEOUT
+	}
+}
+
+namespace Network.Core.Operations
+{
+	public enum OperationCode : byte
+	{
+		RCALL = 0,
+		CLIENT_ACKNOWLEDGE,
+		CLOSE_CONNECTION,
+
+		//---Items after this mark are service and doesn't mean any input operation
+		COUNT //!!! For internal usage only. Must be last enum item !!!
+	}
+
+	public enum ParametersCode : byte
+	{
+		RCALL_DATA = 0,
+		CLOSE_REASON,
+		CLOSE_REASON_DATA,
+		SECRET_KEY,
+		PROTOCOL_HASH,
+		PLAYER_ID
+	}
+}

@@ -1,0 +1,9 @@
+using Network.Core.Shared;
+
+namespace Network.Core
+{
+	internal class ResponseWaiter
+	{
+		
+	} 
+}

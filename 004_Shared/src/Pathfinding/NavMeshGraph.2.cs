@@ -1,0 +1,7 @@
+using UnityEngine;
+using Shared.BinarySerializer;
+using Pathfinding.Tools;
+
+namespace Pathfinding
+{
+}

@@ -1,0 +1,7 @@
+namespace Pathfinding {
+	public enum NodeType {
+		Plain,
+		Bush,
+		ConditionalArea,
+	}
+}

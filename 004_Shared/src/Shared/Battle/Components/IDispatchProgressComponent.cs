@@ -1,0 +1,7 @@
+using System;
+
+namespace Shared.Battle.Components {
+	public interface IDispatchProgressComponent {
+		float Progress { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using Shared.Battle;
+using Shared.Common;
+
+namespace Shared.Battle.Components {
+	public interface IUnitHealthComponent {
+		int MaxHealth { get; }
+		int Health { get; }
+		int Shield { get; }
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using Geom2d;
+using Shared.Common;
+
+
+namespace Shared.Battle {
+	public enum EntityType : byte {
+		Unit,
+		Dispatch
+	}
+
+	// Base object
+	public interface IEntity {
+		WorldType InWorld { get; }
+
+		ID<IEntity> Id { get; }
+
+		EntityType EntityType { get; }
+
+		Geom2d.Vector Position { get; }
+		Geom2d.Vector Direction { get; }
+
+		IInterpolatedPosition Interpolation { get; }
+
+		ID<IMovementUser> CollisionCacheId { get; }
+	}
+
+	// Base object
+	public interface IDispatch : IEntity {
+		IDispatchResData EffectData { get; }
+
+		UniversalTarget From { get; }
+		UniversalTarget To { get; }
+		float Progress { get; }
+		float ProgressSpeed { get; }
+	}
+}

@@ -1,0 +1,8 @@
+using Shared;
+
+
+namespace Shared.Battle {
+	public interface IActiveRunes {
+		bool IsRuneEnabled(int runeId);
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.Battle {
+	public interface IBaseUnknown {
+		TImplementation QueryImplementator<TImplementation>() where TImplementation : class, IBaseUnknown;
+	}
+}

@@ -1,0 +1,12 @@
+using Geom2d;
+using Shared.Common;
+
+namespace Shared.Battle {
+	public interface ITrajectory {
+		Vector Position(IWorldView world, float progress);
+		float Length(IWorldView world);
+
+		UniversalTarget From { get;  }
+		UniversalTarget To { get; }
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.Battle {
+	public interface IUnitEquipment {
+		byte[] Levels { get; }
+	}
+}

@@ -1,0 +1,34 @@
+/*
+ * Base for pooled battle logic messages that write themselves through a binary serializer.
+ * Subclasses supply Serialize, which returns whether the message was written, and the pool hooks
+ * Collect and Restore do nothing here.
+ */
+using Geom2d;
+
+namespace Shared.Battle
+{
+    /// <summary>
+    /// Base logic message
+    /// </summary>
+    public abstract class LogicMessage : Pool.Collectable, Shared.BinarySerializer.IDataStruct
+    {
+        protected LogicMessage()
+        {
+        }
+
+        /// <summary>
+        /// Сериализация сообщения
+        /// </summary>
+        /// <param name="saver">Объект для сериализации</param>
+        /// <returns>Возвращает true если сообщение сериализовано</returns>
+        public abstract bool Serialize(BinarySerializer.IBinarySerializer saver);
+
+        protected override void Collect()
+        {
+        }
+
+        protected override void Restore()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Shared.Battle {
+	public static class PVETriggerDialogEndedConstants {
+		public const string DIALOG_ID = "DialogID";
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.Battle {
+	public static class ScenarioActionEndBattleConstants {
+		public const string RESULT = "Result";
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.Battle {
+	public static class ScenarioTriggerSpawnerActivatedConstants {
+		public const string SPAWNER_ID = "SpawnerId";
+	}
+}

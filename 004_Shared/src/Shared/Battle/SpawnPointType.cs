@@ -1,0 +1,10 @@
+namespace Shared.Battle {
+	public enum SpawnPointType {
+		Regular,
+		Hero,
+		Temp,
+		Glyph,
+		SingleUnit,
+		MonstersSpawner
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeReaders {
+	internal interface ICharReader {
+		char read(byte[] buffer, ref int bufferPos);
+	}
+}

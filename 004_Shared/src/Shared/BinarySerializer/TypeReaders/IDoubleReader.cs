@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeReaders {
+	internal interface IDoubleReader {
+		double read(byte[] buffer, ref int bufferPos);
+	}
+}

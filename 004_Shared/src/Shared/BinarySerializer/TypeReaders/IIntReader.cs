@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeReaders {
+	internal interface IIntReader {
+		int read(byte[] buffer, ref int bufferPos);
+	}
+}

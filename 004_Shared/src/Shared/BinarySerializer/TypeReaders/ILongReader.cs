@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeReaders {
+	internal interface ILongReader {
+		long read(byte[] buffer, ref int bufferPos);
+	}
+}

@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeWriters {
+	internal interface ICharWriter {
+		int write(byte[] buffer, int startPos, char value);
+	}
+}

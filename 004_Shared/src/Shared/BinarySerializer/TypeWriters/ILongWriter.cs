@@ -1,0 +1,5 @@
+namespace Shared.BinarySerializer.TypeWriters {
+	internal interface ILongWriter {
+		int write(byte[] buffer, int startPos, long value);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Shared {
+	public interface IThreadedSingleton {
+		void Registrate();
+		void Unregistrate();
+
+		void Dispose();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Shared.Meta {
+	public enum BattleResultType : byte {
+        Unknown,
+        Win,
+        Defeat,
+        Leave,
+	}
+}

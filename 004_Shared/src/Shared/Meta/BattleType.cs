@@ -1,0 +1,9 @@
+namespace Shared.Meta
+{
+    [System.Flags]
+    public enum BattleType : byte {
+        SyncPVP =  1,
+        AsyncPVP = 1 << 1, //2
+        AsyncPVE = 1 << 2, //4
+    }
+}

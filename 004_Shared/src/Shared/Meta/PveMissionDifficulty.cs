@@ -1,0 +1,9 @@
+namespace Shared.Meta
+{
+    public enum PveMissionDifficulty : byte
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

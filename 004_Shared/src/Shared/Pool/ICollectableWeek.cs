@@ -1,0 +1,10 @@
+/*
+ * Declares a single Reset method with no parameters.
+ */
+namespace Shared.Pool
+{
+	public interface ICollectableWeek
+	{
+		void Reset();
+	}
+}

@@ -1,0 +1,23 @@
+using Shared.BinarySerializer;
+using Shared.Meta.ItemMall;
+
+namespace Shared.Protocol
+{
+    public class AllItemMallProductsResponse : IDataStruct
+    {
+        public AllProducts AllProducts;
+        public StructuredProducts StructuredProducts;
+
+        public AllItemMallProductsResponse()
+        {
+
+        }
+
+        public bool Serialize(IBinarySerializer dst)
+        {
+            dst.Add(ref AllProducts);
+            dst.Add(ref StructuredProducts);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Shared.Protocol
+{
+    public enum FriendOnlineStatus : byte
+    {
+        Undefined,
+        Online,
+        InSyncBattle,
+        RecentlyOnline,
+        Offline,
+        InGroup,
+        InAsyncBattle
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Protocol.Quests {
+public enum QuestStatus : byte
+{
+    None,
+    Active,
+    Done,
+    Failed
+}
+}

@@ -1,0 +1,9 @@
+namespace Shared.Protocol.Quests {
+    public enum SlotUpdateType : byte {
+        Enabled,
+        Disabled,
+        QuestTaken,
+        QuestFinished,
+        QuestUpdated
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared.Protocol.Rewards
+{
+    public enum RewardResourcesSubtype : byte
+    {
+        Uncom,
+        Rare,
+        Hard,
+        Soft
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared.Protocol.Rewards {
+    public enum RewardType : byte {
+        Resources,
+        Hero,
+        HeroExperience,
+        PlayerExperience,
+        PurchaseItem,
+        InventoryItem
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared.Protocol
+{
+    public enum SystemMessageType : byte
+    {
+        ChangeOnlineStatus = 0,
+        Ban,
+        Unban,
+        max
+    };
+}

@@ -1,0 +1,33 @@
+using System.IO;
+
+using Ionic.Zlib;
+
+using Shared.Pool;
+
+namespace Shared.Protocol
+{
+	public class ZLibDecompressor
+	{
+		private MemoryStream mUnpackedStream;
+		private DeflateStream mDecompressor;
+
+		public ZLibDecompressor()
+		{
+			mUnpackedStream = new MemoryStream();
+			mDecompressor = new DeflateStream(mUnpackedStream, CompressionMode.Decompress);
+		}
+
+		public byte[] Unpack(byte[] data, int offset, int count)
+		{
+			mDecompressor.Write(data, offset, count);
+			mDecompressor.Flush();
+
+			var outData = BytesPool.AllocateNoLess((int)mUnpackedStream.Length);
+			mUnpackedStream.Position = 0;
+			mUnpackedStream.Read(outData, 0, (int)mUnpackedStream.Length);
+			mUnpackedStream.SetLength(0);
+
+			return outData;
+		}
+	}
+}

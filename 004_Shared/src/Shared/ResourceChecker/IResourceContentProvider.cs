@@ -1,0 +1,7 @@
+namespace Shared.ResourceChecker
+{
+    public interface IResourceContentProvider
+    {
+        byte[] GetResourceBytes(string resourceName);
+    }
+}

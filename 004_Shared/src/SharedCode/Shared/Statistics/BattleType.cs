@@ -1,0 +1,9 @@
+namespace SharedCode.Shared.Statistics
+{
+    public enum BattleType
+    {
+        AsyncPVE = 0,
+        AsyncPVP = 1,
+        SyncPVP = 2
+    }
+}

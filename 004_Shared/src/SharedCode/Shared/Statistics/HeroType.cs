@@ -1,0 +1,10 @@
+namespace SharedCode.Shared.Statistics
+{
+    public enum HeroType
+    {
+        Player,
+        Bot,
+        Creep,
+        Neutral
+    }
+}

@@ -1,0 +1,8 @@
+namespace SharedCode.Shared.Statistics
+{
+    public enum SendStrategy
+    {
+        OnRecord,
+        OnFlush,
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using Pathfinding;
+using Geom2d;
+using Pathfinding.Tools;
+using NewAI;
+
+#pragma warning disable 0168
+#pragma warning disable 0219
+#pragma warning disable 219
+#pragma warning disable 168
+
+namespace SharedCore.Pathfinding
+{
+}

@@ -1,0 +1,11 @@
+using Shared.Battle.BattleTopology;
+
+namespace XDebug
+{
+ public interface IMessageConsumer<T>
+ {
+  void ProcessMessage(PlayerRole role, T message);
+  void Flush(PlayerRole role);
+  void FlushAll();
+ }
+}
