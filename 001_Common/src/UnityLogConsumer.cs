@@ -1,4 +1,4 @@
-using Log;
+using static Log;
 using System.Text;
 using UnityEngine;
 

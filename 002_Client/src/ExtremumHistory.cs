@@ -4,8 +4,8 @@ using Time = System.DateTime;
 
 /// <summary>
 /// Tracks the extreme value among timed samples inside a sliding time window. Push stamps each
-/// value with the subclass clock Now and queues it. Validate runs after every push and every
-/// Extremum read; it drops samples whose age has reached Period and rescans the rest only when the
+/// value with the clock Now (UTC unless a subclass sets its own) and queues it. Validate runs after every push and every
+/// Extremum read; it drops samples older than Period and rescans the rest only when the
 /// dropped sample was the current extremum. Subclasses decide what extreme means through Compare
 /// and supply a start value that loses every comparison.
 /// </summary>
@@ -67,7 +67,7 @@ public abstract class ExtremumHistory<DataType>
     /// <summary>
     /// 指定した時刻では、直前の履歴が最新のExtremumとして残る可能性があることに注意。
     /// </summary>
-    protected abstract Time Now { get; }
+    protected virtual Time Now { get { return Shared.HighResDateTime.UtcNow; } }
 
     public ExtremumHistory(TimeSpan period)
     {
@@ -112,9 +112,9 @@ public abstract class ExtremumHistory<DataType>
         {
             Data first = mHistory.Peek();
 
-            // A sample is removed once its age equals Period: with a 1 s period, a sample pushed
-            // at 0.0 s goes at 1.0 s.
-            if (localPeriod <= TimeSpan.Zero || (Now - first.time) < localPeriod)
+            // A sample is removed once its age exceeds Period: with a 1 s period, a sample pushed
+            // at 0.0 s is still there at 1.0 s and goes after it.
+            if (localPeriod <= TimeSpan.Zero || (Now - first.time) <= localPeriod)
             {
                 // 削除しない。
                 break;

@@ -9,7 +9,7 @@ using Client.Sound;
 using ClientDLL;
 using ClientDLL.Shop;
 using Facebook.Unity;
-using Log;
+using static Log;
 using Services.PushNotifications;
 using Services.PushNotifications.Local;
 using Shared;

@@ -4,5 +4,6 @@ namespace Shared {
 		void Unregistrate();
 
 		void Dispose();
+		void PrepareForReuse();
 	}
 }

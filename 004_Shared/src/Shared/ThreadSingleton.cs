@@ -30,7 +30,28 @@ namespace Shared
 			}
 		}
 
+		/// Gives the calling thread's instance, made by the producer when the thread has none.
+		protected static TSelf GetInstance(IObjectProducer<TSelf> producer)
+		{
+			TSelf instance = mInstance;
+			if (instance == null)
+			{
+				instance = producer.Produce();
+				SingletonsManager.Add(instance);
+				mInstance = instance;
+			}
+			return instance;
+		}
+
 		protected ThreadSingleton() { }
+
+		/// Resets the instance for another round of use; nothing by default.
+		protected virtual void PrepareForReuse() { }
+
+		void IThreadedSingleton.PrepareForReuse()
+		{
+			PrepareForReuse();
+		}
 
 		void IThreadedSingleton.Registrate()
 		{

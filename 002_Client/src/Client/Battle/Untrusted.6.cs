@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Client.Network;
 using DBG;
-using Log;
+using static Log;
 using Network.Core;
 using Shared;
 using Shared.Battle;

@@ -5,7 +5,7 @@ using Shared;
 using Network;
 using Shared.CommonData;
 using Client.Network;
-using Log;
+using static Log;
 using Shared.Protocol;
 using Shared.BinarySerializer;
 using Shared.Battle;

@@ -2,7 +2,7 @@ using Network.Client;
 using Network;
 using Shared.Protocol;
 using Common.MetaGame;
-using Log;
+using static Log;
 
 namespace Client.Bot
 {

@@ -1,5 +1,5 @@
 using Common.MetaGame;
-using Log;
+using static Log;
 using Network;
 using Network.Client;
 using Shared;

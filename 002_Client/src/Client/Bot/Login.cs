@@ -6,7 +6,7 @@ using Network.Client;
 
 using Common.MetaGame;
 
-using Log;
+using static Log;
 
 namespace Client.Bot
 {

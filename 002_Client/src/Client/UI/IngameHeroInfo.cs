@@ -2,7 +2,7 @@ using Client.Core;
 using Client.Data.Binding;
 using Client.Tables;
 using Client.UI.Stats;
-using Log;
+using static Log;
 using Shared;
 using Shared.CommonData;
 using Shared.Locale;

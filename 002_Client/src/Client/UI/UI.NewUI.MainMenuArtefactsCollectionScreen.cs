@@ -3,7 +3,7 @@ using System.Text;
 using Meta;
 using Meta.UI;
 using Meta.Client.Network;
-using Log;
+using static Log;
 using MetaGame;
 using Shared;
 using Shared.BinarySerializer;

@@ -2,7 +2,7 @@ using System;
 using Meta;
 using Meta.UI;
 using Meta.Client.Network;
-using Log;
+using static Log;
 using MetaGame;
 using Shared;
 using Shared.BinarySerializer;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Network.Core;
 using Network.Core.Shared;
 using Network.Core.Operations;
-using Log;
+using static Log;
 using Shared;
 
 namespace Network.Client

@@ -1,7 +1,7 @@
 using System;
 using ExitGames.Client.Photon;
 using Network.Core;
-using Log;
+using static Log;
 using Shared;
 
 namespace Network.Client

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DBG = Common;
 
 namespace Shared.Pool
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using DBG = Common;
 
 namespace Shared.Pool
 {

@@ -1,4 +1,4 @@
-using Log;
+using static Log;
 
 namespace Shared.ResourceChecker
 {

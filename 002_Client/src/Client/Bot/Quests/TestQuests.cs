@@ -3,7 +3,7 @@ using Network;
 using Shared.Meta.Quests.Common;
 using Shared.Protocol.Quests;
 using Common.MetaGame;
-using Log;
+using static Log;
 
 namespace Client.Bot.Quests
 {   
