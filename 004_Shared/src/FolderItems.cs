@@ -32,7 +32,13 @@ public class ObjectList<T> : System.Collections.IEnumerable where T : class
         }
     }
 
-    public IEnumerator GetEnumerator()
+    public List<T>.Enumerator GetEnumerator()
+    {
+        // Typed, so "foreach (var item in list)" yields T rather than object.
+        return mItems.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
     {
         return mItems.GetEnumerator();
     }

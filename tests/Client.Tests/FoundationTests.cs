@@ -140,5 +140,26 @@ namespace Client.Tests
 			bytes.Dispose();
 			Assert.Same(buffer, BytesPool.Allocate(3));
 		}
+	
+		[Fact]
+		public void StorageRoundTripsThroughAFile()
+		{
+			var root = new StorageFolder("root");
+			root.AddItem(SerializationUtils.SerializeVector("pos", new Geom2d.Vector(1.5f, -2f)));
+			root.AddItem(new StorageString("name", "a <b> & c"));
+			root.AddItem(new StorageInt("count", 42));
+			var reader = new StorageItemReaderInt32();
+			Assert.False(reader.read(new StorageString("empty", null)));
+			string path = System.IO.Path.GetTempFileName();
+			Assert.True(CStorageSerializer.saveStorageToFile(path, root));
+
+			var loaded = new StorageFolder();
+			Assert.True(CStorageSerializer.loadFromFile(path, loaded, false, true));
+			Assert.Equal(new Geom2d.Vector(1.5f, -2f), SerializationUtils.DeserializeVector(loaded.GetFolder("pos")));
+			Assert.Equal("a <b> & c", loaded.GetItemAsString("name"));
+			Assert.True(reader.read(loaded.Items.GetItem("count")));
+			Assert.Equal(42, reader.value);
+			Assert.False(CStorageSerializer.loadFromFile(path + ".missing", new StorageFolder(), false, true));
+		}
 	}
 }
