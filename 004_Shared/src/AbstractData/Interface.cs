@@ -31,6 +31,7 @@ namespace AbstractData
       DeltaTime,
       UnityAsset,
       UnityTexture,
+      EnumsMask,
    };
 
    public enum DataType
