@@ -82,10 +82,10 @@ namespace Client.Tests
 		public void VectorRectAndRotationMath()
 		{
 			var v = new Geom2d.Vector(3f, 4f);
-			Assert.Equal(5f, v.Magnitude);
-			Assert.Equal(25f, v.Magnitude2);
-			Assert.Equal(1f, v.Normalized.Magnitude, 5);
-			Assert.Equal(Geom2d.Vector.Zero, Geom2d.Vector.Zero.Normalized);
+			Assert.Equal(5f, v.Magnitude());
+			Assert.Equal(25f, v.Magnitude2());
+			Assert.Equal(1f, v.Normalized().Magnitude(), 5);
+			Assert.Equal(Geom2d.Vector.Zero, Geom2d.Vector.Zero.Normalized());
 			Assert.Equal(new Geom2d.Vector(1.5f, 2f), Geom2d.Vector.Lerp(Geom2d.Vector.Zero, v, 0.5f));
 			Assert.Equal(11f, Geom2d.Vector.Dot(v, new Geom2d.Vector(1f, 2f)));
 

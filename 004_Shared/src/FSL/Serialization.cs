@@ -9,7 +9,7 @@
 using System;
 using System.Collections.Generic;
 using Shared;
-using FSL.Core;
+using static FSL.Core;
 
 
 namespace FSL

@@ -17,20 +17,17 @@ namespace Geom2d
 			this.y = y;
 		}
 
-		public float Magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+		public float Magnitude() { return (float)Math.Sqrt(x * x + y * y); }
 
-		public float Magnitude2 { get { return x * x + y * y; } }
+		public float Magnitude2() { return x * x + y * y; }
 
 		/// <summary>
 		/// The vector scaled to length 1; the zero vector stays zero.
 		/// </summary>
-		public Vector Normalized
+		public Vector Normalized()
 		{
-			get
-			{
-				float m = Magnitude;
-				return m > C.EPS ? new Vector(x / m, y / m) : Zero;
-			}
+			float m = Magnitude();
+			return m > C.EPS ? new Vector(x / m, y / m) : Zero;
 		}
 
 		public static float Dot(Vector a, Vector b)
@@ -40,7 +37,7 @@ namespace Geom2d
 
 		public static float Distance(Vector a, Vector b)
 		{
-			return (a - b).Magnitude;
+			return (a - b).Magnitude();
 		}
 
 		public static Vector Lerp(Vector a, Vector b, float t)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Shared.BinarySerializer;
-using Pathfinding.Tools;
 
 namespace Pathfinding
 {

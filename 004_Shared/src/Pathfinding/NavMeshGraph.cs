@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace Pathfinding
 {
-    public class NavMeshGraph : ISerializable
+    public class NavMeshGraph : ISerializable, INavMeshGraph
     {
         /// <summary>
         /// Shrinks the radius used when an outside point is projected onto the circle, so the point
@@ -42,6 +42,21 @@ namespace Pathfinding
         public NavMeshGrid Grid {
             get;
             private set;
+        }
+
+        /// <summary>
+        /// The agent radius this graph was built for; NavMeshGraphSet keeps it equal to the graph's
+        /// key.
+        /// </summary>
+        public float Size {
+            get;
+            set;
+        }
+
+        public int NodesCount {
+            get {
+                return nodes.Count;
+            }
         }
 
         List<ConvexPolygonNode> nodes;
@@ -235,6 +250,19 @@ namespace Pathfinding
             }
 
             return res;
+        }
+
+        // The interface passes per-call passability data. Nothing in the tree calls these members
+        // or builds such data, and the graph keeps passability on its nodes (PassableTeams), so
+        // the data is not applied: both forward to the methods above.
+        ConvexPolygonNode INavMeshGraph.ClosestNodeForPointSafe(int teamID, ref Geom2d.Vector position, Dictionary<float, int[]> passibilityData)
+        {
+            return ClosestNodeForPointSafe(teamID, ref position);
+        }
+
+        Geom2d.Vector INavMeshGraph.ClosestPassablePointToPointInsideCircle(int teamID, Geom2d.Vector point, ConvexPolygonNode currentNode, Geom2d.Circle c, out ConvexPolygonNode node, Dictionary<float, int[]> passibilityData)
+        {
+            return ClosestPassablePointToPointInsideCircle(teamID, point, currentNode, c, out node);
         }
 
         public void Serialize(StorageFolder to)

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Pathfinding
 {
-    public class NavMeshGraphSet : ISerializable
+    public class NavMeshGraphSet : ISerializable, INavMeshGraphSet
     {
         public SortedDictionary<float, NavMeshGraph> Graphs = new SortedDictionary<float, NavMeshGraph>();
         public const string FN_RADIUS     = "radius";
@@ -18,6 +18,27 @@ namespace Pathfinding
 
         public NavMeshGraphSet()
         {
+        }
+
+        /// <summary>
+        /// The graphs in ascending radius order. Each graph's Size is set to its key first, since
+        /// Graphs is a public field that may be filled directly.
+        /// </summary>
+        public Shared.DowncastEnumerable<INavMeshGraph> MeshGraphs
+        {
+            get
+            {
+                foreach (var it in Graphs)
+                {
+                    it.Value.Size = it.Key;
+                }
+                return Shared.DowncastEnumerable<INavMeshGraph>.Build(Graphs.Values);
+            }
+        }
+
+        public int GraphsCount
+        {
+            get { return Graphs.Count; }
         }
 
         public void Deserialize(StorageFolder from)
@@ -32,6 +53,7 @@ namespace Pathfinding
                 {
                     var radius = item.GetItemAsFloat(FN_RADIUS);
                     var graph = new NavMeshGraph(null);
+                    graph.Size = radius;
                     graph.Deserialize(item.GetFolder(FN_GRAPH));
                     Graphs[radius] = graph;
                 }

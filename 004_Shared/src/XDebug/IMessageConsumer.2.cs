@@ -1,4 +1,4 @@
-using Shared.Battle.BattleTopology;
+using static Shared.Battle.BattleTopology;
 
 namespace XDebug
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Client.Network;
-using Global;
 using Network.Core;
 using Shared.BinarySerializer;
 using Shared.Protocol;

@@ -4,7 +4,7 @@
  * PlayerConversions reserves Undefined as 0. All but Error end with max, one past the last real
  * value, which serves for counts and range checks.
  */
-namespace Common.MetaGame
+namespace MetaGame
 {
 	public enum AdminSubCommand : byte
 	{
@@ -148,8 +148,13 @@ namespace Common.MetaGame
 		Cheat,
 		PromoCodes,
 		Purchases,
+		RewardQueue,
+		Offer,
+		Rewards,
+		Artefacts,
+		MetaProtocol,
 		/// <summary>
-		/// Purchases is 12, so max is 13.
+		/// MetaProtocol is 17, so max is 18.
 		/// </summary>
 		max
 	}
@@ -171,13 +176,6 @@ namespace Common.MetaGame
 		max
 	}
 
-	public enum PlayerConversions : byte
-	{
-		/// <summary>
-		/// There is no Undefined here, so IsNameSet is 0, the default value.
-		/// </summary>
-		IsNameSet
-	}
 
 	public enum PlayerSubCommand : byte
 	{
@@ -208,10 +206,4 @@ namespace Common.MetaGame
 		max
 	}
 
-	public enum PromoCodesSubCommand : byte
-	{
-		Undefined = 0,
-		Activate,
-		max
-	}
 }

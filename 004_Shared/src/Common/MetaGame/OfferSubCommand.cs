@@ -1,4 +1,4 @@
-namespace Common.MetaGame
+namespace MetaGame
 {
     public enum OfferSubCommand : byte
     {

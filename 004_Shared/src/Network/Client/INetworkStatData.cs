@@ -1,6 +1,4 @@
-using Network.Client;
-
-namespace Network.Client
+namespace Client.Network
 {
     public interface INetworkStatData
     {
@@ -8,5 +6,6 @@ namespace Network.Client
         int Ping { get; }
         int Ping2 { get; }
         double IncomingKb { get; }
+        string Protocol { get; }
     }
 }

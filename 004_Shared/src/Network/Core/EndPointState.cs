@@ -8,8 +8,9 @@ namespace Network.Core
 		Disconnected,
 		Connecting,
 		/// <summary>
-		/// The explicit 3 skips a value: no member is 2, Disconnecting is 4 and Undefined is 5.
+		/// No connection has been opened; it takes the 2 the explicit 3 below left free.
 		/// </summary>
+		Unconnected = 2,
 		Connected = 3,
 		Disconnecting,
 		Undefined

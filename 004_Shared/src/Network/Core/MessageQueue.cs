@@ -26,7 +26,7 @@ namespace Network.Core
             get { return mData != null ? mData.Length : 0; }
         }
 
-        public TimeSpan Age
+        public System.TimeSpan Age
         {
             get { return HighResDateTime.UtcNow - mReceiveTime; }
         }

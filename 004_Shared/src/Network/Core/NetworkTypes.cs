@@ -1,4 +1,4 @@
-using Common.MetaGame;
+using MetaGame;
 
 
 namespace Network.Core

@@ -3,7 +3,7 @@
  * Serialize that both writes and reads. The base stats go first, then the name, the account type
  * and the artefact list. A reader must take the fields in the same order the writer sent them.
  */
-using CommonData;
+using Shared.CommonData;
 using Shared.BinarySerializer;
 using System.Collections.Generic;
 

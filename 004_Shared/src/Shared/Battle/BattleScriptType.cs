@@ -7,6 +7,12 @@ namespace Shared.Battle {
 		PerfTest,
 		BattleScene_BalancePolygon,
 		BattleScene_Spotlights_Scene,
+		// Locations a player joins from the menus: R101 is the first, max one past the last.
+		R101,
+		Pve,
+		Duo,
+		Demo,
+		max,
 
 		//---Items after this mark are service and doesn't mean any input ability
 		Invalid

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Shared.BinarySerializer;
+using Shared.CommonData;
 using System.Runtime.CompilerServices;
 
 namespace Shared.Battle

@@ -6,50 +6,21 @@ namespace Shared.Battle
     using System.Collections.ObjectModel;
     using System.Linq;
 
-    using BattleMonitor;
-
-    using Core.Registry;
-
     using Geom2d;
 
     using Geom3d;
 
-    using IDLib;
-
-    using Log;
-
-    using Movement2d;
-    using Movement2d.Collisions;
+    using static Log;
 
     using Protocol;
 
-    using Shared.Battle.Algorithms;
-    using Shared.Battle.Algorithms.DynamicData;
-    using Shared.Battle.Algorithms.Effects;
-    using Shared.Battle.Algorithms.Predicates;
-    using Shared.Battle.Algorithms.TargetSelectors;
-    using Shared.Battle.Algorithms.Triggers;
-    using Shared.Battle.Attributes;
-    using Shared.Battle.Attributes.BaseEnums;
-    using Shared.Battle.Attributes.Combat;
-    using Shared.Battle.Attributes.Combat.Forces;
-    using Shared.Battle.Attributes.Immunity;
-    using Shared.Battle.Attributes.Movement;
-    using Shared.Battle.Attributes.Reset;
-    using Shared.Battle.Attributes.Statuses;
-    using Shared.Battle.Attributes.Strategy;
     using Shared.BinarySerializer;
     using Shared.Battle.Components;
-    using Shared.Battle.GeomLib;
     using Shared.Battle.LogicMessages;
-    using Shared.Battle.Mathematics;
     using Shared.Battle.ObjectSelectors;
     using Shared.Constants;
-    using Shared.DataAccess;
-    using Shared.Indentifications;
-    using Shared.Simulation;
+    using Shared.CommonData;
 
-    using IDispatch = Shared.Battle.IDispatch;
     using Vector3 = Geom3d.Vector3;
 
     public abstract partial class Common : Shared.Common
@@ -1374,7 +1345,7 @@ namespace Shared.Battle
             T[] RuneInfluenceValues { get; }
         }
 
-        protected interface IRuneSetComponent : IActiveRunes, Shared.Battle.IActiveRunes
+        protected interface IRuneSetComponent : Shared.Battle.IActiveRunes
         {
             byte[] ActiveRunesData { get; }
         }
@@ -1451,7 +1422,7 @@ namespace Shared.Battle
 
             StatisticsModel SerializeSummary(bool full);
 
-            void Deserialize(MissionConstants constants, StatisticsModel model);
+            void Deserialize(IMissionConstants constants, StatisticsModel model);
         }
 
         protected interface IStatusCheckParams

@@ -4,9 +4,7 @@ namespace Shared.Battle
 	using System.Collections;
 	using System.Collections.Generic;
 	using BinarySerializer;
-	using Debugging;
-	using Ai;
-	using Movement;
+	using Shared.CommonData;
 
 	public abstract partial class Common : Shared.Common
     {
@@ -224,7 +222,8 @@ namespace Shared.Battle
 		{
 			event Action<LogicMessage> OnReceiveEvent;
 			bool IsSharedTransport { get; }
-			void SendCommands(IWorld provider, ICommandQueue commands);
+			DeltaTime Ping { get; }
+			void SendCommands(IWorld provider, ICommandQueueReader<ICommand> commands);
 			IEnumerable<Shared.Protocol.TrustedLogicTickData> EnumerateTrustedLogicTicks();
 			void Close();
 		}
@@ -248,8 +247,7 @@ namespace Shared.Battle
 
 		protected interface IWorld : IWorldView
 		{
-			System.Random Random { get; }
-			ICommandSet CommandSet { get; }
+			IRandomShared Random { get; }
 			BattleTopology Topology { get; }
 			IObjectSelector<IUnit> BaseSelector { get; }
 			IStatisticsSummary StatSummary { get; }

@@ -1,6 +1,6 @@
 using System;
 using Geom2d;
-using Shared.Common;
+using static Shared.Battle.Common;
 
 
 namespace Shared.Battle {

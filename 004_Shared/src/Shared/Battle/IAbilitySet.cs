@@ -1,9 +1,10 @@
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Battle {
 	public interface IAbilitySet {
 		int[] GetSlotTypeIds(AbilitySlotType slotType);
 
+		IAbilitySlotInfo GetSlotInfo(AbilitySlotType slotType);
 		IAbilitySlotInfo GetSlotInfo(AbilitySlotType slotType, int slotTypeId);
 		IAbilitySlotInfo GetSlotInfo(AbilitySlotType slotType, int slotTypeId, bool useSynonyms);
 

@@ -1,4 +1,4 @@
-using Shared.Common;
+using static Shared.Battle.Common;
 
 namespace Shared.Battle {
 	// FX - visual effect for simple vfx

@@ -5,7 +5,7 @@
  */
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Trusted;
+using Shared.Battle.Trusted;
 
 namespace Shared.Battle
 {

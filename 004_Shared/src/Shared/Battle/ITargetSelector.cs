@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Geom2d;
-using Shared.Common;
+using static Shared.Battle.Common;
 
 namespace Shared.Battle {
 	public interface ITargetSelector {

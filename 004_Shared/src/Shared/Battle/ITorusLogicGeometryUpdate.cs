@@ -4,7 +4,6 @@
  */
 using Geom2d;
 using Shared.Battle.LogicMessages;
-using Shared.Battle.LogicMessages.Attributes;
 
 namespace Shared.Battle
 {

@@ -1,5 +1,5 @@
 using Geom2d;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Battle {
 	public interface ITrajectory {

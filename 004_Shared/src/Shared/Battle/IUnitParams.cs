@@ -1,5 +1,5 @@
 using System;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Battle {
 	public interface IUnitParams {

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using Rune = Shared.Common.Rune;
+using Rune = Shared.CommonData.Rune;
 
 namespace Shared.Battle {
 	public interface IWorldView {
@@ -10,16 +10,14 @@ namespace Shared.Battle {
 		Time TickEnd { get; }
 		Time ServerTime { get; }
 
-		Shared.Common.Descriptions Descriptions { get; }
-		Shared.Common.ISummonersPowerDescriptions SummonersPower { get; }
-
-		MissionConstants MissionConstants { get; }
+		Shared.CommonData.Descriptions Descriptions { get; }
+		Shared.CommonData.IArtefactsDescriptions ArtefactsDescriptions { get; }
 
 		IDashboard Dashboard { get; }
 
 		IUnit FindUnit(ID<IEntity> id);
 		IDispatch FindDispatch(ID<IEntity> id);
 
-		Shared.Common.UnitRespawnTimes RespawnTimes { get; }
+		Shared.CommonData.UnitRespawnTimes RespawnTimes { get; }
 	}
 }

@@ -10,7 +10,7 @@ namespace Shared.Battle
     /// <summary>
     /// Base logic message
     /// </summary>
-    public abstract class LogicMessage : Pool.Collectable, Shared.BinarySerializer.IDataStruct
+    public abstract class LogicMessage : Pool.Collectable, ILogicMessage
     {
         protected LogicMessage()
         {

@@ -1,4 +1,4 @@
-using Shared.Common;
+using static Shared.Battle.Common;
 
 namespace Shared.Battle {
 	// UI Actor object, which always can change his effect, because of they don't have any effect information

@@ -1,7 +1,7 @@
 using System;
 using Geom2d;
 using Shared.Battle.Components;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Battle {
 	[Flags]

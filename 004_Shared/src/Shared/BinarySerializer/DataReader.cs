@@ -23,6 +23,16 @@ namespace Shared.BinarySerializer
             _SerialiseModelIndex = _factory.SerialiseModelIndex();
         }
 
+        /// <summary>
+        /// Without ownsData the reader takes no reference on the data it is reset to; the caller
+        /// keeps it alive and releases it.
+        /// </summary>
+        public DataReader(IDataStructFactory factory, bool ownsData)
+            : this(factory)
+        {
+            _reader = new ManagedReader(ownsData);
+        }
+
         public bool isEndOfBuffer { get { return _reader.IsEndOfBuffer; } }
 
         public int bufferSize { get { return _reader.bufferSize; } }
@@ -135,6 +145,11 @@ namespace Shared.BinarySerializer
         public void Add(ref Geom2d.Vector v)
         {
             v = new Geom2d.Vector(_reader.ReadSingle(), _reader.ReadSingle());
+        }
+
+        public void Add(ref Geom2d.Rect r)
+        {
+            r = new Geom2d.Rect(_reader.ReadSingle(), _reader.ReadSingle(), _reader.ReadSingle(), _reader.ReadSingle());
         }
 
         public void Add(ref Geom2d.Rotation v)

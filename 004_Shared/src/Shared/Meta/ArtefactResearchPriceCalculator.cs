@@ -6,6 +6,8 @@ using System;
 
 namespace Shared.Meta
 {
+	using TimeSpan = System.TimeSpan;
+
 	public static class ArtefactResearchPriceCalculator
 	{
 		public static Currencies Calculate(bool isFree, int countOfCompletes, int addConstant, float mulConstant, float consecutiveOpen, int timeRemaining)

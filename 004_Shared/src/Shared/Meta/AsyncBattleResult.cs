@@ -2,7 +2,7 @@
  * A battle result that also carries a list of statistics events.
  */
 using System.Collections.Generic;
-using Shared.Battle.Common;
+using BaseStatisticsEvent = SharedCode.Shared.Statistics.Events.BasicStatisticEvent;
 
 namespace Shared.Meta
 {

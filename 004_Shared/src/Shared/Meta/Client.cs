@@ -9,9 +9,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Shared.Common;
+using Shared.CommonData;
 using Shared.Protocol.Rewards;
-using Rewards.Utils;
+using ResourceType = Shared.Protocol.Rewards.RewardResourcesSubtype;
 
 namespace Shared.Meta
 {
@@ -21,7 +21,7 @@ namespace Shared.Meta
   {
     public static class Client
     {
-      public static Descriptions ConvertFrom(Common.Descriptions editorDescriptions, Shared.Common.Descriptions heroDescriptions)
+      public static Descriptions ConvertFrom(Common.Descriptions editorDescriptions, Shared.CommonData.Descriptions heroDescriptions)
       {
         // A quest with an empty description or no conditions aborts the whole conversion with
         // ArgumentException, so no partial result is ever returned.
@@ -165,7 +165,7 @@ namespace Shared.Meta
       /// non-digit or unknown id is logged and the token stays in the text; for example,
       /// "{CharacterName=9}" remains when no unit 9 exists.
       /// </summary>
-      private static System.Text.StringBuilder ReplaceName(System.Text.StringBuilder description, Shared.Common.Descriptions heroDescriptions)
+      private static System.Text.StringBuilder ReplaceName(System.Text.StringBuilder description, Shared.CommonData.Descriptions heroDescriptions)
       {
         var str = description.ToString();
         var startSearch = "{CharacterName=";
@@ -179,7 +179,7 @@ namespace Shared.Meta
           short heroDescriptionId;
           if (short.TryParse(heroDescriptionIdRaw, out heroDescriptionId))
           {
-            Shared.Common.UnitDescription heroDescription;
+            Shared.CommonData.UnitDescription heroDescription;
             if (heroDescriptions.UnitDescriptions.TryGetValue(heroDescriptionId, out heroDescription))
             {
               var replacedString = heroDescription.DisplayName;

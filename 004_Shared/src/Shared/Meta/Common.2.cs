@@ -11,10 +11,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Meta
 {
+  using TimeSpan = System.TimeSpan;
+
   public partial class Quests
   {
     public const string QUESTS_DATA_SERVER_PATH = "Assets/LogicResources/Runtime/Data/Quests";

@@ -2,7 +2,7 @@ using SharedCode.Shared.Statistics.Attributes;
 
 namespace Shared.Meta
 {
-    public class Currencies : BinarySerializer.IDataStruct
+    public class Currencies : BinarySerializer.IDataStruct, ICurrencies
     {
         public const string GEMS = "Gems";
         public const string COINS = "Coins";
@@ -16,6 +16,8 @@ namespace Shared.Meta
         protected int _uncomValue;
         protected int _rareValue;
 
+        public static Currencies Zero { get { return new Currencies(); } }
+
         public Currencies() { }
 
         public Currencies( int hard, int soft, int uncom, int rare )
@@ -26,7 +28,7 @@ namespace Shared.Meta
             _rareValue = rare;
         }
 
-        public Currencies( Currencies other )
+        public Currencies( ICurrencies other )
         {
             _hardValue = other.HardValue;
             _softValue = other.SoftValue;
@@ -88,10 +90,37 @@ namespace Shared.Meta
             _rareValue = 0;
         }
 
-        public bool IsLessOrEqualThan( Currencies other )
+        public bool IsLessOrEqualThan( ICurrencies other )
         {
             return HardValue <= other.HardValue && SoftValue <= other.SoftValue
                 && UncomValue <= other.UncomValue && RareValue <= other.RareValue;
+        }
+
+        public bool IsGreaterOrEqualThan( ICurrencies other )
+        {
+            return HardValue >= other.HardValue && SoftValue >= other.SoftValue
+                && UncomValue >= other.UncomValue && RareValue >= other.RareValue;
+        }
+
+        public Currencies Add( ICurrencies value )
+        {
+            return new Currencies( _hardValue + value.HardValue, _softValue + value.SoftValue,
+                        _uncomValue + value.UncomValue, _rareValue + value.RareValue);
+        }
+
+        public Currencies Sub( ICurrencies value )
+        {
+            return new Currencies( _hardValue - value.HardValue, _softValue - value.SoftValue,
+                        _uncomValue - value.UncomValue, _rareValue - value.RareValue);
+        }
+
+        /// <summary>
+        /// Each value scaled and rounded to the nearest whole amount.
+        /// </summary>
+        public Currencies Multiply( float value )
+        {
+            return new Currencies( (int)System.Math.Round(value * _hardValue), (int)System.Math.Round(value * _softValue),
+                        (int)System.Math.Round(value * _uncomValue), (int)System.Math.Round(value * _rareValue));
         }
 
         public Currencies Multiply( int value )

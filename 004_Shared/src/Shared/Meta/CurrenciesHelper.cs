@@ -4,7 +4,7 @@
  * amounts together with their inventory item data.
  */
 using System.Collections.Generic;
-using CommonData;
+using Shared.CommonData;
 
 namespace Shared.Meta
 {

@@ -7,10 +7,12 @@
  */
 using System;
 using System.Linq;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Meta
 {
+  using TimeSpan = System.TimeSpan;
+
   public partial class Quests
   {
     public static class Server

@@ -1,5 +1,5 @@
 using Shared.BinarySerializer;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 
 namespace Shared.Protocol
 {

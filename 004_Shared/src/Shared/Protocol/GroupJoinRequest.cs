@@ -1,6 +1,5 @@
 using Shared.Battle;
 using Shared.BinarySerializer;
-using Shared.Time;
 
 
 namespace Shared.Protocol

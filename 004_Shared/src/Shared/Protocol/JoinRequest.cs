@@ -1,5 +1,4 @@
 using Shared.BinarySerializer;
-using Shared.Time;
 using Shared.Battle;
 
 namespace Shared.Protocol

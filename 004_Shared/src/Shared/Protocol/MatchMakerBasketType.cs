@@ -5,6 +5,9 @@ namespace Shared.Protocol
         Common = 0,
         FirstBattle = 1,
         Beginner = 2,
-        Max = 3
+        Max = 3,
+        beginners = FirstBattle,
+        intermediate = Beginner,
+        general = Common,
     }
 }

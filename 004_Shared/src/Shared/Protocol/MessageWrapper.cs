@@ -32,6 +32,16 @@ namespace Shared.Protocol
 			}
 		}
 
+		public MessageType Type
+		{
+			get { return messageType; }
+		}
+
+		public IDataStruct Data
+		{
+			get { return messageData; }
+		}
+
 		public bool Serialize(IBinarySerializer saver)
 		{
 			saver.Add(ref _messageType);

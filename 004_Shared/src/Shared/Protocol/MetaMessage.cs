@@ -1,4 +1,4 @@
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 
 

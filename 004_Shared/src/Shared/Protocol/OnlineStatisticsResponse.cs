@@ -1,6 +1,6 @@
 using Shared.BinarySerializer;
 using Shared.Meta;
-using Shared.Meta.MatchmakerStatData;
+using static Shared.Meta.MatchmakerStatData;
 
 namespace Shared.Protocol
 {

@@ -1,8 +1,5 @@
 using Shared.Protocol.PlayerContext;
 using Shared.BinarySerializer;
-using Shared.Protocol.PlayerContext.Seasons;
-using Shared.Protocol.Trading;
-using CommonData = Shared.Protocol.PlayerContext.CommonData;
 
 namespace Shared.Protocol
 {

@@ -5,7 +5,6 @@
 using System;
 using Shared;
 using Shared.BinarySerializer;
-using Shared.Math;
 
 namespace Shared.Protocol
 {

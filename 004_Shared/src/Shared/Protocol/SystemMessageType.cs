@@ -5,6 +5,7 @@ namespace Shared.Protocol
         ChangeOnlineStatus = 0,
         Ban,
         Unban,
-        max
+        max,
+        None = 0xFF
     };
 }

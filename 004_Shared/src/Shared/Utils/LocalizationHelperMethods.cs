@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Shared.BinarySerializer;
-using CommonData;
+using Shared.CommonData;
 
 namespace Shared.Utils {
     public class LocalizationHelperMethods

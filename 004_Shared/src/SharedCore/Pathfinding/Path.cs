@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pathfinding;
 using Geom2d;
-using Pathfinding.Tools;
 using NewAI;
 
 #pragma warning disable 0168

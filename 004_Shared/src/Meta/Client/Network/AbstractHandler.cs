@@ -55,7 +55,7 @@ namespace Meta.Client.Network
             {
                 if (Log.IsActive)
                 {
-                    Log.w("Handle: {0}.{1}.{2}, result - {3}", command, MetaCommandHelper.GetSubCommandName(command, subCommand), requestId, code);
+                    Log.w("Handle: {0}.{1}.{2}, result - {3}", command, MetaNetwork.GetSubCommandName(command, subCommand), requestId, code);
                 }
                 handler(code, response);
                 result = true;

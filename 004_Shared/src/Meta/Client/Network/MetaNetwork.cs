@@ -156,7 +156,7 @@ namespace Meta.Client.Network
             {
                 Log.d("SendQuery: {0}.{1}.{2}, wait: {3}, timeout: {4}"
                     , messageCommand
-                    , MetaCommandHelper.GetSubCommandName(messageCommand, subCommand)
+                    , MetaNetwork.GetSubCommandName(messageCommand, subCommand)
                     , query.RequestId
                     , showProgress
                     , timeOut);
@@ -193,7 +193,7 @@ namespace Meta.Client.Network
             {
                 Log.e("Try send incorrect command {0}.{1}.{2}"
                     , messageCommand
-                    , MetaCommandHelper.GetSubCommandName(messageCommand, subCommand)
+                    , MetaNetwork.GetSubCommandName(messageCommand, subCommand)
                     , requestId);
                 return;
             }

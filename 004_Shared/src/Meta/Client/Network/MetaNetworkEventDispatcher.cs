@@ -169,7 +169,7 @@ namespace Meta.Client.Network
 
             if (!target.RegisterLocalCommandHandler(subCommand, owner, handler))
             {
-                Log.e("Can not register subcommand handler {0}.{1}", command, MetaCommandHelper.GetSubCommandName(command, subCommand));
+                Log.e("Can not register subcommand handler {0}.{1}", command, MetaNetwork.GetSubCommandName(command, subCommand));
                 return false;
             }
 
@@ -408,7 +408,7 @@ namespace Meta.Client.Network
             {
                 if (handler != null)
                 {
-                    Log.i("Response from server: {0}.{1}.{2}", command, MetaCommandHelper.GetSubCommandName(command.Command, command.SubCommand), command.RequestId );
+                    Log.i("Response from server: {0}.{1}.{2}", command, MetaNetwork.GetSubCommandName(command.Command, command.SubCommand), command.RequestId );
                     if (isWarning)
                     {
                         handler.HandleFail(command.Command, command.SubCommand, command.State, command.Data, command.RequestId);

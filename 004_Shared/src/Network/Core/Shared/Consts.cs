@@ -9,16 +9,17 @@ namespace Network.Core
 {
 	public interface IEndPoint
 	{
-		bool Connected { get; }
+		EndPointState State { get; }
+		string RemoteHost { get; }
+		EndpointStatistic Statistics { get; }
 
-		void Service();
-		void SendData(byte[] data);
+		void SendData(MessageData data);
 		void CloseConnection();
 	}
 
 	public interface IRCallProcessor
 	{
-		void ProcessRCall(IEndPoint endPoint, byte[] data);
+		void ProcessRCall(IEndPoint endPoint, MessageData data);
 	}
 
 	public static class Consts

@@ -20,7 +20,7 @@ namespace Network.Core.Shared
 		/// </summary>
 		private Queue<ThreadTask>					mThreadTasks		= new Queue<ThreadTask>(EXEC_QUEUE_CAPACITY);
 		
-		private int									mTasksPerQuant		= NetworkBase.DEFAULT_TASK_PER_QUANT;
+		private int									mTasksPerQuant		= MessageQueue.DEFAULT_TASK_PER_QUANT;
 
 		public TaskQueue(int tps)
 		{

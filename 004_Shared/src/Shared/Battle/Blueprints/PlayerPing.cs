@@ -3,7 +3,7 @@ using Shared.Pool;
 
 namespace Shared.Battle.Blueprints
 {
-    using Common;
+    using static Common;
     using LogicMessages;
     public sealed class PlayerPing : BlueprintMessage
     {

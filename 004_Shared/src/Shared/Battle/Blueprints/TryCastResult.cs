@@ -1,6 +1,6 @@
 using Shared.BinarySerializer;
 using Shared.Battle.LogicMessages;
-using Shared.Common;
+using Shared.CommonData;
 using Shared.Pool;
 
 

@@ -1,5 +1,5 @@
 using Shared.Battle;
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Shared.Battle.Components {
 	public interface IUnitHealthComponent {

@@ -7,7 +7,9 @@ namespace Shared.Battle.DebugBlueprints {
 		UnitSpawned,
 		UnitKilled,
 		HeroDps,
-		GUI
+		GUI,
+		HeroDPS = HeroDps,
+		GUIDebug = GUI,
 	}
 
 	public interface IDebugDataHandler : IDataStruct {

@@ -4,7 +4,6 @@
  * returns true.
  */
 using Geom2d;
-using Shared.Battle.RandomMath;
 using Shared.BinarySerializer;
 
 namespace Shared.Battle.LogicMessages

@@ -1,4 +1,4 @@
-using Shared.Common;
+using static Shared.Battle.Common;
 using Shared.Pool;
 using Shared.BinarySerializer;
 

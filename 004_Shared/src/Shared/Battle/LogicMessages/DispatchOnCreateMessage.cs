@@ -1,4 +1,4 @@
-using Shared.Common;
+using Shared.CommonData;
 using Shared.Pool;
 using Shared.BinarySerializer;
 

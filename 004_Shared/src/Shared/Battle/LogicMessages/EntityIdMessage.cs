@@ -1,5 +1,4 @@
-using Shared.Common;
-using Shared.Debugging;
+using Shared.CommonData;
 using Shared.BinarySerializer;
 
 using Shared.Pool;

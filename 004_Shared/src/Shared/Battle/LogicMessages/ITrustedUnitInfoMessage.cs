@@ -4,7 +4,6 @@
  * attack damage, both penetrations, critical strike chance and damage, and cooldown reduction.
  */
 using System.Xml.Serialization;
-using Shared.Battle.LogicMessages.Attributes;
 
 namespace Shared.Battle.LogicMessages
 {

@@ -1,4 +1,5 @@
-using Shared.Common;
+using Shared.CommonData;
+using static Shared.Battle.Common;
 
 using Shared.Pool;
 using Shared.BinarySerializer;

@@ -3,7 +3,7 @@
  * five are serialized in the fixed order below.
  */
 using Shared.BinarySerializer;
-using ItemMall;
+using static Shared.Meta.ItemMall;
 
 namespace Shared.Meta.Offers
 {

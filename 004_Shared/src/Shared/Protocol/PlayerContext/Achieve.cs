@@ -1,6 +1,6 @@
 using System;
 using Shared.BinarySerializer;
-using CommonData;
+using Shared.CommonData;
 
 namespace Shared.Protocol.PlayerContext
 {

@@ -4,27 +4,6 @@ using Shared.BinarySerializer;
 
 namespace Shared.Protocol.PlayerContext
 {
-	public interface IArtefactMarketSlots
-	{
-		Int32 NextRerollTime { get; }
-		Int32 CountOfRerolls { get; }
-		float ConsecutiveMarketRestartMultiplier { get; }
-		float SlotPurchaseMultiplier { get; }
-		IEnumerable<IArtefactMarketSlot> Slots { get; }
-		IArtefactMarketSlot GetArtefactMarketSlotBySlotId(Int16 slotId);
-		void Update (ArtefactMarketSlots newData);
-	}
-
-	public interface IArtefactMarketSlot
-	{
-		Int16 DescId { get; }
-		Int16 ShardDescId { get; }
-		Int32 Count { get; }
-		Int32 MaxCount { get; }
-		bool IsSpecial { get; }
-	}
-
-
 	/// <summary>
 	/// Market slots plus market-wide reroll timing and price multipliers.
 	/// </summary>

@@ -14,7 +14,7 @@ namespace Shared.Protocol.Rewards
         {
         }
 
-        public bool Serialize(IBinarySerializer dst)
+        public virtual bool Serialize(IBinarySerializer dst)
         {
             byte byteRewardType = (byte)Type;
             

@@ -5,6 +5,8 @@ namespace Shared.Protocol.Rewards {
         HeroExperience,
         PlayerExperience,
         PurchaseItem,
-        InventoryItem
+        InventoryItem,
+        Resource = Resources,
+        AccountExperience = PlayerExperience,
     }
 }

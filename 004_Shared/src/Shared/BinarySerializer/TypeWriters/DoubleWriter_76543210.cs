@@ -1,0 +1,25 @@
+/*
+ * Splits a double through the union and stores byte7, byte6, byte5, byte4, byte3, byte2, byte1, byte0 from startPos in that order, returning
+ * startPos plus 8.
+ */
+namespace Shared.BinarySerializer.TypeWriters
+{
+	internal class DoubleWriter_76543210: IDoubleWriter
+	{
+	    public int write(byte[] buffer, int startPos, double value)
+		{
+			ManagedUnions8 unions = new ManagedUnions8();
+
+			unions.doubleValue = value;
+			buffer[startPos++] = unions.byte7;
+			buffer[startPos++] = unions.byte6;
+			buffer[startPos++] = unions.byte5;
+			buffer[startPos++] = unions.byte4;
+			buffer[startPos++] = unions.byte3;
+			buffer[startPos++] = unions.byte2;
+			buffer[startPos++] = unions.byte1;
+			buffer[startPos++] = unions.byte0;
+			return startPos;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+/*
+ * Splits a float through the union and stores byte3, byte2, byte1, byte0 from startPos in that order, returning
+ * startPos plus 4.
+ */
+namespace Shared.BinarySerializer.TypeWriters
+{
+	internal class FloatWriter_3210: IFloatWriter
+	{
+	    public int write(byte[] buffer, int startPos, float value)
+		{
+			ManagedUnions4 unions = new ManagedUnions4();
+
+			unions.floatValue = value;
+			buffer[startPos++] = unions.byte3;
+			buffer[startPos++] = unions.byte2;
+			buffer[startPos++] = unions.byte1;
+			buffer[startPos++] = unions.byte0;
+			return startPos;
+		}
+	}
+}

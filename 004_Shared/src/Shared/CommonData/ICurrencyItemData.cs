@@ -1,0 +1,9 @@
+/*
+ * The inventory item that stands for a currency.
+ */
+namespace Shared.CommonData
+{
+	public interface ICurrencyItemData
+	{
+	}
+}

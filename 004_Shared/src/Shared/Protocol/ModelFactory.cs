@@ -1,0 +1,104 @@
+/*
+ * Creates protocol models for the binary serializer. Every model index names one concrete
+ * IDataStruct type of this assembly; the table is the list of those types ordered by full name,
+ * so a writer and a reader built from the same code agree on it. A model type may be extended:
+ * its constructor is then replaced, so that reading it yields the extending type (the battle
+ * client registers its message wrappers so). Pooled models (ICollectable) come from their pool.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Shared.BinarySerializer;
+using Shared.Pool;
+
+namespace Shared.Protocol
+{
+	public class ModelFactory : IDataStructFactory
+	{
+		private static readonly Type[] mModels;
+		private static readonly Dictionary<Type, int> mModelIndexes = new Dictionary<Type, int>();
+		private static readonly Dictionary<Type, IModelConstructor> mConstructors = new Dictionary<Type, IModelConstructor>();
+
+		static ModelFactory()
+		{
+			mModels = typeof(ModelFactory).Assembly.GetTypes()
+				.Where(t => typeof(IDataStruct).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters)
+				.OrderBy(t => t.FullName, StringComparer.Ordinal)
+				.ToArray();
+			for (int i = 0; i < mModels.Length; i++)
+				mModelIndexes.Add(mModels[i], i);
+		}
+
+		public ModelFactory()
+		{
+		}
+
+		/// <summary>
+		/// Makes the constructor the one for its FromType.
+		/// </summary>
+		public static void Extend(IModelConstructor constructor)
+		{
+			lock (mConstructors)
+				mConstructors[constructor.FromType] = constructor;
+		}
+
+		/// <summary>
+		/// The constructor for the type: the one it was extended with, else one that makes the type
+		/// itself; null for a type without a parameterless constructor.
+		/// </summary>
+		public static IModelConstructor FindConstructor(Type type)
+		{
+			lock (mConstructors)
+			{
+				IModelConstructor constructor;
+				if (!mConstructors.TryGetValue(type, out constructor))
+				{
+					constructor = CreateConstructor(type);
+					mConstructors.Add(type, constructor);
+				}
+				return constructor;
+			}
+		}
+
+		private static IModelConstructor CreateConstructor(Type type)
+		{
+			if (type.IsAbstract || type.IsInterface || (!type.IsValueType && type.GetConstructor(Type.EmptyTypes) == null))
+				return null;
+			if (typeof(ICollectable).IsAssignableFrom(type) && !type.IsValueType)
+				return (IModelConstructor)Activator.CreateInstance(typeof(TypedModelConstructorWithPool<>).MakeGenericType(type));
+			return new ModelConstructor(type);
+		}
+
+		bool IDataStructFactory.SerialiseModelIndex()
+		{
+			return true;
+		}
+
+		int? IDataStructFactory.GetIndexForModel(Type modelType)
+		{
+			int index;
+			if (mModelIndexes.TryGetValue(modelType, out index))
+				return index;
+			return null;
+		}
+
+		object IDataStructFactory.CreateDataStruct(int modelIndex)
+		{
+			if (modelIndex < 0 || modelIndex >= mModels.Length)
+				return null;
+			return Create(mModels[modelIndex]);
+		}
+
+		object IDataStructFactory.CreateDataStruct(Type modelType)
+		{
+			return Create(modelType);
+		}
+
+		private static object Create(Type type)
+		{
+			var constructor = FindConstructor(type);
+			return constructor != null ? constructor.Construct() : null;
+		}
+	}
+}
