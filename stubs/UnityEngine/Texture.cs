@@ -1,6 +1,7 @@
 /*
- * Stand-in for the Unity engine (not the engine): textures hold their size and pixels in memory;
- * nothing is drawn.
+ * Stand-in for the Unity engine (not the engine): rendering objects. Textures hold their size;
+ * meshes, materials, cameras and animations are empty holders; nothing is drawn. A Camera has no
+ * screen to project on: WorldToScreenPoint returns the point it is given.
  */
 namespace UnityEngine
 {
@@ -72,6 +73,26 @@ namespace UnityEngine
 			this.y = y;
 			this.width = width;
 			this.height = height;
+		}
+	}
+
+	public class Mesh : Object
+	{
+	}
+
+	public class Material : Object
+	{
+	}
+
+	public class Animation : Behaviour
+	{
+	}
+
+	public class Camera : Behaviour
+	{
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return position;
 		}
 	}
 }
