@@ -4,13 +4,12 @@ using System.IO;
 using Client;
 using Client.Bot;
 using Common.LogConsumers;
-using IO;
 using JetBrains.Annotations;
 using Network.Core;
 using Services.Statistic;
 using Shared;
 using Shared.Battle;
-using Shared.Common;
+using Shared.CommonData;
 using UnityEngine;
 
 // Использование (запускать с командной строки):
@@ -81,7 +80,7 @@ public class BotStarter : MonoBehaviour, IStartupData
     {
       int stress = mTestTime[test].MilliSeconds;
       // delta = 0..1 stress
-      return DeltaTime.FromSeconds(mRandomizer.Next(0 * stress, 1 * stress));
+      return DeltaTime.FromMiliseconds(mRandomizer.Next(0 * stress, 1 * stress));
     }
 
     return mTestTime[test];
@@ -100,7 +99,7 @@ public class BotStarter : MonoBehaviour, IStartupData
   {
     if (mBot != null)
     {
-      mBot.Service(DeltaTime.FromSeconds(Time.fixedDeltaTime));
+      mBot.Service(DeltaTime.FromSeconds(UnityEngine.Time.fixedDeltaTime));
     }
   }
 
@@ -180,19 +179,19 @@ public class BotStarter : MonoBehaviour, IStartupData
     ResourceSystem.Instance.LoadAllBundles(
        () =>
        {
-         mMissionData = ResourceSystem.LoadMissionData();
-         ResourceSystem.RefreshImportantResourceHash();
-         ResourceSystem.ReloadBlobs();
+         mMissionData = ResourceSystem.Instance.LoadMissionData();
+         ResourceSystem.Instance.RefreshImportantResourceHash();
+         ResourceSystem.Instance.ReloadBlobs();
 
          mDescriptions = new Descriptions();
          Descriptions heroDescriptions =
-            ResourceSystem.LoadUnitsDescriptions(
+            ResourceSystem.Instance.LoadUnitsDescriptions(
                "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes");
          mDescriptions.AddDescriptions(
             "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes",
             heroDescriptions.UnitDescriptions, true);
          Descriptions unitDescriptions =
-            ResourceSystem.LoadUnitsDescriptions(
+            ResourceSystem.Instance.LoadUnitsDescriptions(
                "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/Descriptions.bytes");
          mDescriptions.AddDescriptions(
             "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/Descriptions.bytes",

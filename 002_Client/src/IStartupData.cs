@@ -2,7 +2,7 @@
  * Read-only startup settings that choose test timing, which game parts run and which host
  * authentication uses.
  */
-using BotStarter;
+using static BotStarter;
 using Shared;
 
 public interface IStartupData

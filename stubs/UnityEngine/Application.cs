@@ -17,7 +17,7 @@
  * when the application quits (as Unity does); one entry a line: type, key, value, tab-separated,
  * with backslash escapes.
  *
- * Also the UnityEngine.SceneManagement namespace (no members called yet).
+ * Also the UnityEngine.SceneManagement namespace: SceneManager (see its summary).
  */
 using System;
 using System.Collections.Generic;
@@ -269,8 +269,59 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	/// <summary>Unity's scene loading. The game's files import the namespace but call none of it yet.</summary>
+	public enum LoadSceneMode
+	{
+		Single,
+		Additive,
+	}
+
+	/// <summary>
+	/// Unity's scene loading. The stand-in has no scene files: a scene is only its name. Loading
+	/// one alone (Single) destroys every root GameObject that DontDestroyOnLoad did not mark, as a
+	/// scene change does; loading one additively keeps them. The async forms do the same at once
+	/// and give a finished operation. Unloading a scene destroys nothing (no object remembers the
+	/// scene it came with).
+	/// </summary>
 	public static class SceneManager
 	{
+		public static void LoadScene(string sceneName)
+		{
+			LoadScene(sceneName, LoadSceneMode.Single);
+		}
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			Debug.LogFormat("SceneManager: load scene {0} ({1})", sceneName, mode);
+			if (mode != LoadSceneMode.Single)
+				return;
+			Object[] all;
+			lock (Object.All)
+				all = Object.All.ToArray();
+			foreach (Object obj in all)
+			{
+				GameObject go = obj as GameObject;
+				if (go != null && !go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad)
+					Object.Destroy(go);
+			}
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			LoadScene(sceneName, mode);
+			var operation = new AsyncOperation();
+			operation.SetDone();
+			return operation;
+		}
+
+		public static bool UnloadScene(string sceneName)
+		{
+			Debug.LogFormat("SceneManager: unload scene {0}", sceneName);
+			return true;
+		}
 	}
 }

@@ -3,7 +3,8 @@
  * the files under Application.dataPath/Resources (that is, Assets/Resources): a path names a file
  * without its extension. Text and binary files (.txt .bytes .json .xml .csv .yaml .html .htm .fnt)
  * load as a TextAsset; any other kind of file loads as nothing (null) for now. A file loads once:
- * later loads give the same object until it is destroyed.
+ * later loads give the same object until it is destroyed. LoadAsync loads at once and gives a
+ * finished ResourceRequest.
  */
 using System;
 using System.Collections.Generic;
@@ -55,6 +56,20 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>An asset load of Resources.LoadAsync; asset is null when nothing was found.</summary>
+	public class ResourceRequest : AsyncOperation
+	{
+		private readonly Object mAsset;
+
+		internal ResourceRequest(Object asset)
+		{
+			mAsset = asset;
+			SetDone();
+		}
+
+		public Object asset { get { return mAsset; } }
+	}
+
 	public static class Resources
 	{
 		private static readonly HashSet<string> sTextExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
@@ -103,6 +118,12 @@ namespace UnityEngine
 					return asset;
 			}
 			return null;
+		}
+
+		/// <summary>Load, done at once: the request is finished when it is returned.</summary>
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object
+		{
+			return new ResourceRequest(Load(path, typeof(T)));
 		}
 
 		/// <summary>Every asset of the type in the folder (and its subfolders) under Assets/Resources.</summary>

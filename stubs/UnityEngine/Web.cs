@@ -81,6 +81,25 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// The downloaded image as a blank texture of its size (a PNG's, else 1x1): the stand-in
+		/// decodes no pixels.
+		/// </summary>
+		public Texture2D texture
+		{
+			get
+			{
+				byte[] data = bytes;
+				int width = 1, height = 1;
+				if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+				{
+					width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+					height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+				}
+				return new Texture2D(width, height, TextureFormat.ARGB32, false);
+			}
+		}
+
 		public Dictionary<string, string> responseHeaders
 		{
 			get

@@ -76,7 +76,7 @@ namespace Client
             {
                 // Data whose MD5 differs from the expected hash is rejected before anything
                 // touches the disk.
-                string dataHash = MD5Helper.GetMd5Hash(data);
+                string dataHash = MD5Helper.msdnGetMd5Hash(data);
 
                 if (hash != dataHash)
                 {

@@ -95,8 +95,10 @@ namespace Client
 
 
 		/// <summary>
-		/// Lookup order is the persistent cache, then the copy shipped in the build, then a web
-		/// request; a cached extract shadows the shipped file of the same name.
+		/// Lookup order is the persistent cache, then the copy shipped in the build, then the file
+		/// of a bundle on disk, then (for bundles that are not local) a web request; a cached
+		/// extract shadows the shipped file of the same name. Null when a local player has no such
+		/// file.
 		/// </summary>
 		public IResourceFile LoadResourceFile(string name)
 		{
@@ -112,6 +114,17 @@ namespace Client
 			if (System.IO.File.Exists(localPath))
 			{
 				return new ResourceFile(localPath);
+			}
+
+			// Try the file of a bundle on disk; a player of local bundles has nowhere else to look
+			string bundleFilePath = this.assetBundlesManager.ResourceFilePath(name);
+			if (bundleFilePath != null)
+			{
+				return new ResourceFile(bundleFilePath);
+			}
+			if (this.assetBundlesManager.IsLocal)
+			{
+				return null;
 			}
 			
 			// Try to load from URL

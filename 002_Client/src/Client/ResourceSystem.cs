@@ -4,20 +4,17 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using WELRITEC.Operations;
+using Operation = WELRITEC.Operations.Operation;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
 using Client.Core;
 using Client.Utils;
 using Utils;
-using Serializer.Tools;
-using Serializer.Interfaces;
 using Shared.Battle;
-using Shared.Battle.Common;
 using Shared.Battle.Trusted;
 using Shared.CommonData;
-using Shared.CommonData.Plt;
-using Shared.Meta.Quests.Common;
+using static Shared.Meta.Quests.Common;
 using Shared.ResourceChecker;
 using Shared.Utils;
 using Services.Statistic;
@@ -514,7 +511,7 @@ namespace Client
 			return descriptions;
 		}
 
-		public Shared.Meta.ClientQuests.Descriptions LoadQuestDescriptions(IUnitDescriptions heroDescription, IInventoryDescriptions itemDescriptions)
+		public Shared.Meta.Quests.Client.Descriptions LoadQuestDescriptions(Shared.CommonData.Descriptions heroDescription)
 		{
 			var questsAssetName = "Assets/LogicResources/Runtime/Data/Quests/QuestsFullData.xml";
       		var dataQuests = this.LoadResourceFile(questsAssetName);
@@ -522,7 +519,7 @@ namespace Client
       		var questsDescriptions =  new XmlQuestsReader(xDoc);
 			var simpleQuestDescriptions = questsDescriptions.Read();
 
-			var descriptions = Shared.Meta.ClientQuests.ConvertFrom(simpleQuestDescriptions, heroDescription, itemDescriptions);
+			var descriptions = Shared.Meta.Quests.Client.ConvertFrom(simpleQuestDescriptions, heroDescription);
 			return descriptions;
 		}
 

@@ -22,6 +22,7 @@ namespace HttpClient
         private readonly float _waitQuant = 0.2f;
         private readonly Shared.TinyConcurrentQueue<RequestBase> _queue = new Shared.TinyConcurrentQueue<RequestBase>();
         private RequestBase _curr;
+        private string _urlRoot;
 
         private HttpClientHelperBehaviour helper;
 
@@ -59,19 +60,47 @@ namespace HttpClient
             }
         }
 
+        /// <summary>
+        /// Later requests whose url is not absolute are made relative to this root.
+        /// </summary>
+        public void SetUrlRoot(string urlRoot)
+        {
+            _urlRoot = urlRoot;
+        }
+
+        bool IHttpClient.init(string baseUrl, bool reinit)
+        {
+            if (!reinit && !string.IsNullOrEmpty(_urlRoot))
+                return false;
+            SetUrlRoot(baseUrl);
+            return true;
+        }
+
+        void IHttpClient.sendPOST(string command, string jsonData, Action<IResponse> callback)
+        {
+            sendPOSTJson(command, jsonData, callback);
+        }
+
         public void sendPOST(string url, byte[] body, Dictionary<string, string> headers, Action<IResponse> callback)
         {
-            _queue.Enqueue(new RequestPOST(url, callback, body, headers));
+            _queue.Enqueue(new RequestPOST(_url(url), callback, body, headers));
         }
 
         public void sendPOSTJson(string url, string jsonData, Action<IResponse> callback, IEnumerable<KeyValuePair<string, string>> headers = null)
         {
-            _queue.Enqueue(new RequestPOSTJson(url, callback, jsonData, headers));
+            _queue.Enqueue(new RequestPOSTJson(_url(url), callback, jsonData, headers));
         }
 
         public void sendGET(string url, Dictionary<string, object> param, Action<IResponse> callback)
         {
-            _queue.Enqueue(new RequestGET(url, callback, param));
+            _queue.Enqueue(new RequestGET(_url(url), callback, param));
+        }
+
+        private string _url(string url)
+        {
+            if (string.IsNullOrEmpty(_urlRoot) || url.Contains("://"))
+                return url;
+            return RequestBase.concatUrl(_urlRoot, url);
         }
 
         private IEnumerator routine()

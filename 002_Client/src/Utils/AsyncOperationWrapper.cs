@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Utils
  {
-	public class AsyncOperationWrapper : Operation
+	public class AsyncOperationWrapper : WELRITEC.Operations.Operation
 	{
 		private AsyncOperation asyncOperation;
 

@@ -1,6 +1,6 @@
 /*
- * Byte codes for battle requests: joining matchmaking and following the team and battle states up
- * to the battle node, and saving battle results.
+ * Byte codes for battle requests: joining matchmaking, following the team and battle states (and
+ * showing the hero looked at) up to the battle node, and saving battle results.
  */
 namespace MetaGame
 {
@@ -11,6 +11,7 @@ namespace MetaGame
 		CreateTeam,
 		AcceptTeam,
 		CheckTeam,
+		ViewHero,
 		CheckBattleBeginning,
 		GetBattleState,
 		GetBattleNode,

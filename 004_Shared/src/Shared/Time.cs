@@ -98,6 +98,7 @@ namespace Shared
 		public static DeltaTime operator -(DeltaTime a, DeltaTime b) { return new DeltaTime(a.mMilliSeconds - b.mMilliSeconds); }
 		public static DeltaTime operator -(DeltaTime a) { return new DeltaTime(-a.mMilliSeconds); }
 		public static DeltaTime operator *(DeltaTime a, int b) { return new DeltaTime(a.mMilliSeconds * b); }
+		public static DeltaTime operator *(int a, DeltaTime b) { return new DeltaTime(a * b.mMilliSeconds); }
 		public static DeltaTime operator *(DeltaTime a, float b) { return new DeltaTime((int)Math.Round(a.mMilliSeconds * b)); }
 		public static DeltaTime operator /(DeltaTime a, int b) { return new DeltaTime(a.mMilliSeconds / b); }
 		public static double operator /(DeltaTime a, DeltaTime b) { return (double)a.mMilliSeconds / b.mMilliSeconds; }

@@ -160,7 +160,7 @@ namespace Servers.Transport
                     if (mRequestedTcpPort >= 0)
                     {
                         mTcpListener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                        mTcpListener.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                        AllowRebindAfterRestart(mTcpListener);
                         mTcpListener.Bind(new IPEndPoint(IPAddress.Loopback, mRequestedTcpPort));
                         mTcpListener.Listen(128);
                         TcpPort = ((IPEndPoint)mTcpListener.LocalEndPoint).Port;
@@ -341,6 +341,24 @@ namespace Servers.Transport
         #endregion
 
         #region loops
+
+        /// <summary>
+        /// Lets a restarted server bind while the last run's connections linger in TIME_WAIT, but
+        /// not while another server listens: .NET's ReuseAddress on Unix also sets SO_REUSEPORT,
+        /// which lets a second server listen on the same port and share the connections, so plain
+        /// SO_REUSEADDR is set instead (Windows needs neither).
+        /// </summary>
+        private static void AllowRebindAfterRestart(Socket socket)
+        {
+            if (OperatingSystem.IsLinux())
+            {
+                socket.SetRawSocketOption(1, 2, BitConverter.GetBytes(1));
+            }
+            else if (OperatingSystem.IsMacOS() || OperatingSystem.IsFreeBSD())
+            {
+                socket.SetRawSocketOption(0xffff, 4, BitConverter.GetBytes(1));
+            }
+        }
 
         private int NextPeerId()
         {

@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 
 namespace Cleint.Bot
@@ -19,7 +19,7 @@ namespace Cleint.Bot
         public override void ProcessCommand()
         {
             var request = new ObjectValueLong(mPlayerId);
-            mContext.Meta.SendQuery(MetaCommand.Social, (ushort)SocialCommand.BreakFriendship, request, this)
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.BreakFriendships, request, this)
                 .ResponseHandler((ClientMessage msg) =>
                 {
                     LogResponse("BreakFriendship status={0}; pid={1}; to pid=" + mPlayerId, msg, mContext);

@@ -1,5 +1,6 @@
 using Client.Bot;
-using Network.Client;
+using Meta.Client.Network;
+using MetaGame;
 
 namespace Cleint.Bot
 {
@@ -11,8 +12,8 @@ namespace Cleint.Bot
 
     private void SendCheckTeam()
     {
-      mContext.Meta.SendQuery(Common.MetaGame.MetaCommand.Battle,
-         (short) Common.MetaGame.BattleCommand.GetBattleState, null, this);
+      mContext.Meta.SendQuery(MetaCommand.Battle,
+         (byte)BattleSubCommand.GetBattleState, null, this);
     }
 
     public override void ProcessCommand()

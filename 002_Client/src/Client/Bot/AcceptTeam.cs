@@ -1,9 +1,10 @@
-using Network.Client;
+using Meta.Client.Network;
 using Shared;
 using Shared.Battle;
 using Shared.Protocol;
 using UnityEngine;
 using UnityEngine.Assertions;
+using MetaGame;
 
 namespace Client.Bot
 {
@@ -16,7 +17,7 @@ namespace Client.Bot
 
     private void SendAcceptTeam()
     {
-        mContext.Meta.SendQuery(Common.MetaGame.MetaCommand.Battle, (short)Common.MetaGame.BattleCommand.AcceptTeam, null, this)
+        mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.AcceptTeam, null, this)
          .ResponseHandler(
             msg =>
             {

@@ -8,7 +8,7 @@
 using System.Collections.Generic;
 using Shared;
 using Shared.Battle;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Shared.Battle.Components;
 using Shared.Protocol;
 

@@ -4,14 +4,14 @@
  * descriptions and startup settings. Setters are protected, so only subclasses can change values
  * after construction.
  */
-using Shared.Common;
-using Network;
+using Shared.CommonData;
+using Meta.Client.Network;
 
 namespace Client.Bot
 {
 	public class BotClientContext
 	{
-		public BotClientContext(long playerId, MetaNetwork meta, string accountKey
+		public BotClientContext(long playerId, IMetaNetwork meta, string accountKey
 			, IBotTaskQueue taskQueue, IContextVariables vars
 			, Descriptions desc
 			, IStartupData data)
@@ -26,7 +26,7 @@ namespace Client.Bot
 		}
 
 		public long PlayerID { get; protected set; }
-		public MetaNetwork Meta { get; protected set; }
+		public IMetaNetwork Meta { get; protected set; }
 		public string AccountKey { get; protected set; }
 		public IBotTaskQueue TaskQueue { get; protected set; }
 		public IContextVariables Vars { get; protected set; }

@@ -1,8 +1,7 @@
 using Client.Battle;
 using Network;
-using Network.Client;
+using Meta.Client.Network;
 using Network.Core;
-using Network.Protocol;
 using Shared;
 using Shared.Battle;
 using Shared.Protocol;

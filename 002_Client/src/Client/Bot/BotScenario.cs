@@ -9,29 +9,30 @@
 using System.Collections;
 using System.Collections.Generic;
 using Client.Battle;
-using Network.Client;
+using Meta.Client.Network;
 using Network.Core;
 using Shared;
-using Shared.Battle.Common;
-using Shared.Common;
-using Shared.Meta.ItemMall;
+using static Shared.Battle.Common;
+using Shared.CommonData;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
 using Network;
+using Client.Network;
 
 namespace Client.Bot
 {
 	class BotScenario : IBotTaskQueue
 		, IContextVariables
 	{
-		readonly List<MetaNetwork> mMetaService = new List<MetaNetwork>();
+		readonly List<IMetaNetwork> mMetaService = new List<IMetaNetwork>();
 		readonly List<BattleNest> mBattleService = new List<BattleNest>();
 		readonly List<BotBattleBlackBox> mBattles = new List<BotBattleBlackBox>();
 		/// <summary>
 		/// Pending guest-creation and login requests, removed in their success or error callback.
 		/// </summary>
 		readonly List<object> mHttpTests = new List<object>();
-		readonly Shared.Common.Descriptions mDescriptions;
+		readonly Shared.CommonData.Descriptions mDescriptions;
 		readonly int mBotsCount;
 		bool mFinished;
 		readonly IStartupData mStartupData;
@@ -172,9 +173,9 @@ namespace Client.Bot
 			CheckFinishHttpScenario();
 		}
 
-		void OnMetagameDisconnect(PhotonSystemMessage data, long playerId, MetaNetwork meta)
+		void OnMetagameDisconnect(DisconnectExtraData data, long playerId, IMetaNetwork meta)
 		{
-			Log.e("Metagame disconnected for pid {0} with reason {1}", playerId, data.status);
+			Log.e("Metagame disconnected for pid {0} with reason {1}", playerId, data.CloseReason);
 			mMetaService.Remove(meta);
 			CheckFinishMetaScenario();
 		}
@@ -255,7 +256,7 @@ namespace Client.Bot
 					Debug.LogFormat("Account created: {0}", playerId);
 					mHttpTests.Remove(createSender);
 
-					var meta = MonoSingleton<NetworkLayer>.Instance.CreateMetaNetwork(playerId);
+					var meta = NetworkLayer.Instance.CreateMetaNetwork(playerId);
 					// The lambda captures this playerId and meta, so a disconnect removes exactly
 					// this connection.
 					meta.OnDisconnect = (msg) => OnMetagameDisconnect(msg, playerId, meta);
@@ -294,6 +295,8 @@ namespace Client.Bot
 			ProcessRenamePlayer(context);
 			ProcessPurchase(context);
 			ProcessFriendsTest(context);
+			ProcessRewardsTest(context);
+			ProcessQuestsTest(context);
 		}
 
 		void ProcessRenamePlayer(BotClientContext context)
@@ -317,6 +320,7 @@ namespace Client.Bot
 				, (short purchasedHeroId) =>
 				{
 					// Queued once per hero the purchase command reports as bought.
+					ProcessTestRunes(context, boxes, purchasedHeroId);
 					AddTask(new DoAllPurchases.PurchaseRunes(context, boxes, purchasedHeroId
 						, (short runesOwnerHeroId, byte purchasedRuneId) =>
 						{
@@ -327,7 +331,14 @@ namespace Client.Bot
 		void ProcessRewardsTest(BotClientContext context)
 		{
 			AddTask(new SaveBattleResult(context)
-				, mStartupData.TestOffset(BotStarter.DelayTest.UnlockHero));
+				, mStartupData.TestOffset(BotStarter.DelayTest.BattleResults));
+		}
+
+		void ProcessQuestsTest(BotClientContext context)
+		{
+			// Asked after the battle result is saved, which the quest counters follow.
+			AddTask(new Quests.GetSlotsInfo(context)
+				, mStartupData.TestOffset(BotStarter.DelayTest.BattleResults));
 		}
 
 		void ProcessJoinBattle(BotClientContext context)

@@ -5,25 +5,15 @@
 using System.Numerics;
 using Client.Battle;
 using Client.Bot;
-using Client.CoreLoop;
-using Client.UI;
-using I2.Loc;
 using Shared;
-using Core.GameLoop;
-using Core.GameLoop.States;
 using Shared.Battle;
-using Shared.Battle.Common;
-using Shared.Battle.Orders;
-using Shared.Battle.View;
+using static Shared.Battle.Common;
 using Shared.BinarySerializer;
 using Shared.Constants;
 using Shared.Protocol;
-using Shared.Protocol.Broadcasts;
-using Shared.Types;
 using Shared.Utils;
 using Shared.Meta;
 using UnityEngine;
-using Log = Client.Utils.Log;
 
 namespace Client.Bot
 {
@@ -38,7 +28,7 @@ namespace Client.Bot
 
     public interface IBotTaskQueue
     {
-        void AddTask(BaseBotMetaCommand cmd, DeltaTime offset);
+        void AddTask(BaseBotMetaCommand cmd, DeltaTime offset = default(DeltaTime));
     }
 
     public interface IUserInputHandlerProvider

@@ -1,4 +1,5 @@
-using Network.Client;
+using Meta.Client.Network;
+using MetaGame;
 namespace Client.Bot
 {
   internal class CheckBattle: BaseBotMetaCommand, INetworkResponseListener
@@ -10,7 +11,7 @@ namespace Client.Bot
 
     private void SendCheckBattle()
     {
-      mContext.Meta.SendQuery(Common.MetaGame.MetaCommand.Battle, (short) Common.MetaGame.BattleCommand.GetBattleState, null, this)
+      mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.GetBattleState, null, this)
          .ResponseHandler(
             msg =>
             {

@@ -1,6 +1,7 @@
 using Client.Battle;
 using Cleint.Bot;
-using Network.Client;
+using Meta.Client.Network;
+using MetaGame;
 
 namespace Client.Bot
 {
@@ -12,7 +13,7 @@ namespace Client.Bot
 
     private void SendCheckHero()
     {
-      mContext.Meta.SendQuery(Common.MetaGame.MetaCommand.Battle, (short) Common.MetaGame.BattleCommand.GetBattleState, null,
+      mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.GetBattleState, null,
          this);
     }
 

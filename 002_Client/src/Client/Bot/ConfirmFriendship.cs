@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 
 namespace Client.Bot
@@ -22,7 +22,7 @@ namespace Client.Bot
                 return;
 
             var request = new ObjectValueLong(mPlayerId);
-            mContext.Meta.SendQuery(MetaCommand.Social, (ushort)SocialCommand.ConfirmFriendship, request, this)
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.ConfirmFriendship, request, this)
                 .ResponseHandler((ClientMessage msg) => 
                 { 
                     LogResponse("ConfirmFriendship status={0}; pid={1}", msg, mContext); 

@@ -32,7 +32,7 @@ namespace Client.Bot
     {
       var content = new Dictionary<string, object>();
       string url = RequestBase.concatUrl(mAuthHost, "create"); // CreateGuestHostUrl
-      MonoSingleton<global::HttpClient.HttpClient>.Instance.sendGET(
+      global::HttpClient.HttpClient.Instance.sendGET(
          url,
          content, resp =>
          {

@@ -1,4 +1,4 @@
-using Network.Client;
+using Meta.Client.Network;
 using Shared;
 using Shared.Protocol;
 using UnityEngine;

@@ -1,8 +1,9 @@
-using Network.Client;
+using Meta.Client.Network;
 using Shared;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
+using MetaGame;
 
 namespace Client.Bot
 {
@@ -34,8 +35,8 @@ namespace Client.Bot
       public override void ProcessCommand()
       {
         mContext.Meta.SendQuery(
-           Common.MetaGame.MetaCommand.ItemMall,
-           (short) Common.MetaGame.ItemMallCommand.RequestAllMallProducts,
+           MetaCommand.Purchases,
+           (byte)PurchasesSubCommand.GetAllProducts,
            null,
            this)
            .ResponseHandler(
@@ -46,6 +47,9 @@ namespace Client.Bot
                   Debug.LogErrorFormat("{0} Error retrieving purchase boxes: {1}", LOG_PREFIX, msg.ResponseState);
                   return;
                 }
+                var products = ((AllItemMallProductsResponse) msg.ResponseData).AllProducts.Products;
+                Debug.LogFormat("{0} {1} purchase boxes for pid {2}", LOG_PREFIX, products.Length, mContext.PlayerID);
+                _callback(products);
               });
       }
 

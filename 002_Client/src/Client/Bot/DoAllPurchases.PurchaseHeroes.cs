@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Common.MetaGame;
-using Network.Client;
+using MetaGame;
+using Meta.Client.Network;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
-using Tools;
 
 namespace Client.Bot
 {
@@ -50,7 +49,7 @@ namespace Client.Bot
           for (var i = 0; i < _boxes.Length; ++i)
           {
             Product box = _boxes[i];
-            Item item = box.Items.FirstOrDefault();
+            Item item = box.Item;
             if (item == null
                || item.ItemType != Item.Type.Hero)
             {
@@ -63,10 +62,10 @@ namespace Client.Bot
               _purchasingHeroes.Add(heroId);
             }
 
-            var request = new PurchaseProductRequest(box.Id, (Currencies) box.Prices[0]);
+            var request = new PurchaseProductRequest(box.Id, box.Prices[0].Id);
             mContext.Meta.SendQuery(
-               MetaCommand.ItemMall,
-               (short) ItemMallCommand.PurchaseProduct,
+               MetaCommand.Purchases,
+               (byte)PurchasesSubCommand.PurchaseProduct,
                request,
                this)
                .ResponseHandler(response => OnResponse(heroId, response));
@@ -78,12 +77,12 @@ namespace Client.Bot
 
       #region Methods
 
-      private void OnResponse(short heroId, Network.ClientMessage response)
+      private void OnResponse(short heroId, ClientMessage response)
       {
         Log.i("{0} HeroID: {1}; Response: {2}", LOG_PREFIX, heroId, response.ResponseState);
         switch (response.ResponseState)
         {
-          case Error.OK:
+          case Error.Success:
           case Error.OverPurchaseDenied:
           {
             ProcessInternal(heroId, true);

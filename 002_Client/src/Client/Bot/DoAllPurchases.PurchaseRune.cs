@@ -1,10 +1,9 @@
 using System.Linq;
-using Common.MetaGame;
-using Network.Client;
-using Network.Protocol;
+using MetaGame;
+using Meta.Client.Network;
 using Shared;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
 
@@ -52,8 +51,8 @@ namespace Client.Bot
         }
 
         mContext.Meta.SendQuery(
-           MetaCommand.ItemMall,
-           (short) ItemMallCommand.PurchaseProduct,
+           MetaCommand.Purchases,
+           (byte)PurchasesSubCommand.PurchaseProduct,
            mRequest,
            this)
            .ResponseHandler(
@@ -67,9 +66,9 @@ namespace Client.Bot
                 #endregion
                 switch (response.ResponseState)
                 {
-                  case Error.ItemAlreadyBought:
+                  case Error.AlreadyPurchased:
                   case Error.OverPurchaseDenied:
-                  case Error.OK:
+                  case Error.Success:
                     ProcessInternal(mRuneId, true);
                     break;
                 }
@@ -128,7 +127,7 @@ namespace Client.Bot
         for (int i = 0; i < _boxes.Length; ++i)
         {
           Product box = _boxes[i];
-          Item firstOrDefault = box.Items.FirstOrDefault();
+          Item firstOrDefault = box.Item;
 
           if (firstOrDefault == null
               || firstOrDefault.ItemType != Item.Type.Rune)
@@ -144,7 +143,7 @@ namespace Client.Bot
             continue;
           }
 
-          var request = new PurchaseProductRequest(box.Id, (Currencies) box.Prices[0]);
+          var request = new PurchaseProductRequest(box.Id, box.Prices[0].Id);
 
           mContext.TaskQueue.AddTask(new PurchaseRune(mContext, request, heroId, runeId, _onRunePurchased), i * DeltaTime.OneSec);
         }

@@ -1,8 +1,8 @@
 using System.Linq;
-using Common.MetaGame;
-using Network.Client;
+using MetaGame;
+using Meta.Client.Network;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
 
@@ -49,10 +49,10 @@ namespace Client.Bot
         for (int i = 0; i < _boxes.Length; ++i)
         {
           Product box = _boxes[i];
-          Item item = box.Items.FirstOrDefault();
+          Item item = box.Item;
 
           if (item == null
-              || item.ItemType != Item.Type.BattleDeck)
+              || item.ItemType != Item.Type.RuneSet)
           {
             continue;
           }
@@ -64,10 +64,10 @@ namespace Client.Bot
             continue;
           }
 
-          var request = new PurchaseProductRequest(box.Id, (Currencies) box.Prices[0]);
+          var request = new PurchaseProductRequest(box.Id, box.Prices[0].Id);
           mContext.Meta.SendQuery(
-             MetaCommand.ItemMall,
-             (short) ItemMallCommand.PurchaseProduct,
+             MetaCommand.Purchases,
+             (byte)PurchasesSubCommand.PurchaseProduct,
              request,
              this)
              .ResponseHandler(
@@ -81,7 +81,7 @@ namespace Client.Bot
                   #endregion
                   switch (response.ResponseState)
                   {
-                    case Error.OK:
+                    case Error.Success:
                     case Error.OverPurchaseDenied:
 
                       if (_onRuneSetPurchased != null)

@@ -1,8 +1,7 @@
-using Common.MetaGame;
-using Network.Client;
-using Network.Protocol;
+using MetaGame;
+using Meta.Client.Network;
 using Shared;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using UnityEngine;
 

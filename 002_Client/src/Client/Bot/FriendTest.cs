@@ -1,9 +1,9 @@
 using System;
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 
 namespace Client.Bot
@@ -20,8 +20,8 @@ namespace Client.Bot
             if (!mContext.Meta.Connected)
                 return;
 
-            FriendListPartRequest request = new FriendListPartRequest(FriendListPartRequest.Type.Friendships, 0, 15);
-            mContext.Meta.SendQuery(MetaCommand.Friend, (ushort)FriendCommand.List, request, this)
+            FriendListPartRequest request = new FriendListPartRequest(FriendListPartRequest.Type.All, 0, 15);
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.GetFriendListPart, request, this)
                 .ResponseHandler((ClientMessage msg) =>
                 {
                     if (LogResponse("FriendListPartRequest status={0} for pid={1}", msg, mContext))
@@ -36,7 +36,7 @@ namespace Client.Bot
                                 friend.playerId, friend.name, friend.onlineStatus, friend.relationship);
                             switch (friend.relationship)
                             {
-                                case FriendRequestStatus.IncomingRequest:
+                                case FriendRequestStatus.Incoming:
                                     object var = mContext.Vars.GetVar(REJECT_TEST);
                                     if (var == null)
                                     {
@@ -50,7 +50,7 @@ namespace Client.Bot
                                     }
                                     break;
 
-                                case FriendRequestStatus.Friend:
+                                case FriendRequestStatus.Confirmed:
                                     {
                                         object need2Break = mContext.Vars.GetVar(BREAK_TEST);
                                         if (need2Break == null)
@@ -97,7 +97,7 @@ namespace Client.Bot
         void _findPlayer(long pid, int idx)
         {
             var request = new PlayerNameRequest(string.Format("Guest{0}", pid));
-            mContext.Meta.SendQuery(MetaCommand.Friend, (ushort)FriendCommand.FindPlayerByName, request, this)
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.FindPlayerByName, request, this)
                 .ResponseHandler((ClientMessage msg) =>
                 {
                     LogResponse("FindPlayerByName reponse={0}; pid={1}; searchName=" + request.playerName, msg, mContext);
@@ -121,7 +121,7 @@ namespace Client.Bot
 
         public override void ProcessCommand()
         {
-            this.mContext.Meta.SendQuery(MetaCommand.Friend, (ushort)FriendCommand.GetStatistic, null, this)
+            this.mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.GetFriendStatistic, null, this)
                 .ResponseHandler((ClientMessage msg) =>
                 {
                     LogResponse("GetFriendStatistic status={0}; pid={1}", msg, mContext);
@@ -148,7 +148,7 @@ namespace Client.Bot
         public override void ProcessCommand()
         {
             var request = new ObjectValueLong(mOfferPid);
-            mContext.Meta.SendQuery(MetaCommand.Friend, (ushort)FriendCommand.Offer, request, this)
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.OfferFriendship, request, this)
                 .ResponseHandler((ClientMessage msg) => 
                 {                     
                     LogResponse("OfferFriendship status={0}; pid={1}; offerTo pid=" + mOfferPid, msg, mContext);

@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using static Log;
 
 namespace Client.Bot
@@ -17,7 +17,7 @@ namespace Client.Bot
 
         private void SendGetBattleNode()
         {
-            mContext.Meta.SendQuery(MetaCommand.Battle, (ushort)BattleCommand.GetBattleNode, null, this).ResponseHandler((ClientMessage msg) =>
+            mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.GetBattleNode, null, this).ResponseHandler((ClientMessage msg) =>
             {
                 LogResponse("SendGetBattleNode status={0}; pid={1}", msg, mContext);
             });

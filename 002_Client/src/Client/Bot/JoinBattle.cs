@@ -1,11 +1,11 @@
-using Common.MetaGame;
+using MetaGame;
 using static Log;
 using Network;
-using Network.Client;
+using Meta.Client.Network;
 using Shared;
 using Shared.BinarySerializer;
 using Shared.Battle;
-using Shared.Common;
+using Shared.CommonData;
 using Shared.Protocol;
 using System;
 
@@ -16,7 +16,7 @@ namespace Client.Bot
         private GetBattleNode.OnJoinBattleCallback mCallback;
         private readonly DeltaTime mLongDelay;
         private Descriptions mDescriptions;
-        private JoinBattleState.State mCurrentBattleState = JoinBattleState.State.NONE;
+        private JoinBattleState.State mCurrentBattleState = JoinBattleState.State.Break;
         private BotClientContext mContext;
         private bool mWaitAcceptTeamSend = false;
         private bool mWaitAcceptHeroesSend = false;
@@ -28,24 +28,24 @@ namespace Client.Bot
             mCallback = callback;
             mLongDelay = DeltaTime.FromSeconds(3);
             mContext.Meta.CommandHandler.RegisterGlobalHandler(MetaCommand.Battle, this);
-            RegisterHandler((ushort)BattleCommand.CreateTeam, CreateTeamCallback);
-            RegisterHandler((ushort)BattleCommand.CheckBattleBeginning, CheckWaitingCallback);
-            RegisterHandler((ushort)BattleCommand.CheckTeam, CheckWaitingCallback);
-            RegisterHandler((ushort)BattleCommand.GetBattleNode, GetBattleNodeCallback);
-            RegisterHandler((ushort)BattleCommand.StartBattle, AcceptStateFailed);
-            RegisterFailHandler((ushort)BattleCommand.CheckBattleBeginning, ErrorHandler);
+            RegisterHandler((ushort)BattleSubCommand.CreateTeam, CreateTeamCallback);
+            RegisterHandler((ushort)BattleSubCommand.CheckBattleBeginning, CheckWaitingCallback);
+            RegisterHandler((ushort)BattleSubCommand.CheckTeam, CheckWaitingCallback);
+            RegisterHandler((ushort)BattleSubCommand.GetBattleNode, GetBattleNodeCallback);
+            RegisterHandler((ushort)BattleSubCommand.StartBattle, AcceptStateFailed);
+            RegisterFailHandler((ushort)BattleSubCommand.CheckBattleBeginning, ErrorHandler);
 
             SendJoinBattle();
         }
 
         private void ResetCurrentState()
         {
-            mCurrentBattleState = JoinBattleState.State.NONE;
+            mCurrentBattleState = JoinBattleState.State.Break;
         }
 
         private void ErrorHandler(Error error, IDataStruct data)
         {
-            if (error == Error.AlreadyInBattle)
+            if (error == Error.TeamOtherState)
             {
                 Log.i("TeamOtherState received pid {0}", mContext.PlayerID);
                 
@@ -66,7 +66,7 @@ namespace Client.Bot
                 matchNow = false
             };
 
-            var response = mContext.Meta.SendQuery(MetaCommand.Battle, (ushort)BattleCommand.JoinBattle, joinRequest, this).ResponseHandler((ClientMessage msg) =>
+            var response = mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.JoinBattle, joinRequest, this).ResponseHandler((ClientMessage msg) =>
             {
                 Log.i("JoinBattle Response {0} pid {1}", msg.ResponseState, mContext.PlayerID);
             });
@@ -75,7 +75,7 @@ namespace Client.Bot
         private void CreateTeamCallback(IDataStruct resp)
         {
             var team = resp as CreateTeamInfo;
-            Log.i("Create team responce for battle {0}, confirmTime {1}, pid {2}", team.battleId, UnixTime.UnixTimeToDateTimeMs(team.confirmTimeMs).ToLocalTime(), mContext.PlayerID);
+            Log.i("Create team responce for battle {0}, confirmTime {1}, pid {2}", team.battleId, UnixTime.UnixTimeToDateTimeMs(team.confirmTime).ToLocalTime(), mContext.PlayerID);
             mContext.TaskQueue.AddTask(new CheckBattle(mContext), DeltaTime.OneSec);
         }
 
@@ -110,7 +110,7 @@ namespace Client.Bot
 
                 switch (mCurrentBattleState)
                 {
-                    case JoinBattleState.State.TEAM_ACCEPT:
+                    case JoinBattleState.State.WaitAcceptTeam:
                         Log.i("Send AcceptTeam pid {0}", mContext.PlayerID);
                         if (mWaitAcceptTeamSend)
                         {
@@ -122,7 +122,7 @@ namespace Client.Bot
                         }
                         mWaitAcceptTeamSend = true;
                         break;
-                    case JoinBattleState.State.HEROES_SETUP:
+                    case JoinBattleState.State.WaitAcceptHeroes:
                         Log.i("Send SetHero pid {0}", mContext.PlayerID);
                         if (mWaitAcceptHeroesSend)
                         {
@@ -139,17 +139,17 @@ namespace Client.Bot
 
                         break;
 
-                    case JoinBattleState.State.LOGIC_INIT:
+                    case JoinBattleState.State.WaitStartBattle:
                         Log.i("Send CheckBattle pid {0}", mContext.PlayerID);
                         mContext.TaskQueue.AddTask(new CheckBattle(mContext), DeltaTime.OneSec);
                         break;
 
-                    case JoinBattleState.State.READY_TO_START:
+                    case JoinBattleState.State.ProcessBattle:
                         Log.i("ProcessBattle for {0}", mContext.PlayerID);
                         mContext.TaskQueue.AddTask(new GetBattleNode(mContext), DeltaTime.OneSec);
                         break;
 
-                    case JoinBattleState.State.WAIT_ADD_TIME:
+                    case JoinBattleState.State.WaitAddTime:
                         Log.i("waitaddtime for {0}", mContext.PlayerID);
                         mContext.TaskQueue.AddTask(new CheckBattle(mContext), DeltaTime.OneSec);
                         break;

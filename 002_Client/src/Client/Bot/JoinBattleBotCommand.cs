@@ -1,11 +1,11 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using static Log;
 using Shared.BinarySerializer;
 using Shared;
-using Shared.Common;
+using Shared.CommonData;
 using Shared.Battle;
 
 namespace Client.Bot

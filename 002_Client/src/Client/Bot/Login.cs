@@ -2,9 +2,9 @@ using System.Security.Cryptography;
 
 using Shared.Protocol;
 
-using Network.Client;
+using Meta.Client.Network;
 
-using Common.MetaGame;
+using MetaGame;
 
 using static Log;
 
@@ -53,13 +53,14 @@ namespace Client.Bot
 
                     // Connect to meta, Hi, Login
                     var errorStr = string.Empty;
-                    if(!mContext.Meta.ConnectToFrontServer(host.ToString() + ":" + port.ToString(), srv.ToString(), key.ToString(), out errorStr))
+                    var server = new ServerInfo { ServerHost = host.ToString(), TcpPort = System.Convert.ToUInt16(port), ServerName = srv.ToString(), ServerKey = key.ToString() };
+                    if(!mContext.Meta.ConnectToFrontServer(server, out errorStr))
                     {
                         Log.e("Error: {0}", errorStr);
                         return;
                     }
                     // So, Hi Login is started... Waiting for OK...
-                    mContext.Meta.OnConnectionAcknowledge = () =>
+                    mContext.Meta.OnConnect = () =>
                     {
                         // here we have an response from server.
                         Log.i("+++ Connect pid={0} to META", client);

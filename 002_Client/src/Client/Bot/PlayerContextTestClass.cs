@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 using Shared.Protocol.PlayerContext;
 
@@ -9,16 +9,16 @@ namespace Client.Bot
 {
     class PlayerContextTestClass : AbstractHandler
     {
-        private MetaNetwork mMetaNetwork;
+        private IMetaNetwork mMetaNetwork;
 
-        public PlayerContextTestClass(MetaNetwork metaNetwork) : base(metaNetwork)
+        public PlayerContextTestClass(IMetaNetwork metaNetwork) : base(metaNetwork)
         {
             mMetaNetwork = metaNetwork;
             mMetaNetwork.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, this);
-            RegisterHandler((ushort)Command.UpdateCommonData, _OnUpdateCommonData);
-            RegisterHandler((ushort)Command.UpdateHeroes, _OnUpdateHeroes);
-            RegisterHandler((ushort)Command.UpdateRunes, _OnUpdateRunes);
-            RegisterHandler((ushort)Command.UpdateRuneSets, _OnUpdateRuneSets);
+            RegisterHandler((ushort)PlayerContextSubCommand.UpdateCommonData, _OnUpdateCommonData);
+            RegisterHandler((ushort)PlayerContextSubCommand.UpdateHeroes, _OnUpdateHeroes);
+            RegisterHandler((ushort)PlayerContextSubCommand.UpdateRunes, _OnUpdateRunes);
+            RegisterHandler((ushort)PlayerContextSubCommand.UpdateRuneSets, _OnUpdateRuneSets);
         }
 
         private void _OnUpdateCommonData(IDataStruct response)

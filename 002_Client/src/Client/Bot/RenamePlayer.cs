@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 
 namespace Client.Bot
 {
@@ -18,12 +18,12 @@ namespace Client.Bot
 
         private void _RenamePlayer()
         {
-            Log.Log.i("Trying to rename player");
+            Log.i("Trying to rename player");
             var playerNameRequest = new PlayerNameRequest(string.Format("TestBot{0}", mContext.PlayerID));
-            mContext.Meta.SendQuery(MetaCommand.Player, (ushort)PlayerCommand.SetName, playerNameRequest, this).ResponseHandler((ClientMessage msg) =>
+            mContext.Meta.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.Rename, playerNameRequest, this).ResponseHandler((ClientMessage msg) =>
             {
-                Log.Log.i("PlayerRename; response = {0}", msg.ResponseState);
-                if (msg.ResponseState == Error.Ok)
+                Log.i("PlayerRename; response = {0}", msg.ResponseState);
+                if (msg.ResponseState == Error.Success)
                 {
                     if (mOnDone != null) mOnDone();
                 }

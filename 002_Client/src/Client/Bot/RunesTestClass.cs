@@ -1,9 +1,8 @@
-using Common.MetaGame;
+using MetaGame;
 
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 
-using Shared.Meta.Upgrade;
 using Shared.Protocol;
 
 namespace Client.Bot
@@ -23,7 +22,7 @@ namespace Client.Bot
 
         private void TestUpdateRuneSet(UpdateRuneSet.SetOrUpdateRuneSetCallback callback)
         {
-            Log.Log.i("Try to TestSetOrUpdateRuneSet for player {0} hero {1}", mContext.PlayerID, mHeroId);
+            Log.i("Try to TestSetOrUpdateRuneSet for player {0} hero {1}", mContext.PlayerID, mHeroId);
             var c = new UpdateRuneSet(mContext, mHeroId, 3, 5, callback);
             c.ProcessCommand();
         }

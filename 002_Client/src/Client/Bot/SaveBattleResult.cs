@@ -1,7 +1,7 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.Meta;
 
 namespace Client.Bot
@@ -22,13 +22,13 @@ namespace Client.Bot
                 new BattlePlayerResult() {HeroDescriptionId = 3, ResultType = BattleResultType.Win}
             };
 
-            var request = new SaveAsyncBattleResultRequest(BattleType.Arcade, resultPlayer, 0);
+            var request = new SaveAsyncBattleResultRequest(BattleType.AsyncPVP, resultPlayer, 0);
             if (!request.Validate())
             {
-                Log.Log.e("SaveBattleResultRequest not validated");
+                Log.e("SaveBattleResultRequest not validated");
             }
 
-            mContext.Meta.SendQuery(MetaCommand.Battle, (ushort)BattleCommand.SaveBattleResult, request, this)
+            mContext.Meta.SendQuery(MetaCommand.Battle, (byte)BattleSubCommand.SaveBattleResult, request, this)
                 .ResponseHandler((response) =>
                 {
                     LogResponse("SaveBattleResult", response, mContext);

@@ -12,7 +12,7 @@ namespace Client.Network
 			get
 			{
 				// False until CreateMetaNetwork runs.
-				return MetaNetwork != null && MetaNetwork.connected;
+				return MetaNetwork != null && MetaNetwork.Connected;
 			}
 		}
 

@@ -6,8 +6,6 @@
  */
 using UnityEngine;
 
-using Serializer.BinarySerializer;
-using Transport.Serializer;
 using Meta.Client.Network;
 using Client.Core;
 
@@ -57,12 +55,12 @@ namespace Client.Network
 
 		public IMetaNetwork CreateMetaNetwork(long playerId)
 		{
-			if (MetaNetwork != null) MetaNetwork.stop(true);
+			if (MetaNetwork != null) MetaNetwork.Stop();
 
 			MetaNetwork = new MetaNetwork(playerId
+										 , Director.Instance.GameConfig.MetaDisconnectTimeout
 										 , Director.Instance.GameConfig.socketConnectTimeout.Data
-										 , new global::Network.ResponseWaiter()
-										 , new DataStructTransportSerializer()
+										 , new DummyResponseWaiter()
 										 );
 
 			return MetaNetwork;

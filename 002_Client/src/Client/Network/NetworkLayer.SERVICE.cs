@@ -11,9 +11,7 @@ namespace Client.Network
 	{
 		public void service(int deltaTimeMs)
 		{
-			if (MetaNetwork != null) MetaNetwork.service();
-
-			global::ClientTransportFactory.Instance.LogicQuant();
+			if (MetaNetwork != null) MetaNetwork.Service();
 		}
 
 		public void CloseAllConnections()
@@ -23,7 +21,7 @@ namespace Client.Network
 
 		public void CloseMetaConnection()
 		{
-			if (MetaNetwork != null) MetaNetwork.stop(false);
+			if (MetaNetwork != null) MetaNetwork.Stop();
 		}
 
 		public void CheckDailyEvent(bool isFirstLaunch, bool isTutorialActive, Action<DailyEvent.DailyEventData, Texture> handler)

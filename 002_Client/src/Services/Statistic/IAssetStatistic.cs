@@ -1,8 +1,6 @@
-using IO.Swagger.Model;
 using Shared;
 using Shared.Protocol.Rewards;
 using Shared.Meta;
-using Telemetry;
 
 namespace Services.Statistic
 {

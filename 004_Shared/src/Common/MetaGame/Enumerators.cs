@@ -120,8 +120,12 @@ namespace MetaGame
 		EquipItemMaxLevelAchived,
 		PveMissionNotFound,
 		/// <summary>
+		/// The item is owned already and may not be bought again.
+		/// </summary>
+		OverPurchaseDenied,
+		/// <summary>
 		/// Undefined is pinned to 0xFF, the top byte value, so it stays fixed as codes are added;
-		/// the last real code, PveMissionNotFound, is 74.
+		/// the last real code, OverPurchaseDenied, is 75.
 		/// </summary>
 		Undefined = 0xFF
 	}

@@ -1,7 +1,11 @@
 /*
  * The design data of one unit kind (hero, minion, tower...): its description id, -1 for a
- * description that is no real unit, and the artefacts it recommends to its player.
+ * description that is no real unit, its name and class, the artefacts it recommends to its player,
+ * and the texts shown for it: DisplayName and Description, set in the player's language when the
+ * descriptions are loaded (null until then, or when the language has no text).
  */
+using Shared.Battle;
+
 namespace Shared.CommonData
 {
 	public class UnitDescription
@@ -14,11 +18,30 @@ namespace Shared.CommonData
 
 		public short DescriptionId { get; set; }
 
+		/// <summary>
+		/// The design name, which the localization keys are made from.
+		/// </summary>
+		public string Name { get; set; }
+
+		public UnitClassType ClassType { get; set; }
+
 		public string DisplayName { get; set; }
+
+		public string Description { get; set; }
 
 		/// <summary>
 		/// Ids of artefact descriptions; never null.
 		/// </summary>
 		public short[] RecommendedArtefacts { get; set; }
+
+		public void SetLocalizedDisplayName(string displayName)
+		{
+			DisplayName = displayName;
+		}
+
+		public void SetLocalizedDescription(string description)
+		{
+			Description = description;
+		}
 	}
 }

@@ -12,6 +12,7 @@ namespace Shared.Protocol
 			WaitAcceptHeroes = 2,
             WaitStartBattle = 3,
             ProcessBattle = 4,
+            WaitAddTime = 5,
 		}
 		public State state;
 		public BattleTeam team;

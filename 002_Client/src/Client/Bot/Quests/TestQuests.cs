@@ -1,8 +1,8 @@
-using Network.Client;
+using Meta.Client.Network;
 using Network;
-using Shared.Meta.Quests.Common;
+using static Shared.Meta.Quests;
 using Shared.Protocol.Quests;
-using Common.MetaGame;
+using MetaGame;
 using static Log;
 
 namespace Client.Bot.Quests
@@ -24,13 +24,13 @@ namespace Client.Bot.Quests
             };
 
             var response = mContext.Meta.SendQuery(MetaCommand.Quests,
-                (ushort)QuestCommand.CheckSlots,
+                (byte)QuestsSubCommand.CheckSlots,
                 request,
                 this, false, 0.0)
                 .ResponseHandler((responseCheckSlots) =>
                 {
                     LogResponse("Quests.CheckSlots", responseCheckSlots, mContext);
-                    if (responseCheckSlots.ResponseState != Error.Ok) return;
+                    if (responseCheckSlots.ResponseState != Error.Success) return;
                     var checkSlotsResponse = (CheckSlotsResponse)responseCheckSlots.ResponseData;
                     if (checkSlotsResponse != null && checkSlotsResponse.Slots != null)
                     {
@@ -40,8 +40,8 @@ namespace Client.Bot.Quests
                             foreach (var slot in slots.DailySlotInfos)
                             {
                                 Log.i("[DAILY SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId,
-                                    slot.questTypeId, slot.counterValue, slot.status);
-                                if (slot.IsCompleted)
+                                    slot.questTypeId, slot.counterValue, slot.complete);
+                                if (slot.complete)
                                 {
                                     mContext.TaskQueue.AddTask(new CheckSlots(mContext, slot.typeId));
                                 }
@@ -52,7 +52,7 @@ namespace Client.Bot.Quests
                             foreach (var slot in slots.SlotInfos)
                             {
                                 Log.i("[SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId,
-                                    slot.questTypeId, slot.counterValue, slot.status);
+                                    slot.questTypeId, slot.counterValue, slot.complete);
                             }
                         }
                     }
@@ -80,13 +80,13 @@ namespace Client.Bot.Quests
             };
 
             var response = mContext.Meta.SendQuery(MetaCommand.Quests,
-                (ushort) QuestCommand.GetSlotsInfo,
-                null,
+                (byte)QuestsSubCommand.GetSlotsInfo,
+                request,
                 this)
                 .ResponseHandler((responseGetSlotsInfo) =>
                  {
                      LogResponse("Quests.GetSlotsInfo", responseGetSlotsInfo, mContext);
-                     if (responseGetSlotsInfo.ResponseState != Error.Ok) return;
+                     if (responseGetSlotsInfo.ResponseState != Error.Success) return;
                      var slotsResponse = (GetSlotsInfoResponse) responseGetSlotsInfo.ResponseData;
                      if (slotsResponse != null && slotsResponse.Slots != null)
                      {
@@ -96,8 +96,8 @@ namespace Client.Bot.Quests
                              foreach (var slot in slots.DailySlotInfos)
                              {
                                  Log.i("[DAILY SLOT INFO] ST: {0}; QT: {1}; CV: {2}; S: {3}", slot.typeId, slot.questTypeId,
-                                     slot.counterValue, slot.status);
-                                 if (slot.IsCompleted)
+                                     slot.counterValue, slot.complete);
+                                 if (slot.complete)
                                  {
                                      mContext.TaskQueue.AddTask(new CheckSlots(mContext, slot.typeId));
                                  }
@@ -108,14 +108,14 @@ namespace Client.Bot.Quests
                              foreach (var slot in slots.SlotInfos)
                              {
                                  Log.i("[SLOT INFO] ST: {0}; QT: {1}; CV: {2}; C: {3}", slot.typeId, slot.questTypeId,
-                                     slot.counterValue, slot.status);
+                                     slot.counterValue, slot.complete);
                              }
                          }
                      }
 
                      if (_callback != null)
                      {
-                         _callback(responseGetSlotsInfo.ResponseState == Error.Ok);
+                         _callback(responseGetSlotsInfo.ResponseState == Error.Success);
                      }
                  });
         }

@@ -1,0 +1,57 @@
+/*
+ * A value that tells its listeners when it changes: Set (or Data) stores a new value and raises
+ * TypedValueChanged with it; setting an equal value raises nothing. IReadOnlyBindType is the view
+ * of it handed to those who may only read and listen.
+ */
+using System;
+using System.Collections.Generic;
+
+public interface IReadOnlyBindType<T>
+{
+	T Data { get; }
+
+	event Action<T> TypedValueChanged;
+
+	T Get();
+}
+
+public class BindType<T> : IReadOnlyBindType<T>
+{
+	private T mData;
+
+	public event Action<T> TypedValueChanged;
+
+	public BindType()
+	{
+	}
+
+	public BindType(T value)
+	{
+		mData = value;
+	}
+
+	public T Data
+	{
+		get { return mData; }
+		set { Set(value); }
+	}
+
+	public T Get()
+	{
+		return mData;
+	}
+
+	public void Set(T value)
+	{
+		if (EqualityComparer<T>.Default.Equals(mData, value))
+			return;
+		mData = value;
+		if (TypedValueChanged != null)
+			TypedValueChanged(value);
+	}
+
+	public static explicit operator T(BindType<T> value)
+	{
+		return value.mData;
+	}
+}

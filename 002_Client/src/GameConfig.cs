@@ -1,0 +1,78 @@
+/*
+ * The game's settings. Every public field is one setting, named as in the settings text: its
+ * default is set here, then the shipped settings file (Resources "GameConfig", JSON) is laid over
+ * it when the config is first asked for, and an external config can be laid over that with
+ * Override. A setting that others watch is a BindType; the rest are plain values.
+ */
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public class GameConfig
+{
+	private const string SETTINGS_RESOURCE = "GameConfig";
+
+	private static GameConfig sInstance;
+
+	public BindType<string> BuildVersion = new BindType<string>("1.0.0");
+	public BindType<string> AuthServerAddress = new BindType<string>("http://localhost:9000/");
+	public BindType<string> ExternalConfigUrl = new BindType<string>(string.Empty);
+
+	/// <summary>Milliseconds a connect to a game server may take.</summary>
+	public BindType<int> socketConnectTimeout = new BindType<int>(10000);
+	/// <summary>Milliseconds the meta and a battle server may stay silent before the connection counts as lost.</summary>
+	public int MetaDisconnectTimeout = 10000;
+	public BindType<int> battleDisconnectTimeout = new BindType<int>(10000);
+	/// <summary>Milliseconds of lag (and its random deviation) added to battle traffic, both ways.</summary>
+	public int ArtificialBattleLag;
+	public int ArtificialBattleLagDeviation;
+
+	public static GameConfig GetInstance()
+	{
+		if (sInstance == null)
+		{
+			sInstance = new GameConfig();
+			var settings = Resources.Load<TextAsset>(SETTINGS_RESOURCE);
+			if (settings != null)
+				sInstance.Override(settings.text);
+			else
+				Log.w("GameConfig: no settings file, defaults are used");
+		}
+		return sInstance;
+	}
+
+	/// <summary>
+	/// Lays the settings of a JSON object over the current ones; a name that is no setting is
+	/// logged and skipped.
+	/// </summary>
+	public void Override(string json)
+	{
+		var values = Facebook.MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+		if (values == null)
+		{
+			Log.e("GameConfig: settings are no JSON object");
+			return;
+		}
+		foreach (var pair in values)
+		{
+			var field = GetType().GetField(pair.Key, BindingFlags.Public | BindingFlags.Instance);
+			if (field == null)
+			{
+				Log.w("GameConfig: unknown setting {0}", pair.Key);
+				continue;
+			}
+			var type = field.FieldType;
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BindType<>))
+			{
+				var bind = field.GetValue(this);
+				var valueType = type.GetGenericArguments()[0];
+				type.GetMethod("Set").Invoke(bind, new[] { Convert.ChangeType(pair.Value, valueType) });
+			}
+			else
+			{
+				field.SetValue(this, Convert.ChangeType(pair.Value, type));
+			}
+		}
+	}
+}

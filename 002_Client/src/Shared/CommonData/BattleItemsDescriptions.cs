@@ -1,0 +1,26 @@
+/*
+ * The design data of battle items, read from Assets/LogicResources/Runtime/Data/BattleItems.bytes:
+ * a storage document (XML of CStorageSerializer). Only Init is called yet: the document is kept,
+ * for the readers the UI will need.
+ */
+using Shared.Utils;
+
+namespace Shared.CommonData
+{
+	public class BattleItemsDescriptions : IBattleItemsDescriptions
+	{
+		private StorageFolder mData;
+
+		/// <summary>
+		/// Data that is no storage document is logged and leaves the descriptions empty.
+		/// </summary>
+		public void Init(byte[] data)
+		{
+			mData = new StorageFolder();
+			if (!CStorageSerializer.loadFromXDoc(XMLExtensions.XDocumentFromBytes(data), mData, false))
+			{
+				Log.e("BattleItemsDescriptions: the data is no storage document");
+			}
+		}
+	}
+}

@@ -1,0 +1,220 @@
+/*
+ * Stand-in game servers: the auth server, HTTP on localhost (the game's config names
+ * http://localhost:9000/). It makes guest accounts and logs them in, handing out the meta server's
+ * address and a per-login session key; it holds nothing of its own (accounts are in GameState).
+ *
+ *   GET|POST /create        → 200 {"accountKey": "32 hex", "playerId": long, "sessionId": same key}
+ *   GET|POST /create_guest  → the same (its caller reads "sessionId" and "playerId")
+ *   POST /login  {"accountKey" (or "sessionId"), "protocol", "resource", "client"}
+ *                → 200 {"host": "127.0.0.1", "port": meta TCP port, "srv": meta server name, "key": session key}
+ *                → 401 {"error": ...} for an unknown key, 400 for a body that is not such JSON
+ *   anything else → 404 {"error": ...}
+ */
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace Servers
+{
+    public sealed class AuthServer
+    {
+        private const string Name = "auth";
+
+        private readonly GameState mState;
+        private readonly ServerLog mLog;
+        private readonly int mRequestedPort;
+        private readonly string mMetaHost;
+        private readonly int mMetaPort;
+        private readonly string mMetaName;
+        private HttpListener mListener;
+
+        public AuthServer(GameState state, ServerLog log, int port, string metaHost, int metaPort, string metaName)
+        {
+            mState = state;
+            mLog = log;
+            mRequestedPort = port;
+            mMetaHost = metaHost;
+            mMetaPort = metaPort;
+            mMetaName = metaName;
+        }
+
+        /// <summary>The port listened on after Start.</summary>
+        public int Port { get; private set; }
+
+        /// <summary>Listens on localhost and 127.0.0.1; port 0 takes a free one. Throws HttpListenerException when the port is taken.</summary>
+        public void Start()
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                int port = mRequestedPort != 0 ? mRequestedPort : FreePort();
+                var listener = new HttpListener();
+                listener.Prefixes.Add("http://localhost:" + port + "/");
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                try
+                {
+                    listener.Start();
+                }
+                catch (HttpListenerException)
+                {
+                    listener.Close();
+                    if (mRequestedPort != 0 || attempt >= 5)
+                    {
+                        throw;
+                    }
+
+                    continue;
+                }
+
+                mListener = listener;
+                Port = port;
+                break;
+            }
+
+            mLog.Write(Name, "listening on http://localhost:{0}/", Port);
+            Task.Run(AcceptLoop);
+        }
+
+        public void Stop()
+        {
+            if (mListener != null && mListener.IsListening)
+            {
+                mListener.Close();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private async Task AcceptLoop()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await mListener.GetContextAsync().ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    // Stopped.
+                    return;
+                }
+
+                try
+                {
+                    Handle(context);
+                }
+                catch (Exception e)
+                {
+                    mLog.Write(Name, "{0} {1}: failed: {2}", context.Request.HttpMethod, context.Request.Url.AbsolutePath, e.Message);
+                    Reply(context, 500, new { error = "internal error" });
+                }
+            }
+        }
+
+        private void Handle(HttpListenerContext context)
+        {
+            var request = context.Request;
+            string path = request.Url.AbsolutePath.Trim('/');
+            switch (path)
+            {
+                case "create":
+                case "create_guest":
+                    Account account;
+                    lock (mState.Sync)
+                    {
+                        account = mState.CreateAccount();
+                    }
+
+                    mLog.Write(Name, "/{0}: account created: {1}, balance {2}", path, account, ShopHandlers.Text(account.Balance));
+                    Reply(context, 200, new { accountKey = account.AccountKey, playerId = account.PlayerId, sessionId = account.AccountKey });
+                    return;
+                case "login":
+                    Login(context);
+                    return;
+                default:
+                    mLog.Write(Name, "{0} /{1}: no such endpoint", request.HttpMethod, path);
+                    Reply(context, 404, new { error = "no such endpoint: /" + path });
+                    return;
+            }
+        }
+
+        private void Login(HttpListenerContext context)
+        {
+            string key, protocol, resource, client;
+            try
+            {
+                string body;
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                {
+                    body = reader.ReadToEnd();
+                }
+
+                using (var json = JsonDocument.Parse(body))
+                {
+                    var root = json.RootElement;
+                    key = Text(root, "accountKey") ?? Text(root, "sessionId");
+                    protocol = Text(root, "protocol");
+                    resource = Text(root, "resource");
+                    client = Text(root, "client");
+                }
+            }
+            catch (Exception e) when (e is JsonException || e is InvalidOperationException)
+            {
+                mLog.Write(Name, "/login: the body is not a JSON object: 400");
+                Reply(context, 400, new { error = "the body must be a JSON object with accountKey" });
+                return;
+            }
+
+            string sessionKey;
+            Account account;
+            lock (mState.Sync)
+            {
+                account = mState.FindByKey(key);
+                sessionKey = GameState.NewKey();
+                if (account != null)
+                {
+                    account.SessionKey = sessionKey;
+                }
+            }
+
+            if (account == null)
+            {
+                mLog.Write(Name, "/login: unknown accountKey '{0}': 401", key);
+                Reply(context, 401, new { error = "unknown accountKey" });
+                return;
+            }
+
+            mLog.Write(Name, "/login: {0} (protocol {1}, resource {2}, client {3}) -> {4} {5}:{6}, session key {7}",
+                account, protocol, resource, client, mMetaName, mMetaHost, mMetaPort, sessionKey);
+            Reply(context, 200, new { host = mMetaHost, port = mMetaPort, srv = mMetaName, key = sessionKey });
+        }
+
+        private static string Text(JsonElement root, string name)
+        {
+            JsonElement value;
+            return root.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
+        }
+
+        private static void Reply(HttpListenerContext context, int status, object body)
+        {
+            var bytes = JsonSerializer.SerializeToUtf8Bytes(body);
+            var response = context.Response;
+            response.StatusCode = status;
+            response.ContentType = "application/json";
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.Close();
+        }
+    }
+}

@@ -1,0 +1,157 @@
+/*
+ * Stand-in game servers: the shop catalogue and the starting balance, read from a data file in the
+ * project's storage XML form (CStorageSerializer/StorageFolder; Data/products.xml is the one
+ * shipped). Each product grants one item of kind Hero, Rune or RuneSet, with the item parameters
+ * ItemMall's descriptions name (HeroID, RuneID), and has one or more prices (ItemMall.Price: an id
+ * and hard/soft/uncom/rare amounts). Layout:
+ *
+ *   <folder>
+ *     <folder name="StartBalance"> <int name="Hard">..</int> <int name="Soft">..</int> (Uncom, Rare) </folder>
+ *     <folder name="Products">
+ *       <folder name="any label">
+ *         <int name="Id">101</int> <str name="Type">Hero</str>
+ *         <str name="Name">..</str> <str name="Description">..</str> <str name="Icon">..</str>
+ *         <folder name="Params"> <int name="HeroID">1</int> </folder>
+ *         <folder name="Prices"> <folder name="any label"> <int name="Id">1</int> <int name="Soft">500</int> </folder> </folder>
+ *       </folder>
+ *     </folder>
+ *   </folder>
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+using Shared.Meta;
+
+namespace Servers
+{
+    public sealed class Catalogue
+    {
+        private readonly Dictionary<long, ItemMall.Product> mById = new Dictionary<long, ItemMall.Product>();
+
+        private Catalogue(Currencies startBalance, ItemMall.Product[] products)
+        {
+            StartBalance = startBalance;
+            Products = products;
+            foreach (var product in products)
+            {
+                mById.Add(product.Id, product);
+            }
+        }
+
+        public Currencies StartBalance { get; private set; }
+
+        public ItemMall.Product[] Products { get; private set; }
+
+        public ItemMall.Product Find(long productId)
+        {
+            ItemMall.Product product;
+            return mById.TryGetValue(productId, out product) ? product : null;
+        }
+
+        /// <summary>The catalogue grouped by kind, as AllItemMallProductsResponse carries it: the heroes with their prices.</summary>
+        public ItemMall.StructuredProducts Structured()
+        {
+            return new ItemMall.StructuredProducts
+            {
+                Heroes = Products
+                    .Where(p => p.Item.ItemType == ItemMall.Item.Type.Hero)
+                    .Select(p => new ItemMall.Hero(p.Item.ParamAs<short>(ItemMall.HeroItemDescription.HERO_ID), new ItemMall.Skin[0],
+                        p.Prices.Select(price => new Currencies(price)).ToArray(), p.Id))
+                    .ToArray(),
+                RuneLevels = new ItemMall.RuneLevel[0],
+                EquipmentLevelUps = new ItemMall.EquipmentLevelUp[0],
+                InventoryItems = new ItemMall.InventoryItem[0],
+            };
+        }
+
+        public static string DefaultFile
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Data", "products.xml"); }
+        }
+
+        /// <summary>Throws InvalidDataException when the file is missing or malformed.</summary>
+        public static Catalogue Load(string file)
+        {
+            file = file ?? DefaultFile;
+            var root = new StorageFolder();
+            if (!CStorageSerializer.loadFromFile(file, root, false, true))
+            {
+                throw new InvalidDataException("Cannot read the product catalogue " + file);
+            }
+
+            var products = new List<ItemMall.Product>();
+            var folder = root.GetFolder("Products");
+            if (folder != null)
+            {
+                foreach (var item in folder.Items)
+                {
+                    products.Add(ReadProduct((StorageFolder)item, file));
+                }
+            }
+
+            if (products.Select(p => p.Id).Distinct().Count() != products.Count)
+            {
+                throw new InvalidDataException(file + ": product ids repeat");
+            }
+
+            return new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray());
+        }
+
+        private static ItemMall.Product ReadProduct(StorageFolder folder, string file)
+        {
+            long id = folder.GetItemAsInt("Id");
+            ItemMall.Item.Type type;
+            if (id <= 0 || !Enum.TryParse(folder.GetItemAsString("Type"), out type)
+                || (type != ItemMall.Item.Type.Hero && type != ItemMall.Item.Type.Rune && type != ItemMall.Item.Type.RuneSet))
+            {
+                throw new InvalidDataException(file + ": product '" + folder.Name + "' needs a positive Id and a Type of Hero, Rune or RuneSet");
+            }
+
+            // The parameters the game's item description names for the kind, all of them.
+            var description = ItemMall.ItemDescriptions.First(d => d.Type == type);
+            var paramsFolder = folder.GetFolder("Params") ?? new StorageFolder();
+            var itemParams = description.Params.Select(p =>
+            {
+                if (paramsFolder.GetItemAsString(p.Name) == null)
+                {
+                    throw new InvalidDataException(file + ": product " + id + " lacks the parameter " + p.Name);
+                }
+
+                return new ItemMall.ItemParam { Name = p.Name, ParamType = p.Type, LongValue = paramsFolder.GetItemAsInt(p.Name) };
+            }).ToArray();
+
+            var prices = new List<ItemMall.Price>();
+            var pricesFolder = folder.GetFolder("Prices");
+            if (pricesFolder != null)
+            {
+                foreach (var item in pricesFolder.Items)
+                {
+                    var priceFolder = (StorageFolder)item;
+                    var amount = ReadCurrencies(priceFolder);
+                    prices.Add(new ItemMall.Price(priceFolder.GetItemAsInt("Id"), amount.HardValue, amount.SoftValue, amount.UncomValue, amount.RareValue));
+                }
+            }
+
+            if (prices.Count == 0 || prices.Any(p => p.Id <= 0 || p.IsNegative()))
+            {
+                throw new InvalidDataException(file + ": product " + id + " needs prices with positive ids and no negative amount");
+            }
+
+            return new ItemMall.Product(id, folder.GetItemAsString("Name"), folder.GetItemAsString("Description"), folder.GetItemAsString("Icon"),
+                new ItemMall.Item(id, type, itemParams), prices.ToArray());
+        }
+
+        private static Currencies ReadCurrencies(StorageFolder folder)
+        {
+            if (folder == null)
+            {
+                return new Currencies();
+            }
+
+            return new Currencies(folder.GetItemAsInt(Currencies.HARD), folder.GetItemAsInt(Currencies.SOFT),
+                folder.GetItemAsInt(Currencies.UNCOM), folder.GetItemAsInt(Currencies.RARE));
+        }
+    }
+}

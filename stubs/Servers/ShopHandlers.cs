@@ -1,0 +1,227 @@
+/*
+ * Stand-in game servers: the meta server's shop and rune requests and the player context it
+ * pushes. Purchases/GetAllProducts lists the catalogue (Catalogue.cs); Purchases/PurchaseProduct
+ * checks the chosen ItemMall.Price against the balance with the game's Currencies methods, debits
+ * it, gives the item (a hero with one default rune set, a rune of an owned hero, or one more rune
+ * set of an owned hero) and pushes the player context: UpdateCommonData (the balance),
+ * UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets. Runes/UpdateRuneSet sets or
+ * updates a rune set of an owned hero (a set id the hero lacks makes a new set, 0 the next free
+ * id) and pushes UpdateRuneSets; its runes must not repeat (the game's bot sets runes 1..N right
+ * after buying a hero, so owning them is not required).
+ */
+using System.Collections.Generic;
+using System.Linq;
+
+using MetaGame;
+using Shared.Meta;
+using Shared.Protocol;
+using Shared.Protocol.PlayerContext;
+using PlayerCommon = Shared.Protocol.PlayerContext.Common;
+
+namespace Servers
+{
+    public static class ShopHandlers
+    {
+        public const int MaxRuneSets = 5;
+
+        public static void Register(MetaServer meta)
+        {
+            meta.Register(MetaCommand.Purchases, (byte)PurchasesSubCommand.GetAllProducts, GetAllProducts);
+            meta.Register(MetaCommand.Purchases, (byte)PurchasesSubCommand.PurchaseProduct, PurchaseProduct);
+            meta.Register(MetaCommand.Runes, (byte)RunesSubCommand.UpdateRuneSet, UpdateRuneSet);
+        }
+
+        private static Answer GetAllProducts(MetaCall call)
+        {
+            var catalogue = call.State.Catalogue;
+            var response = new AllItemMallProductsResponse
+            {
+                AllProducts = new ItemMall.AllProducts(catalogue.Products),
+                StructuredProducts = catalogue.Structured(),
+            };
+            return Answer.Ok(response, catalogue.Products.Length + " products");
+        }
+
+        private static Answer PurchaseProduct(MetaCall call)
+        {
+            var request = call.Data as PurchaseProductRequest;
+            if (request == null || !request.Validate())
+            {
+                return Answer.Fail(Error.BadRequest, "no valid PurchaseProductRequest");
+            }
+
+            var player = call.Player;
+            var product = call.State.Catalogue.Find(request.productId);
+            if (product == null)
+            {
+                return Answer.Fail(Error.PurchaseNotFound, "product " + request.productId);
+            }
+
+            var price = product.Prices.FirstOrDefault(p => p.Id == request.priceId);
+            if (price == null)
+            {
+                return Answer.Fail(Error.PriceNotFound, "product " + product.Id + ", price " + request.priceId);
+            }
+
+            var item = product.Item;
+            short heroId = item.ParamAs<short>(ItemMall.HeroItemDescription.HERO_ID);
+            OwnedHero hero;
+            player.Heroes.TryGetValue(heroId, out hero);
+            string what = item.ItemType + " of hero " + heroId;
+            switch (item.ItemType)
+            {
+                case ItemMall.Item.Type.Hero:
+                    if (hero != null)
+                    {
+                        return Answer.Fail(Error.AlreadyPurchased, what);
+                    }
+
+                    break;
+                case ItemMall.Item.Type.Rune:
+                    byte runeId = item.ParamAs<byte>(ItemMall.RuneItemDescription.RUNE_ID);
+                    what = "rune " + runeId + " of hero " + heroId;
+                    if (hero == null)
+                    {
+                        return Answer.Fail(Error.HeroNotFound, what);
+                    }
+
+                    if (hero.Runes.Contains(runeId))
+                    {
+                        return Answer.Fail(Error.AlreadyPurchased, what);
+                    }
+
+                    break;
+                case ItemMall.Item.Type.RuneSet:
+                    if (hero == null)
+                    {
+                        return Answer.Fail(Error.HeroNotFound, what);
+                    }
+
+                    if (hero.RuneSets.Count >= MaxRuneSets)
+                    {
+                        return Answer.Fail(Error.RuneSetListFull, what);
+                    }
+
+                    break;
+            }
+
+            if (!price.IsLessOrEqualThan(player.Balance))
+            {
+                return Answer.Fail(Error.NotEnoughResources, what + " costs " + Text(price) + ", balance " + Text(player.Balance));
+            }
+
+            var before = player.Balance;
+            player.Balance = player.Balance.Sub(price);
+            switch (item.ItemType)
+            {
+                case ItemMall.Item.Type.Hero:
+                    hero = new OwnedHero(heroId);
+                    hero.RuneSets.Add(new HeroRuneSet(heroId, 1, "Default", true, new Runes(new Rune[0])));
+                    player.Heroes.Add(heroId, hero);
+                    break;
+                case ItemMall.Item.Type.Rune:
+                    hero.Runes.Add(item.ParamAs<byte>(ItemMall.RuneItemDescription.RUNE_ID));
+                    break;
+                case ItemMall.Item.Type.RuneSet:
+                    short setId = (short)(hero.RuneSets.Max(s => s.Id) + 1);
+                    hero.RuneSets.Add(new HeroRuneSet(heroId, setId, "Set " + setId, false, new Runes(new Rune[0])));
+                    break;
+            }
+
+            PushContext(call, hero);
+            return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + what + ") for " + Text(price)
+                + ": balance " + Text(before) + " -> " + Text(player.Balance));
+        }
+
+        private static Answer UpdateRuneSet(MetaCall call)
+        {
+            var request = call.Data as UpdateRuneSetRequest;
+            if (request == null || !request.validate())
+            {
+                return Answer.Fail(Error.BadRequest, "no valid UpdateRuneSetRequest");
+            }
+
+            OwnedHero hero;
+            if (!call.Player.Heroes.TryGetValue(request.heroId, out hero))
+            {
+                return Answer.Fail(Error.HeroNotFound, "hero " + request.heroId);
+            }
+
+            var runes = request.runes ?? new byte[0];
+            if (runes.Distinct().Count() != runes.Length)
+            {
+                return Answer.Fail(Error.RunesNotValidated, "hero " + request.heroId + " runes " + string.Join(",", runes) + " repeat");
+            }
+
+            // Set or update: a set id the hero does not have yet (0: the next free one) makes a new set.
+            var set = hero.RuneSets.FirstOrDefault(s => s.Id == request.runeSetId);
+            if (set == null)
+            {
+                if (hero.RuneSets.Count >= MaxRuneSets)
+                {
+                    return Answer.Fail(Error.RuneSetListFull, "hero " + request.heroId);
+                }
+
+                short id = request.runeSetId != 0 ? request.runeSetId : (short)(hero.RuneSets.Max(s => s.Id) + 1);
+                set = new HeroRuneSet(request.heroId, id, null, false, null);
+                hero.RuneSets.Add(set);
+            }
+
+            set.Name = request.name;
+            set.Runes = new Runes(runes.Select(r => new Rune(r)).ToArray());
+            if (request.isDefault || !hero.RuneSets.Any(s => s.IsDefault))
+            {
+                foreach (var other in hero.RuneSets)
+                {
+                    other.IsDefault = other == set;
+                }
+            }
+
+            call.Push(call.Player, PlayerContextSubCommand.UpdateRuneSets, RuneSets(call.Player));
+            return Answer.Ok(set, "hero " + request.heroId + " set " + set.Id + " '" + set.Name + "' runes " + string.Join(",", runes));
+        }
+
+        /// <summary>Pushes the player context after a purchase: balance, heroes, the hero's runes, rune sets.</summary>
+        private static void PushContext(MetaCall call, OwnedHero hero)
+        {
+            var player = call.Player;
+            call.Push(player, PlayerContextSubCommand.UpdateCommonData, CommonData(player));
+            call.Push(player, PlayerContextSubCommand.UpdateHeroes, Heroes(player));
+            call.Push(player, PlayerContextSubCommand.UpdateRunes, new HeroActiveRunes(hero.Id, hero.Runes.Select(r => new Rune(r)).ToArray()));
+            call.Push(player, PlayerContextSubCommand.UpdateRuneSets, RuneSets(player));
+        }
+
+        public static PlayerCommon CommonData(Account player)
+        {
+            return new PlayerCommon
+            {
+                PlayerName = player.Name,
+                HardBalance = player.Balance.HardValue,
+                SoftBalance = player.Balance.SoftValue,
+                UncomBalance = player.Balance.UncomValue,
+                RareBalance = player.Balance.RareValue,
+                AsyncPvpWins = player.AsyncPvpWins,
+                AsyncPvpDefeats = player.AsyncPvpDefeats,
+                FacebookId = string.Empty,
+                Level = 1,
+            };
+        }
+
+        public static Heroes Heroes(Account player)
+        {
+            return new Heroes(player.Heroes.Values
+                .Select(h => new Hero(h.Id, 1, 0, new byte[3], 0, 0, 100) { Skins = new HeroSkin[0] })
+                .ToArray());
+        }
+
+        public static HeroRuneSets RuneSets(Account player)
+        {
+            return new HeroRuneSets(player.Heroes.Values.SelectMany(h => h.RuneSets).ToArray());
+        }
+
+        public static string Text(ICurrencies c)
+        {
+            return string.Format("{0} hard/{1} soft/{2} uncom/{3} rare", c.HardValue, c.SoftValue, c.UncomValue, c.RareValue);
+        }
+    }
+}

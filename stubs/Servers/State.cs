@@ -1,0 +1,160 @@
+/*
+ * Stand-in game servers: the state they share, kept in memory for the life of the process. An
+ * account is made by the auth server (player id, account key, the session key of its last login)
+ * and played through the meta server (name, balance, heroes with their runes and rune sets,
+ * friendships, quest slots, saved battle results, the connection it is online on). Every reader
+ * and writer holds GameState.Sync, so the auth server's thread and the meta server's dispatch
+ * thread never see a half-made change.
+ */
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+
+using Servers.Transport;
+using Shared.Meta;
+using Shared.Protocol;
+using Shared.Protocol.PlayerContext;
+
+namespace Servers
+{
+    public sealed class OwnedHero
+    {
+        public OwnedHero(short id)
+        {
+            Id = id;
+            Runes = new SortedSet<byte>();
+            RuneSets = new List<HeroRuneSet>();
+        }
+
+        public short Id { get; private set; }
+
+        public SortedSet<byte> Runes { get; private set; }
+
+        public List<HeroRuneSet> RuneSets { get; private set; }
+    }
+
+    public sealed class Account
+    {
+        public Account(long playerId, string accountKey, Currencies balance)
+        {
+            PlayerId = playerId;
+            AccountKey = accountKey;
+            Name = "Guest" + playerId;
+            Balance = balance;
+            Heroes = new SortedDictionary<short, OwnedHero>();
+            Friends = new SortedDictionary<long, FriendRequestStatus>();
+            BattleResults = new List<SaveAsyncBattleResultRequest>();
+        }
+
+        public long PlayerId { get; private set; }
+
+        public string AccountKey { get; private set; }
+
+        /// <summary>The key issued by the last login; the meta connect must bring it as its TOKEN.</summary>
+        public string SessionKey;
+
+        public string Name;
+
+        public Currencies Balance;
+
+        public SortedDictionary<short, OwnedHero> Heroes { get; private set; }
+
+        /// <summary>Other player id → this player's side of the relation (Outgoing: this one offered).</summary>
+        public SortedDictionary<long, FriendRequestStatus> Friends { get; private set; }
+
+        /// <summary>Made on first use from the quests data (see QuestSlots).</summary>
+        public List<QuestSlots.SlotState> Slots;
+
+        public List<SaveAsyncBattleResultRequest> BattleResults { get; private set; }
+
+        public int AsyncPvpWins;
+        public int AsyncPvpDefeats;
+
+        /// <summary>The meta connection of the acknowledged session, or null.</summary>
+        public ServerPeer Peer;
+
+        public bool Online
+        {
+            get { return Peer != null && Peer.IsConnected; }
+        }
+
+        public override string ToString()
+        {
+            return "pid " + PlayerId + " '" + Name + "'";
+        }
+    }
+
+    public sealed class GameState
+    {
+        public readonly object Sync = new object();
+
+        private readonly Dictionary<long, Account> mById = new Dictionary<long, Account>();
+        private readonly Dictionary<string, Account> mByKey = new Dictionary<string, Account>(StringComparer.Ordinal);
+        private long mLastPlayerId;
+        private long mLastBattleId;
+
+        public GameState(Catalogue catalogue, Shared.Meta.Quests.Server.Descriptions quests, ServerLog log)
+        {
+            Catalogue = catalogue;
+            QuestData = quests;
+            Log = log;
+        }
+
+        public Catalogue Catalogue { get; private set; }
+
+        public Shared.Meta.Quests.Server.Descriptions QuestData { get; private set; }
+
+        public ServerLog Log { get; private set; }
+
+        public IEnumerable<Account> Accounts
+        {
+            get { return mById.Values; }
+        }
+
+        /// <summary>A new guest: the next player id, a fresh account key, the starting balance. Call under Sync.</summary>
+        public Account CreateAccount()
+        {
+            var account = new Account(++mLastPlayerId, NewKey(), new Currencies(Catalogue.StartBalance));
+            mById.Add(account.PlayerId, account);
+            mByKey.Add(account.AccountKey, account);
+            return account;
+        }
+
+        public Account FindById(long playerId)
+        {
+            Account account;
+            return mById.TryGetValue(playerId, out account) ? account : null;
+        }
+
+        public Account FindByKey(string accountKey)
+        {
+            Account account;
+            return accountKey != null && mByKey.TryGetValue(accountKey, out account) ? account : null;
+        }
+
+        /// <summary>Names are unique ignoring case.</summary>
+        public Account FindByName(string name)
+        {
+            foreach (var account in mById.Values)
+            {
+                if (string.Equals(account.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return account;
+                }
+            }
+
+            return null;
+        }
+
+        public long NextBattleId()
+        {
+            return ++mLastBattleId;
+        }
+
+        /// <summary>32 hex digits, as the game's callers expect of a session id.</summary>
+        public static string NewKey()
+        {
+            return Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+        }
+    }
+}

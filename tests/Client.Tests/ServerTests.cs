@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using Client.Network;
+using Client.Network.Photon;
+using Meta.Client.Network;
+using MetaGame;
+using Network.Core;
+using Network.Core.Operations;
+using Servers;
+using Servers.Transport;
+using Shared.BinarySerializer;
+using Shared.Meta;
+using Shared.Protocol;
+using Shared.Protocol.PlayerContext;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>The game's meta and battle clients against the stand-in servers (stubs/Servers), in-process on free ports.</summary>
+	public class ServerTests : IDisposable
+	{
+		private sealed class Owner : INetworkResponseListener
+		{
+		}
+
+		/// <summary>A global handler that records what the server sends for one command, pushes and answers alike.</summary>
+		private sealed class Recorder : AbstractHandler
+		{
+			public readonly List<KeyValuePair<byte, IDataStruct>> Received = new List<KeyValuePair<byte, IDataStruct>>();
+
+			public Recorder(MetaNetwork meta, MetaCommand command) : base(meta)
+			{
+				meta.CommandHandler.RegisterGlobalHandler(command, this);
+			}
+
+			public override bool Handle(MetaCommand command, byte subCommand, IDataStruct response, int requestId)
+			{
+				Received.Add(new KeyValuePair<byte, IDataStruct>(subCommand, response));
+				return base.Handle(command, subCommand, response, requestId);
+			}
+		}
+
+		/// <summary>Shows and expires waits as the game's own waiter does: a wait with a positive timeout expires then.</summary>
+		private sealed class Waiter : IResponseWaiter
+		{
+			public readonly List<KeyValuePair<string, double>> Shown = new List<KeyValuePair<string, double>>();
+			private readonly Dictionary<string, DateTime> mDeadlines = new Dictionary<string, DateTime>();
+
+			bool IResponseWaiter.SilentMode { set { } }
+
+			void IResponseWaiter.Show(string request, string message, double timeout, Action timeoutHandler)
+			{
+				Shown.Add(new KeyValuePair<string, double>(request, timeout));
+				if (timeout > 0 && !mDeadlines.ContainsKey(request))
+					mDeadlines.Add(request, DateTime.UtcNow.AddSeconds(timeout));
+			}
+
+			bool IResponseWaiter.Hide(string request) { return mDeadlines.Remove(request); }
+
+			string IResponseWaiter.GetMessageWaiterName(MetaCommand command, byte subCommand, int requestId)
+			{
+				return MetaNetwork.GetMessageWaiterName(command, subCommand, requestId);
+			}
+
+			bool IResponseWaiter.ProcessWaiters()
+			{
+				var expired = new List<string>();
+				foreach (var wait in mDeadlines)
+					if (DateTime.UtcNow >= wait.Value)
+						expired.Add(wait.Key);
+				expired.ForEach(name => mDeadlines.Remove(name));
+				return expired.Count > 0;
+			}
+
+			void IResponseWaiter.Clear() { mDeadlines.Clear(); }
+		}
+
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, Log = new StringWriter() });
+		private readonly System.Net.Http.HttpClient mHttp = new System.Net.Http.HttpClient();
+		private readonly List<IBaseNetwork> mNetworks = new List<IBaseNetwork>();
+
+		public ServerTests()
+		{
+			mServers.Start();
+		}
+
+		public void Dispose()
+		{
+			mNetworks.ForEach(n => n.Stop());
+			mServers.Stop();
+			mHttp.Dispose();
+		}
+
+		private JsonElement Http(string path, string body = null)
+		{
+			var url = mServers.AuthUrl + path;
+			var response = body == null ? mHttp.GetAsync(url).Result : mHttp.PostAsync(url, new System.Net.Http.StringContent(body, Encoding.UTF8, "application/json")).Result;
+			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+			return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
+		}
+
+		/// <summary>A guest logged in over HTTP: its player id and the meta server it was given.</summary>
+		private ServerInfo Login(out long playerId)
+		{
+			var guest = Http("create");
+			playerId = guest.GetProperty("playerId").GetInt64();
+			var login = Http("login", JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString(), protocol = "p", resource = "r", client = "test" }));
+			return new ServerInfo
+			{
+				ServerHost = login.GetProperty("host").GetString(),
+				TcpPort = (ushort)login.GetProperty("port").GetInt32(),
+				ServerName = login.GetProperty("srv").GetString(),
+				ServerKey = login.GetProperty("key").GetString(),
+			};
+		}
+
+		/// <summary>A new guest logged in and connected to the meta server, its session acknowledged.</summary>
+		private MetaNetwork Connect(out long playerId, IResponseWaiter waiter = null)
+		{
+			var info = Login(out playerId);
+			var meta = new MetaNetwork(playerId, 5000, 3000, waiter ?? new DummyResponseWaiter());
+			mNetworks.Add(meta);
+			string error;
+			Assert.True(((IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+			Pump(meta, () => meta.Connected, 5);
+			return meta;
+		}
+
+		private static void Pump(IBaseNetwork network, Func<bool> done, double seconds)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s");
+				network.Service();
+				Thread.Sleep(5);
+			}
+		}
+
+		[Fact]
+		public void RenameIsAnsweredToItsOwnerByRequestIdAndABusyNameIsRejected()
+		{
+			long other, playerId;
+			Login(out other);
+			var meta = Connect(out playerId);
+			var pushes = new Recorder(meta, MetaCommand.PlayerContext);
+			IMetaNetwork network = meta;
+			var answered = new List<ClientMessage>();
+			var busy = network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.Rename, new PlayerNameRequest("guest" + other), new Owner()).ResponseHandler(answered.Add);
+			var renamed = network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.Rename, new PlayerNameRequest("TestBot" + playerId), new Owner()).ResponseHandler(answered.Add);
+			var incorrect = network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.Rename, new PlayerNameRequest(" padded"), new Owner()).ResponseHandler(answered.Add);
+			Pump(meta, () => answered.Count == 3, 5);
+
+			Assert.Equal(new[] { busy, renamed, incorrect }, answered);
+			Assert.Equal(new[] { Error.PlayerNameBusy, Error.Success, Error.PlayerNameIncorrect }, answered.ConvertAll(m => m.ResponseState));
+			Assert.Equal("TestBot" + playerId, mServers.State.FindById(playerId).Name);
+			// The push after the rename reached the global handler with the new name.
+			Pump(meta, () => pushes.Received.Exists(p => ((Shared.Protocol.PlayerContext.Common)p.Value).PlayerName == "TestBot" + playerId), 5);
+		}
+
+		[Fact]
+		public void APurchaseIsPaidFromTheBalanceAndPushesThePlayerContext()
+		{
+			long playerId;
+			var meta = Connect(out playerId);
+			var pushes = new Recorder(meta, MetaCommand.PlayerContext);
+			IMetaNetwork network = meta;
+			ClientMessage products = null, bought = null, tooDear = null;
+			network.SendQuery(MetaCommand.Purchases, (byte)PurchasesSubCommand.GetAllProducts, null, new Owner()).ResponseHandler(m => products = m);
+			Pump(meta, () => products != null, 5);
+			var all = ((AllItemMallProductsResponse)products.ResponseData).AllProducts.Products;
+			var hero = Array.Find(all, p => p.Id == 101);
+			Assert.Equal(ItemMall.Item.Type.Hero, hero.Item.ItemType);
+			Assert.Equal(1, hero.Item.ParamAs<short>("HeroID"));
+
+			network.SendQuery(MetaCommand.Purchases, (byte)PurchasesSubCommand.PurchaseProduct, new PurchaseProductRequest(101, hero.Prices[0].Id), new Owner()).ResponseHandler(m => bought = m);
+			var dear = Array.Find(all, p => p.Id == 103);
+			network.SendQuery(MetaCommand.Purchases, (byte)PurchasesSubCommand.PurchaseProduct, new PurchaseProductRequest(103, dear.Prices[0].Id), new Owner()).ResponseHandler(m => tooDear = m);
+			Pump(meta, () => tooDear != null && pushes.Received.Exists(p => p.Key == (byte)PlayerContextSubCommand.UpdateRuneSets), 5);
+
+			Assert.Equal(Error.Success, bought.ResponseState);
+			Assert.Equal(Error.NotEnoughResources, tooDear.ResponseState);
+			var start = mServers.State.Catalogue.StartBalance;
+			var common = (Shared.Protocol.PlayerContext.Common)pushes.Received.FindLast(p => p.Key == (byte)PlayerContextSubCommand.UpdateCommonData).Value;
+			Assert.Equal(start.SoftValue - hero.Prices[0].SoftValue, common.SoftBalance);
+			Assert.Equal(start.HardValue, common.HardBalance);
+			Assert.Equal((short)1, ((Heroes)pushes.Received.Find(p => p.Key == (byte)PlayerContextSubCommand.UpdateHeroes).Value).Items[0].Id);
+		}
+
+		[Fact]
+		public void AWrongTokenIsKickedWithItsReason()
+		{
+			long playerId;
+			var info = Login(out playerId);
+			info.ServerKey = "not the login key";
+			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
+			mNetworks.Add(meta);
+			DisconnectExtraData reason = null;
+			meta.OnDisconnect = data => reason = data;
+			string error;
+			Assert.True(((IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+			Pump(meta, () => reason != null, 5);
+
+			Assert.Equal(CloseReason.AUTHORIZATION_FAILED, reason.CloseReason);
+			Assert.False(meta.Connected);
+			Assert.Null(mServers.State.FindById(playerId).Peer);
+		}
+
+		[Fact]
+		public void AQueryUnansweredWithinItsTimeoutIsDroppedAndReported()
+		{
+			long playerId;
+			var waiter = new Waiter();
+			var meta = Connect(out playerId, waiter);
+			var answers = new Recorder(meta, MetaCommand.Player);
+			IMetaNetwork network = meta;
+			int timeouts = 0;
+			network.OnRequestTimeout = () => timeouts++;
+			mServers.Meta.AnswerDelay = request => request.SubCommand == (byte)PlayerSubCommand.Rename ? 7000 : 0;
+
+			ClientMessage slowAnswer = null, nextAnswer = null;
+			var slow = network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.Rename, new PlayerNameRequest("Slow" + playerId), new Owner(), false, 3.5).ResponseHandler(m => slowAnswer = m);
+			network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.GetFriendStatistic, null, new Owner()).ResponseHandler(m => nextAnswer = m);
+			Pump(meta, () => timeouts > 0, 12);
+
+			// Dropped at 3.5 s, which let the next query go; the forced wait (from 3 s) then expired.
+			Assert.Equal(Error.Success, nextAnswer.ResponseState);
+			Assert.Null(slowAnswer);
+			Assert.Contains(new KeyValuePair<string, double>(MetaNetwork.GetMessageWaiterName(MetaCommand.Player, slow.SubCommand, slow.RequestId), 3.5), waiter.Shown);
+
+			// The late answer reaches the global handler only, never the dropped query's owner.
+			Pump(meta, () => answers.Received.Exists(p => p.Key == (byte)PlayerSubCommand.Rename), 5);
+			Assert.Null(slowAnswer);
+			Assert.Equal(1, timeouts);
+		}
+
+		private sealed class Collector : IRCallProcessor
+		{
+			public readonly List<byte[]> Received = new List<byte[]>();
+
+			public void ProcessRCall(IEndPoint endPoint, MessageData data)
+			{
+				Received.Add(data.GetData());
+			}
+		}
+
+		[Fact]
+		public void TheBattleClientConnectsOverUdpAndFallsBackToTcpWhenUdpIsSilent()
+		{
+			using (var server = new TransportServer(0, 0))
+			using (var silent = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+			{
+				var peers = new List<ServerPeer>();
+				server.PeerConnected += peer => { lock (peers) peers.Add(peer); };
+				server.OperationRequestReceived += (peer, request) => peer.SendEvent((byte)OperationCode.RCALL,
+					new Dictionary<byte, object> { { (byte)RCallKeyCode.DATA, request.Parameters[(byte)RCallKeyCode.DATA] } });
+				server.Start();
+				silent.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+
+				foreach (var udpPort in new[] { server.UdpPort, ((IPEndPoint)silent.LocalEndPoint).Port })
+				{
+					var collector = new Collector();
+					var battle = new ClientNetwork(7, new PhotonEndPointFactory(new EndPointSettings { disconnectTimeout = 5000, connectTimeout = 1500 }), collector);
+					mNetworks.Add(battle);
+					bool connected = false;
+					battle.OnConnect = () => connected = true;
+					var info = new ServerInfo { ServerHost = "127.0.0.1", UdpPort = (ushort)udpPort, TcpPort = (ushort)server.TcpPort, ServerName = "Battle", ServerKey = "token" };
+					string error;
+					Assert.True(((IBaseNetwork)battle).ConnectToFrontServer(info, out error), error);
+					Pump(battle, () => connected, 6);
+
+					var expected = udpPort == server.UdpPort ? PeerProtocol.Udp : PeerProtocol.Tcp;
+					Assert.Equal(expected.ToString(), battle.ClientEndPoint.Protocol);
+					ServerPeer peer;
+					lock (peers)
+						peer = peers[peers.Count - 1];
+					Assert.Equal(expected, peer.Protocol);
+					Assert.Equal(7L, ((Dictionary<byte, object>)peer.CustomData)[(byte)LoginKeyCodes.PLAYER_ID]);
+					Assert.Equal("token", ((Dictionary<byte, object>)peer.CustomData)[(byte)LoginKeyCodes.TOKEN]);
+
+					((IBaseNetwork)battle).Send(new MessageData(new byte[] { 1, 2, 3 }));
+					Pump(battle, () => collector.Received.Count == 1, 5);
+					Assert.Equal(new byte[] { 1, 2, 3 }, collector.Received[0]);
+					((IBaseNetwork)battle).Stop();
+				}
+			}
+		}
+	}
+}
