@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -289,6 +290,36 @@ namespace Client.Tests
 					Assert.Equal(new byte[] { 1, 2, 3 }, collector.Received[0]);
 					((IBaseNetwork)battle).Stop();
 				}
+			}
+		}
+	
+		[Fact]
+		public void SimulatedLagAndLossSlowTheBattleTrafficButLoseNothing()
+		{
+			using (var server = new TransportServer(-1, 0))
+			{
+				server.OperationRequestReceived += (peer, request) => peer.SendEvent((byte)OperationCode.RCALL,
+					new Dictionary<byte, object> { { (byte)RCallKeyCode.DATA, request.Parameters[(byte)RCallKeyCode.DATA] } });
+				server.Start();
+				var collector = new Collector();
+				var battle = new ClientNetwork(8, new PhotonEndPointFactory(new EndPointSettings { disconnectTimeout = 5000, connectTimeout = 1500 }), collector);
+				mNetworks.Add(battle);
+				bool connected = false;
+				battle.OnConnect = () => connected = true;
+				string error;
+				Assert.True(((IBaseNetwork)battle).ConnectToFrontServer(new ServerInfo { ServerHost = "127.0.0.1", UdpPort = (ushort)server.UdpPort, ServerName = "Battle", ServerKey = "token" }, out error), error);
+				Pump(battle, () => connected, 6);
+
+				var simulation = ((IBaseNetwork)battle).CreateSimulation();
+				simulation.SetNetworkQualityParam(new StressSettings { LagIn = 80, LagOut = 80, LossPctOut = 30, LossPctIn = 30 });
+				Assert.Equal(160, simulation.Ping);
+
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				for (byte i = 0; i < 10; ++i)
+					((IBaseNetwork)battle).Send(new MessageData(new[] { i }));
+				Pump(battle, () => collector.Received.Count == 10, 10);
+				Assert.True(clock.ElapsedMilliseconds >= 160, "round trip took " + clock.ElapsedMilliseconds + " ms");
+				Assert.Equal(Enumerable.Range(0, 10).Select(i => (byte)i), collector.Received.Select(r => r[0]));
 			}
 		}
 	}
