@@ -276,14 +276,83 @@ namespace UnityEngine.SceneManagement
 	}
 
 	/// <summary>
-	/// Unity's scene loading. The stand-in has no scene files: a scene is only its name. Loading
-	/// one alone (Single) destroys every root GameObject that DontDestroyOnLoad did not mark, as a
-	/// scene change does; loading one additively keeps them. The async forms do the same at once
-	/// and give a finished operation. Unloading a scene destroys nothing (no object remembers the
-	/// scene it came with).
+	/// A scene: only its name (the stand-in has no scene files). Every scene made by loading has its
+	/// own handle; two values are the same scene when their handles are equal. The default value is
+	/// no scene (IsValid false): the scene of a prefab asset.
+	/// </summary>
+	public struct Scene : IEquatable<Scene>
+	{
+		private readonly int mHandle;
+		private readonly string mName;
+
+		internal Scene(int handle, string name)
+		{
+			mHandle = handle;
+			mName = name;
+		}
+
+		public string name { get { return mName; } }
+
+		public int handle { get { return mHandle; } }
+
+		public bool isLoaded { get { return mHandle != 0; } }
+
+		public bool IsValid()
+		{
+			return mHandle != 0;
+		}
+
+		public static bool operator ==(Scene a, Scene b)
+		{
+			return a.mHandle == b.mHandle;
+		}
+
+		public static bool operator !=(Scene a, Scene b)
+		{
+			return a.mHandle != b.mHandle;
+		}
+
+		public bool Equals(Scene other)
+		{
+			return mHandle == other.mHandle;
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Scene && Equals((Scene)other);
+		}
+
+		public override int GetHashCode()
+		{
+			return mHandle;
+		}
+	}
+
+	/// <summary>
+	/// Unity's scene loading. The stand-in has no scene files: a scene is only its name. The first
+	/// scene (the one the player starts with) is named "Main". Loading one alone (Single) makes it
+	/// the active scene and destroys every root GameObject that DontDestroyOnLoad did not mark, as
+	/// a scene change does; loading one additively keeps them and the active scene. The async forms
+	/// do the same at once and give a finished operation. Unloading a scene destroys nothing (no
+	/// object remembers the scene it came with).
 	/// </summary>
 	public static class SceneManager
 	{
+		private static int sLastHandle;
+		private static Scene sActiveScene = NewScene("Main");
+
+		internal static readonly Scene DontDestroyOnLoadScene = NewScene("DontDestroyOnLoad");
+
+		private static Scene NewScene(string sceneName)
+		{
+			return new Scene(System.Threading.Interlocked.Increment(ref sLastHandle), sceneName);
+		}
+
+		public static Scene GetActiveScene()
+		{
+			return sActiveScene;
+		}
+
 		public static void LoadScene(string sceneName)
 		{
 			LoadScene(sceneName, LoadSceneMode.Single);
@@ -294,17 +363,17 @@ namespace UnityEngine.SceneManagement
 			Debug.LogFormat("SceneManager: load scene {0} ({1})", sceneName, mode);
 			if (mode != LoadSceneMode.Single)
 				return;
+			sActiveScene = NewScene(sceneName);
 			Object[] all;
 			lock (Object.All)
 				all = Object.All.ToArray();
 			foreach (Object obj in all)
 			{
 				GameObject go = obj as GameObject;
-				if (go != null && !go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad)
+				if (go != null && !go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad && !go.mIsAsset)
 					Object.Destroy(go);
 			}
 		}
-
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			return LoadSceneAsync(sceneName, LoadSceneMode.Single);

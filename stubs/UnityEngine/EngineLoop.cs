@@ -1,8 +1,10 @@
 /*
  * Stand-in for the Unity engine (not the engine): the engine loop the host (stubs/Player) runs.
  * Each frame, in Unity's order:
- *   advance Time (deltaTime = real time since the last frame, capped at Time.maximumDeltaTime,
- *   scaled by Time.timeScale); Start for behaviours not yet started; as many fixed steps as the
+ *   the commands of the screen device read from standard input since the last frame (see
+ *   ScreenDevice.cs; Run starts its reader), then the keys it pressed go down (Input); advance
+ *   Time (deltaTime = real time since the last frame, capped at Time.maximumDeltaTime, scaled by
+ *   Time.timeScale); Start for behaviours not yet started; as many fixed steps as the
  *   elapsed time needs (FixedUpdate, then WaitForFixedUpdate coroutines); Start for behaviours
  *   enabled meanwhile; Update; coroutines (yield null, WaitForSeconds, finished routines and
  *   operations); LateUpdate; WaitForEndOfFrame coroutines; the objects Destroy was called on.
@@ -39,6 +41,7 @@ namespace UnityEngine.StandIn
 		public static bool Run(double maxSeconds = double.PositiveInfinity)
 		{
 			IsRunning = true;
+			ScreenDevice.StartReading();
 			double start = Time.RealNow;
 			sLastFrameReal = start;
 			bool quit = false;
@@ -74,6 +77,8 @@ namespace UnityEngine.StandIn
 		/// <summary>One frame of the loop, without sleeping.</summary>
 		public static void RunFrame()
 		{
+			ScreenDevice.ProcessInput();
+			Input.NewFrame();
 			double now = Time.RealNow;
 			double unscaled = sLastFrameReal < 0 ? 0 : now - sLastFrameReal;
 			sLastFrameReal = now;

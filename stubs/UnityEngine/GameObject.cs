@@ -4,6 +4,13 @@
  * parent/child tree. Positions, rotations and scales are plain stored values (local ones, with the
  * world ones composed from the parents); nothing is drawn or simulated. Activation, enabling and
  * AddComponent call the MonoBehaviour messages the way Unity does (see MonoBehaviour.cs).
+ * As in Unity: adding a RectTransform replaces the object's Transform (keeping its place in the
+ * tree); AddComponent first adds the components a [RequireComponent] of the type names; a change
+ * of parent sends OnTransformParentChanged to the active behaviours of the moved hierarchy.
+ * A prefab asset (see Prefabs.cs) is a GameObject tree outside every scene: it is never active in
+ * the hierarchy (no messages, not found by Find or FindObjectOfType) and scene loads keep it.
+ * scene is the scene that was active when the root object was made ("DontDestroyOnLoad" once
+ * DontDestroyOnLoad marked it; an invalid scene for a prefab asset).
  */
 using System;
 using System.Collections;
@@ -20,8 +27,11 @@ namespace UnityEngine
 		internal readonly List<Component> mComponents = new List<Component>();
 		internal bool dontDestroyOnLoad;
 		internal bool mDestroying;
+		/// <summary>Set on the root of a prefab asset: the tree is outside every scene.</summary>
+		internal bool mIsAsset;
 		private bool mActiveSelf = true;
-		private readonly Transform mTransform;
+		private Transform mTransform;
+		private readonly SceneManagement.Scene mScene = SceneManagement.SceneManager.GetActiveScene();
 
 		public GameObject() : this("New Game Object")
 		{
@@ -52,7 +62,27 @@ namespace UnityEngine
 				if (!mActiveSelf)
 					return false;
 				Transform parent = mTransform.parent;
-				return parent == null || parent.gameObject.activeInHierarchy;
+				return parent == null ? !mIsAsset : parent.gameObject.activeInHierarchy;
+			}
+		}
+
+		/// <summary>True for the objects of a prefab asset's tree.</summary>
+		internal bool isAsset
+		{
+			get { return mTransform.root.gameObject.mIsAsset; }
+		}
+
+		/// <summary>The scene of the root object (see the file header).</summary>
+		public SceneManagement.Scene scene
+		{
+			get
+			{
+				GameObject root = mTransform.root.gameObject;
+				if (root.mIsAsset)
+					return new SceneManagement.Scene();
+				if (root.dontDestroyOnLoad)
+					return SceneManagement.SceneManager.DontDestroyOnLoadScene;
+				return root.mScene;
 			}
 		}
 
@@ -82,11 +112,57 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: a GameObject has one Transform already.");
 				return null;
 			}
+			if (componentType == typeof(RectTransform))
+				return UseRectTransform();
+			AddRequiredComponents(componentType);
 			Component component = CreateComponent(componentType);
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null)
 				Lifecycle.RefreshOne(behaviour);
 			return component;
+		}
+
+		/// <summary>The components the [RequireComponent] attributes of the type name, when missing.</summary>
+		private void AddRequiredComponents(Type componentType)
+		{
+			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+				{
+					if (required != null && required != componentType && GetComponent(required) == null)
+						AddComponent(required);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Replaces the Transform by a RectTransform with the same place in the tree and the same
+		/// local values; a RectTransform already there is kept.
+		/// </summary>
+		internal RectTransform UseRectTransform()
+		{
+			RectTransform existing = mTransform as RectTransform;
+			if (existing != null)
+				return existing;
+			Transform old = mTransform;
+			GameObject previous = sConstructingOwner;
+			sConstructingOwner = this;
+			RectTransform rect;
+			try
+			{
+				rect = new RectTransform();
+			}
+			finally
+			{
+				sConstructingOwner = previous;
+			}
+			rect.mGameObject = this;
+			rect.TakePlaceOf(old);
+			mComponents[mComponents.IndexOf(old)] = rect;
+			mTransform = rect;
+			old.mGameObject = null;
+			old.DestroyNow();
+			return rect;
 		}
 
 		/// <summary>Makes a component without calling any message; registers MonoBehaviours with the loop.</summary>
@@ -249,7 +325,7 @@ namespace UnityEngine
 			foreach (Object obj in all)
 			{
 				GameObject go = obj as GameObject;
-				if (go == null || go.destroyed || go.name != first)
+				if (go == null || go.destroyed || go.name != first || go.isAsset)
 					continue;
 				if (isPath && go.transform.parent != null)
 					continue;
@@ -270,6 +346,9 @@ namespace UnityEngine
 		{
 			var copy = new GameObject(name);
 			copy.mActiveSelf = mActiveSelf;
+			RectTransform rect = mTransform as RectTransform;
+			if (rect != null)
+				copy.UseRectTransform().CopyRectFrom(rect);
 			map[this] = copy;
 			map[mTransform] = copy.mTransform;
 			copy.mTransform.SetParent(parent, false);
@@ -392,6 +471,13 @@ namespace UnityEngine
 			return mGameObject != null ? mGameObject.GetComponentsInParent<T>(includeInactive) : new T[0];
 		}
 
+		/// <summary>GetComponentsInParent into a list the caller gives (the list is cleared first).</summary>
+		public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
+		{
+			results.Clear();
+			results.AddRange(GetComponentsInParent<T>(includeInactive));
+		}
+
 		internal override void DestroyNow()
 		{
 			if (destroyed)
@@ -410,6 +496,12 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		internal bool mEnabled = true;
+
+		/// <summary>Enabled and on an object active in the hierarchy.</summary>
+		public bool isActiveAndEnabled
+		{
+			get { return mEnabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
 
 		/// <summary>Turning it on or off calls OnEnable or OnDisable on an active MonoBehaviour.</summary>
 		public bool enabled
@@ -430,7 +522,7 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> mChildren = new List<Transform>();
-		private Transform mParent;
+		internal Transform mParent;
 		private Vector3 mLocalPosition;
 		private Quaternion mLocalRotation = Quaternion.identity;
 		private Vector3 mLocalScale = Vector3.one;
@@ -495,6 +587,52 @@ namespace UnityEngine
 			}
 			if (wasActive != gameObject.activeInHierarchy)
 				Lifecycle.Refresh(gameObject);
+			Lifecycle.ParentChanged(gameObject);
+		}
+
+		/// <summary>Takes the old transform's parent, children and local values (RectTransform).</summary>
+		internal void TakePlaceOf(Transform old)
+		{
+			mParent = old.mParent;
+			if (mParent != null)
+				mParent.mChildren[mParent.mChildren.IndexOf(old)] = this;
+			foreach (Transform child in old.mChildren)
+			{
+				child.mParent = this;
+				mChildren.Add(child);
+			}
+			old.mChildren.Clear();
+			old.mParent = null;
+			mLocalPosition = old.mLocalPosition;
+			mLocalRotation = old.mLocalRotation;
+			mLocalScale = old.mLocalScale;
+		}
+
+		/// <summary>The place among the parent's children (or among the root objects: 0).</summary>
+		public int GetSiblingIndex()
+		{
+			return mParent != null ? mParent.mChildren.IndexOf(this) : 0;
+		}
+
+		/// <summary>Moves the transform to that place among its siblings (clamped to the valid range).</summary>
+		public void SetSiblingIndex(int index)
+		{
+			if (mParent == null)
+				return;
+			List<Transform> siblings = mParent.mChildren;
+			siblings.Remove(this);
+			index = index < 0 ? 0 : index > siblings.Count ? siblings.Count : index;
+			siblings.Insert(index, this);
+		}
+
+		public void SetAsFirstSibling()
+		{
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
 		}
 
 		/// <summary>A child by name or by path of names ("a/b"); inactive children count.</summary>
@@ -577,7 +715,8 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		internal Vector3 lossyScale
+		/// <summary>The world scale: the local scales multiplied up the parents.</summary>
+		public Vector3 lossyScale
 		{
 			get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); }
 		}

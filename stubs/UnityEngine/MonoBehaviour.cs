@@ -5,7 +5,8 @@
  * OnEnable/OnDisable as it becomes enabled-and-active or stops being so, Start (may be a coroutine)
  * before its first FixedUpdate/Update, Update/FixedUpdate/LateUpdate from the engine loop,
  * OnDestroy when it is destroyed (if it was awake), OnApplicationFocus(true) and
- * OnApplicationPause(false) once before Start, OnApplicationQuit when the application quits.
+ * OnApplicationPause(false) once before Start, OnApplicationQuit when the application quits,
+ * OnTransformParentChanged (to the awake behaviours of active objects) when a parent changes.
  * An exception thrown by a message is logged and the loop goes on. Coroutines are in Coroutines.cs.
  */
 using System;
@@ -103,7 +104,7 @@ namespace UnityEngine
 		internal sealed class Messages
 		{
 			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
-			public MethodInfo OnApplicationFocus, OnApplicationPause, OnApplicationQuit;
+			public MethodInfo OnApplicationFocus, OnApplicationPause, OnApplicationQuit, OnTransformParentChanged;
 		}
 
 		private static readonly Dictionary<Type, Messages> sMessages = new Dictionary<Type, Messages>();
@@ -130,6 +131,7 @@ namespace UnityEngine
 						OnApplicationFocus = FindMethod(type, "OnApplicationFocus", 1),
 						OnApplicationPause = FindMethod(type, "OnApplicationPause", 1),
 						OnApplicationQuit = FindMethod(type, "OnApplicationQuit", 0),
+						OnTransformParentChanged = FindMethod(type, "OnTransformParentChanged", 0),
 					};
 					sMessages[type] = m;
 				}
@@ -210,6 +212,21 @@ namespace UnityEngine
 			}
 			foreach (Transform child in go.transform.mChildren.ToArray())
 				Refresh(child.gameObject);
+		}
+
+		/// <summary>OnTransformParentChanged for the awake behaviours of the hierarchy's active objects.</summary>
+		internal static void ParentChanged(GameObject go)
+		{
+			if (go == null || go.destroyed || !go.activeInHierarchy)
+				return;
+			foreach (Component component in go.mComponents.ToArray())
+			{
+				MonoBehaviour behaviour = component as MonoBehaviour;
+				if (behaviour != null && behaviour.mAwoken && !behaviour.destroyed)
+					Call(behaviour, behaviour.messages.OnTransformParentChanged);
+			}
+			foreach (Transform child in go.transform.mChildren.ToArray())
+				ParentChanged(child.gameObject);
 		}
 
 		/// <summary>OnDisable for every enabled behaviour of the hierarchy (before it is destroyed).</summary>

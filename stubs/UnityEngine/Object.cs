@@ -113,9 +113,35 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, parent);
 		}
 
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+		{
+			return (T)Instantiate((Object)original, parent, worldPositionStays);
+		}
+
 		public static Object Instantiate(Object original)
 		{
 			return Instantiate(original, null);
+		}
+
+		/// <summary>
+		/// Instantiate under parent; with worldPositionStays the copy keeps the original's world
+		/// position, rotation and scale instead of its local ones.
+		/// </summary>
+		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+		{
+			Object copy = Instantiate(original, parent);
+			if (!worldPositionStays || parent == null)
+				return copy;
+			Transform source = original is GameObject ? ((GameObject)original).transform : original is Component ? ((Component)original).transform : null;
+			Transform made = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
+			if (source != null && made != null)
+			{
+				made.position = source.position;
+				made.rotation = source.rotation;
+				Vector3 world = source.lossyScale, scale = parent.lossyScale;
+				made.localScale = new Vector3(scale.x == 0f ? 0f : world.x / scale.x, scale.y == 0f ? 0f : world.y / scale.y, scale.z == 0f ? 0f : world.z / scale.z);
+			}
+			return copy;
 		}
 
 		/// <summary>

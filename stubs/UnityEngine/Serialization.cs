@@ -1,6 +1,7 @@
 /*
  * Stand-in for the Unity engine (not the engine): serialization. The attributes and the callback
- * interface Unity's serializer knows, JsonUtility, and the rule both JsonUtility and
+ * interface Unity's serializer knows, the inspector's attributes (they only mark fields here;
+ * RequireComponent is obeyed by AddComponent, see GameObject.cs), JsonUtility, and the rule both JsonUtility and
  * Object.Instantiate use for which fields are serialized, as Unity documents it: instance fields
  * that are public or marked [SerializeField], not static, readonly, const or [NonSerialized], of a
  * serializable type (primitive, enum, string, engine object reference, one-dimensional array or
@@ -28,6 +29,66 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{
+	}
+
+	/// <summary>The components AddComponent adds first when the object lacks them.</summary>
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+		public Type m_Type1;
+		public Type m_Type2;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			m_Type0 = requiredComponent;
+		}
+
+		public RequireComponent(Type requiredComponent, Type requiredComponent2)
+		{
+			m_Type0 = requiredComponent;
+			m_Type1 = requiredComponent2;
+		}
+
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+		{
+			m_Type0 = requiredComponent;
+			m_Type1 = requiredComponent2;
+			m_Type2 = requiredComponent3;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public sealed class HeaderAttribute : Attribute
+	{
+		public readonly string header;
+
+		public HeaderAttribute(string header)
+		{
+			this.header = header;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class TooltipAttribute : Attribute
+	{
+		public readonly string tooltip;
+
+		public TooltipAttribute(string tooltip)
+		{
+			this.tooltip = tooltip;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	public sealed class ContextMenu : Attribute
+	{
+		public readonly string menuItem;
+
+		public ContextMenu(string itemName)
+		{
+			menuItem = itemName;
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

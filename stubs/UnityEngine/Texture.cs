@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Unity engine (not the engine): rendering objects. Textures hold their size;
- * meshes, materials, cameras and animations are empty holders; nothing is drawn. A Camera has no
- * screen to project on: WorldToScreenPoint returns the point it is given.
+ * meshes, materials, cameras and animations are empty holders; renderers hold their sorting;
+ * nothing is drawn. A Camera has no screen to project on: WorldToScreenPoint returns the point it
+ * is given. An Animation plays nothing: isPlaying is true from Play to Stop.
  */
 namespace UnityEngine
 {
@@ -84,8 +85,40 @@ namespace UnityEngine
 	{
 	}
 
+	public class AnimationClip : Object
+	{
+		public float length { get; set; }
+	}
+
 	public class Animation : Behaviour
 	{
+		[SerializeField] private AnimationClip m_Animation;
+
+		public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
+
+		public bool isPlaying { get; private set; }
+
+		public bool Play()
+		{
+			isPlaying = m_Animation != null;
+			return isPlaying;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		[SerializeField] private bool m_Enabled = true;
+		[SerializeField] private int m_SortingOrder;
+		[SerializeField] private string m_SortingLayerName = "Default";
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
+		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
 	}
 
 	public class Camera : Behaviour

@@ -9,7 +9,8 @@
  * bundles are loaded. Nothing is downloaded: IsLocal is always true, and the URL given is kept for
  * RemoteItemURL only.
  * An asset or resource file is a file of a bundle by its "Assets/..." path. Assets load from a
- * loaded bundle only: those under Assets/Resources through Resources.Load, any other as null (the
+ * loaded bundle only: those under Assets/Resources through Resources.Load, a prefab (.prefab) as
+ * the stand-in's prefab placeholder (UnityEngine.StandIn.Prefabs), any other as null (the
  * stand-in loads no other kind of asset file yet). The operations run in a queue the director's
  * global scheduler updates every frame.
  */
@@ -36,6 +37,7 @@ namespace AssetBundles
         private const string FULL_GAME_BALL = "FULLGAME";
         private const string RESOURCES_FOLDER = "Assets/Resources/";
         private const string STARTUP_RESOURCE_FILES_INFO = "StartupResourceFilesInfo.json";
+        private const string PREFAB_EXTENSION = ".prefab";
 
         private readonly OperationQueue<Operation> operationQueue = new OperationQueue<Operation>("AssetBundlesManager");
         private readonly HashSet<string> loadedBundles = new HashSet<string>();
@@ -197,6 +199,10 @@ namespace AssetBundles
                     path = path.Substring(0, extension);
                 }
                 return Resources.Load<T>(path);
+            }
+            if (assetName.EndsWith(PREFAB_EXTENSION, StringComparison.Ordinal))
+            {
+                return UnityEngine.StandIn.Prefabs.Load(ResourceFilePath(assetName)) as T;
             }
             return null;
         }

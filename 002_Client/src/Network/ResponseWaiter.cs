@@ -95,7 +95,7 @@ namespace Network
 
 		string Meta.Client.Network.IResponseWaiter.GetMessageWaiterName(MetaCommand command, byte subCommand, int requestId)
 		{
-			return string.Format("send: {0}.{1}.{2}", command, MetaCommandHelper.GetSubCommandName(command, subCommand), requestId);
+			return string.Format("send: {0}.{1}.{2}", command, Meta.Client.Network.MetaNetwork.GetSubCommandName(command, subCommand), requestId);
 		}
 
 		bool Meta.Client.Network.IResponseWaiter.SilentMode

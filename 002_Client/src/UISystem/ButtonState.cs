@@ -1,7 +1,6 @@
 using Client.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using UnityEngine.Events;
 
 namespace UISystem

@@ -10,18 +10,9 @@
 using System;
 using System.Collections.Generic;
 using Client;
-using Protocol;
 using UnityEngine;
-using Random = UnityEngine.Random;
-using Client.MessageHandler.Handlers;
 using Client.UI;
-using Client.UserData;
-using Client.MailSystem;
-using Protocol.Constant;
-using HappyMoments.PlayerHUD;
 using Client.UI.PRITANOR.Buttons;
-using Protocol.Commands;
-using Client.UI.MessageBox;
 
 namespace UISystem // namespace for UI
 {

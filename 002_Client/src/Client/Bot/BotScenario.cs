@@ -4,7 +4,8 @@
  * joining a battle. Service must be called every frame: it pumps every metagame connection, battle
  * network and battle, then runs timed tasks. Lists of pending HTTP requests, connections and
  * battles shrink as callbacks fire, and the Check methods set IsFinished when one empties under
- * the matching startup settings.
+ * the matching startup settings. With the meta loop a bot logs in again on the same connection
+ * after each metagame disconnect, for the RepeatTest period from the start (0: for ever).
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -44,11 +45,20 @@ namespace Client.Bot
 		readonly List<BaseBotMetaCommandTimered> mTaskForRemove = new List<BaseBotMetaCommandTimered>(1024);
 		readonly List<BaseBotMetaCommandTimered> mTaskForAdd= new List<BaseBotMetaCommandTimered>(1024);
 
+		readonly DeltaTime mMetaLoopPeriod;
+		DeltaTime mElapsed = DeltaTime.Zero;
+
 		public BotScenario(int botsCount, Descriptions desc, IStartupData startupData)
 		{
 			mDescriptions = desc;
 			mStartupData = startupData;
 			mBotsCount = botsCount;
+			mMetaLoopPeriod = startupData.TestOffset(BotStarter.DelayTest.RepeatTest);
+		}
+
+		bool MetaLoopRunning
+		{
+			get { return mStartupData.MetaLoop && (mMetaLoopPeriod == DeltaTime.Zero || mElapsed < mMetaLoopPeriod); }
 		}
 
 		#region IBotTaskQueue
@@ -91,6 +101,7 @@ namespace Client.Bot
 
 		public void Service(DeltaTime deltaTime)
 		{
+			mElapsed = mElapsed + deltaTime;
 			for (int i = 0; i < this.mMetaService.Count; ++i)
 			{
 				mMetaService[i].Service();
@@ -176,7 +187,9 @@ namespace Client.Bot
 		void OnMetagameDisconnect(DisconnectExtraData data, long playerId, IMetaNetwork meta)
 		{
 			Log.e("Metagame disconnected for pid {0} with reason {1}", playerId, data.CloseReason);
-			mMetaService.Remove(meta);
+			// A bot of the running meta loop logs in again on this connection, which stays in service.
+			if (!MetaLoopRunning)
+				mMetaService.Remove(meta);
 			CheckFinishMetaScenario();
 		}
 
@@ -222,8 +235,8 @@ namespace Client.Bot
 		void CheckFinishMetaScenario()
 		{
 			// Ends only when no metagame connection remains, battles are off and the login loop is
-			// off.
-			if (mMetaService.Count == 0 && !mStartupData.EnabledBattle && !mStartupData.MetaLoop)
+			// off or over.
+			if (mMetaService.Count == 0 && !mStartupData.EnabledBattle && !MetaLoopRunning)
 			{
 				mFinished = true;
 			}
@@ -387,7 +400,7 @@ namespace Client.Bot
 		{
 			AddTask(new DisconnectFromMeta(context, (clientContext) =>
 			{
-				if (clientContext.StartupData.MetaLoop)
+				if (MetaLoopRunning)
 					ProcessLogin(context);
 			})
 				, mStartupData.TestOffset(BotStarter.DelayTest.MetaDisconnect));

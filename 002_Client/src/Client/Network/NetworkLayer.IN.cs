@@ -60,7 +60,7 @@ namespace Client.Network
 			MetaNetwork = new MetaNetwork(playerId
 										 , Director.Instance.GameConfig.MetaDisconnectTimeout
 										 , Director.Instance.GameConfig.socketConnectTimeout.Data
-										 , new DummyResponseWaiter()
+										 , new global::Network.ResponseWaiter()
 										 );
 
 			return MetaNetwork;

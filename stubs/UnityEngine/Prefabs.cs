@@ -1,0 +1,214 @@
+/*
+ * Stand-in for the Unity engine (not the engine): prefab placeholders. A prefab file of the
+ * repository (Assets/.../X.prefab) is not Unity's serialized scene data but its plainest form, a
+ * text file naming the components of the prefab's root object:
+ *
+ *     # the spinner window
+ *     component: GUIWaitIndicatorView
+ *     component: UnityEngine.Canvas
+ *
+ * One "component: TYPE" a line, added to the root in that order (TYPE is a Component class by its
+ * full name, or by its short name when that is unique among the loaded assemblies); empty lines
+ * and lines starting with '#' are skipped. Anything else is an error, and so is an unknown or
+ * abstract type: the load then gives null.
+ *
+ * Prefabs.Load(file) makes the prefab asset: a GameObject named as the file (without extension),
+ * outside every scene (never active in the hierarchy, so its behaviours get no messages; see
+ * GameObject.cs), with the components added (and those their [RequireComponent] names). Then,
+ * as Unity's serializer leaves no serialized field null, each null serialized field (public, or
+ * [SerializeField]; see Serialization.cs) of each component so made is filled:
+ *   - GameObject: a blank child object named as the field;
+ *   - Transform / RectTransform: the transform of such a child (a RectTransform for the latter);
+ *   - any other non-abstract Component type: such a child with that component added, whose own
+ *     components' fields are filled the same way (not for a type already being filled higher up
+ *     the chain, and no deeper than 8 levels);
+ *   - string: ""; array or List<T>: empty; a [Serializable] class of the program: a new one.
+ * Other engine object fields (Sprite, Material, abstract component types such as Graphic) stay
+ * null. The asset is loaded once per file (later loads give the same object until it is
+ * destroyed); Object.Instantiate copies it into the scene. A missing file loads as null.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine.StandIn
+{
+	public static class Prefabs
+	{
+		public const string Extension = ".prefab";
+
+		private const string ComponentKey = "component:";
+		private const int MaxDepth = 8;
+
+		private static readonly Dictionary<string, GameObject> sLoaded = new Dictionary<string, GameObject>(StringComparer.Ordinal);
+		private static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>(StringComparer.Ordinal);
+
+		/// <summary>The prefab asset of the placeholder file at that path, or null.</summary>
+		public static GameObject Load(string file)
+		{
+			if (string.IsNullOrEmpty(file))
+				return null;
+			string full = Path.GetFullPath(file);
+			GameObject asset;
+			if (sLoaded.TryGetValue(full, out asset) && asset != null)
+				return asset;
+			if (!File.Exists(full))
+				return null;
+			asset = Make(full);
+			if (asset != null)
+				sLoaded[full] = asset;
+			return asset;
+		}
+
+		private static GameObject Make(string file)
+		{
+			var types = new List<Type>();
+			string[] lines = File.ReadAllLines(file);
+			for (int i = 0; i < lines.Length; i++)
+			{
+				string line = lines[i].Trim();
+				if (line.Length == 0 || line[0] == '#')
+					continue;
+				if (!line.StartsWith(ComponentKey, StringComparison.Ordinal))
+				{
+					Debug.LogErrorFormat("Prefab {0}({1}): expected \"component: TYPE\", got \"{2}\".", file, i + 1, line);
+					return null;
+				}
+				string name = line.Substring(ComponentKey.Length).Trim();
+				Type type = FindType(name);
+				if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform))
+				{
+					Debug.LogErrorFormat("Prefab {0}({1}): \"{2}\" is no component type that can be added.", file, i + 1, name);
+					return null;
+				}
+				types.Add(type);
+			}
+
+			var root = new GameObject(Path.GetFileNameWithoutExtension(file));
+			root.mIsAsset = true;
+			foreach (Type type in types)
+				root.AddComponent(type);
+			var chain = new HashSet<Type>(types);
+			foreach (Component component in root.GetComponents<Component>())
+			{
+				if (!(component is Transform))
+					Fill(component, 1, chain);
+			}
+			return root;
+		}
+
+		/// <summary>Fills the null serialized fields of the component (see the file header).</summary>
+		private static void Fill(Component component, int depth, HashSet<Type> chain)
+		{
+			foreach (FieldInfo field in SerializedFields.Of(component.GetType()))
+			{
+				object value = field.GetValue(component);
+				Type type = field.FieldType;
+				if (typeof(Object).IsAssignableFrom(type))
+				{
+					if (!ReferenceEquals(value, null))
+						continue;
+					Object child = MakeChild(component.transform, field.Name, type, depth, chain);
+					if (!ReferenceEquals(child, null))
+						field.SetValue(component, child);
+				}
+				else if (value == null)
+				{
+					field.SetValue(component, Blank(type));
+				}
+			}
+		}
+
+		/// <summary>A child object holding what a field of the type refers to, or null when none is made.</summary>
+		private static Object MakeChild(Transform parent, string name, Type type, int depth, HashSet<Type> chain)
+		{
+			if (depth > MaxDepth)
+				return null;
+			bool isComponent = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
+			if (type != typeof(GameObject) && !isComponent)
+				return null;
+			if (isComponent && type != typeof(Transform) && type != typeof(RectTransform) && chain.Contains(type))
+				return null;
+
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			if (type == typeof(GameObject))
+				return go;
+			if (type == typeof(Transform))
+				return go.transform;
+			if (type == typeof(RectTransform))
+				return go.UseRectTransform();
+
+			Component component = go.AddComponent(type);
+			if (component == null)
+			{
+				Object.DestroyImmediate(go);
+				return null;
+			}
+			var inner = new HashSet<Type>(chain);
+			inner.Add(type);
+			foreach (Component made in go.GetComponents<Component>())
+			{
+				if (!(made is Transform))
+					Fill(made, depth + 1, inner);
+			}
+			return component;
+		}
+
+		/// <summary>The value Unity's serializer gives a missing field that is no engine object.</summary>
+		private static object Blank(Type type)
+		{
+			if (type == typeof(string))
+				return string.Empty;
+			Type element = SerializedFields.ElementType(type);
+			if (element != null)
+				return SerializedFields.MakeCollection(type, element, new List<object>());
+			if (!type.IsValueType && !type.IsAbstract)
+				return SerializedFields.New(type);
+			return null;
+		}
+
+		/// <summary>A type by full name, else by short name when only one loaded type has it.</summary>
+		private static Type FindType(string name)
+		{
+			Type found;
+			if (sTypes.TryGetValue(name, out found))
+				return found;
+			var byShortName = new List<Type>();
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try
+				{
+					types = assembly.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					types = Array.FindAll(e.Types, t => t != null);
+				}
+				foreach (Type type in types)
+				{
+					if (!typeof(Component).IsAssignableFrom(type))
+						continue;
+					if (type.FullName == name)
+					{
+						found = type;
+						break;
+					}
+					if (type.Name == name)
+						byShortName.Add(type);
+				}
+				if (found != null)
+					break;
+			}
+			if (found == null && byShortName.Count == 1)
+				found = byShortName[0];
+			else if (found == null && byShortName.Count > 1)
+				Debug.LogErrorFormat("Prefab: the type name \"{0}\" is ambiguous ({1}); give its full name.", name, string.Join(", ", byShortName.ConvertAll(t => t.FullName)));
+			if (found != null)
+				sTypes[name] = found;
+			return found;
+		}
+	}
+}
