@@ -27,6 +27,9 @@ public class GameConfig
 	/// <summary>Milliseconds of lag (and its random deviation) added to battle traffic, both ways.</summary>
 	public int ArtificialBattleLag;
 	public int ArtificialBattleLagDeviation;
+	/// <summary>Whether the hero attacks the nearest enemy by itself in battle (the battle input reads it as useAutoattack).</summary>
+	public BindType<bool> UseAutoattack = new BindType<bool>(true);
+	public BindType<bool> useAutoattack { get { return UseAutoattack; } }
 
 	public static GameConfig GetInstance()
 	{

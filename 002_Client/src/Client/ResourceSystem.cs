@@ -435,6 +435,12 @@ namespace Client
 			return descriptions;
 		}
 
+		public ArtefactsDescriptions LoadArtefactsData()
+		{
+			// The project ships no artefacts table the client reads: the battle gets no artefact descriptions.
+			return new ArtefactsDescriptions();
+		}
+
 		public IItemsDescriptions LoadItemsDescriptions()
 		{
 			return null;

@@ -5,12 +5,11 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Config;
 using DBG;
 
 using Shared;
 using Shared.Battle;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Shared.CommonData;
 using Shared.Battle.LogicMessages;
 using Shared.Protocol;
@@ -18,11 +17,9 @@ using Shared.Utils;
 
 using Client.Network;
 using Client.Network.Photon;
-using Client.Battle.Logic.Str;
 using Client.Utils;
-using Untrusted;
-using Client.Visual;
 using Debug = UnityEngine.Debug;
+using TimeSpan = System.TimeSpan;
 using Shared.Pool;
 
 namespace Client
@@ -31,7 +28,7 @@ namespace Client
     {
         using CommonLogic = Shared.Battle.Common;
 
-        public partial class Untrusted : CommonLogic
+        public partial class Untrusted : Shared.Battle.Common
         {
             protected sealed partial class UntrustedLogic : CommonLogic.IUntrustedLogic, IUntrustedWorldCtl
             {
@@ -203,7 +200,7 @@ namespace Client
             /// Handles a blueprint on the client by passing it to the event listener. Each subclass
             /// defines how it is shown through the viewer.
             /// </summary>
-            public abstract class BlueprintMessage<TBlueprint> : LogicMessage<TBlueprint>, ILogicMessage, IBluePrintMessageWrapper<TBlueprint>
+            public abstract partial class BlueprintMessage<TBlueprint> : LogicMessage<TBlueprint>, ILogicMessage, IBluePrintMessageWrapper<TBlueprint>
                 where
                     TBlueprint : Shared.Battle.LogicMessages.BlueprintMessage, new()
 
@@ -213,182 +210,70 @@ namespace Client
                 {
                     logic.ClientEventListener.ExecuteBlueprint(this);
                 }
-
-                public abstract void Process(IBlueprintViewer viewer);
             }
 
-            protected class Blueprints
+            // How each blueprint (and debug blueprint) is shown through the viewer, its
+            // Process(IBlueprintViewer), is in Battle/Untrusted.Blueprints.View.cs: it needs the
+            // battle's visual layer.
+            protected partial class Blueprints
             {
-                public class KillUnit : BlueprintMessage<Shared.Battle.Blueprints.KillUnit>
+                public partial class KillUnit : BlueprintMessage<Shared.Battle.Blueprints.KillUnit>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        // A kill message is shown only when the HUD has an announce window and
-                        // that window accepts the kill data.
-                        if (null != viewer.HUD.AnnounceMessage && viewer.HUD.AnnounceMessage.TrySetKillMessage(Data))
-                        {
-                            UISystem.WindowsPool.Instance.ShowWindow(viewer.HUD.AnnounceMessage, UISystem.Constants.WindowsLayer.Normal);
-                        }
-                    }
                 }
 
-                public class TowerPing : BlueprintMessage<Shared.Battle.Blueprints.TowerPing>
+                public partial class TowerPing : BlueprintMessage<Shared.Battle.Blueprints.TowerPing>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.ExecuteBlueprint(Data);
-                    }
                 }
 
-                public class PositionPing : BlueprintMessage<Shared.Battle.Blueprints.PositionPing>
+                public partial class PositionPing : BlueprintMessage<Shared.Battle.Blueprints.PositionPing>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.ExecuteBlueprint(Data);
-                    }
                 }
 
-                public class PlayerPing : BlueprintMessage<Shared.Battle.Blueprints.PlayerPing>
+                public partial class PlayerPing : BlueprintMessage<Shared.Battle.Blueprints.PlayerPing>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.ExecuteBlueprint(Data);
-                    }
                 }
 
-                public class PlayerChatMessage : BlueprintMessage<Shared.Battle.Blueprints.PlayerChatMessage>
+                public partial class PlayerChatMessage : BlueprintMessage<Shared.Battle.Blueprints.PlayerChatMessage>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.ExecuteBlueprint(Data);
-                    }
                 }
 
-                public class CheatResponceBluePrint : BlueprintMessage<Shared.Battle.Blueprints.CheatResponce>
+                public partial class CheatResponceBluePrint : BlueprintMessage<Shared.Battle.Blueprints.CheatResponce>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.InGameSettings.SetCheatResult(Data.ChatCommand, Data.Status);
-                    }
                 }
 
-                public class EndBattle : BlueprintMessage<Shared.Battle.Blueprints.EndBattle>
+                public partial class EndBattle : BlueprintMessage<Shared.Battle.Blueprints.EndBattle>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.Joystick.EndBattle(true);
-                    }
                 }
 
-                public class SpawnUnit : BlueprintMessage<Shared.Battle.Blueprints.SpawnUnit>
+                public partial class SpawnUnit : BlueprintMessage<Shared.Battle.Blueprints.SpawnUnit>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        // Unlike KillUnit, this does not check whether AnnounceMessage is null.
-                        viewer.HUD.AnnounceMessage.SetMessageUnitSpawned(Data);
-                    }
                 }
 
-                public class StartSpawnMinions : BlueprintMessage<Shared.Battle.Blueprints.StartSpawnMinions>
+                public partial class StartSpawnMinions : BlueprintMessage<Shared.Battle.Blueprints.StartSpawnMinions>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.AnnounceMessage.SetMessageMinionsStartSpawned();
-                    }
                 }
 
-                public class HPChange : BlueprintMessage<Shared.Battle.Blueprints.HPChange>
+                public partial class HPChange : BlueprintMessage<Shared.Battle.Blueprints.HPChange>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.Units.ShowFlyingChangeHp(Data);
-                    }
                 }
 
-                public class MoveCameraToPoint : BlueprintMessage<Shared.Battle.Blueprints.MoveCameraToPoint>
+                public partial class MoveCameraToPoint : BlueprintMessage<Shared.Battle.Blueprints.MoveCameraToPoint>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.Camera.MoveToCinematicPositionWaitAndReturnToPlayer((UnityEngine.Vector3)Data.Position, Data.Distance, Data.MoveToTargetDuration, Data.ReturnToPlayer, Data.StayAtTargetDuration, Data.ReturnDuration);
-                    }
                 }
 
-                public class ReturnCameraToPlayer : BlueprintMessage<Shared.Battle.Blueprints.ReturnCameraToPlayer>
+                public partial class ReturnCameraToPlayer : BlueprintMessage<Shared.Battle.Blueprints.ReturnCameraToPlayer>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.Camera.ReturnToPlayer(Data.Time);
-                    }
                 }
 
-                public class TryCastResult : BlueprintMessage<Shared.Battle.Blueprints.TryCastResult>
+                public partial class TryCastResult : BlueprintMessage<Shared.Battle.Blueprints.TryCastResult>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        viewer.HUD.ProcessTryCastResult(Data);
-                    }
                 }
             }
 
-            protected class DebugBlueprints
+            protected partial class DebugBlueprints
             {
-                public class DebugUniversalBlueprint : BlueprintMessage<Shared.Battle.DebugBlueprints.DebugUniversalBlueprint>
+                public partial class DebugUniversalBlueprint : BlueprintMessage<Shared.Battle.DebugBlueprints.DebugUniversalBlueprint>
                 {
-                    public override void Process(IBlueprintViewer viewer)
-                    {
-                        var type = Data.Type;
-
-                        var executor = executorByType(type);
-                        if (executor != null)
-                        {
-                            executor.Execute(viewer);
-                        }
-                    }
-
-                    /// <summary>
-                    /// Maps a debug blueprint type to the constructor of its visual executor. For
-                    /// an unknown type it logs an error and returns null, so nothing is executed.
-                    /// </summary>
-                    Shared.Battle.DebugBlueprints.AbstractDebugBlueprintTypeExecutor executorByType(Shared.Battle.DebugBlueprints.DebugBlueprintType type)
-                    {
-                        Shared.Battle.DebugBlueprints.DebugBlueprintTypeExecutorCtr ctr = null;
-                        switch(type)
-                        {
-                            case global::Shared.Battle.DebugBlueprints.DebugBlueprintType.UnitKilled:
-                            {
-                                ctr = new global::Visual.DebugBlueprintTypeExecutor.UnitKilled.Constructor();
-                                break;
-                            }
-
-                            case global::Shared.Battle.DebugBlueprints.DebugBlueprintType.UnitSpawned:
-                            {
-                                ctr = new global::Visual.DebugBlueprintTypeExecutor.UnitSpawned.Constructor();
-                                break;
-                            }
-
-                            case global::Shared.Battle.DebugBlueprints.DebugBlueprintType.HeroDPS:
-                            {
-                                ctr = new global::Visual.DebugBlueprintTypeExecutor.HeroDps.Constructor();
-                            }
-                            break;
-
-                            case global::Shared.Battle.DebugBlueprints.DebugBlueprintType.GUIDebug:
-                            {
-                                ctr = new global::Visual.DebugBlueprintTypeExecutor.GUIDebug.Constructor();
-                            }
-                            break;
-
-                            default:
-                                Log.e("I don't know how to interpret debug blueprint with type {0}", type);
-                                break;
-                        }
-
-                        // The executor is built from the safe handler carried in the message data.
-                        if (ctr != null)
-                            return ctr.Construct(Data.SafeHandler);
-
-                        return null;
-                    }
                 }
             }
 

@@ -27,7 +27,20 @@ namespace Geom2d
 		/// <summary>
 		/// The unit vector pointing in this direction.
 		/// </summary>
-		public Vector Direction { get { return new Vector((float)Math.Cos(Angle), (float)Math.Sin(Angle)); } }
+		public Vector Direction
+		{
+			get { return new Vector((float)Math.Cos(Angle), (float)Math.Sin(Angle)); }
+			// Turns to point along the vector (a zero vector gives angle 0).
+			set { Angle = (float)Math.Atan2(value.y, value.x); }
+		}
+
+		/// <summary>
+		/// The turn that takes the direction of from to the direction of to.
+		/// </summary>
+		public static Rotation FromToRotation(Vector from, Vector to)
+		{
+			return new Rotation(to) - new Rotation(from);
+		}
 
 		public static Rotation operator +(Rotation a, Rotation b) { return new Rotation(a.Angle + b.Angle); }
 		public static Rotation operator -(Rotation a, Rotation b) { return new Rotation(a.Angle - b.Angle); }

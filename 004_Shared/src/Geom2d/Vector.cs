@@ -22,6 +22,11 @@ namespace Geom2d
 		public float Magnitude2() { return x * x + y * y; }
 
 		/// <summary>
+		/// True when the vector is shorter than C.EPS.
+		/// </summary>
+		public bool NearZero() { return Magnitude2() < C.EPS * C.EPS; }
+
+		/// <summary>
 		/// The vector scaled to length 1; the zero vector stays zero.
 		/// </summary>
 		public Vector Normalized()

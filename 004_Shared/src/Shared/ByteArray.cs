@@ -52,6 +52,15 @@ namespace Shared
 			return new ByteArray(data, length, pooled);
 		}
 
+		/// <summary>
+		/// Takes over a reference the caller holds (as GetRawData of a message hands one out): the
+		/// same array, whose reference now belongs to the receiver.
+		/// </summary>
+		public static ByteArray AssumeControl(ByteArray data)
+		{
+			return data;
+		}
+
 		public byte[] Data { get { return mData; } }
 
 		public int Length { get { return mLength; } }

@@ -101,7 +101,7 @@ namespace Shared
 		public static DeltaTime operator *(int a, DeltaTime b) { return new DeltaTime(a * b.mMilliSeconds); }
 		public static DeltaTime operator *(DeltaTime a, float b) { return new DeltaTime((int)Math.Round(a.mMilliSeconds * b)); }
 		public static DeltaTime operator /(DeltaTime a, int b) { return new DeltaTime(a.mMilliSeconds / b); }
-		public static double operator /(DeltaTime a, DeltaTime b) { return (double)a.mMilliSeconds / b.mMilliSeconds; }
+		public static float operator /(DeltaTime a, DeltaTime b) { return (float)a.mMilliSeconds / b.mMilliSeconds; }
 
 		public static bool operator ==(DeltaTime a, DeltaTime b) { return a.mMilliSeconds == b.mMilliSeconds; }
 		public static bool operator !=(DeltaTime a, DeltaTime b) { return a.mMilliSeconds != b.mMilliSeconds; }
@@ -143,6 +143,26 @@ namespace Shared
 		public Time Start { get { return mStart; } }
 		public Time End { get { return mStart + mLength; } }
 		public DeltaTime Length { get { return mLength; } }
+
+		/// <summary>
+		/// True for a span of no length.
+		/// </summary>
+		public bool IsEmpty { get { return mLength.MilliSeconds <= 0; } }
+
+		/// <summary>
+		/// Both ends included.
+		/// </summary>
+		public bool Contains(Time time) { return time >= mStart && time <= End; }
+
+		/// <summary>
+		/// The nearest time of the span.
+		/// </summary>
+		public Time Clamp(Time time) { return Time.Min(Time.Max(time, mStart), End); }
+
+		/// <summary>
+		/// The time a fraction t of the way from Start to End (0 gives Start, 1 gives End).
+		/// </summary>
+		public Time Lerp(float t) { return mStart + mLength * t; }
 
 		public bool Equals(TimeSpan other) { return mStart == other.mStart && mLength == other.mLength; }
 		public override bool Equals(object obj) { return obj is TimeSpan && Equals((TimeSpan)obj); }

@@ -1,5 +1,4 @@
 using System;
-using BattleMonitorLib.Client;
 using Geom2d;
 using Shared;
 using Shared.Battle;
@@ -47,6 +46,15 @@ namespace Client.Battle
 			DeltaTime ChunkLength { get; }
 			float NormalizedTime { get; }
 			DeltaTime TargetLag { get; }
+		}
+
+		/// <summary>
+		/// A blueprint message as the event listener gets it; how it is shown is declared with the
+		/// visual layer (Untrusted.Blueprints.View.cs).
+		/// </summary>
+		public partial interface IBluePrintMessageWrapper<TBlueprint>
+			where TBlueprint : Shared.Battle.LogicMessages.BlueprintMessage, new()
+		{
 		}
 
 		protected interface ILogicMessage : IReleasable
@@ -159,8 +167,9 @@ namespace Client.Battle
 			IUnitRepositorySource UnitSharedSource { get; }
 			IDispatchRepositorySource DispatchSharedSource { get; }
 			IUntrustedSideTransport Transport { get; }
-			void AdjustTime(SyncTimeMessage sync);
+			void AdjustTime(Shared.Battle.LogicMessages.SyncTimeMessage sync);
 			IBattleEventListener ClientEventListener { get; }
+			IMissionConstants MissionConstants { get; }
 			void PauseAllStrategies(bool isPause);
 			void UpdateControlledUnitStates(ID<IEntity>[] controlledUnits);
 			void SetActiveUnit(int id);

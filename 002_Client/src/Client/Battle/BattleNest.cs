@@ -5,7 +5,7 @@ using DBG;
 using Network.Core;
 using Shared;
 using Shared.Battle;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Shared.CommonData;
 using Shared.Meta;
 using Shared.Protocol;
@@ -183,13 +183,13 @@ namespace Client.Battle {
         public static Descriptions LoadDescriptions(string path) {
             Descriptions fullResult = new Descriptions();
 
-            Descriptions hero = ResourceSystem.LoadUnitsDescriptions("Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes");
+            Descriptions hero = ResourceSystem.Instance.LoadUnitsDescriptions("Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes");
             fullResult.AddDescriptions(
                 "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes",
                 hero.UnitDescriptions,
                 true);
 
-            Descriptions loaded = ResourceSystem.LoadUnitsDescriptions(path);
+            Descriptions loaded = ResourceSystem.Instance.LoadUnitsDescriptions(path);
 
             // Both calls pass true to AddDescriptions, and the second one adds the entries loaded
             // from path.

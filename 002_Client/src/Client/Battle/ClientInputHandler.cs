@@ -1,6 +1,4 @@
 using System;
-using Client.Battle.InputHandling;
-using Client.Battle.Ui;
 using Client.Core;
 using Geom2d;
 using Shared.Battle;
@@ -58,7 +56,7 @@ namespace Client.Battle
         {
         }
 
-        public void TryCastResult(Shared.Battle.Common.TryCastResult data)
+        public void TryCastResult(Shared.Battle.Blueprints.TryCastResult data)
         {
 
         }

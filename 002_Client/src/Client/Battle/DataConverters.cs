@@ -68,6 +68,7 @@ namespace Client.Battle {
     abstract class AsyncDataConverter<FromT, ToT> : IDisposable, IDataPipe<FromT, ToT> {
         AutoResetEvent mEventWaitHandler;
         Thread mWorker;
+        volatile bool mStopRequested;
         long mWorkTimeTicks;
 
         class Job {
@@ -120,18 +121,25 @@ namespace Client.Battle {
         }
 
         void DoJob() {
+            // The worker keeps its own reference to the handle: Dispose lets go of the field, and
+            // the worker closes the handle when it ends.
+            var eventWaitHandler = mEventWaitHandler;
+            try {
             for(;;) {
                 Job doJob = null;
                 // Checks the queue before waiting. AutoResetEvent remembers one Set, so a push
                 // that lands between the check and WaitOne still wakes the worker.
                 while (doJob == null) {
+                    if (mStopRequested) {
+                        return;
+                    }
                     lock (mJobsToDo) {
                         if (mJobsToDo.Count > 0) {
                             doJob = mJobsToDo.Dequeue();
                         }
                     }
                     if (doJob == null) {
-                        mEventWaitHandler.WaitOne();
+                        eventWaitHandler.WaitOne();
                     }
                 }
                 // mTimer is only touched by the worker thread. mWorkTimeTicks is shared with
@@ -149,6 +157,9 @@ namespace Client.Battle {
                 lock (mFinishedJobs) {
                     mFinishedJobs.Enqueue(doJob);
                 }
+            }
+            } finally {
+                eventWaitHandler.Close();
             }
         }
 
@@ -192,13 +203,15 @@ namespace Client.Battle {
         public void Dispose() {
             if (mWorker != null) {
                 Log.i("{0} thread disposed", GetType());
-                mWorker.Abort();
+                // A thread cannot be aborted on .NET (Core): the worker is asked to stop and woken,
+                // and ends once the job it may be running is done.
+                mStopRequested = true;
+                if (mEventWaitHandler != null) {
+                    mEventWaitHandler.Set();
+                }
                 mWorker = null;
             }
-            if (mEventWaitHandler != null) {
-                mEventWaitHandler.Close();
-                mEventWaitHandler = null;
-            }
+            mEventWaitHandler = null;
         }
     }
 

@@ -1,7 +1,7 @@
 using Shared;
 using Shared.Battle;
 using System;
-using Untrusted;
+using static Client.Battle.Untrusted;
 
 namespace Client.Battle
 {

@@ -1,7 +1,7 @@
 using Shared;
 using Shared.Battle;
 using System;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 
 namespace Client.Battle
 {

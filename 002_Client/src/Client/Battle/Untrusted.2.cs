@@ -3,8 +3,7 @@ using System.Diagnostics;
 using Geom2d;
 using Shared;
 using Shared.Battle;
-using Shared.Battle.Common;
-using Shared.Battle.Common.EntityDomain;
+using static Shared.Battle.Common;
 using Shared.Battle.LogicMessages;
 using Shared.Pool;
 using TimeSpan = Shared.TimeSpan;
@@ -12,7 +11,7 @@ using TimeSpan = Shared.TimeSpan;
 namespace Client.Battle
 {
     public partial class Untrusted
-        : Common
+        : Shared.Battle.Common
     {
         #region EntityDomainImpl
 

@@ -6,8 +6,8 @@ using Geom2d;
 
 using Shared;
 using Shared.Battle;
-using State = Client.Core.State;
-using Client.AbilityBuilder;
+using Shared.CommonData;
+using TimeSpan = Shared.TimeSpan;
 
 namespace Client.Battle
 {
@@ -16,7 +16,6 @@ namespace Client.Battle
     /// Takes diffenent types of input fro user.
     /// Runs chunked simulation.
     /// </summary>
-    using Command = Shared.Battle.CommandEvent;
     public partial class Untrusted : Shared.Battle.Common
     {
         #region EntityDomain

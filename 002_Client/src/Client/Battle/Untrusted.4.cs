@@ -1,20 +1,15 @@
-using Shared.Controller;
 using System;
 using Shared;
 using System.Linq;
 using System.Collections.Generic;
-using Client.Effects;
-using BattleLogic.Battle;
 using Shared.Battle;
-using Shared.Serializer;
 using Geom2d;
 using Shared.CommonData;
-using Shared.Battle.Plugins.Summon;
 using TimeSpan = Shared.TimeSpan;
 
 namespace Client.Battle
 {
-	public partial class Untrusted : Common
+	public partial class Untrusted : Shared.Battle.Common
 	{
         protected partial class HumanInput : Strategy, IUserInputHandler
         {
@@ -860,6 +855,24 @@ namespace Client.Battle
                 get
                 {
                     return mTargetSelectorResData;
+                }
+            }
+
+            public UniversalTarget GetTarget()
+            {
+                return mTargetSelectorParams.Target;
+            }
+
+            public IEnumerable<IUnit> SelectedUnits()
+            {
+                return mTargetSelectorParams.SelectedUnits ?? new IUnit[0];
+            }
+
+            public Vector Position
+            {
+                get
+                {
+                    return mTargetSelectorParams.Position;
                 }
             }
         }

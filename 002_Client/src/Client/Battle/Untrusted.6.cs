@@ -10,11 +10,13 @@ using Shared.BinarySerializer;
 using Shared.Meta;
 using Shared.Pool;
 using Shared.Protocol;
-using Shared.SkillLibrary;
+using CommonData = Shared.CommonData;
+using LogicMessages = Shared.Battle.LogicMessages;
+using TimeSpan = Shared.TimeSpan;
 
 namespace Client.Battle
 {
-    public partial class Untrusted : Common
+    public partial class Untrusted : Shared.Battle.Common
     {
         protected partial class SyncBattleNest : BattleNest, IRCallProcessor
         {
@@ -234,9 +236,9 @@ namespace Client.Battle
                     {
                         // A message that could not be decoded stops the network and ends
                         // processing for this call.
-                        if (message.Message == null)
+                        if (message == null || message.Message == null)
                         {
-                            Log.Log.e("Empty message wraper");
+                            Log.e("Empty message wraper");
                             mNetwork.Stop();
                             break;
                         }
@@ -328,7 +330,7 @@ namespace Client.Battle
                 }
                 else
                 {
-                    Log.Log.e("Wrong state {0}", State);
+                    Log.e("Wrong state {0}", State);
                 }
             }
 
@@ -428,7 +430,7 @@ namespace Client.Battle
                         break;
 
                     default:
-                        Log.Log.e("uncovered {0}", message.Type);
+                        Log.e("uncovered {0}", message.Type);
                         ProtocolFail(message.Type);
                         break;
                 }
@@ -456,7 +458,7 @@ namespace Client.Battle
             {
                 if (State != TransportState.BeforeBattle)
                 {
-                    Log.Log.e("Wrong state {0}", State);
+                    Log.e("Wrong state {0}", State);
                     mNetwork.Stop();
                     return;
                 }
@@ -467,13 +469,13 @@ namespace Client.Battle
                 // entry here and must be added before their progress is read.
                 mLoadingProgress[mRole] = 0;
 
-                CommonData.MissionsData missionsData = ResourceSystem.LoadMissionData();
+                CommonData.MissionsData missionsData = ResourceSystem.Instance.LoadMissionData();
 
                 CommonData.IMissionInfo missionInfo = missionsData.GetMissionInfoByArenaID(data.ArenaId);
 
                 mMapData = ResourceSystem.Instance.LoadMapData(missionInfo.PathToMapData);
                 mDescriptions = LoadDescriptions(missionInfo.PathToUnitDescription);
-                mArtefactsDescriptions = ResourceSystem.LoadArtefactsData();
+                mArtefactsDescriptions = ResourceSystem.Instance.LoadArtefactsData();
 
                 // Notify user
                 OnPreparedForBattle(
@@ -504,7 +506,7 @@ namespace Client.Battle
                 }
                 else
                 {
-                    Log.Log.e("Wrong state {0}", State);
+                    Log.e("Wrong state {0}", State);
                     mNetwork.Stop();
                 }
             }
@@ -550,7 +552,7 @@ namespace Client.Battle
                 }
                 else
                 {
-                    Log.Log.e("Empty server tick data");
+                    Log.e("Empty server tick data");
                     mNetwork.Stop();
                 }
             }
@@ -606,7 +608,7 @@ namespace Client.Battle
                 }
                 else
                 {
-                    Log.Log.e("Wrong state {0}", State);
+                    Log.e("Wrong state {0}", State);
                     mNetwork.Stop();
                 }
             }
@@ -889,7 +891,7 @@ namespace Client.Battle
 
         protected interface IChunkInterpolator
         {
-            void Append(IChunk chunk, bool persistent);
+            void Append(IChunk chunk, bool isServerPosition);
 
             void ClearTemporaryChunks();
 
@@ -906,6 +908,9 @@ namespace Client.Battle
 
         protected enum HumanInputState
         {
+            // No state: what the micro AI's machine reports when it is in none.
+            None = -1,
+
             End = 0,
 
             Idle = 1,

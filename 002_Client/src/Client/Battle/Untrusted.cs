@@ -137,7 +137,7 @@ namespace Client.Battle
 
 
         protected class CommandQueue :
-            Common.CommandQueue<IUntrustedCommand>,
+            Shared.Battle.Common.CommandQueue<IUntrustedCommand>,
             ICommandQueueReader<ICommand>
         {
             /// <summary>
@@ -159,12 +159,12 @@ namespace Client.Battle
         }
 
 
-        protected class Commands : Common.Commands
+        protected class Commands : Shared.Battle.Common.Commands
         {
             private abstract class CommandWrapper<T> :
-                Common.Commands.CommandDataWrapper<T>,
+                Shared.Battle.Common.Commands.CommandDataWrapper<T>,
                 IUntrustedCommand
-                where T : Common.Commands.CommandData, new()
+                where T : Shared.Battle.Common.Commands.CommandData, new()
             {
                 protected CommandWrapper(T src)
                     : base(src)

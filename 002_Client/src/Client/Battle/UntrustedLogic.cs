@@ -1,18 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Client.Debugging;
 using Geom2d;
 using Shared;
 using Shared.Battle;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Shared.Battle.Components;
 using Shared.Battle.LogicMessages;
-using Shared.Battle.PlaneMath;
 using Shared.CommonData;
 
 namespace Client.Battle
 {
-    partial class Untrusted
+    partial class Untrusted : Shared.Battle.Common
     {
         protected partial class ControllableUnitSet
         {
@@ -89,7 +87,10 @@ namespace Client.Battle
             public int mIntentionToChangeActiveHeroId = -1;
             public IBattleEventListener mClientEventListener;
             public ID<IEntity> mIntentionToActivateArtefactUnitID;
-            public short mIntentionToActivateArtefact;
+            /// <summary>
+            /// -1 means no artefact activation is requested.
+            /// </summary>
+            public short mIntentionToActivateArtefact = -1;
             public CheatsCollector mCheatsColllector;
             public PingCollectors mPingCollectors;
             public BattleChatCollector mBattleChatCollector;
@@ -339,7 +340,7 @@ namespace Client.Battle
             /// confirmed one. Example: server logic time 10.000 s, two unconfirmed ticks of 50 ms
             /// each left, so the tick starts at 10.100 s.
             /// </summary>
-            void IUntrustedLogicHandler.AdjustTime(SyncTimeMessage sync)
+            void IUntrustedLogicHandler.AdjustTime(Shared.Battle.LogicMessages.SyncTimeMessage sync)
             {
                 // The interpolation lag is sampled only while there is an active unit; without one
                 // the lag monitor gets no sample for this sync.

@@ -22,6 +22,7 @@ namespace Shared.Battle
     using Shared.CommonData;
 
     using Vector3 = Geom3d.Vector3;
+    using TimeSpan = Shared.TimeSpan;
 
     public abstract partial class Common : Shared.Common
     {
@@ -446,7 +447,7 @@ namespace Shared.Battle
 
         protected interface IEntityEnumerator<TEntity>
         {
-            ReadOnlyCollection<TEntity> All { get; }
+            ListEnumerable<TEntity> All { get; }
             TEntity Find(ID<IEntity> id);
         }
 
@@ -535,6 +536,18 @@ namespace Shared.Battle
             /// </summary>
             /// <param name="component">Aggro component.</param>
             void RefreshComponent(IAutoattackAimComponent component);
+
+            /// <summary>
+            /// Called when unit equipment levels have changed.
+            /// </summary>
+            /// <param name="component">Equipment component.</param>
+            void RefreshComponent(IUnitEquipmentComponent component);
+
+            /// <summary>
+            /// Called when a unit's ping state has changed.
+            /// </summary>
+            /// <param name="component">Ping component.</param>
+            void RefreshComponent(IUnitPingComponent component);
         }
 
         protected interface IEntityImpl : IEntity
@@ -1013,6 +1026,11 @@ namespace Shared.Battle
             void ForcedMove(ID<IMovementUser> id, Vector position);
 
             /// <summary>
+            /// Puts the user where the authoritative side says it is.
+            /// </summary>
+            void SetPosition(ID<IMovementUser> id, Vector position);
+
+            /// <summary>
             /// Moves a user to given position considering possible collisions.
             /// </summary>
             /// <param name="id">User id.</param>
@@ -1106,6 +1124,12 @@ namespace Shared.Battle
             /// <param name="value">Value.</param>
             /// <param name="mask">Mask.</param>
             void SetAreaPassabilityMask(int areaId, int value, int mask);
+
+            /// <summary>
+            /// Bends a move of a body of the given team and size so that it runs along the
+            /// obstacles it would hit instead of into them.
+            /// </summary>
+            Vector FixDirectionAlongCollisions(int teamID, float size, Vector position, Vector delta);
         }
 
         protected interface IMultiTargetTDispatchSData : BinarySerializer.IDataStruct, IFatAlgorithmSData, IStaticData, ILogicTDispatchSData, ITDispatchSData

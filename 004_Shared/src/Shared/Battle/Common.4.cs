@@ -224,7 +224,11 @@ namespace Shared.Battle
 			bool IsSharedTransport { get; }
 			DeltaTime Ping { get; }
 			void SendCommands(IWorld provider, ICommandQueueReader<ICommand> commands);
-			IEnumerable<Shared.Protocol.TrustedLogicTickData> EnumerateTrustedLogicTicks();
+			/// <summary>
+			/// The server ticks received since the last call, in arrival order; enumerating the
+			/// result to its end gives the pooled collection back.
+			/// </summary>
+			CollectableEnumerable<Shared.Protocol.TrustedLogicTickData> EnumerateTrustedLogicTicks();
 			void Close();
 		}
 
@@ -535,6 +539,10 @@ namespace Shared.Battle
 			Ally  = 0x1,
 			Enemy = 0x2,
 			All   = Ally | Enemy,
+			/// <summary>
+			/// Either side: the name the client's ability targeting uses for All.
+			/// </summary>
+			Neutral = All,
 			/// <summary>
 			/// Непосредственно этот юнит
 			/// </summary>

@@ -117,8 +117,16 @@ namespace Shared.Battle
 			Emotion,
 		}
 
-		public static class Command
+		/// <summary>
+		/// Holds the command type; the battle's command set (Commands) derives from it, so the type
+		/// reads as Commands.CommandType too.
+		/// </summary>
+		public class Command
 		{
+			protected Command()
+			{
+			}
+
 			/// <summary>
 			/// The commands a player's side sends to the battle logic.
 			/// </summary>

@@ -1,9 +1,9 @@
 /*
  * The parts of entities and transports that the entity and transport interfaces of Common name:
  * changeable components (components whose state comes in chunks and is reported to the entity
- * event listener once changed) and their manager, the dispatch position component, what a
- * transport knows of a connected client, the receiving halves of both transports, and the marker
- * interfaces of resource records and ability data.
+ * event listener once changed) and their manager, the dispatch position component, a unit's
+ * equipment and ping components, what a transport knows of a connected client, the receiving halves
+ * of both transports, and the marker interfaces of resource records and ability data.
  */
 using System.Collections.Generic;
 using Shared.BinarySerializer;
@@ -46,6 +46,14 @@ namespace Shared.Battle
 		}
 
 		protected interface IDispatchPositionComponent : IPositionComponent, IComponent<IDispatchData>, Components.IPositionComponent
+		{
+		}
+
+		protected interface IUnitEquipmentComponent : IChangeableComponent, IComponent<IUnitData>, IChangeableComponent<IUnitData>, IUnitEquipment
+		{
+		}
+
+		protected interface IUnitPingComponent : IChangeableComponent, IComponent<IUnitData>, IChangeableComponent<IUnitData>, Components.IUnitPingComponent
 		{
 		}
 

@@ -18,7 +18,7 @@ namespace Shared.Battle {
 		EntityType EntityType { get; }
 
 		Geom2d.Vector Position { get; }
-		Geom2d.Vector Direction { get; }
+		Geom2d.Rotation Direction { get; }
 
 		IInterpolatedPosition Interpolation { get; }
 

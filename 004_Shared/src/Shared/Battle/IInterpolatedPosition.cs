@@ -2,10 +2,18 @@ using Geom2d;
 
 namespace Shared.Battle {
 	public interface IInterpolatedPosition {
-		Vector InterpolatedPosition { get; }
-		Vector InterpolatedDirection { get; }
+		bool HasPrediction { get; }
+
+		void GetFuturePosition(out Vector position, out Rotation direction);
+		void GetNicePosition(out Vector position, out Rotation direction);
+		void GetUncorrectedPosition(out Vector position, out Rotation direction);
+		void GetLastDecodedApprovedPosition(out Vector position, out Rotation direction);
+
 		Vector InterpolatedSpeed { get; }
 
-		DeltaTime InterpolationLag { get; }
+		DeltaTime CurrentLag { get; }
+		DeltaTime TargetLag { get; }
+
+		Time ViewTime { get; }
 	}
 }

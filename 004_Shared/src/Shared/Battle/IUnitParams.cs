@@ -26,6 +26,7 @@ namespace Shared.Battle {
 		bool Casting { get; }
 
 		bool CanSelfMove { get; }
+		bool CanSelfRotate { get; }
 		bool CanForceMove { get; }
 
 		bool IsVisible(BattleTopology.PlayerRole role);

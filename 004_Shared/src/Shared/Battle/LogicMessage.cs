@@ -23,6 +23,15 @@ namespace Shared.Battle
         /// <returns>Возвращает true если сообщение сериализовано</returns>
         public abstract bool Serialize(BinarySerializer.IBinarySerializer saver);
 
+        /// <summary>
+        /// Runs the pool's collect hook on a message that was made with new (as a client wrapper
+        /// makes the one it holds), so it lets go of what it holds without going to a pool.
+        /// </summary>
+        public void MakeFakeCollected()
+        {
+            Collect();
+        }
+
         protected override void Collect()
         {
         }

@@ -15,6 +15,11 @@ namespace Shared.Battle {
 		Glyph			= 1 << 5,
 		Corpse			= 1 << 6,
 		Supervisor		= 1 << 7,
+
+		// The class masks the client's auto-attack search takes: Structure, its usual search, is
+		// every unit but buildings; Base, used once the player locked onto a tower, adds them.
+		Structure		= Hero | Minion | Neutral | Summoned,
+		Base			= Structure | Tower,
 	}
 
 	[Flags]
@@ -62,6 +67,7 @@ namespace Shared.Battle {
 
 		int MaxHealth { get; }
 		int Health { get; }
+		int Shield { get; }
 		float Speed { get; }
 		float AttackSpeed { get; }
 		float Size { get; }

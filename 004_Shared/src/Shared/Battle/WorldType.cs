@@ -6,6 +6,11 @@ namespace Shared.Battle
 	public enum WorldType : byte
 	{
 		Trusted,
-		Untrusted
+		Untrusted,
+
+		/// <summary>
+		/// The world of this program: on the client, the untrusted one.
+		/// </summary>
+		Local = Untrusted,
 	}
 }

@@ -13,5 +13,10 @@ namespace Shared.CommonData
 		/// Server time from which the ability can be cast again.
 		/// </summary>
 		Time Readiness { get; }
+
+		/// <summary>
+		/// Raised with the slot's type and id when another ability takes the slot.
+		/// </summary>
+		event System.Action<AbilitySlotType, int> OnActiveAbilityChanged;
 	}
 }

@@ -13,6 +13,16 @@ namespace Shared.Protocol {
 		StartBattle,
 		FinishBattle,
 		FinishBattleReceived,
+		// The client tells the server why it stopped reading: a message came in a state that does
+		// not take it.
+		ProtocolFail,
+
+		// The names the battle client (Client.Battle.Untrusted.SyncBattleNest) uses.
+		LoadingProgress = InformServerAboutClientPreparingProgress,
+		TotalLoadingProgress = InformClientAboutClientPreparingProgress,
+		ClientLogicTick = ClientLogicData,
+		ServerLogicTick = ServerLogicData,
+		BattleDataProcessed = FinishBattleReceived,
 
         MessageMaxID = 1000,
     }

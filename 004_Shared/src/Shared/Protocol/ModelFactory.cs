@@ -4,6 +4,8 @@
  * so a writer and a reader built from the same code agree on it. A model type may be extended:
  * its constructor is then replaced, so that reading it yields the extending type (the battle
  * client registers its message wrappers so). Pooled models (ICollectable) come from their pool.
+ * A box (a ModelBox<T>, such as those wrappers or the client's commands) writes the model it holds,
+ * so it is written under the index of that model: the other side reads the model.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +21,7 @@ namespace Shared.Protocol
 		private static readonly Type[] mModels;
 		private static readonly Dictionary<Type, int> mModelIndexes = new Dictionary<Type, int>();
 		private static readonly Dictionary<Type, IModelConstructor> mConstructors = new Dictionary<Type, IModelConstructor>();
+		private static readonly Dictionary<Type, Type> mWrittenAs = new Dictionary<Type, Type>();
 
 		static ModelFactory()
 		{
@@ -78,9 +81,34 @@ namespace Shared.Protocol
 		int? IDataStructFactory.GetIndexForModel(Type modelType)
 		{
 			int index;
-			if (mModelIndexes.TryGetValue(modelType, out index))
+			if (mModelIndexes.TryGetValue(WrittenAs(modelType), out index))
 				return index;
 			return null;
+		}
+
+		/// <summary>
+		/// The model a box holds for a ModelBox type, else the type itself.
+		/// </summary>
+		private static Type WrittenAs(Type type)
+		{
+			lock (mWrittenAs)
+			{
+				Type result;
+				if (!mWrittenAs.TryGetValue(type, out result))
+				{
+					result = type;
+					for (var t = type; t != null; t = t.BaseType)
+					{
+						if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ModelBox<>))
+						{
+							result = t.GetGenericArguments()[0];
+							break;
+						}
+					}
+					mWrittenAs.Add(type, result);
+				}
+				return result;
+			}
 		}
 
 		object IDataStructFactory.CreateDataStruct(int modelIndex)

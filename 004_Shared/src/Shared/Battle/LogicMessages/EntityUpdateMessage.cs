@@ -7,7 +7,13 @@ namespace Shared.Battle.LogicMessages
 {
     public sealed class EntityUpdateMessage : EntityIdMessage
     {
-        public enum UpdateMode {VoidData, SkippedData, FullData};
+        public enum UpdateMode
+        {
+            VoidData, SkippedData, FullData,
+
+            // The names the client's chunk applier uses.
+            Void = VoidData, Empty = SkippedData, Full = FullData
+        };
 
         private byte mChunkLength;
         private ByteArray mRawData;
