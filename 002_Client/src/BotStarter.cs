@@ -147,6 +147,7 @@ public class BotStarter : MonoBehaviour, IStartupData
     }
 
     Debug.Log("RESOURCES LOADED");
+    Client.Battle.Untrusted.ExtendProtoModels();
 
     // routine
     for (var i = 0; i < mCyclesCount; i++)

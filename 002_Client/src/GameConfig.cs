@@ -24,6 +24,9 @@ public class GameConfig
 	/// <summary>Milliseconds the meta and a battle server may stay silent before the connection counts as lost.</summary>
 	public int MetaDisconnectTimeout = 10000;
 	public BindType<int> battleDisconnectTimeout = new BindType<int>(10000);
+	/// <summary>Milliseconds the battle may run its own prediction ahead of the server, and the distance it may drift before the server's position wins.</summary>
+	public BindType<int> predictionLimit = new BindType<int>(200);
+	public BindType<float> predictionErrorLimit = new BindType<float>(2f);
 	/// <summary>Milliseconds of lag (and its random deviation) added to battle traffic, both ways.</summary>
 	public int ArtificialBattleLag;
 	public int ArtificialBattleLagDeviation;

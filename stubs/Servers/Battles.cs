@@ -1,6 +1,6 @@
 /*
- * Stand-in game servers: the meta server's Battle requests. For now Battle/SaveBattleResult only
- * (matchmaking comes later): the SaveAsyncBattleResultRequest is validated as its own Validate()
+ * Stand-in game servers: the meta server's Battle/SaveBattleResult (matchmaking is in
+ * Matchmaking.cs): the SaveAsyncBattleResultRequest is validated as its own Validate()
  * says and stored with the player; the player's result (the entry with its id, else the first)
  * counts toward its async PvP wins and defeats and its quest slots; the answer is a
  * SaveAsyncBattleResultResponse with a new battle id, and UpdateCommonData is pushed.

@@ -32,6 +32,18 @@ namespace Servers
         /// <summary>Milliseconds every meta answer waits before it goes (a slow server); 0 = none.</summary>
         public int AnswerDelayMs;
 
+        /// <summary>The battle server's port on 127.0.0.1, TCP and UDP; 0 = any free port.</summary>
+        public int BattlePort = 4531;
+
+        /// <summary>The battle server's name, given to the client with the battle's address.</summary>
+        public string BattleName = "BattleServer.No1";
+
+        /// <summary>How long a battle lasts, in seconds.</summary>
+        public int BattleSeconds = 20;
+
+        /// <summary>How many players matchmaking puts in one battle.</summary>
+        public int PlayersPerBattle = 2;
+
         /// <summary>Where the log lines go; null = the console.</summary>
         public TextWriter Log;
     }
@@ -60,6 +72,7 @@ namespace Servers
         private readonly ServerLog mLog;
         private AuthServer mAuth;
         private MetaServer mMeta;
+        private BattleServer mBattle;
 
         public GameServers(ServerOptions options)
         {
@@ -81,6 +94,8 @@ namespace Servers
 
         public int MetaUdpPort { get; private set; }
 
+        public int BattlePort { get; private set; }
+
         /// <summary>The auth server's address as the game's config names it, e.g. http://localhost:9000/.</summary>
         public string AuthUrl
         {
@@ -93,6 +108,10 @@ namespace Servers
             State = new GameState(Catalogue.Load(mOptions.ProductsFile), QuestSlots.LoadQuests(mOptions.QuestsFile), mLog);
             mMeta = new MetaServer(State, mLog, mOptions.MetaTcpPort, mOptions.MetaUdpPort, mOptions.MetaName);
             mMeta.AnswerDelayMs = mOptions.AnswerDelayMs;
+            mBattle = new BattleServer(mLog, mOptions.BattlePort, mOptions.BattleName, mOptions.BattleSeconds);
+            new Matchmaking(mMeta, mBattle, State, mOptions.PlayersPerBattle);
+            mBattle.Start();
+            BattlePort = mBattle.Port;
             mMeta.Start();
             MetaTcpPort = mMeta.TcpPort;
             MetaUdpPort = mMeta.UdpPort;
@@ -119,6 +138,11 @@ namespace Servers
             if (mMeta != null)
             {
                 mMeta.Stop();
+            }
+
+            if (mBattle != null)
+            {
+                mBattle.Stop();
             }
         }
 

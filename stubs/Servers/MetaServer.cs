@@ -61,7 +61,13 @@ namespace Servers
         /// <summary>Queues a player context update for the player (sent only while it is online).</summary>
         public void Push(Account to, PlayerContextSubCommand what, IDataStruct data)
         {
-            Pushes.Add(new KeyValuePair<Account, MetaMessageResponse>(to, new MetaMessageResponse(data, MetaCommand.PlayerContext, (byte)what, Error.Success, 0)));
+            Push(to, MetaCommand.PlayerContext, (byte)what, data);
+        }
+
+        /// <summary>Queues a push of any command (sent only while the player is online).</summary>
+        public void Push(Account to, MetaCommand command, byte subCommand, IDataStruct data)
+        {
+            Pushes.Add(new KeyValuePair<Account, MetaMessageResponse>(to, new MetaMessageResponse(data, command, subCommand, Error.Success, 0)));
         }
     }
 
@@ -236,7 +242,7 @@ namespace Servers
                 {
                     var message = push.Value;
                     outgoing.Add(new KeyValuePair<ServerPeer, byte[]>(push.Key.Peer, ProtocolSerializer.toArray(ref message)));
-                    mLog.Write(Name, "push to {0}: {1}", push.Key, (PlayerContextSubCommand)message.SubCommand);
+                    mLog.Write(Name, "push to {0}: {1}.{2}", push.Key, message.Command, Meta.Client.Network.MetaNetwork.GetSubCommandName(message.Command, message.SubCommand));
                 }
             }
 

@@ -11,6 +11,9 @@
  *     --products=FILE      product catalogue (default Data/products.xml beside the program)
  *     --quests=FILE        quests data (default Assets/LogicResources/Runtime/Data/Quests/QuestsFullData.xml)
  *     --answer-delay-ms=N  delay every meta answer (a slow server)
+ *     --battle-port=N      battle server port, TCP and UDP (default 4531)
+ *     --battle-seconds=N   how long a battle lasts (default 20)
+ *     --players-per-battle=N  players matchmaking puts in one battle (default 2)
  */
 using System;
 using System.Runtime.InteropServices;
@@ -36,6 +39,9 @@ namespace Servers
                     case "--meta-port" when isNumber: options.MetaTcpPort = number; break;
                     case "--meta-udp-port" when isNumber: options.MetaUdpPort = number; break;
                     case "--answer-delay-ms" when isNumber: options.AnswerDelayMs = number; break;
+                    case "--battle-port" when isNumber: options.BattlePort = number; break;
+                    case "--battle-seconds" when isNumber: options.BattleSeconds = number; break;
+                    case "--players-per-battle" when isNumber: options.PlayersPerBattle = number; break;
                     case "--products": options.ProductsFile = value; break;
                     case "--quests": options.QuestsFile = value; break;
                     default:

@@ -8,6 +8,8 @@ namespace Geom2d
 	public struct Vector : IEquatable<Vector>
 	{
 		public static readonly Vector Zero = new Vector(0f, 0f);
+		/// <summary>The unit vector along the x axis.</summary>
+		public static readonly Vector Abscissa = new Vector(1f, 0f);
 
 		public float x, y;
 
@@ -15,6 +17,13 @@ namespace Geom2d
 		{
 			this.x = x;
 			this.y = y;
+		}
+
+		/// <summary>The vector turned counter-clockwise by the angle (radians).</summary>
+		public Vector RotateRadians(float angle)
+		{
+			float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle);
+			return new Vector(x * cos - y * sin, x * sin + y * cos);
 		}
 
 		public float Magnitude() { return (float)Math.Sqrt(x * x + y * y); }

@@ -117,13 +117,17 @@ namespace Client.Bot
         {
         }
 
-        void Client.Battle.IBattleEventListener.ExecuteBlueprint<TBlueprint>(Client.Battle.Untrusted.BlueprintMessage<TBlueprint> blueprint)
+        void Client.Battle.IBattleEventListener.ExecuteBlueprint<TBlueprint>(Client.Battle.Untrusted.IBluePrintMessageWrapper<TBlueprint> blueprint)
         {
         }
 
         #endregion
 
         #region Update components
+
+        void Client.Battle.IBattleEventListener.RefreshEquipment(Shared.Battle.IUnit unit, IUnitEquipment component)
+        {
+        }
 
         void Client.Battle.IBattleEventListener.RefreshAbilitySet(Shared.Battle.IUnit unit, IAbilitySetComponent component)
         {

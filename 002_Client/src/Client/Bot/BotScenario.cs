@@ -365,13 +365,20 @@ namespace Client.Bot
 							ja.battleNode, context.PlayerID);
 
 						var bel = new BotBattleEventListener();
-						var ling = new BotLogicInfoVisualizer();
+						var ling = new Shared.Battle.DummyLogicInfoVisualizer();
 						// The listener doubles as the AI's provider, so the AI sees the units and
 						// input handler the battle network reports to it.
 						var gen = new BotAICommandGenerator(ja.battleId, bel);
+						// battleHost is "host:port", the port serving both TCP and UDP.
+						var address = ja.battleHost.Split(':');
+						var port = System.Convert.ToUInt16(address[1]);
+						var server = new ServerInfo { ServerHost = address[0], TcpPort = port, UdpPort = port, ServerName = ja.battleNode, ServerKey = ja.token };
+						var config = GameConfig.GetInstance();
 						var nest = Client.Battle.Untrusted.CreateSyncBattleNest(
 							IDLong<IClient>.DeserializeFrom(
-								context.PlayerID), ja.battleHost, ja.battleNode, ja.token, bel, ling);
+								context.PlayerID), server, bel, ling,
+							DeltaTime.FromMiliseconds(config.predictionLimit.Data), config.predictionErrorLimit.Data,
+							config.battleDisconnectTimeout.Data, config.socketConnectTimeout.Data);
 						mBattleService.Add(nest);
 						// ConnectBattle gets the callbacks that add this battle to mBattles when
 						// it begins and drop both nest and battle when it ends.

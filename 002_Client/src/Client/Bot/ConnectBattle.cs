@@ -6,13 +6,9 @@ using Shared.CommonData;
 using Shared.Protocol;
 using Shared.Meta;
 using Cleint.Bot;
-using Client.Data;
-using Cleint.Data;
-using Client.Meta;
 using Common;
 using MetaGame;
 using Services.Statistic;
-using Bootstrap = Cleint.Data.Bootstrap;
 using Network.Core;
 
 
@@ -89,7 +85,7 @@ namespace Client.Bot
 
     private void OnPrepareForBattle(BattleTopology topology, BattleTopology.PlayerRole clientRole,
        IMissionInfo missionInfo, IMapData mapData, Descriptions descriptions,
-       PlayerDataSet playerHeroSet, SummonersPowerDescriptions summonersPower, ResourcesList requiredResources)
+       PlayerDataSet playerHeroSet, ArtefactsDescriptions artefacts, ResourcesList requiredResources)
     {
       Log.i("OnPrepareForBattle {0}:{1}",
          mCnnData.battleId, mPlayerId);
@@ -104,7 +100,8 @@ namespace Client.Bot
     {
       Log.i("OnBattleFinished {0} : {1}",
          mCnnData.battleId, mPlayerId);
-      mBattleNest.Destroy();
+      // The other bots' battles run on this thread's pools, so they are not reset here.
+      mBattleNest.Destroy(false);
     }
 
     private void OnBattleStarted(IBattle battle)
