@@ -6,8 +6,10 @@
  *   GET|POST /create        → 200 {"accountKey": "32 hex", "playerId": long, "sessionId": same key}
  *   GET|POST /create_guest  → the same (its caller reads "sessionId" and "playerId")
  *   POST /login  {"accountKey" (or "sessionId"), "protocol", "resource", "client"}
- *                → 200 {"host": "127.0.0.1", "port": meta TCP port, "srv": meta server name, "key": session key}
- *                → 401 {"error": ...} for an unknown key, 400 for a body that is not such JSON
+ *                → 200 {"host": "127.0.0.1", "port": meta TCP port, "srv": meta server name, "key": session key,
+ *                       "playerId": the account's player}
+ *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
+ *                  unknown key, 400 for a body that is not such JSON
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -23,6 +25,8 @@ namespace Servers
     public sealed class AuthServer
     {
         private const string Name = "auth";
+        // The game's AuthorizationErrorSubCode.PlayerNotFound.
+        private const int PlayerNotFound = -2;
 
         private readonly GameState mState;
         private readonly ServerLog mLog;
@@ -191,13 +195,13 @@ namespace Servers
             if (account == null)
             {
                 mLog.Write(Name, "/login: unknown accountKey '{0}': 401", key);
-                Reply(context, 401, new { error = "unknown accountKey" });
+                Reply(context, 401, new { error = "unknown accountKey", code = PlayerNotFound });
                 return;
             }
 
             mLog.Write(Name, "/login: {0} (protocol {1}, resource {2}, client {3}) -> {4} {5}:{6}, session key {7}",
                 account, protocol, resource, client, mMetaName, mMetaHost, mMetaPort, sessionKey);
-            Reply(context, 200, new { host = mMetaHost, port = mMetaPort, srv = mMetaName, key = sessionKey });
+            Reply(context, 200, new { host = mMetaHost, port = mMetaPort, srv = mMetaName, key = sessionKey, playerId = account.PlayerId });
         }
 
         private static string Text(JsonElement root, string name)

@@ -9,14 +9,21 @@
  *
  * One "component: TYPE" a line, added to the root in that order (TYPE is a Component class by its
  * full name, or by its short name when that is unique among the loaded assemblies); empty lines
- * and lines starting with '#' are skipped. Anything else is an error, and so is an unknown or
- * abstract type: the load then gives null.
+ * and lines starting with '#' are skipped. A line
+ *
+ *     child: PATH TYPE [FIELD=VALUE ...]
+ *
+ * makes the child object at PATH (names joined by '/', below the root; missing ones on the way
+ * are made blank), adds the component TYPE to it and sets its serialized fields named (an enum
+ * value by name, a string, number or bool), as the editor would have set them. Anything else is
+ * an error, and so is an unknown or abstract type: the load then gives null.
  *
  * Prefabs.Load(file) makes the prefab asset: a GameObject named as the file (without extension),
  * outside every scene (never active in the hierarchy, so its behaviours get no messages; see
  * GameObject.cs), with the components added (and those their [RequireComponent] names). Then,
  * as Unity's serializer leaves no serialized field null, each null serialized field (public, or
- * [SerializeField]; see Serialization.cs) of each component so made is filled:
+ * [SerializeField]; see Serialization.cs) of each component so made (the children's too) is
+ * filled: with the child named as the field when a child: line made one with such a component, or
  *   - GameObject: a blank child object named as the field;
  *   - Transform / RectTransform: the transform of such a child (a RectTransform for the latter);
  *   - any other non-abstract Component type: such a child with that component added, whose own
@@ -39,6 +46,7 @@ namespace UnityEngine.StandIn
 		public const string Extension = ".prefab";
 
 		private const string ComponentKey = "component:";
+		private const string ChildKey = "child:";
 		private const int MaxDepth = 8;
 
 		private static readonly Dictionary<string, GameObject> sLoaded = new Dictionary<string, GameObject>(StringComparer.Ordinal);
@@ -64,38 +72,84 @@ namespace UnityEngine.StandIn
 		private static GameObject Make(string file)
 		{
 			var types = new List<Type>();
+			var children = new List<string[]>();
 			string[] lines = File.ReadAllLines(file);
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string line = lines[i].Trim();
 				if (line.Length == 0 || line[0] == '#')
 					continue;
-				if (!line.StartsWith(ComponentKey, StringComparison.Ordinal))
+				bool isChild = line.StartsWith(ChildKey, StringComparison.Ordinal);
+				if (!isChild && !line.StartsWith(ComponentKey, StringComparison.Ordinal))
 				{
-					Debug.LogErrorFormat("Prefab {0}({1}): expected \"component: TYPE\", got \"{2}\".", file, i + 1, line);
+					Debug.LogErrorFormat("Prefab {0}({1}): expected \"component: TYPE\" or \"child: PATH TYPE\", got \"{2}\".", file, i + 1, line);
 					return null;
 				}
-				string name = line.Substring(ComponentKey.Length).Trim();
+				string[] words = line.Substring(isChild ? ChildKey.Length : ComponentKey.Length).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				string name = words.Length > (isChild ? 1 : 0) ? words[isChild ? 1 : 0] : string.Empty;
 				Type type = FindType(name);
 				if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform))
 				{
 					Debug.LogErrorFormat("Prefab {0}({1}): \"{2}\" is no component type that can be added.", file, i + 1, name);
 					return null;
 				}
-				types.Add(type);
+				if (isChild)
+					children.Add(words);
+				else
+					types.Add(type);
 			}
 
 			var root = new GameObject(Path.GetFileNameWithoutExtension(file));
 			root.mIsAsset = true;
 			foreach (Type type in types)
 				root.AddComponent(type);
-			var chain = new HashSet<Type>(types);
-			foreach (Component component in root.GetComponents<Component>())
+			var made = new List<Component>(root.GetComponents<Component>());
+			foreach (string[] words in children)
+			{
+				Component component = MakeChildAt(root.transform, words[0]).gameObject.AddComponent(FindType(words[1]));
+				for (int w = 2; w < words.Length; w++)
+					SetField(component, words[w], file);
+				made.AddRange(component.GetComponents<Component>());
+			}
+			foreach (Component component in made)
 			{
 				if (!(component is Transform))
-					Fill(component, 1, chain);
+					Fill(component, 1, new HashSet<Type>(types) { component.GetType() });
 			}
 			return root;
+		}
+
+		/// <summary>The child at the path below the root, made (blank) where missing.</summary>
+		private static Transform MakeChildAt(Transform root, string path)
+		{
+			Transform at = root;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = at.Find(name);
+				if (next == null)
+				{
+					var go = new GameObject(name);
+					go.transform.SetParent(at, false);
+					next = go.transform;
+				}
+				at = next;
+			}
+			return at;
+		}
+
+		/// <summary>Sets a serialized field from a FIELD=VALUE word of a child: line.</summary>
+		private static void SetField(Component component, string word, string file)
+		{
+			int eq = word.IndexOf('=');
+			FieldInfo field = eq > 0 ? Array.Find(SerializedFields.Of(component.GetType()), f => f.Name == word.Substring(0, eq)) : null;
+			if (field == null)
+			{
+				Debug.LogErrorFormat("Prefab {0}: {1} has no serialized field for \"{2}\".", file, component.GetType().Name, word);
+				return;
+			}
+			string text = word.Substring(eq + 1);
+			Type type = field.FieldType;
+			field.SetValue(component, type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		/// <summary>Fills the null serialized fields of the component (see the file header).</summary>
@@ -109,7 +163,8 @@ namespace UnityEngine.StandIn
 				{
 					if (!ReferenceEquals(value, null))
 						continue;
-					Object child = MakeChild(component.transform, field.Name, type, depth, chain);
+					Transform given = typeof(Component).IsAssignableFrom(type) ? component.transform.Find(field.Name) : null;
+					Object child = given != null && given.GetComponent(type) != null ? given.GetComponent(type) : MakeChild(component.transform, field.Name, type, depth, chain);
 					if (!ReferenceEquals(child, null))
 						field.SetValue(component, child);
 				}

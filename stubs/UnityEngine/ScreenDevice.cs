@@ -209,10 +209,12 @@ namespace UnityEngine.StandIn
 				ExecuteEvents.Execute(up, data, ExecuteEvents.pointerUpHandler);
 			if (click == null)
 				return "click: " + path + ": pressed and released (no click handler)\n";
+			// Whether it could be used is told as it was when touched: the click may change it.
+			Selectable control = click.GetComponent<Selectable>();
+			bool usable = control == null || control.IsInteractable();
 			ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler);
 			var answer = new StringBuilder("click: " + PathOf(click));
-			Selectable control = click.GetComponent<Selectable>();
-			if (control != null && !control.IsInteractable())
+			if (!usable)
 				answer.Append(": not interactable, nothing happened");
 			else
 			{

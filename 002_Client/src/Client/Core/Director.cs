@@ -1,43 +1,24 @@
 /*
- * The game's composition root: it owns the game settings and the schedulers, and runs coroutines
- * for plain classes. It is a plain class; a helper behaviour on an object that survives scene loads
- * forwards the engine's Update, focus and destroy messages to it. Instance makes it on first use.
- * GlobalScheduler lives for the whole run, StateScheduler for one core-loop state, Scheduler for
- * everything else; all three are ticked every frame.
+ * The game's composition root and its start behaviour: the first scene holds it (the player adds
+ * it), and MonoSingleton<Director>.Instance finds it, or makes it where nothing placed one (the
+ * bot program uses its schedulers only). It owns the game settings and the schedulers, runs
+ * coroutines for plain classes and, once started as the game, the core loop (CoreLoopStateMachine,
+ * from LoadExtraData). It gets the engine's Update, focus and destroy messages itself
+ * (IDirectorHelperOwner names them). GlobalScheduler lives for the whole run, StateScheduler for
+ * one core-loop state, Scheduler for everything else; all three are ticked every frame, then the
+ * core loop's state.
  */
 using System;
-using System.Collections;
+using Client.CoreLoop;
 using UnityEngine;
 
 namespace Client.Core
 {
-	public class Director : IDirectorHelperOwner
+	public class Director : MonoSingleton<Director>, IDirectorHelperOwner
 	{
-		private static Director sInstance;
-		private readonly DirectorHelperBehaviour mHelper;
+		private CoreLoopStateMachine mCoreLoop;
 
 		public event Action<bool> OnApplicationFocusChanged;
-
-		private Director()
-		{
-			GlobalScheduler = new Scheduler();
-			StateScheduler = new Scheduler();
-			Scheduler = new Scheduler();
-			var go = new GameObject("Director", typeof(DirectorHelperBehaviour));
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			mHelper = go.GetComponent<DirectorHelperBehaviour>();
-			mHelper.Owner = this;
-		}
-
-		public static Director Instance
-		{
-			get
-			{
-				if (sInstance == null)
-					sInstance = new Director();
-				return sInstance;
-			}
-		}
 
 		public GameConfig GameConfig
 		{
@@ -50,55 +31,44 @@ namespace Client.Core
 
 		public Scheduler Scheduler { get; private set; }
 
-		public Coroutine StartCoroutine(IEnumerator routine)
+		protected override void Init()
 		{
-			return mHelper.StartCoroutine(routine);
+			DontDestroyOnLoad(gameObject);
+			GlobalScheduler = new Scheduler();
+			StateScheduler = new Scheduler();
+			Scheduler = new Scheduler();
 		}
 
-		void IDirectorHelperOwner.Update()
+		/// <summary>
+		/// Starts the core loop, but in a bot run (-bots), where BotStarter drives the program.
+		/// </summary>
+		private void Start()
+		{
+			if (Array.IndexOf(Environment.GetCommandLineArgs(), "-bots") >= 0)
+				return;
+			mCoreLoop = new CoreLoopStateMachine();
+			mCoreLoop.SetStartState(CoreLoopState.LoadExtraData);
+		}
+
+		public void Update()
 		{
 			float deltaTime = Time.deltaTime;
 			GlobalScheduler.Update(deltaTime);
 			StateScheduler.Update(deltaTime);
 			Scheduler.Update(deltaTime);
+			if (mCoreLoop != null)
+				mCoreLoop.Execute(deltaTime);
 		}
 
 		void IDirectorHelperOwner.OnDestroy()
 		{
-			if (sInstance == this)
-				sInstance = null;
+			OnDestroy();
 		}
 
-		void IDirectorHelperOwner.OnApplicationFocus(bool focusStatus)
+		public void OnApplicationFocus(bool focusStatus)
 		{
 			if (OnApplicationFocusChanged != null)
 				OnApplicationFocusChanged(focusStatus);
-		}
-	}
-
-	/// <summary>
-	/// Forwards the engine's messages to the director.
-	/// </summary>
-	public class DirectorHelperBehaviour : MonoBehaviour
-	{
-		public IDirectorHelperOwner Owner { get; set; }
-
-		private void Update()
-		{
-			if (Owner != null)
-				Owner.Update();
-		}
-
-		private void OnApplicationFocus(bool focusStatus)
-		{
-			if (Owner != null)
-				Owner.OnApplicationFocus(focusStatus);
-		}
-
-		private void OnDestroy()
-		{
-			if (Owner != null)
-				Owner.OnDestroy();
 		}
 	}
 }

@@ -21,14 +21,14 @@ namespace Client.CoreLoop
 			}
 
 			Log.i("Load external config begin ...");
-			(MonoSingleton<HttpClient.HttpClient>.Instance).SetUrlRoot(GameConfig.GetInstance().ExternalConfigUrl.Get());
-			(MonoSingleton<HttpClient.HttpClient>.Instance).sendGET(string.Empty, null, _onLoadExternalConfigResponse);
+			HttpClient.HttpClient.Instance.SetUrlRoot(GameConfig.GetInstance().ExternalConfigUrl.Get());
+			HttpClient.HttpClient.Instance.sendGET(string.Empty, null, _onLoadExternalConfigResponse);
 		}
 
 		private void _onLoadExternalConfigResponse(IResponse response)
 		{
 			Log.i("Load external config end");
-			(MonoSingleton<HttpClient.HttpClient>.Instance).SetUrlRoot(GameConfig.GetInstance().AuthServerAddress.Get());
+			HttpClient.HttpClient.Instance.SetUrlRoot(GameConfig.GetInstance().AuthServerAddress.Get());
 
 			if (string.IsNullOrEmpty(response.getError()))
 			{

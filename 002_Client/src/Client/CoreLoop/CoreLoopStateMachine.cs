@@ -1,0 +1,101 @@
+/*
+ * The game's core loop: a state machine over CoreLoopState whose states run the game from its
+ * start to its end: LoadExtraData (LoadExternalConfig) → Init → Loading → Authorization →
+ * MetaServerConnect → MainMenu, and ApplicationQuit. The Director makes it, starts it and runs its
+ * state every frame. A state that needs parameters gets them through SwitchState(state,
+ * parameters) and reads them with GetParameters. It keeps what the states hand on to each other:
+ * the player's data, and the meta server's address and key from the authorization (it is the
+ * authorization's delegate).
+ */
+using Client.Auth;
+using UnityEngine;
+
+namespace Client.CoreLoop
+{
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate
+	{
+		private const string ACCOUNT_KEY = "AccountKey";
+
+		private object mParameters;
+
+		public CoreLoopStateMachine()
+		{
+			PlayerData = new PlayerDataV2();
+			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
+			AddState(CoreLoopState.Init, new Init(this));
+			AddState(CoreLoopState.Loading, new Loading(this));
+			AddState(CoreLoopState.Authorization, new Authorization(this));
+			AddState(CoreLoopState.MetaServerConnect, new MetaServerConnect(this));
+			AddState(CoreLoopState.MainMenu, new MainMenu(this));
+			AddState(CoreLoopState.ApplicationQuit, new ApplicationQuit(this));
+		}
+
+		public PlayerDataV2 PlayerData { get; private set; }
+
+		/// <summary>
+		/// The account key the game logs in with, kept between runs; empty before the first account.
+		/// </summary>
+		public string AccountKey
+		{
+			get { return PlayerPrefs.GetString(ACCOUNT_KEY, string.Empty); }
+		}
+
+		/// <summary>
+		/// The meta server's address ("photon|host:port|name|tcp") and the session key of the last login.
+		/// </summary>
+		public string MetaServerAddress { get; private set; }
+
+		public string MetaServerKey { get; private set; }
+
+		public override void SwitchState(CoreLoopState nextStateType, bool force = false)
+		{
+			Log.i("CoreLoop: {0} -> {1}", CurrentStateType, nextStateType);
+			base.SwitchState(nextStateType, force);
+		}
+
+		public void SwitchState<T>(CoreLoopState nextStateType, T parameters) where T : struct
+		{
+			mParameters = parameters;
+			// Through the base type: here the bool would bind to this generic overload.
+			((FiniteStateMachine<CoreLoopState>)this).SwitchState(nextStateType, true);
+		}
+
+		/// <summary>
+		/// The parameters the state was switched to with; their defaults when it got none.
+		/// </summary>
+		public T GetParameters<T>() where T : struct
+		{
+			return mParameters is T ? (T)mParameters : default(T);
+		}
+
+		void IAuthorizationStateDelegate.LoginComplete(string address, string key, PlayerInfo playerInfo)
+		{
+			MetaServerAddress = address;
+			MetaServerKey = key;
+			PlayerData.SetPlayerInfo(playerInfo);
+			Log.i("Logged in: {0}, meta server {1}", playerInfo, address);
+		}
+
+		void IAuthorizationStateDelegate.RegisterAccountComplete(PlayerInfo playerInfo)
+		{
+			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
+			PlayerPrefs.Save();
+			Log.i("Account made: {0}", playerInfo);
+		}
+
+		void IAuthorizationStateDelegate.RegisterAccountFailed()
+		{
+			Log.e("No account could be made");
+		}
+
+		void IAuthorizationStateDelegate.Logout()
+		{
+			PlayerPrefs.DeleteKey(ACCOUNT_KEY);
+			PlayerPrefs.Save();
+			MetaServerAddress = null;
+			MetaServerKey = null;
+			PlayerData.SetPlayerInfo(new PlayerInfo());
+			Log.i("Logged out");
+		}
+	}
+}

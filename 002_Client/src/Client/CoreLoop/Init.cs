@@ -1,0 +1,31 @@
+/*
+ * The core loop's Init state: sets up what every later state shows its windows on, the window
+ * pool (the UI root object, kept for the whole run), then goes on to Loading, which starts the
+ * resource system afresh.
+ */
+using UISystem;
+using UnityEngine;
+
+namespace Client.CoreLoop
+{
+	public class Init : BaseState<CoreLoopStateMachine, CoreLoopState>
+	{
+		public Init(CoreLoopStateMachine context) : base(context)
+		{
+		}
+
+		public override void Enter()
+		{
+			base.Enter();
+
+			if (WindowsPool.Instance == null)
+			{
+				var ui = new GameObject("UI", typeof(RectTransform));
+				Object.DontDestroyOnLoad(ui);
+				ui.AddComponent<WindowsPool>();
+			}
+
+			_context.SwitchState(CoreLoopState.Loading, new LoadingParameters { ReloadResourceSystem = true });
+		}
+	}
+}

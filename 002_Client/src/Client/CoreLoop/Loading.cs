@@ -1,0 +1,50 @@
+/*
+ * The core loop's Loading state: starts the resource system (anew when the parameters say
+ * ReloadResourceSystem), waits until it is ready, loads every bundle, then the game data the
+ * logic needs (the logic blobs) and the hash of the important resources the login
+ * reports. Then it goes on to Authorization, which leads to the meta server and the main menu.
+ */
+using Services.Statistic;
+
+namespace Client.CoreLoop
+{
+	public class Loading : BaseState<CoreLoopStateMachine, CoreLoopState>
+	{
+		private bool mBundlesRequested;
+		private bool mLoaded;
+
+		public Loading(CoreLoopStateMachine context) : base(context)
+		{
+		}
+
+		public override void Enter()
+		{
+			base.Enter();
+			mBundlesRequested = false;
+			mLoaded = false;
+			LoadingParameters parameters = _context.GetParameters<LoadingParameters>();
+			ResourceSystem.Initialize(null, new DummyStatisticStub(), parameters.ReloadResourceSystem);
+		}
+
+		public override void Execute(float deltaTime)
+		{
+			if (mLoaded)
+			{
+				mLoaded = false;
+				_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+				return;
+			}
+			if (mBundlesRequested || !ResourceSystem.Instance.IsReady)
+				return;
+
+			mBundlesRequested = true;
+			ResourceSystem.Instance.LoadAllBundles(() =>
+			{
+				ResourceSystem.Instance.RefreshImportantResourceHash();
+				ResourceSystem.Instance.ReloadBlobs();
+				Log.i("Resources loaded");
+				mLoaded = true;
+			});
+		}
+	}
+}

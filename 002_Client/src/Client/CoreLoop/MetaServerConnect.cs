@@ -1,0 +1,85 @@
+/*
+ * The core loop's MetaServerConnect state: connects to the meta server the login named
+ * ("photon|host:port|name|tcp") with the session key, the player's data listening to the
+ * connection, and goes on to the parameters' NextState (the main menu) once the server has
+ * acknowledged the session and sent the player's common data. A connection that fails or is lost
+ * meanwhile goes back to Authorization for a new session key.
+ */
+using Client.Network;
+using Meta.Client.Network;
+
+namespace Client.CoreLoop
+{
+	public class MetaServerConnect : BaseState<CoreLoopStateMachine, CoreLoopState>
+	{
+		private MetaServerConnectionParameters mParameters;
+		private IMetaNetwork mNetwork;
+
+		public MetaServerConnect(CoreLoopStateMachine context) : base(context)
+		{
+		}
+
+		public override void Enter()
+		{
+			base.Enter();
+			mParameters = _context.GetParameters<MetaServerConnectionParameters>();
+
+			string[] parts = (_context.MetaServerAddress ?? string.Empty).Split('|');
+			string[] hostPort = parts.Length > 1 ? parts[1].Split(':') : new string[0];
+			ushort port;
+			if (hostPort.Length != 2 || !ushort.TryParse(hostPort[1], out port))
+			{
+				Log.e("MetaServerConnect: no meta server address ({0})", _context.MetaServerAddress);
+				Reauthorize();
+				return;
+			}
+			var server = new ServerInfo
+			{
+				ServerAddress = parts[1],
+				ServerHost = hostPort[0],
+				TcpPort = port,
+				ServerName = parts.Length > 2 ? parts[2] : string.Empty,
+				ServerKey = _context.MetaServerKey,
+			};
+
+			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
+			_context.PlayerData.Listen(mNetwork);
+			mNetwork.OnDisconnect = OnDisconnect;
+			string error;
+			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
+			if (!mNetwork.ConnectToFrontServer(server, out error))
+			{
+				Log.e("MetaServerConnect: {0}", error);
+				Reauthorize();
+			}
+		}
+
+		public override void Execute(float deltaTime)
+		{
+			if (mNetwork != null && mNetwork.Connected && _context.PlayerData.HasCommonData)
+			{
+				mNetwork = null;
+				_context.SwitchState(mParameters.NextState);
+			}
+		}
+
+		public override void Exit()
+		{
+			mNetwork = null;
+			base.Exit();
+		}
+
+		private void OnDisconnect(Client.Network.DisconnectExtraData data)
+		{
+			Log.w("MetaServerConnect: the meta server is lost");
+			if (mNetwork != null)
+				Reauthorize();
+		}
+
+		private void Reauthorize()
+		{
+			mNetwork = null;
+			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+	}
+}

@@ -1,0 +1,187 @@
+/*
+ * The main-menu window: the frame around the main-menu screens (IMainMenuControlFrame), shown for
+ * as long as the main menu is. Its view shows the player's name, level and balances as the meta
+ * server pushes them. A tap on a state button of the tab panel asks for that button's screen
+ * (OnScreenRequested), the home and return buttons for the home screen (OnHomeRequested). The back
+ * button, and the device's back key, go to the screen that listens to BackButtonHandler, else to
+ * the owner (OnBackRequested: close the top screen, or leave the game from the home screen).
+ */
+using System;
+using System.Collections.Generic;
+using UISystem;
+
+namespace Client.UI
+{
+    public class GUIMainMenuScreenController : BaseWindowController, IMainMenuControlFrame, IBackActionHandler, ITabViewDelegate
+    {
+        private static readonly Dictionary<MainMenuButtonType, ScreenType> ButtonScreens = new Dictionary<MainMenuButtonType, ScreenType>
+        {
+            { MainMenuButtonType.Heroes, ScreenType.HeroRoster },
+            { MainMenuButtonType.Quests, ScreenType.Quests },
+            { MainMenuButtonType.Friends, ScreenType.Friends },
+            { MainMenuButtonType.InviteFBFriends, ScreenType.InviteFBFriends },
+            { MainMenuButtonType.ItemMall, ScreenType.Store },
+            { MainMenuButtonType.Inventory, ScreenType.Inventory },
+            { MainMenuButtonType.RewardsQueue, ScreenType.RewardsQueue },
+            { MainMenuButtonType.News, ScreenType.News },
+            { MainMenuButtonType.Achievements, ScreenType.Achievements },
+            { MainMenuButtonType.Artefacts, ScreenType.Artefacts },
+        };
+
+        private readonly IPlayerData _playerData;
+
+        public event Action BackButtonHandler;
+        public event Action<ScreenType> OnScreenRequested = type => { };
+        public event Action OnHomeRequested = () => { };
+        public event Action OnBackRequested = () => { };
+
+        public GUIMainMenuScreenController(IPlayerData playerData)
+            : base(null, Constants.WindowType.GUI_2_0_mainmenu_screen)
+        {
+            _playerData = playerData;
+            IsFullScreen = true;
+        }
+
+        private GUIMainMenuScreenView LocalView
+        {
+            get { return View as GUIMainMenuScreenView; }
+        }
+
+        public override void OnWindowWillShow()
+        {
+            base.OnWindowWillShow();
+            LocalView.BtnBack.Command.Clicked += HandleBackClick;
+            LocalView.BtnHome.Command.Clicked += HandleHomeClick;
+            LocalView.BtnReturn.Command.Clicked += HandleHomeClick;
+            LocalView.TabPanel.Init(this);
+            _playerData.CommonData.TypedValueChanged += LocalView.SetPlayerInfo;
+            LocalView.SetPlayerInfo(_playerData.CommonData.Get());
+            SwitchToScreen(ScreenType.Home);
+        }
+
+        public override void OnWindowWillHide()
+        {
+            _playerData.CommonData.TypedValueChanged -= LocalView.SetPlayerInfo;
+            LocalView.BtnBack.Command.Clicked -= HandleBackClick;
+            LocalView.BtnHome.Command.Clicked -= HandleHomeClick;
+            LocalView.BtnReturn.Command.Clicked -= HandleHomeClick;
+            base.OnWindowWillHide();
+        }
+
+        private void HandleBackClick(View sender)
+        {
+            ((IBackActionHandler)this).HandleBackAction();
+        }
+
+        private void HandleHomeClick(View sender)
+        {
+            OnHomeRequested();
+        }
+
+        bool IBackActionHandler.HandleBackAction()
+        {
+            if (BackButtonHandler != null)
+                BackButtonHandler();
+            else
+                OnBackRequested();
+            return true;
+        }
+
+        void ITabViewDelegate.OnContentChanged(int tabNumber)
+        {
+            var button = LocalView.TabPanel.TabButtons[tabNumber] as GUIMainMenuStateButtonView;
+            ScreenType screen;
+            if (button != null && ButtonScreens.TryGetValue(button.Type, out screen))
+                OnScreenRequested(screen);
+            else
+                Log.w("Main menu: no screen for the tab {0}", button != null ? button.Type.ToString() : tabNumber.ToString());
+        }
+
+        #region IMainMenuControlFrame
+
+        /// <summary>
+        /// The tab of the screen shows chosen, the others not; the home screen has none chosen.
+        /// </summary>
+        public void SwitchToScreen(ScreenType screen)
+        {
+            foreach (UIButtonView tab in LocalView.TabPanel.TabButtons)
+            {
+                var button = tab as GUIMainMenuStateButtonView;
+                ScreenType tabScreen;
+                bool chosen = button != null && ButtonScreens.TryGetValue(button.Type, out tabScreen) && tabScreen == screen;
+                tab.Enable = !chosen;
+                tab.State = chosen ? ButtonState.Selected : ButtonState.Unselected;
+            }
+            SwitchLeftPanel(screen == ScreenType.Home);
+            SwitchPlayerInfoButton(screen == ScreenType.Home);
+            SwitchReturnButton(screen != ScreenType.Home);
+            if (screen == ScreenType.Home)
+            {
+                SetTitle(string.Empty);
+                SwitchToHomeButton();
+            }
+        }
+
+        public void SetTitle(string title)
+        {
+            LocalView.LblTitle.text = title;
+        }
+
+        public void SwitchToBackButton()
+        {
+            LocalView.BtnBack.gameObject.SetActive(true);
+            LocalView.BtnHome.gameObject.SetActive(false);
+        }
+
+        public void SwitchToHomeButton()
+        {
+            LocalView.BtnBack.gameObject.SetActive(false);
+            LocalView.BtnHome.gameObject.SetActive(true);
+        }
+
+        public void SwitchPlayerInfoButton(bool isVisible)
+        {
+            LocalView.BtnPlayerInfo.gameObject.SetActive(isVisible);
+        }
+
+        public void SwitchReturnButton(bool isVisible)
+        {
+            LocalView.BtnReturn.gameObject.SetActive(isVisible);
+        }
+
+        public void SwitchBackground(bool isVisible)
+        {
+            LocalView.Background.SetActive(isVisible);
+        }
+
+        public void SwitchLeftPanel(bool isVisible)
+        {
+            LocalView.LeftPanel.SetActive(isVisible);
+        }
+
+        public void SwitchPlanetonBuff(bool isAvailable)
+        {
+            LocalView.ImgPlanetonBuff.enabled = isAvailable;
+        }
+
+        public void SwitchEnergonBuff(bool isAvailable)
+        {
+            LocalView.ImgEnergonBuff.enabled = isAvailable;
+        }
+
+        public void SwitchXPBuff(bool isAvailable)
+        {
+            LocalView.ImgXPBuff.enabled = isAvailable;
+        }
+
+        /// <summary>
+        /// The left panel (the buffs) belongs to the home screen.
+        /// </summary>
+        public void UpdateLeftPanelForScreen(ScreenType type)
+        {
+            SwitchLeftPanel(type == ScreenType.Home);
+        }
+
+        #endregion
+    }
+}

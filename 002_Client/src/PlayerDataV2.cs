@@ -1,0 +1,67 @@
+/*
+ * The player's data (IPlayerData), filled from the game's servers: the account from the auth
+ * server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
+ * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
+ * first common data, which the meta server sends when it acknowledges the session.
+ */
+using Client.Auth;
+using Client.UI;
+using Meta.Client.Network;
+using MetaGame;
+using Shared.BinarySerializer;
+
+public class PlayerDataV2 : IPlayerData
+{
+	private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
+	private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
+	private PlayerContextHandler mHandler;
+
+	public long PlayerID
+	{
+		get { return mPlayerInfo.Get().PlayerId; }
+	}
+
+	public IReadOnlyBindType<PlayerInfo> PlayerInfo
+	{
+		get { return mPlayerInfo; }
+	}
+
+	public IReadOnlyBindType<CommonData> CommonData
+	{
+		get { return mCommonData; }
+	}
+
+	public bool HasCommonData { get; private set; }
+
+	public void SetPlayerInfo(PlayerInfo playerInfo)
+	{
+		mPlayerInfo.Set(playerInfo);
+	}
+
+	/// <summary>
+	/// Takes the meta connection's PlayerContext pushes from now on.
+	/// </summary>
+	public void Listen(IMetaNetwork network)
+	{
+		HasCommonData = false;
+		mHandler = new PlayerContextHandler(network, this);
+		network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+	}
+
+	private void OnUpdateCommonData(IDataStruct response)
+	{
+		var common = response as Shared.Protocol.PlayerContext.Common;
+		if (common == null)
+			return;
+		HasCommonData = true;
+		mCommonData.Set(new CommonData(common));
+	}
+
+	private class PlayerContextHandler : AbstractHandler
+	{
+		public PlayerContextHandler(IMetaNetwork network, PlayerDataV2 owner) : base(network)
+		{
+			RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+		}
+	}
+}

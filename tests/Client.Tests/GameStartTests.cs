@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Client.Core;
+using Servers;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// The game from its start (the Director, as the player adds it) to the main menu and out, against the stand-in
+	/// servers in-process on free ports. One engine for the class: each test starts a Director and ends the run.
+	/// </summary>
+	public class GameStartTests : IDisposable
+	{
+		private sealed class Recorder : Log.ILogConsumer
+		{
+			public readonly List<string> Lines = new List<string>();
+			public bool IsOptional { get { return true; } }
+			public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
+			public void AddRef() { }
+			public void Release() { }
+			public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
+		}
+
+		private static readonly Recorder sLog = new Recorder();
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, Log = new StringWriter() });
+		private GameObject mDirector;
+
+		static GameStartTests()
+		{
+			var root = new DirectoryInfo(AppContext.BaseDirectory);
+			while (!File.Exists(Path.Combine(root.FullName, "Client.sln")))
+				root = root.Parent;
+			Directory.SetCurrentDirectory(root.FullName);
+			Environment.SetEnvironmentVariable("PLAYER_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Environment.ProcessId));
+			Log.AddConsumer(sLog, false);
+		}
+
+		public GameStartTests()
+		{
+			mServers.Start();
+			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			lock (sLog.Lines) sLog.Lines.Clear();
+		}
+
+		public void Dispose()
+		{
+			if (mDirector != null)
+				UnityEngine.Object.DestroyImmediate(mDirector);
+			mServers.Stop();
+		}
+
+		private void StartGame()
+		{
+			mDirector = new GameObject("Director");
+			mDirector.AddComponent<Director>();
+			Frames(() => sLog.Take("CoreLoop: ").Any(l => l.EndsWith("-> MainMenu")), 30);
+		}
+
+		private static void Frames(Func<bool> done, double seconds)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s: " + string.Join(" | ", sLog.Take("CoreLoop: ")));
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		private static void Quit()
+		{
+			ScreenDevice.Execute("back");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> ApplicationQuit"), 5);
+			Assert.True(EngineLoop.QuitRequested);
+		}
+
+		[Fact]
+		public void TheGameGoesThroughItsStatesToTheMainMenuAndQuitsOnBack()
+		{
+			PlayerPrefs.DeleteKey("AccountKey");
+			StartGame();
+
+			Assert.Equal(new[]
+			{
+				"CoreLoop: LoadExtraData -> LoadExtraData",
+				"CoreLoop: LoadExtraData -> Init",
+				"CoreLoop: Init -> Loading",
+				"CoreLoop: Loading -> Authorization",
+				"CoreLoop: Authorization -> MetaServerConnect",
+				"CoreLoop: MetaServerConnect -> MainMenu",
+			}, sLog.Take("CoreLoop: "));
+			string name = mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey")).Name;
+			string screen = ScreenDevice.Execute("dump");
+			Assert.Contains("GUI_2_0_mainmenu_screen(Clone)/_tabPanel/Heroes [Button, GUIMainMenuStateButtonView]", screen);
+			Assert.Contains("GUI_2_0_mainmenu_screen(Clone)/_lblPlayerName [TextMeshProUGUI] \"" + name + "\"", screen);
+
+			Quit();
+			Assert.Equal("CoreLoop: MainMenu -> ApplicationQuit", sLog.Take("CoreLoop: ").Last());
+		}
+
+		[Fact]
+		public void ALoginWithAKeyTheServerDoesNotKnowDropsItAndGoesOnAsANewGuest()
+		{
+			const string unknown = "0123456789abcdef0123456789abcdef";
+			PlayerPrefs.SetString("AccountKey", unknown);
+			StartGame();
+
+			Assert.Contains(sLog.Take("Authorization: "), l => l.StartsWith("Authorization: login failed, 401") && l.EndsWith("(PlayerNotFound)"));
+			Assert.Equal(new[] { "Authorization: login", "Authorization: create guest", "Authorization: login" }, sLog.Take("Authorization: ").Where(l => !l.Contains("failed")));
+			string key = PlayerPrefs.GetString("AccountKey");
+			Assert.NotEqual(unknown, key);
+			Assert.NotNull(mServers.State.FindByKey(key));
+			Quit();
+		}
+	}
+}
