@@ -87,7 +87,7 @@ namespace Client.Tests
 
 			Assert.Equal(new[]
 			{
-				"CoreLoop: LoadExtraData -> LoadExtraData",
+				"CoreLoop: start in LoadExtraData",
 				"CoreLoop: LoadExtraData -> Init",
 				"CoreLoop: Init -> Loading",
 				"CoreLoop: Loading -> Authorization",

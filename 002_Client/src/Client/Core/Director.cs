@@ -57,7 +57,7 @@ namespace Client.Core
 			StateScheduler.Update(deltaTime);
 			Scheduler.Update(deltaTime);
 			if (mCoreLoop != null)
-				mCoreLoop.Execute(deltaTime);
+				mCoreLoop.Update(deltaTime);
 		}
 
 		void IDirectorHelperOwner.OnDestroy()

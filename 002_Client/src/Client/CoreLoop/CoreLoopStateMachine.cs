@@ -5,9 +5,10 @@
  * state every frame. A state that needs parameters gets them through SwitchState(state,
  * parameters) and reads them with GetParameters. It keeps what the states hand on to each other:
  * the player's data, and the meta server's address and key from the authorization (it is the
- * authorization's delegate).
+ * authorization's delegate), and the queue of windows waiting for a state to show in.
  */
 using Client.Auth;
+using UISystem;
 using UnityEngine;
 
 namespace Client.CoreLoop
@@ -21,6 +22,7 @@ namespace Client.CoreLoop
 		public CoreLoopStateMachine()
 		{
 			PlayerData = new PlayerDataV2();
+			DelayedWindowQueue = new DelayedWindowQueueController();
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -31,6 +33,12 @@ namespace Client.CoreLoop
 		}
 
 		public PlayerDataV2 PlayerData { get; private set; }
+
+		/// <summary>
+		/// Windows waiting for a state (and a condition) to be shown in; Init starts it once the
+		/// window pool is there.
+		/// </summary>
+		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.
@@ -47,9 +55,21 @@ namespace Client.CoreLoop
 
 		public string MetaServerKey { get; private set; }
 
+		/// <summary>
+		/// One frame: the state, then the windows waiting for it.
+		/// </summary>
+		public void Update(float deltaTime)
+		{
+			Execute(deltaTime);
+			DelayedWindowQueue.Update(CurrentStateType);
+		}
+
 		public override void SwitchState(CoreLoopState nextStateType, bool force = false)
 		{
-			Log.i("CoreLoop: {0} -> {1}", CurrentStateType, nextStateType);
+			if (_currentState == null)
+				Log.i("CoreLoop: start in {0}", nextStateType);
+			else
+				Log.i("CoreLoop: {0} -> {1}", CurrentStateType, nextStateType);
 			base.SwitchState(nextStateType, force);
 		}
 

@@ -1,7 +1,7 @@
 /*
  * The core loop's Init state: sets up what every later state shows its windows on, the window
- * pool (the UI root object, kept for the whole run), then goes on to Loading, which starts the
- * resource system afresh.
+ * pool (the UI root object, kept for the whole run), and the queue of delayed windows on it; then
+ * goes on to Loading, which starts the resource system afresh.
  */
 using UISystem;
 using UnityEngine;
@@ -24,6 +24,7 @@ namespace Client.CoreLoop
 				Object.DontDestroyOnLoad(ui);
 				ui.AddComponent<WindowsPool>();
 			}
+			_context.DelayedWindowQueue.Init();
 
 			_context.SwitchState(CoreLoopState.Loading, new LoadingParameters { ReloadResourceSystem = true });
 		}

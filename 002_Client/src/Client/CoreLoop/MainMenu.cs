@@ -1,14 +1,17 @@
 /*
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
- * GUIMainMenuScreenController) for as long as the game is in the main menu, with the home screen
- * (no other screen) open. Back from the home screen leaves the game (ApplicationQuit).
+ * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
+ * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
+ * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
+ * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
+ * from the home screen leaves the game (ApplicationQuit).
  */
 using Client.UI;
 using UISystem;
 
 namespace Client.CoreLoop
 {
-	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>
+	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
 
@@ -20,6 +23,8 @@ namespace Client.CoreLoop
 		{
 			base.Enter();
 			mMainMenu = new GUIMainMenuScreenController(_context.PlayerData);
+			mMainMenu.OnScreenRequested += ShowScreen;
+			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
 			WindowsPool.Instance.ShowWindow(mMainMenu, Constants.WindowsLayer.Normal);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
@@ -37,5 +42,46 @@ namespace Client.CoreLoop
 		{
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
+
+		#region IScreenHolder
+
+		public void ShowScreen(ScreenType type)
+		{
+			ShowScreen(type, null);
+		}
+
+		public void ShowScreen(ScreenType type, MainMenuScreenContext parameters)
+		{
+			if (type == ScreenType.Home || type == ScreenType.None)
+			{
+				HideAllScreen();
+				return;
+			}
+			Log.w("Main menu: no screen {0} in this build", type);
+			HideAllScreen();
+		}
+
+		public void HideScreen(ScreenType type)
+		{
+			HideAllScreen();
+		}
+
+		public void HideAllScreen()
+		{
+			if (mMainMenu != null)
+				mMainMenu.SwitchToScreen(ScreenType.Home);
+		}
+
+		public void Reload(ScreenType type)
+		{
+			ShowScreen(type, null);
+		}
+
+		public void Reload(ScreenType type, MainMenuScreenContext parameters)
+		{
+			ShowScreen(type, parameters);
+		}
+
+		#endregion
 	}
 }
