@@ -48,7 +48,6 @@ namespace Client.CoreLoop
 		public override void Exit()
 		{
 			mActive = false;
-			Director.Instance.StateScheduler.Unschedule(Start, false);
 			if (mWaitIndicator != null && WindowsPool.Instance != null)
 				WindowsPool.Instance.HideWindow(mWaitIndicator);
 			mWaitIndicator = null;
