@@ -2,10 +2,11 @@
  * The game's core loop: a state machine over CoreLoopState whose states run the game from its
  * start to its end: LoadExtraData (LoadExternalConfig) → Init → Loading → Authorization →
  * MetaServerConnect → MainMenu, and ApplicationQuit. The Director makes it, starts it and runs its
- * state every frame; what a state scheduled on the Director's StateScheduler ends with the state. A state that needs parameters gets them through SwitchState(state,
- * parameters) and reads them with GetParameters. It keeps what the states hand on to each other:
- * the player's data, and the meta server's address and key from the authorization (it is the
- * authorization's delegate), and the queue of windows waiting for a state to show in.
+ * state every frame; what a state scheduled on the Director's StateScheduler ends with the state.
+ * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
+ * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
+ * server's address and key from the authorization (it is the authorization's delegate), and the
+ * queue of windows waiting for a state to show in.
  */
 using Client.Auth;
 using Client.Core;
