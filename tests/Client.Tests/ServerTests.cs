@@ -82,7 +82,7 @@ namespace Client.Tests
 			void IResponseWaiter.Clear() { mDeadlines.Clear(); }
 		}
 
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, Log = new StringWriter() });
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
 		private readonly System.Net.Http.HttpClient mHttp = new System.Net.Http.HttpClient();
 		private readonly List<IBaseNetwork> mNetworks = new List<IBaseNetwork>();
 
@@ -278,16 +278,17 @@ namespace Client.Tests
 
 					var expected = udpPort == server.UdpPort ? PeerProtocol.Udp : PeerProtocol.Tcp;
 					Assert.Equal(expected.ToString(), battle.ClientEndPoint.Protocol);
+					((IBaseNetwork)battle).Send(new MessageData(new byte[] { 1, 2, 3 }));
+					Pump(battle, () => collector.Received.Count == 1, 5);
+					Assert.Equal(new byte[] { 1, 2, 3 }, collector.Received[0]);
+
+					// The server's events come in order: the echo came after PeerConnected.
 					ServerPeer peer;
 					lock (peers)
 						peer = peers[peers.Count - 1];
 					Assert.Equal(expected, peer.Protocol);
 					Assert.Equal(7L, ((Dictionary<byte, object>)peer.CustomData)[(byte)LoginKeyCodes.PLAYER_ID]);
 					Assert.Equal("token", ((Dictionary<byte, object>)peer.CustomData)[(byte)LoginKeyCodes.TOKEN]);
-
-					((IBaseNetwork)battle).Send(new MessageData(new byte[] { 1, 2, 3 }));
-					Pump(battle, () => collector.Received.Count == 1, 5);
-					Assert.Equal(new byte[] { 1, 2, 3 }, collector.Received[0]);
 					((IBaseNetwork)battle).Stop();
 				}
 			}

@@ -1,0 +1,126 @@
+/*
+ * The game's core loop: a state machine over CoreLoopState whose states run the game from its
+ * start to its end: LoadExtraData (LoadExternalConfig) → Init → Loading → Authorization →
+ * MetaServerConnect → MainMenu, and ApplicationQuit. The Director makes it, starts it and runs its
+ * state every frame; what a state scheduled on the Director's StateScheduler ends with the state.
+ * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
+ * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
+ * server's address and key from the authorization (it is the authorization's delegate), and the
+ * queue of windows waiting for a state to show in.
+ */
+using Client.Auth;
+using Client.Core;
+using UISystem;
+using UnityEngine;
+
+namespace Client.CoreLoop
+{
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate
+	{
+		private const string ACCOUNT_KEY = "AccountKey";
+
+		private object mParameters;
+
+		public CoreLoopStateMachine()
+		{
+			PlayerData = new PlayerDataV2();
+			DelayedWindowQueue = new DelayedWindowQueueController();
+			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
+			AddState(CoreLoopState.Init, new Init(this));
+			AddState(CoreLoopState.Loading, new Loading(this));
+			AddState(CoreLoopState.Authorization, new Authorization(this));
+			AddState(CoreLoopState.MetaServerConnect, new MetaServerConnect(this));
+			AddState(CoreLoopState.MainMenu, new MainMenu(this));
+			AddState(CoreLoopState.ApplicationQuit, new ApplicationQuit(this));
+		}
+
+		public PlayerDataV2 PlayerData { get; private set; }
+
+		/// <summary>
+		/// Windows waiting for a state (and a condition) to be shown in; Init starts it once the
+		/// window pool is there.
+		/// </summary>
+		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
+
+		/// <summary>
+		/// The account key the game logs in with, kept between runs; empty before the first account.
+		/// </summary>
+		public string AccountKey
+		{
+			get { return PlayerPrefs.GetString(ACCOUNT_KEY, string.Empty); }
+		}
+
+		/// <summary>
+		/// The meta server's address ("photon|host:port|name|tcp") and the session key of the last login.
+		/// </summary>
+		public string MetaServerAddress { get; private set; }
+
+		public string MetaServerKey { get; private set; }
+
+		/// <summary>
+		/// One frame: the state, then the windows waiting for it.
+		/// </summary>
+		public void Update(float deltaTime)
+		{
+			Execute(deltaTime);
+			DelayedWindowQueue.Update(CurrentStateType);
+		}
+
+		public override void SwitchState(CoreLoopState nextStateType, bool force = false)
+		{
+			if (_currentState == null)
+				Log.i("CoreLoop: start in {0}", nextStateType);
+			else
+				Log.i("CoreLoop: {0} -> {1}", CurrentStateType, nextStateType);
+			// What was scheduled for the state ends with it.
+			if (Director.Exists)
+				Director.Instance.StateScheduler.UnscheduleAll();
+			base.SwitchState(nextStateType, force);
+		}
+
+		public void SwitchState<T>(CoreLoopState nextStateType, T parameters) where T : struct
+		{
+			mParameters = parameters;
+			// Through the base type: here the bool would bind to this generic overload.
+			((FiniteStateMachine<CoreLoopState>)this).SwitchState(nextStateType, true);
+		}
+
+		/// <summary>
+		/// The parameters the state was switched to with; their defaults when it got none.
+		/// </summary>
+		public T GetParameters<T>() where T : struct
+		{
+			return mParameters is T ? (T)mParameters : default(T);
+		}
+
+		void IAuthorizationStateDelegate.LoginComplete(string address, string key, PlayerInfo playerInfo)
+		{
+			MetaServerAddress = address;
+			MetaServerKey = key;
+			PlayerData.SetPlayerInfo(playerInfo);
+			Log.i("Logged in: {0}, meta server {1}", playerInfo, address);
+		}
+
+		void IAuthorizationStateDelegate.RegisterAccountComplete(PlayerInfo playerInfo)
+		{
+			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
+			PlayerPrefs.Save();
+			Log.i("Account made: {0}", playerInfo);
+		}
+
+		void IAuthorizationStateDelegate.RegisterAccountFailed()
+		{
+			Log.e("No account could be made");
+		}
+
+		void IAuthorizationStateDelegate.Logout()
+		{
+			PlayerPrefs.DeleteKey(ACCOUNT_KEY);
+			PlayerPrefs.Save();
+			MetaServerAddress = null;
+			MetaServerKey = null;
+			PlayerData.SetPlayerInfo(new PlayerInfo());
+			Log.i("Logged out");
+		}
+	}
+}
