@@ -1,7 +1,8 @@
 /*
  * A value that tells its listeners when it changes: Set (or Data) stores a new value and raises
- * TypedValueChanged with it; setting an equal value raises nothing. IReadOnlyBindType is the view
- * of it handed to those who may only read and listen.
+ * TypedValueChanged with it; setting an equal value raises nothing unless forced (a list changed in
+ * place). Bind adds a listener, called at once with the value when bindPastEvents; Detach removes it.
+ * IReadOnlyBindType is the view of it handed to those who may only read and listen.
  */
 using System;
 using System.Collections.Generic;
@@ -13,6 +14,10 @@ public interface IReadOnlyBindType<T>
 	event Action<T> TypedValueChanged;
 
 	T Get();
+
+	void Bind(Action<T> handler, bool bindPastEvents);
+
+	void Detach(Action<T> handler);
 }
 
 public class BindType<T> : IReadOnlyBindType<T>
@@ -43,11 +48,28 @@ public class BindType<T> : IReadOnlyBindType<T>
 
 	public void Set(T value)
 	{
-		if (EqualityComparer<T>.Default.Equals(mData, value))
+		Set(value, false);
+	}
+
+	public void Set(T value, bool force)
+	{
+		if (!force && EqualityComparer<T>.Default.Equals(mData, value))
 			return;
 		mData = value;
 		if (TypedValueChanged != null)
 			TypedValueChanged(value);
+	}
+
+	public void Bind(Action<T> handler, bool bindPastEvents)
+	{
+		TypedValueChanged += handler;
+		if (bindPastEvents)
+			handler(mData);
+	}
+
+	public void Detach(Action<T> handler)
+	{
+		TypedValueChanged -= handler;
 	}
 
 	public static explicit operator T(BindType<T> value)

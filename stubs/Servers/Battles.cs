@@ -20,7 +20,7 @@ namespace Servers
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.SaveBattleResult, SaveBattleResult);
         }
 
-        private static Answer SaveBattleResult(MetaCall call)
+        internal static Answer SaveBattleResult(MetaCall call)
         {
             var request = call.Data as SaveAsyncBattleResultRequest;
             if (request == null || !request.Validate())

@@ -93,6 +93,7 @@ namespace Servers
             ShopHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
+            ServiceHandlers.Register(this);
         }
 
         public int TcpPort

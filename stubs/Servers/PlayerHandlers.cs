@@ -231,7 +231,7 @@ namespace Servers
         }
 
         /// <summary>The other player as the player sees it.</summary>
-        private static FriendInfo Info(Account player, Account other)
+        internal static FriendInfo Info(Account player, Account other)
         {
             FriendRequestStatus relation;
             if (!player.Friends.TryGetValue(other.PlayerId, out relation))

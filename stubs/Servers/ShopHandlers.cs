@@ -42,7 +42,7 @@ namespace Servers
             return Answer.Ok(response, catalogue.Products.Length + " products");
         }
 
-        private static Answer PurchaseProduct(MetaCall call)
+        internal static Answer PurchaseProduct(MetaCall call)
         {
             var request = call.Data as PurchaseProductRequest;
             if (request == null || !request.Validate())

@@ -6,7 +6,7 @@
  *   Time (deltaTime = real time since the last frame, capped at Time.maximumDeltaTime, scaled by
  *   Time.timeScale); Start for behaviours not yet started; as many fixed steps as the
  *   elapsed time needs (FixedUpdate, then WaitForFixedUpdate coroutines); Start for behaviours
- *   enabled meanwhile; Update; coroutines (yield null, WaitForSeconds, finished routines and
+ *   enabled meanwhile; messages from the Java side (Android.cs); Update; coroutines (yield null, WaitForSeconds, finished routines and
  *   operations); LateUpdate; WaitForEndOfFrame coroutines; the objects Destroy was called on.
  * It then sleeps to Application.targetFrameRate (60 frames a second when not set), so an idle
  * program does not spin. Application.Quit() ends the loop after the frame: OnApplicationQuit goes
@@ -110,6 +110,7 @@ namespace UnityEngine.StandIn
 				}
 			}
 			StartDue();
+			UnityPlayer.DeliverMessages();
 			foreach (MonoBehaviour b in Behaviours())
 			{
 				if (Runs(b))

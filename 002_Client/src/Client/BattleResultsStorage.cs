@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Shared.BinarySerializer;
-using Shared.Common;
 using Shared.Protocol;
 namespace Client
 {
@@ -35,7 +34,7 @@ namespace Client
 					var battleResults = read();
                     if (battleResults.Count < 5000) 
 					{
-						battleResults.AddResult(new BattleResults.BattleResultItem(_playerInfoProvider.PlayerId, onlyPlayerResults, battleType, actId, missionId, completed, stars, duration));
+						battleResults.AddResult(new BattleResults.BattleResultItem(_playerInfoProvider.PlayerID, onlyPlayerResults, battleType, actId, missionId, completed, stars, duration));
 					} else {
                         Log.e("Upload of battle results is broken for a long time");
                     }
@@ -56,7 +55,7 @@ namespace Client
 				if (File.Exists(pathToStorage))
 				{
 					var data = File.ReadAllBytes(pathToStorage);
-					var dataReader = DataStreamReader.ThreadInstance(data, 0);
+					var dataReader = ProtocolReader.ThreadInstance(Shared.ByteArray.AssumeControl(data), 0);
 					battleResults.Serialize(dataReader);
 				}
 			}
@@ -69,18 +68,18 @@ namespace Client
 
 		private void write(BattleResults battleResults)
 		{
-			var dataWriter = new DataStreamWriter();
+			var dataWriter = Writers.getWriter();
 			battleResults.Serialize(dataWriter);
-            using (var data = ((Shared.BinarySerializer.DataWriter)dataWriter).ShowByteData()) {
+            using (var data = dataWriter.GetByteData()) {
                 File.WriteAllBytes(pathToStorage, data.DataCopy());
             }
 		}
 
-		public void SendBattleResults(Network.MetaNetwork meta)
+		public void SendBattleResults(Meta.Client.Network.IMetaNetwork meta)
 		{
 			if (meta != null)
 			{
-				sender.SendAll(_playerInfoProvider.PlayerId, meta);
+				sender.SendAll(_playerInfoProvider.PlayerID, meta);
 			}
 		}
 
@@ -211,11 +210,11 @@ namespace Client
 			}
 		}
 
-		private class Sender: Network.Client.INetworkResponseListener
+		private class Sender: Meta.Client.Network.INetworkResponseListener
 		{
 			private BattleResultsStorage storage;
 			private BattleResults results;
-			private Network.MetaNetwork meta;
+			private Meta.Client.Network.IMetaNetwork meta;
 			private long playerId;
 
 			private bool shouldCancel;
@@ -226,7 +225,7 @@ namespace Client
 				storage = s;
 			}
 
-			public void SendAll(long playerId, Network.MetaNetwork meta)
+			public void SendAll(long playerId, Meta.Client.Network.IMetaNetwork meta)
 			{
 				if (results != null)
 				{
@@ -269,16 +268,16 @@ namespace Client
 				{
 					var m = results.BattleResult(0);
 					Shared.BinarySerializer.IDataStruct query;
-					Common.MetaGame.BattleSubCommand commandType;
+					MetaGame.BattleSubCommand commandType;
 					switch (m.BattleType)
 					{
-						case Shared.Meta.BattleType.Pve:
+						case Shared.Meta.BattleType.AsyncPVE:
 							query = new SaveAsyncPveBattleResultRequest(m.BattleType, m.PlayerResults, m.Duration, m.ActId, m.MissionId, m.Completed, m.Stars, false);
-							commandType = Common.MetaGame.BattleSubCommand.SaveAsyncPveBattleResult;
+							commandType = MetaGame.BattleSubCommand.SaveAsyncPveBattleResult;
 							break;
-						case Shared.Meta.BattleType.Pvp:
+						case Shared.Meta.BattleType.AsyncPVP:
 							query = new SaveAsyncBattleResultRequest(m.BattleType, m.PlayerResults, m.Duration);
-							commandType = Common.MetaGame.BattleSubCommand.SaveAsyncPvpBattleResult;
+							commandType = MetaGame.BattleSubCommand.SaveAsyncPvpBattleResult;
 							break;
 						default:
 							Log.e("Wrong battle type in unsended async results");
@@ -286,18 +285,18 @@ namespace Client
 							return;
 					}
 
-					var msg = meta.SendQuery(Common.MetaGame.MetaCommand.Battle, (byte)commandType, query, this, false, 0);
+					var msg = meta.SendQuery(MetaGame.MetaCommand.Battle, (byte)commandType, query, this, false, 0);
 					if (msg != null)
 					{
-						msg.ResponseHandler((Network.ClientMessage message) =>
+						msg.ResponseHandler((Meta.Client.Network.ClientMessage message) =>
 						{
 							switch (message.ResponseState)
 							{
-								case Common.MetaGame.Error.OK:
+								case MetaGame.Error.Success:
 									results.RemoveResult(0);
 									sendIteration();
 									break;
-								case Common.MetaGame.Error.LogicError:
+								case MetaGame.Error.BadRequest:
 									Log.e("Send Battle Result Bad Request");
 									results.RemoveResult(0);
 									sendIteration();

@@ -10,7 +10,7 @@ namespace Client.CoreLoop
         /// The player id and PvP data decide whether the recent-played list needs a request over
         /// the given network.
         /// </summary>
-        void CheckForRecentPlayedUpdate(long playerID, CommonData pvpData, IMetaNetwork network);
+        void CheckForRecentPlayedUpdate(long playerID, Shared.Protocol.PlayerContext.Common pvpData, IMetaNetwork network);
         void UpdateRecentPlayedStatus(IMetaNetwork network);
 
         IReadOnlyBindType<List<FriendInfo>> RecentPlayers { get; }

@@ -28,7 +28,7 @@ namespace Client.CoreLoop
         /// Asks the server for the list only when the synced count of wins, defeats and leaves has
         /// changed, so repeated calls after the same battle send nothing.
         /// </summary>
-        void IRecentPlayedStorage.CheckForRecentPlayedUpdate(long playerID, CommonData pvpData, IMetaNetwork network)
+        void IRecentPlayedStorage.CheckForRecentPlayedUpdate(long playerID, Shared.Protocol.PlayerContext.Common pvpData, IMetaNetwork network)
         {
             var gamesPlayed = pvpData.SyncPvpWins + pvpData.SyncPvpDefeats + pvpData.SyncPvpLeaves;
             _playerID = playerID;

@@ -1,8 +1,8 @@
 using System;
 using Meta.Client.Network;
 using MetaGame;
-using Quests;
-using Serializer.BinarySerializer;
+using Shared.BinarySerializer;
+using Shared.Protocol.Offers;
 using Shared.Protocol.Rewards;
 
 namespace Meta.Offers {
@@ -17,7 +17,7 @@ namespace Meta.Offers {
       base.Activate(metaNetwork);
       // The handler ignores the error and payload; listeners only learn that offers changed and
       // must read the new state themselves.
-      metaNetwork.commandHandler.RegisterLocalCommandHandler(
+      metaNetwork.CommandHandler.RegisterLocalCommandHandler(
         (MetaCommand)Protocol.Command.SPECIAL_OFFER,
         (byte)Protocol.dToC.TRIGGERED_OFFERS_INFO,
         this,
@@ -32,7 +32,7 @@ namespace Meta.Offers {
     public void BuyLimitedOfferInGame(long limitedOfferId, Shared.Meta.Currencies productCurrencies, Action<RewardsResponse> onSuccess, Action<MetaGame.Error> onFailed) {
       // Exactly one of onSuccess or onFailed runs per response; neither is null-checked, so
       // callers must pass both.
-      _metaNetwork.enqueueToSend((MetaGame.MetaCommand)Protocol.Command.GACHA, (byte)Protocol.cToD.BUY_LIMITED_OFFER, null, (INetworkResponseListener)this).ResponseHandler(delegate(Client.Network.ClientMessage response) {
+      _metaNetwork.SendQuery((MetaGame.MetaCommand)Protocol.Command.GACHA, (byte)Protocol.cToD.BUY_LIMITED_OFFER, new AcceptOfferRequest(limitedOfferId, productCurrencies), (INetworkResponseListener)this).ResponseHandler(delegate(ClientMessage response) {
         if (response.IsOk) {
           // The "as" cast yields null if the response data is not a RewardsResponse.
           onSuccess(response.ResponseData as RewardsResponse);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using UnityEngine;
 using Facebook.MiniJSON;
-using Client.Http;
 
 namespace Services.Billing
 {

@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using Client.CoreLoop;
+using Meta.Client.Network;
+using Meta.Offers;
+using MetaGame;
+using Reports;
+using Servers;
+using Services.Billing;
+using Shared;
+using Shared.CommonData;
+using Shared.Meta;
+using Shared.Meta.Karma;
+using Shared.Protocol;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>The game's services (issue 11) through their own code, against the stand-in servers and SDK stand-ins.</summary>
+	[Collection("engine")]
+	public class ServicesTests : IDisposable
+	{
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, Log = new StringWriter() });
+		private readonly System.Net.Http.HttpClient mHttp = new System.Net.Http.HttpClient();
+		private readonly List<MetaNetwork> mNetworks = new List<MetaNetwork>();
+
+		public ServicesTests()
+		{
+			mServers.Start();
+		}
+
+		public void Dispose()
+		{
+			mNetworks.ForEach(n => n.Stop());
+			mServers.Stop();
+			mHttp.Dispose();
+		}
+
+		private sealed class Product : IPurchaseProductData
+		{
+			public string ProductId { get; set; }
+			public PurchaseProductTypes Type { get; set; }
+			public PurchaseProductGroup Group { get; set; }
+		}
+
+		private sealed class PlayerInfo : Services.Statistic.IPlayerInfoProvider
+		{
+			public long PlayerID { get; set; }
+			public string PlayerName { get { return null; } }
+			public string FacebookId { get { return null; } }
+			public int SyncPvPBattles { get { return 0; } }
+			public int AsyncPvPBattles { get { return 0; } }
+			public short PlayerLevel { get { return 1; } }
+			public IDLong<IClient> PlayerIDLong { get { return IDLong<IClient>.DeserializeFrom(PlayerID); } }
+			public int SessionOrderId { get { return 0; } }
+			public AccountType AccountType { get { return default(AccountType); } }
+		}
+
+		private JsonElement Http(string path, string body = null)
+		{
+			var url = mServers.AuthUrl + path;
+			var response = body == null ? mHttp.GetAsync(url).Result : mHttp.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).Result;
+			return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
+		}
+
+		/// <summary>A new guest logged in and connected to the meta server, its session acknowledged.</summary>
+		private MetaNetwork Connect(out long playerId)
+		{
+			var guest = Http("create");
+			playerId = guest.GetProperty("playerId").GetInt64();
+			var login = Http("login", JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString() }));
+			var info = new ServerInfo
+			{
+				ServerHost = login.GetProperty("host").GetString(),
+				TcpPort = (ushort)login.GetProperty("port").GetInt32(),
+				ServerName = login.GetProperty("srv").GetString(),
+				ServerKey = login.GetProperty("key").GetString(),
+			};
+			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
+			mNetworks.Add(meta);
+			string error;
+			Assert.True(((global::Client.Network.IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+			Pump(() => meta.Connected);
+			return meta;
+		}
+
+		/// <summary>Runs the engine's frames and the meta connections until done.</summary>
+		private void Pump(Func<bool> done, double seconds = 5)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s");
+				EngineLoop.RunFrame();
+				mNetworks.ForEach(n => ((global::Client.Network.IBaseNetwork)n).Service());
+				Thread.Sleep(5);
+			}
+		}
+
+		[Fact]
+		public void APurchaseThroughTheStoreIsAnsweredUnpaidAndOnlyOneRunsAtATime()
+		{
+			var billing = new BillingManager();
+			bool initialized = false;
+			billing.RegisterOnInit(() => initialized = true);
+			billing.TryGetProductsInfo(new[] { new Product { ProductId = "gems_100", Type = PurchaseProductTypes.Consumable } });
+			Pump(() => billing.ProductsLoaded);
+			Assert.True(initialized);
+			Assert.Null(billing.GetProductById("gems_100"));
+
+			var answers = new List<KeyValuePair<bool, string>>();
+			Assert.True(billing.BuyProduct("gems_100", (ok, answer) => answers.Add(new KeyValuePair<bool, string>(ok, answer))));
+			Assert.False(billing.BuyProduct("gems_100", (ok, answer) => answers.Add(new KeyValuePair<bool, string>(ok, answer))));
+			Assert.False(billing.BuyProduct("unknown", null));
+			Pump(() => answers.Count > 0);
+			Assert.Equal(new KeyValuePair<bool, string>(false, "unpaid"), answers.Single());
+			Assert.Null(billing.GetLastSubscriptionId());
+		}
+
+		[Fact]
+		public void ALimitedOfferIsBoughtWithGameCurrencyAtItsOwnPriceOnly()
+		{
+			long playerId;
+			var meta = Connect(out playerId);
+			var offers = new OffersManager();
+			offers.Activate(meta);
+			var before = mServers.State.FindById(playerId).Balance.SoftValue;
+			var results = new List<object>();
+			offers.BuyLimitedOfferInGame(101, new Currencies(0, 1000, 0, 0), r => results.Add(r), e => results.Add(e));
+			offers.BuyLimitedOfferInGame(102, new Currencies(0, 1, 0, 0), r => results.Add(r), e => results.Add(e));
+			Pump(() => results.Count == 2);
+
+			Assert.IsType<Shared.Protocol.Rewards.RewardsResponse>(results[0]);
+			Assert.Equal(Error.PriceNotFound, results[1]);
+			Assert.Equal(before - 1000, mServers.State.FindById(playerId).Balance.SoftValue);
+			Assert.True(mServers.State.FindById(playerId).Heroes.ContainsKey(1));
+		}
+
+		[Fact]
+		public void AReportReachesTheReportedPlayerAndOneAboutOneselfIsRefused()
+		{
+			long other, playerId;
+			Connect(out other);
+			var meta = Connect(out playerId);
+			var reports = new ReportManager();
+			reports.Activate(meta);
+			var states = new List<Error>();
+			reports.SendReport(IDLong<Shared.Meta.Common.IPlayer>.DeserializeFrom(other), 7, ReportReason.Afk, states.Add);
+			reports.SendReport(IDLong<Shared.Meta.Common.IPlayer>.DeserializeFrom(playerId), 7, ReportReason.Afk, states.Add);
+			Pump(() => states.Count == 2);
+
+			Assert.Equal(new[] { Error.Success, Error.BadRequest }, states);
+			var report = mServers.State.FindById(other).ReportsReceived.Single();
+			Assert.Equal(playerId, report.Key);
+			Assert.Equal(7, report.Value.BattleId);
+			Assert.Equal(ReportReason.Afk, report.Value.Reason);
+		}
+
+		[Fact]
+		public void StoredBattleResultsAreUploadedDroppingRejectedOnesAndGiveTheRecentPlayers()
+		{
+			long other, playerId;
+			var otherMeta = Connect(out other);
+			var meta = Connect(out playerId);
+			var path = Path.Combine(Path.GetTempPath(), "BattleResults-" + Guid.NewGuid().ToString("N") + ".bytes");
+			try
+			{
+				var storage = new BattleResultsStorage(path, new PlayerInfo { PlayerID = playerId });
+				var results = new[]
+				{
+					new BattlePlayerResult { PlayerId = playerId, HeroDescriptionId = 1, ResultType = BattleResultType.Win },
+					new BattlePlayerResult { PlayerId = other, HeroDescriptionId = 2, ResultType = BattleResultType.Defeat },
+				};
+				storage.AddResultAndSave(results, BattleType.AsyncPVP, null, null, false, 0, 1000);
+				// A PvE result without its act is refused by the server, and dropped rather than retried.
+				storage.AddResultAndSave(results, BattleType.AsyncPVE, null, null, true, 2, 1000);
+				storage.AddResultAndSave(results, BattleType.AsyncPVE, "act1", "mission1", true, 2, 1000);
+
+				storage.SendBattleResults(meta);
+				var account = mServers.State.FindById(playerId);
+				Pump(() => account.BattleResults.Count == 2);
+				Assert.Equal(1, account.AsyncPvpWins);
+				Assert.Equal("mission1", ((SaveAsyncPveBattleResultRequest)account.BattleResults[1]).MissionId);
+
+				IRecentPlayedStorage recent = new RecentPlayedStorage();
+				recent.CheckForRecentPlayedUpdate(playerId, new Shared.Protocol.PlayerContext.Common { SyncPvpWins = 1 }, meta);
+				Pump(() => recent.RecentPlayers.Get().Count == 1);
+				Assert.Equal(other, recent.RecentPlayers.Get()[0].playerId);
+				Assert.Equal(FriendOnlineStatus.Online, recent.RecentPlayers.Get()[0].onlineStatus);
+
+				otherMeta.Stop();
+				var changed = 0;
+				recent.RecentPlayers.Bind(_ => changed++, false);
+				recent.UpdateRecentPlayedStatus(meta);
+				Pump(() => changed == 1 && recent.RecentPlayers.Get()[0].onlineStatus == FriendOnlineStatus.Offline);
+				Assert.Equal(2, mServers.State.FindById(playerId).BattleResults.Count);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
+}
