@@ -70,7 +70,7 @@ public class GameConfig
 			{
 				var bind = field.GetValue(this);
 				var valueType = type.GetGenericArguments()[0];
-				type.GetMethod("Set").Invoke(bind, new[] { Convert.ChangeType(pair.Value, valueType) });
+				type.GetMethod("Set", new[] { valueType }).Invoke(bind, new[] { Convert.ChangeType(pair.Value, valueType) });
 			}
 			else
 			{
@@ -78,4 +78,13 @@ public class GameConfig
 			}
 		}
 	}
+
+	// Services and sound (issue 11): the sound switch and volumes (0..1) the sound system follows,
+	// the developer build switch, the remote push service's ids and keep-alive period (seconds).
+	public BindType<bool> developersBuild = new BindType<bool>(false);
+	public BindType<bool> audioEnabled = new BindType<bool>(true);
+	public BindType<float> musicValue = new BindType<float>(1f);
+	public BindType<float> inGameSoundValue = new BindType<float>(1f);
+	public BindType<float> voiceValue = new BindType<float>(1f);
+	public BindType<float> interfaceSoundValue = new BindType<float>(1f);
 }

@@ -2,9 +2,7 @@ using UnityEngine;
 using Utils;
 using Client.Sound;
 using Services.PushNotifications;
-using ServicesManagerSystem;
 using Services.PushNotifications.Local;
-using Services.PushNotifications.Local.External;
 
 
 /// <summary>

@@ -69,6 +69,8 @@ namespace UnityEngine
 
 		public static string streamingAssetsPath { get { return sDataPath + "/StreamingAssets"; } }
 
+		public static string productName { get { return "Client"; } }
+
 		public static string persistentDataPath
 		{
 			get

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 using Client.CoreLoop;
+using Client.Sound;
 using Meta.Client.Network;
 using Meta.Offers;
 using MetaGame;
@@ -206,6 +207,38 @@ namespace Client.Tests
 			{
 				File.Delete(path);
 			}
+		}
+
+		[Fact]
+		public void SoundFollowsTheSettingsSwitchesBankSetsAndPlaysOneTrackAtATime()
+		{
+			// The banks as the resource system leaves them when downloaded (the test runs outside the repository's Assets).
+			Directory.CreateDirectory(SoundFilesCache.ROOT_PATH);
+			foreach (var bank in new[] { "Init", "UI", "UIBattle", "Emoji", "PVE", "SFX" })
+				File.WriteAllBytes(Path.Combine(SoundFilesCache.ROOT_PATH, bank + ".bnk"), new byte[0]);
+			var config = GameConfig.GetInstance();
+			var sound = SoundSystem.Instance;
+			Assert.True(AkSoundEngine.IsInitialized());
+			config.musicValue.Set(0.5f);
+			Assert.Equal(50f, AkSoundEngine.RTPCValues["MUSIC_VOLUME"]);
+			config.audioEnabled.Set(false);
+			Assert.Equal(0f, AkSoundEngine.RTPCValues["VOICE_VOLUME"]);
+			config.audioEnabled.Set(true);
+			Assert.Equal(100f, AkSoundEngine.RTPCValues["VOICE_VOLUME"]);
+
+			sound.SwitchToUIBanksSet();
+			Assert.Superset(new HashSet<string> { "Init.bnk", "UI.bnk", "UIBattle.bnk", "Emoji.bnk" }, new HashSet<string>(AkSoundEngine.LoadedBanks));
+			sound.SwitchToBattleBanksSet(SoundSystem.SoundsSet.PVE);
+			EngineLoop.RunFrame();
+			Assert.Equal(new[] { "Init.bnk", "PVE.bnk", "SFX.bnk", "UIBattle.bnk" }, AkSoundEngine.LoadedBanks.OrderBy(b => b, StringComparer.Ordinal));
+
+			int posted = AkSoundEngine.PostedEvents.Count;
+			sound.PlayTrack("Menu");
+			sound.PlayTrack("Menu");
+			sound.PlayTrack("Battle");
+			sound.PlaySound("Play_Click");
+			Assert.Equal(new[] { "Play_Menu", "Stop_Menu", "Play_Battle", "Play_Click" }, AkSoundEngine.PostedEvents.Skip(posted).Select(e => e.Key));
+			Assert.All(AkSoundEngine.PostedEvents.Skip(posted), e => Assert.Equal("SoundSystem", e.Value));
 		}
 	}
 }

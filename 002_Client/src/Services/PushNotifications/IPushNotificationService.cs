@@ -1,6 +1,7 @@
 /*
- * Wraps a remote push service. It is started with an app id and a project number, then returns the
- * player id and push token, stores key-value tags, and registers for pushes.
+ * Wraps a remote push service. It is started with an app id, a project number and the handler of
+ * received pushes, then returns the player id and push token, stores key-value tags, and registers
+ * for pushes.
  */
 using System.Collections.Generic;
 
@@ -15,11 +16,11 @@ namespace Services.PushNotifications
 
     public interface IPushNotificationService
     {
-        void Init(string appId, string googleProjectNumber, bool autoRegister, bool inAppLaunchURL);
+        void Init(string appId, string googleProjectNumber, NotificationReceived callback, bool autoRegister);
         void GetUserIdAndPushToken(IdsAvailable idsAvailableCallback);
 
         void SendTag(string key, string value);
-        void SendTags(Dictionary<string, string> tags);
+        void SendTags(IDictionary<string, string> tags);
 
         /// <summary>
         /// Tags come back through the callback, not as a return value.

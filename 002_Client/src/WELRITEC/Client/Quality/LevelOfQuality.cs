@@ -1,0 +1,9 @@
+namespace WELRITEC.Client.Quality
+{
+    public enum LevelOfQuality
+    {
+        Low,
+        Medium,
+        High
+    }
+}
