@@ -22,6 +22,17 @@ namespace I2.Loc
 		private static readonly object sLock = new object();
 		private static Dictionary<string, string> sTerms;
 
+		public static string CurrentLanguage
+		{
+			get { return Language; }
+		}
+
+		/// <summary>The URL's translation when it is a term of the current language, else the URL itself.</summary>
+		public static string GetLocalizedURL(string url)
+		{
+			return GetTranslation(url) ?? url;
+		}
+
 		/// <summary>The translation of the term in the current language, or null when it has none.</summary>
 		public static string GetTranslation(string Term)
 		{

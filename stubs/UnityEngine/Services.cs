@@ -1,10 +1,9 @@
 /*
  * Stand-in for the Unity engine (not the engine): what the game's services and settings use
- * beyond the rest of the stand-in: Mathf.Clamp01, the AddComponentMenu editor attribute, the
- * device's language (SystemLanguage from the current culture).
+ * beyond the rest of the stand-in: Mathf.Clamp01, the AddComponentMenu editor attribute, and the
+ * size an encoded image states (Texture2D.LoadImage keeps it; no pixels are decoded).
  */
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -22,6 +21,47 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName)
 		{
+		}
+	}
+}
+
+namespace UnityEngine.StandIn
+{
+	/// <summary>The size an encoded image states: a PNG's IHDR, a JPEG's start-of-frame.</summary>
+	internal static class ImageSize
+	{
+		public static bool Read(byte[] data, out int width, out int height)
+		{
+			width = height = 0;
+			if (data == null)
+				return false;
+			if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+			{
+				width = BigEndian(data, 16);
+				height = BigEndian(data, 20);
+				return true;
+			}
+			if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
+				return false;
+			int i = 2;
+			while (i + 9 < data.Length && data[i] == 0xFF)
+			{
+				byte marker = data[i + 1];
+				int length = (data[i + 2] << 8) | data[i + 3];
+				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+				{
+					height = (data[i + 5] << 8) | data[i + 6];
+					width = (data[i + 7] << 8) | data[i + 8];
+					return true;
+				}
+				i += 2 + length;
+			}
+			return false;
+		}
+
+		private static int BigEndian(byte[] data, int offset)
+		{
+			return (data[offset] << 24) | (data[offset + 1] << 16) | (data[offset + 2] << 8) | data[offset + 3];
 		}
 	}
 }

@@ -25,6 +25,29 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
+		{
+		}
+
+		/// <summary>Takes the size of a PNG or JPEG image (the stand-in keeps no pixels); false for other data.</summary>
+		public bool LoadImage(byte[] data)
+		{
+			int w, h;
+			if (!StandIn.ImageSize.Read(data, out w, out h))
+				return false;
+			width = w;
+			height = h;
+			return true;
+		}
+
+		public void LoadRawTextureData(byte[] data)
+		{
+		}
+
+		public void Apply()
+		{
+		}
+
 		/// <summary>A blank image: the stand-in has nothing to encode.</summary>
 		public byte[] EncodeToPNG()
 		{

@@ -139,10 +139,13 @@ namespace UnityEngine
 
 		public Rect rect { get { return mRect; } }
 
+		public Texture2D texture { get; private set; }
+
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			var sprite = new Sprite();
 			sprite.mRect = rect;
+			sprite.texture = texture;
 			sprite.name = texture != null ? texture.name : string.Empty;
 			return sprite;
 		}

@@ -240,5 +240,68 @@ namespace Client.Tests
 			Assert.Equal(new[] { "Play_Menu", "Stop_Menu", "Play_Battle", "Play_Click" }, AkSoundEngine.PostedEvents.Skip(posted).Select(e => e.Key));
 			Assert.All(AkSoundEngine.PostedEvents.Skip(posted), e => Assert.Equal("SoundSystem", e.Value));
 		}
+
+		/// <summary>A news host: index.json and one image; stops answering once Dispose runs.</summary>
+		private sealed class NewsHost : IDisposable
+		{
+			private static readonly byte[] Png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 4, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+			private readonly System.Net.HttpListener mListener = new System.Net.HttpListener();
+			public int Requests;
+
+			public NewsHost(string indexJson)
+			{
+				var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+				probe.Start();
+				Url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/news";
+				probe.Stop();
+				mListener.Prefixes.Add(Url + "/");
+				mListener.Start();
+				System.Threading.Tasks.Task.Run(() =>
+				{
+					while (true)
+					{
+						System.Net.HttpListenerContext context;
+						try { context = mListener.GetContext(); } catch (Exception) { return; }
+						Interlocked.Increment(ref Requests);
+						var body = context.Request.Url.AbsolutePath.EndsWith("index.json") ? Encoding.UTF8.GetBytes(indexJson) : Png;
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+				});
+			}
+
+			public string Url { get; private set; }
+
+			public void Dispose()
+			{
+				mListener.Close();
+			}
+		}
+
+		[Fact]
+		public void NewsAreLoadedWithTheirImageMarkedReadAndTheImageComesFromTheDiskCacheLater()
+		{
+			var index = "{\"News\":[{\"Timestamp\":11,\"Title\":\"Season\",\"ImageFilename\":\"season.png\"}]}";
+			var host = new NewsHost(index);
+			var news = new News(host.Url);
+			news.Init();
+			news.Clear();
+			news.CheckNews();
+			Pump(() => news.HasUnreadNews.Get() && news.GetNews().Length == 1 && news.GetNews()[0].Image != null);
+			Assert.Equal("Season", news.GetNews()[0].Title);
+			Assert.Equal(4, news.GetNews()[0].Image.texture.width);
+			news.SetNewsAsRead(11);
+			Assert.False(news.HasUnreadNews.Get());
+			host.Dispose();
+
+			// The next start: the host is gone; the read state and the image come from the disk.
+			var again = new News(host.Url);
+			again.Init();
+			again.LoadNewsData();
+			again.CheckNews();
+			Pump(() => again.GetNews().Length == 1 && again.GetNews()[0].Image != null);
+			Assert.False(again.HasUnreadNews.Get());
+			Assert.Equal(2, again.GetNews()[0].Image.texture.height);
+		}
 	}
 }

@@ -1,4 +1,3 @@
-using Shared.World;
 using UnityEngine;
 
 namespace WWWLoading

@@ -14,7 +14,6 @@ using Object = UnityEngine.Object;
 
 namespace WWWLoading
 {
-    public delegate void DataLoaderCallback<TAssetType>(CancellableObjectLoadOperation<TAssetType> handle, string url, string localizedURL, TAssetType result, object userState, object originalCaller) where TAssetType : Object;
 
 	/// <summary>
 	/// Holds a single callback and user state, so a second DownloadObject call on the same loader
