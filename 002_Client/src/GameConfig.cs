@@ -79,12 +79,29 @@ public class GameConfig
 		}
 	}
 
-	// Services and sound (issue 11): the sound switch and volumes (0..1) the sound system follows,
-	// the developer build switch, the remote push service's ids and keep-alive period (seconds).
+	// Services and sound (issue 11): the developer build switch; the player's settings (kept in
+	// PlayerPrefs, loaded when first asked for), whose sound switch and volumes (0..1) the sound
+	// system follows under the names it reads them by.
 	public BindType<bool> developersBuild = new BindType<bool>(false);
-	public BindType<bool> audioEnabled = new BindType<bool>(true);
-	public BindType<float> musicValue = new BindType<float>(1f);
-	public BindType<float> inGameSoundValue = new BindType<float>(1f);
-	public BindType<float> voiceValue = new BindType<float>(1f);
-	public BindType<float> interfaceSoundValue = new BindType<float>(1f);
+
+	private GameSettings mGameSettings;
+
+	public GameSettings GameSettings
+	{
+		get
+		{
+			if (mGameSettings == null)
+			{
+				mGameSettings = new GameSettings();
+				mGameSettings.LoadSettings(developersBuild.Data);
+			}
+			return mGameSettings;
+		}
+	}
+
+	public IReadOnlyBindType<bool> audioEnabled { get { return GameSettings.AudioEnabled; } }
+	public IReadOnlyBindType<float> musicValue { get { return GameSettings.MusicValue; } }
+	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
+	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
+	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
 }

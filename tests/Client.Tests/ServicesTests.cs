@@ -219,11 +219,11 @@ namespace Client.Tests
 			var config = GameConfig.GetInstance();
 			var sound = SoundSystem.Instance;
 			Assert.True(AkSoundEngine.IsInitialized());
-			config.musicValue.Set(0.5f);
+			config.GameSettings.SetMusicValue(0.5f);
 			Assert.Equal(50f, AkSoundEngine.RTPCValues["MUSIC_VOLUME"]);
-			config.audioEnabled.Set(false);
+			config.GameSettings.SetAudioEnabled(false);
 			Assert.Equal(0f, AkSoundEngine.RTPCValues["VOICE_VOLUME"]);
-			config.audioEnabled.Set(true);
+			config.GameSettings.SetAudioEnabled(true);
 			Assert.Equal(100f, AkSoundEngine.RTPCValues["VOICE_VOLUME"]);
 
 			sound.SwitchToUIBanksSet();
