@@ -7,6 +7,8 @@
  *  - Common/GetOnlineStatus: online or offline for each known player of the request.
  *  - PlayerContext/SEND_REPORT: a report about another known player is kept with that player; one
  *    about oneself or an unknown player is refused.
+ *  - Player/SetExtraData: the device's language, country, time zone offset and platform, kept with
+ *    the player.
  *  - GACHA/BUY_LIMITED_OFFER: a limited offer bought with game currency: the offer is the catalogue
  *    product of that id, the price must be one of its prices to the last unit; it is then bought as
  *    Purchases/PurchaseProduct buys it (ShopHandlers.cs), and answered with a RewardsResponse.
@@ -32,6 +34,7 @@ namespace Servers
             meta.Register(MetaCommand.Common, (byte)CommonQueryCode.GetRecentPlayed, GetRecentPlayed);
             meta.Register(MetaCommand.Common, (byte)CommonQueryCode.GetOnlineStatus, GetOnlineStatus);
             meta.Register((MetaCommand)Protocol.Command.PLAYER_CONTEXT, (byte)Protocol.cToD.SEND_REPORT, SendReport);
+            meta.Register(MetaCommand.Player, (byte)PlayerSubCommand.SetExtraData, SetExtraData);
             meta.Register((MetaCommand)Protocol.Command.GACHA, (byte)Protocol.cToD.BUY_LIMITED_OFFER, BuyLimitedOffer);
         }
 
@@ -83,6 +86,18 @@ namespace Servers
 
             reported.ReportsReceived.Add(new KeyValuePair<long, SendReportRequest>(call.Player.PlayerId, request));
             return Answer.Ok(null, reported + " reported for " + request.Reason + " in battle " + request.BattleId);
+        }
+
+        private static Answer SetExtraData(MetaCall call)
+        {
+            var request = call.Data as PlayerExtraData;
+            if (request == null || !request.validate())
+            {
+                return Answer.Fail(Error.BadRequest, "no valid PlayerExtraData");
+            }
+
+            call.Player.ExtraData = request;
+            return Answer.Ok(null, request.ToString());
         }
 
         private static Answer BuyLimitedOffer(MetaCall call)

@@ -2,8 +2,8 @@
  * Stand-in game servers: the state they share, kept in memory for the life of the process. An
  * account is made by the auth server (player id, account key, the session key of its last login)
  * and played through the meta server (name, balance, heroes with their runes and rune sets,
- * friendships, quest slots, saved battle results, reports about it, the connection it is online
- * on). Every reader
+ * friendships, quest slots, saved battle results, reports about it, its device's data, the
+ * connection it is online on). Every reader
  * and writer holds GameState.Sync, so the auth server's thread and the meta server's dispatch
  * thread never see a half-made change.
  */
@@ -70,6 +70,9 @@ namespace Servers
 
         /// <summary>Reports other players sent about this one: the reporter's id and the report.</summary>
         public readonly List<KeyValuePair<long, SendReportRequest>> ReportsReceived = new List<KeyValuePair<long, SendReportRequest>>();
+
+        /// <summary>The device's language, country, time zone offset and platform, as the client last sent them.</summary>
+        public PlayerExtraData ExtraData;
 
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;

@@ -71,6 +71,16 @@ namespace UnityEngine
 
 		public static string productName { get { return "Client"; } }
 
+		/// <summary>The language of the current culture, Unknown when Unity names no such language.</summary>
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				SystemLanguage language;
+				return Enum.TryParse(CultureInfo.CurrentCulture.EnglishName.Split(' ')[0], out language) ? language : SystemLanguage.Unknown;
+			}
+		}
+
 		public static string persistentDataPath
 		{
 			get

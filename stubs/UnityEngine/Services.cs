@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Unity engine (not the engine): what the game's services and settings use
- * beyond the rest of the stand-in: Mathf.Clamp01, the AddComponentMenu editor attribute, and the
- * size an encoded image states (Texture2D.LoadImage keeps it; no pixels are decoded).
+ * beyond the rest of the stand-in: Mathf.Clamp01, the AddComponentMenu editor attribute, the
+ * size an encoded image states (Texture2D.LoadImage keeps it; no pixels are decoded), and the
+ * device's language (Application.systemLanguage, from the current culture).
  */
 using System;
 
@@ -63,5 +64,19 @@ namespace UnityEngine.StandIn
 		{
 			return (data[offset] << 24) | (data[offset + 1] << 16) | (data[offset + 2] << 8) | data[offset + 3];
 		}
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>The languages the device may be set to (those a culture's English name starts with).</summary>
+	public enum SystemLanguage
+	{
+		Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7,
+		Danish = 8, Dutch = 9, English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15,
+		Greek = 16, Hebrew = 17, Hungarian = 18, Icelandic = 19, Indonesian = 20, Italian = 21, Japanese = 22,
+		Korean = 23, Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27, Portuguese = 28, Romanian = 29,
+		Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35, Thai = 36,
+		Turkish = 37, Ukrainian = 38, Vietnamese = 39, Unknown = 42,
 	}
 }

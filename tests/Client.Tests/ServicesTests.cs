@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using Client.Core;
 using Client.CoreLoop;
 using Client.Sound;
 using Meta.Client.Network;
@@ -14,6 +15,8 @@ using MetaGame;
 using Reports;
 using Servers;
 using Services.Billing;
+using Services.DeviceInfoSender;
+using Services.PushNotifications;
 using Shared;
 using Shared.CommonData;
 using Shared.Meta;
@@ -71,19 +74,25 @@ namespace Client.Tests
 			return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
 		}
 
-		/// <summary>A new guest logged in and connected to the meta server, its session acknowledged.</summary>
-		private MetaNetwork Connect(out long playerId)
+		/// <summary>A new guest logged in over HTTP: its player id and the meta server it was given.</summary>
+		private ServerInfo Login(out long playerId)
 		{
 			var guest = Http("create");
 			playerId = guest.GetProperty("playerId").GetInt64();
 			var login = Http("login", JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString() }));
-			var info = new ServerInfo
+			return new ServerInfo
 			{
 				ServerHost = login.GetProperty("host").GetString(),
 				TcpPort = (ushort)login.GetProperty("port").GetInt32(),
 				ServerName = login.GetProperty("srv").GetString(),
 				ServerKey = login.GetProperty("key").GetString(),
 			};
+		}
+
+		/// <summary>A new guest logged in and connected to the meta server, its session acknowledged.</summary>
+		private MetaNetwork Connect(out long playerId)
+		{
+			var info = Login(out playerId);
 			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
 			mNetworks.Add(meta);
 			string error;
@@ -92,12 +101,14 @@ namespace Client.Tests
 			return meta;
 		}
 
-		/// <summary>Runs the engine's frames and the meta connections until done.</summary>
-		private void Pump(Func<bool> done, double seconds = 5)
+		/// <summary>Runs the engine's frames and the meta connections until done (or, when not required, until the time is up).</summary>
+		private void Pump(Func<bool> done, double seconds = 5, bool required = true)
 		{
 			var deadline = DateTime.UtcNow.AddSeconds(seconds);
 			while (!done())
 			{
+				if (!required && DateTime.UtcNow >= deadline)
+					return;
 				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s");
 				EngineLoop.RunFrame();
 				mNetworks.ForEach(n => ((global::Client.Network.IBaseNetwork)n).Service());
@@ -302,6 +313,37 @@ namespace Client.Tests
 			Pump(() => again.GetNews().Length == 1 && again.GetNews()[0].Image != null);
 			Assert.False(again.HasUnreadNews.Get());
 			Assert.Equal(2, again.GetNews()[0].Image.texture.height);
+		}
+
+		[Fact]
+		public void DeviceInfoGoesToTheMetaServerAndThePushServiceTagsAfterTheWait()
+		{
+			long playerId;
+			var info = Login(out playerId);
+			var meta = global::Client.Network.NetworkLayer.Instance.CreateMetaNetwork(playerId);
+			string error;
+			Assert.True(((global::Client.Network.IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+			Pump(() => meta.Connected);
+			IPushNotificationService push = new OneSignalWrapper();
+			push.Init("app", "project", null, false);
+			var sender = new DeviceInfoSender(push);
+
+			sender.OnConnectionAcknowledge();
+			var account = mServers.State.FindById(playerId);
+			Director.Instance.Scheduler.Update(9f);
+			Pump(() => false, 0.2, false);
+			Assert.Null(account.ExtraData);
+			Director.Instance.Scheduler.Update(1f);
+			Pump(() => account.ExtraData != null);
+
+			var offset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalSeconds;
+			Assert.Equal(offset, account.ExtraData.timeZoneOffsetGMT);
+			Assert.Equal(UnityEngine.Application.platform.ToString(), account.ExtraData.unityPlatform);
+			IDictionary<string, object> tags = null;
+			push.GetTags(t => tags = t);
+			Assert.Equal(offset.ToString(), tags["gmt_offset_seconds"]);
+			Assert.Equal("invalid", tags["freegeoip_time_zone"]);
+			meta.Stop();
 		}
 	}
 }

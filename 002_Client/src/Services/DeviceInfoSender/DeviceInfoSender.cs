@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Network;
-using Network.Client;
+using Client.Core;
+using Client.Network;
+using Meta.Client.Network;
 using Services.DeviceInfo;
-using Services.Metrics;
 using Services.Network;
 using Services.PushNotifications;
 using UnityEngine;
 using Shared.Protocol;
-using Common.MetaGame;
+using MetaGame;
 using Shared.BinarySerializer;
 
 namespace Services.DeviceInfoSender
@@ -34,7 +34,7 @@ namespace Services.DeviceInfoSender
 
 		private void CheckIfInfoWasSendAndSendIfNot()
 		{
-			MonoSingleton<Director>.Instance.Scheduler.Unschedule(CheckIfInfoWasSendAndSendIfNot);
+			Director.Instance.Scheduler.Unschedule(CheckIfInfoWasSendAndSendIfNot);
 			DeviceInfo.DeviceInfo manager = new DeviceInfo.DeviceInfo();
 			TimeZoneOffset offset = manager.GetTimeZoneSecondsFromGMT();
 			if(mInfo == null)
@@ -86,7 +86,7 @@ namespace Services.DeviceInfoSender
         public void OnConnectionAcknowledge()
         {
             if (Application.isEditor) return;
-			MonoSingleton<Director>.Instance.Scheduler.ScheduleUpdate(CheckIfInfoWasSendAndSendIfNot, SECONDS_TO_WAIT);
+			Director.Instance.Scheduler.ScheduleUpdate(CheckIfInfoWasSendAndSendIfNot, SECONDS_TO_WAIT);
         }
     }
 }

@@ -205,7 +205,11 @@ namespace MetaGame
 		SetFacebookAccount,
 		ChangeHeroSkin,
 		/// <summary>
-		/// ChangeHeroSkin is 20, making max 21.
+		/// The device's language, country, time zone offset and platform (PlayerExtraData).
+		/// </summary>
+		SetExtraData,
+		/// <summary>
+		/// SetExtraData is 21, making max 22.
 		/// </summary>
 		max
 	}
