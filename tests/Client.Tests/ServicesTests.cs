@@ -22,6 +22,7 @@ using Shared.CommonData;
 using Shared.Meta;
 using Shared.Meta.Karma;
 using Shared.Protocol;
+using TASystem;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -344,6 +345,86 @@ namespace Client.Tests
 			Assert.Equal(offset.ToString(), tags["gmt_offset_seconds"]);
 			Assert.Equal("invalid", tags["freegeoip_time_zone"]);
 			meta.Stop();
+		}
+
+		/// <summary>A condition that matches when the test says so.</summary>
+		public sealed class Waiting : TACondition
+		{
+			public static readonly List<Waiting> Armed = new List<Waiting>();
+
+			protected override void OnActivate() { Armed.Add(this); }
+
+			protected override void OnDeactivate() { Armed.Remove(this); }
+
+			public void Match() { OnMatch(); }
+		}
+
+		/// <summary>An action that records that it ran, with its context as saved.</summary>
+		public sealed class Record : TAAction
+		{
+			public static readonly List<string> Ran = new List<string>();
+
+			protected override void OnExecute()
+			{
+				var folder = new StorageFolder("check");
+				((ISerializable)_context).Serialize(folder);
+				Ran.Add(folder.GetFolder("TASYSTEM_CONTEXT_FOLDER").GetItemAsString("window"));
+				OnComplete();
+			}
+		}
+
+		[Fact]
+		public void TutorialUnitsAreSavedLoadedChainedAndEndByTheirFirstMatchingTrigger()
+		{
+			var first = new TAUnit();
+			first.AddSuccessTrigger().AddConditions(new Waiting());
+			first.AddFailTrigger().AddConditions(new Waiting(), new Waiting());
+			ITAAction show = new Record();
+			show.AddContextPair("window", "shop");
+			first.AddSuccessAction((TAAction)show);
+			first.AddFailAction(new Record());
+			first.ChainNextUnit().AddSuccessTrigger().AddConditions(new CheckFirstCondition());
+			var config = new TAConfig();
+			config.UnitChains.Add(first);
+			var path = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N") + ".xml");
+			StorageFolder root = new StorageFolder();
+			try
+			{
+				config.Save(path);
+				Assert.True(CStorageSerializer.loadFromFile(path, root, false, true));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+			var loaded = new TAConfig();
+			((ISerializable)loaded).Deserialize(root);
+
+			var unit = loaded.UnitChains.Single();
+			var ended = new List<string>();
+			unit.Setup(u => ended.Add("success"), u => ended.Add("skip"), u => ended.Add("fail"));
+			Waiting.Armed.Clear();
+			unit.Activate();
+			Assert.Equal(3, Waiting.Armed.Count);
+			// One of the two fail conditions is not enough; the success one ends the unit and disarms the rest.
+			Waiting.Armed[1].Match();
+			Assert.Empty(ended);
+			Waiting.Armed[0].Match();
+			Assert.Equal(new[] { "success" }, ended);
+			Assert.Equal(new[] { "shop" }, Record.Ran);
+			Assert.Empty(Waiting.Armed);
+
+			unit.Activate();
+			Waiting.Armed[1].Match();
+			Waiting.Armed[2].Match();
+			Assert.Equal(new[] { "success", "fail" }, ended);
+			Assert.Equal(new[] { "shop", null }, Record.Ran);
+
+			var next = unit.NextUnit;
+			Assert.Same(unit, next.PreviousUnit);
+			next.Setup(u => ended.Add("next"), null, null);
+			next.Activate();
+			Assert.Equal("next", ended.Last());
 		}
 	}
 }

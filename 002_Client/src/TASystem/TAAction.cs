@@ -16,7 +16,7 @@ namespace TASystem
         private Action<ITAAction> _completeHanlder;
 
         [SerializeField]
-        protected TAContext _context;
+        protected TAContext _context = new TAContext();
 
         #region --- constants
 
@@ -55,8 +55,6 @@ namespace TASystem
 
         void ITAAction.AddContextPair(string key, string value)
         {
-            // _context has no initializer, unlike TACondition, so it must be set before these
-            // pairs are added or removed.
             var context = this._context;
             context.SetPair(key, value);
         }

@@ -33,7 +33,7 @@ namespace TASystem
             }
             else
             {
-                XDocument xDoc = file.ReadAllBytes().XDocumentFromBytes();
+                XDocument xDoc = Shared.Utils.XMLExtensions.XDocumentFromBytes(file.ReadAllBytes());
                 StorageFolder rootFolder = new StorageFolder();
                 // Fills rootFolder from the XML before Deserialize reads TASYSTEM_CONFIG_FOLDER
                 // out of it.
