@@ -79,10 +79,11 @@ public class GameConfig
 		}
 	}
 
-	// Services and sound (issue 11): the developer build switch; the player's settings (kept in
-	// PlayerPrefs, loaded when first asked for), whose sound switch and volumes (0..1) the sound
-	// system follows under the names it reads them by.
+	// Services and sound (issue 11): the developer build switch; support's mail address; the
+	// player's settings (kept in PlayerPrefs, loaded when first asked for), whose sound switch and
+	// volumes (0..1) the sound system follows under the names it reads them by.
 	public BindType<bool> developersBuild = new BindType<bool>(false);
+	public BindType<string> SupportEmail = new BindType<string>(string.Empty);
 
 	private GameSettings mGameSettings;
 

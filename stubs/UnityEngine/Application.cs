@@ -71,6 +71,12 @@ namespace UnityEngine
 
 		public static string productName { get { return "Client"; } }
 
+		/// <summary>Nothing here opens a browser or a mail program: the URL is printed to standard output.</summary>
+		public static void OpenURL(string url)
+		{
+			Console.WriteLine("Application.OpenURL: " + url);
+		}
+
 		/// <summary>The language of the current culture, Unknown when Unity names no such language.</summary>
 		public static SystemLanguage systemLanguage
 		{

@@ -17,6 +17,7 @@ using Servers;
 using Services.Billing;
 using Services.DeviceInfoSender;
 using Services.PushNotifications;
+using Services.Support;
 using Shared;
 using Shared.CommonData;
 using Shared.Meta;
@@ -425,6 +426,22 @@ namespace Client.Tests
 			next.Setup(u => ended.Add("next"), null, null);
 			next.Activate();
 			Assert.Equal("next", ended.Last());
+		}
+
+		[Fact]
+		public void TheSupportChatOpensAndReportsItsUnreadMessages()
+		{
+			using (ISupportService support = new Zendesk())
+			{
+				var counts = new List<int>();
+				support.MessageReceived += counts.Add;
+				support.Init();
+				support.SetVisitorsInfo("Guest1", "guest@example.org", null);
+				support.Open();
+				Pump(() => counts.Count == 1);
+				support.CheckTickets();
+				Assert.Equal(new[] { 0, 0 }, counts);
+			}
 		}
 	}
 }

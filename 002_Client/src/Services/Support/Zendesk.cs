@@ -191,6 +191,7 @@ namespace Services.Support
 
 		private ProxyInternal mNativeProxy;
 		private ZendeskListener mZendeskListener;
+		private int mMessageCount;
 		#endregion
 
 		#region Dll methods
@@ -245,6 +246,32 @@ namespace Services.Support
 				mNativeProxy.SetVisitorsInfo(name, email, phoneNumber);
 			}
 		}
+
+		/// <summary>
+		/// Support is the chat.
+		/// </summary>
+		public void Open()
+		{
+			OpenChat();
+		}
+
+		/// <summary>
+		/// The chat reports its unread messages by itself; this tells the listeners the last count
+		/// it reported.
+		/// </summary>
+		public void CheckTickets()
+		{
+			OnMessageReceived(mMessageCount);
+		}
+
+		/// <summary>
+		/// A mail to support in the device's mail program, naming the player and the build.
+		/// </summary>
+		public void OpenEmailClient(string playerId, string buildVersion)
+		{
+			var subject = Uri.EscapeDataString(string.Format("Support: player {0}, version {1}", playerId, buildVersion));
+			Application.OpenURL("mailto:" + GameConfig.GetInstance().SupportEmail.Data + "?subject=" + subject);
+		}
 		#endregion
 
 		#region Private methods
@@ -259,6 +286,7 @@ namespace Services.Support
 
 		public void OnMessageReceived(int count)
 		{
+			mMessageCount = count;
 			if (MessageReceived != null)
 			{
 				MessageReceived.Invoke(count);
