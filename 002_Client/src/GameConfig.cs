@@ -79,11 +79,16 @@ public class GameConfig
 		}
 	}
 
-	// Services and sound (issue 11): the developer build switch; support's mail address; the
+	// Services and sound (issue 11): the developer build switch; support's mail address; the store
+	// ids; the auth server's address under the name the social networks read it by; the
 	// player's settings (kept in PlayerPrefs, loaded when first asked for), whose sound switch and
 	// volumes (0..1) the sound system follows under the names it reads them by.
 	public BindType<bool> developersBuild = new BindType<bool>(false);
 	public BindType<string> SupportEmail = new BindType<string>(string.Empty);
+	/// <summary>The game's ids in the App Store and Google Play (their store pages).</summary>
+	public BindType<string> appstoreAppID = new BindType<string>(string.Empty);
+	public BindType<string> googleStoreAppID = new BindType<string>(string.Empty);
+	public BindType<string> authServerAddress { get { return AuthServerAddress; } }
 
 	private GameSettings mGameSettings;
 

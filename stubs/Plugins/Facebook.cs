@@ -89,3 +89,30 @@ namespace Facebook.MiniJSON
         }
     }
 }
+
+/*
+ * Stand-in for the Facebook SDK's login types (Facebook.Unity), not the SDK: no Facebook app is
+ * reachable here, so there is no access token until a login gives one.
+ */
+namespace Facebook.Unity
+{
+    public class AccessToken
+    {
+        public AccessToken(string tokenString)
+        {
+            TokenString = tokenString;
+        }
+
+        /// <summary>The token of the session logged in, or null.</summary>
+        public static AccessToken CurrentAccessToken { get; set; }
+
+        public string TokenString { get; private set; }
+    }
+
+    public interface ILoginResult
+    {
+        AccessToken AccessToken { get; }
+        string Error { get; }
+        bool Cancelled { get; }
+    }
+}

@@ -8,6 +8,7 @@
  *   POST /login  {"accountKey" (or "sessionId"), "protocol", "resource", "client"}
  *                → 200 {"host": "127.0.0.1", "port": meta TCP port, "srv": meta server name, "key": session key}
  *                → 401 {"error": ...} for an unknown key, 400 for a body that is not such JSON
+ *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -142,6 +143,11 @@ namespace Servers
                 case "login":
                     Login(context);
                     return;
+                case "bind":
+                case "unbind":
+                case "restore":
+                    Social(context, path);
+                    return;
                 default:
                     mLog.Write(Name, "{0} /{1}: no such endpoint", request.HttpMethod, path);
                     Reply(context, 404, new { error = "no such endpoint: /" + path });
@@ -198,6 +204,33 @@ namespace Servers
             mLog.Write(Name, "/login: {0} (protocol {1}, resource {2}, client {3}) -> {4} {5}:{6}, session key {7}",
                 account, protocol, resource, client, mMetaName, mMetaHost, mMetaPort, sessionKey);
             Reply(context, 200, new { host = mMetaHost, port = mMetaPort, srv = mMetaName, key = sessionKey });
+        }
+
+        private void Social(HttpListenerContext context, string path)
+        {
+            int status;
+            string note;
+            object answer;
+            try
+            {
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                using (var json = JsonDocument.Parse(reader.ReadToEnd()))
+                {
+                    lock (mState.Sync)
+                    {
+                        answer = SocialBinding.Handle(mState, path, json.RootElement, out status, out note);
+                    }
+                }
+            }
+            catch (JsonException)
+            {
+                status = 400;
+                note = "the body is not JSON";
+                answer = new { code = SocialBinding.IncorrectData };
+            }
+
+            mLog.Write(Name, "/{0}: {1}: {2}", path, note, status);
+            Reply(context, status, answer);
         }
 
         private static string Text(JsonElement root, string name)

@@ -9,6 +9,8 @@
  *    about oneself or an unknown player is refused.
  *  - Player/SetExtraData: the device's language, country, time zone offset and platform, kept with
  *    the player.
+ *  - Player/GetPlayerDataForMerge: the account a social account is bound to (the auth server's
+ *    merge text, SocialBinding.cs): its id, name, level, avatar, account type and balance.
  *  - GACHA/BUY_LIMITED_OFFER: a limited offer bought with game currency: the offer is the catalogue
  *    product of that id, the price must be one of its prices to the last unit; it is then bought as
  *    Purchases/PurchaseProduct buys it (ShopHandlers.cs), and answered with a RewardsResponse.
@@ -35,6 +37,7 @@ namespace Servers
             meta.Register(MetaCommand.Common, (byte)CommonQueryCode.GetOnlineStatus, GetOnlineStatus);
             meta.Register((MetaCommand)Protocol.Command.PLAYER_CONTEXT, (byte)Protocol.cToD.SEND_REPORT, SendReport);
             meta.Register(MetaCommand.Player, (byte)PlayerSubCommand.SetExtraData, SetExtraData);
+            meta.Register(MetaCommand.Player, (byte)PlayerSubCommand.GetPlayerDataForMerge, GetPlayerDataForMerge);
             meta.Register((MetaCommand)Protocol.Command.GACHA, (byte)Protocol.cToD.BUY_LIMITED_OFFER, BuyLimitedOffer);
         }
 
@@ -98,6 +101,18 @@ namespace Servers
 
             call.Player.ExtraData = request;
             return Answer.Ok(null, request.ToString());
+        }
+
+        private static Answer GetPlayerDataForMerge(MetaCall call)
+        {
+            var request = call.Data as ObjectValueString;
+            var other = request != null ? SocialBinding.FindForMerge(call.State, request.value) : null;
+            if (other == null)
+            {
+                return Answer.Fail(Error.PlayerNotFound, "no account for merge text " + (request != null ? request.value : null));
+            }
+
+            return Answer.Ok(new PlayerDataForMerge(other.PlayerId, other.Name, 1, 0, other.Balance, Shared.CommonData.AccountType.GUEST), other.ToString());
         }
 
         private static Answer BuyLimitedOffer(MetaCall call)

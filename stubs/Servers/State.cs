@@ -2,8 +2,8 @@
  * Stand-in game servers: the state they share, kept in memory for the life of the process. An
  * account is made by the auth server (player id, account key, the session key of its last login)
  * and played through the meta server (name, balance, heroes with their runes and rune sets,
- * friendships, quest slots, saved battle results, reports about it, its device's data, the
- * connection it is online on). Every reader
+ * friendships, quest slots, saved battle results, reports about it, its device's data, the social
+ * accounts bound to it, the connection it is online on). Every reader
  * and writer holds GameState.Sync, so the auth server's thread and the meta server's dispatch
  * thread never see a half-made change.
  */
@@ -71,6 +71,9 @@ namespace Servers
         /// <summary>Reports other players sent about this one: the reporter's id and the report.</summary>
         public readonly List<KeyValuePair<long, SendReportRequest>> ReportsReceived = new List<KeyValuePair<long, SendReportRequest>>();
 
+        /// <summary>Social accounts bound to this one: platform prefix (fb, gc, gp) → the id there.</summary>
+        public readonly Dictionary<string, string> SocialIds = new Dictionary<string, string>();
+
         /// <summary>The device's language, country, time zone offset and platform, as the client last sent them.</summary>
         public PlayerExtraData ExtraData;
 
@@ -137,6 +140,21 @@ namespace Servers
         {
             Account account;
             return accountKey != null && mByKey.TryGetValue(accountKey, out account) ? account : null;
+        }
+
+        /// <summary>The account a social account (platform prefix, id there) is bound to, or null.</summary>
+        public Account FindBySocialId(string prefix, string id)
+        {
+            foreach (var account in mById.Values)
+            {
+                string bound;
+                if (account.SocialIds.TryGetValue(prefix, out bound) && bound == id)
+                {
+                    return account;
+                }
+            }
+
+            return null;
         }
 
         /// <summary>Names are unique ignoring case.</summary>

@@ -443,5 +443,31 @@ namespace Client.Tests
 				Assert.Equal(new[] { 0, 0 }, counts);
 			}
 		}
+
+		[Fact]
+		public void TheStorePageIsThePlatformsOwnAndOtherPlatformsHaveNone()
+		{
+			var store = new StoreWrapper("123", "com.example.game");
+			var platform = Environment.GetEnvironmentVariable("PLAYER_PLATFORM");
+			var output = Console.Out;
+			var written = new StringWriter();
+			try
+			{
+				Environment.SetEnvironmentVariable("PLAYER_PLATFORM", "LinuxPlayer");
+				Assert.Throws<Exception>(() => store.OpenStorePage());
+				Console.SetOut(written);
+				Environment.SetEnvironmentVariable("PLAYER_PLATFORM", "Android");
+				store.OpenStorePage();
+				Environment.SetEnvironmentVariable("PLAYER_PLATFORM", "IPhonePlayer");
+				store.OpenStorePage();
+			}
+			finally
+			{
+				Console.SetOut(output);
+				Environment.SetEnvironmentVariable("PLAYER_PLATFORM", platform);
+			}
+			Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.game", written.ToString());
+			Assert.Contains("Application.OpenURL: https://itunes.apple.com/app/id123", written.ToString());
+		}
 	}
 }

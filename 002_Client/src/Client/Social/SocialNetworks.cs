@@ -13,11 +13,6 @@ using UnityEngine;
 
 namespace Client.Social
 {
-    public interface IRateUsWrapperDelegate
-    {
-        void OnRateUsPopupShow( int count );
-    }
-
     public class SocialNetworks: IFacebookWrapper,
                            IFacebookWrapperDelegate,
                            Meta.Client.Network.INetworkResponseListener,
@@ -787,7 +782,7 @@ namespace Client.Social
             {
                 request =
                     Network.NetworkLayer.Instance.MetaNetwork
-                            .enqueueToSend(MetaGame.MetaCommand.Server, MetaGame.MetaAction.GetPlayerDataForMerge,
+                            .SendQuery(MetaGame.MetaCommand.Player, (byte)MetaGame.PlayerSubCommand.GetPlayerDataForMerge,
                                         new ObjectValueString(data), this )
                             .ResponseHandler((msg) =>
                             {
@@ -1017,10 +1012,10 @@ namespace Client.Social
                 if (body != null && body.TryGetValue("code", out subCodeObj))
                     subCode = (AuthorizationErrorSubCode)int.Parse(subCodeObj.ToString());
 
-                // Only the PlayerNotFound subcode maps to NoPlayerWithLinkedAccount. Any other
+                // Only the PlayerNotFound subcode maps to AccountDoesntExist. Any other
                 // code, or no body at all, is reported as UnknownError.
                 RestoreFailureReason reason = subCode == AuthorizationErrorSubCode.PlayerNotFound ?
-                                RestoreFailureReason.NoPlayerWithLinkedAccount : RestoreFailureReason.UnknownError;
+                                RestoreFailureReason.AccountDoesntExist : RestoreFailureReason.UnknownError;
                 Log.e( error );
                 _delegate.OnRestoreFailed( reason );
             }

@@ -209,7 +209,12 @@ namespace MetaGame
 		/// </summary>
 		SetExtraData,
 		/// <summary>
-		/// SetExtraData is 21, making max 22.
+		/// The account a social account is bound to, to choose between it and the local one
+		/// (ObjectValueString of the auth server's merge text → PlayerDataForMerge).
+		/// </summary>
+		GetPlayerDataForMerge,
+		/// <summary>
+		/// GetPlayerDataForMerge is 22, making max 23.
 		/// </summary>
 		max
 	}
