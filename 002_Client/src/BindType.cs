@@ -1,8 +1,7 @@
 /*
  * A value that tells its listeners when it changes: Set (or Data) stores a new value and raises
  * TypedValueChanged with it; setting an equal value raises nothing unless forced (a list changed in
- * place). Bind adds a listener, called at once with the value when bindPastEvents; Detach removes it.
- * IReadOnlyBindType is the view of it handed to those who may only read and listen.
+ * place). IReadOnlyBindType is the view of it handed to those who may only read and listen.
  */
 using System;
 using System.Collections.Generic;
@@ -14,10 +13,6 @@ public interface IReadOnlyBindType<T>
 	event Action<T> TypedValueChanged;
 
 	T Get();
-
-	void Bind(Action<T> handler, bool bindPastEvents);
-
-	void Detach(Action<T> handler);
 }
 
 public class BindType<T> : IReadOnlyBindType<T>
@@ -58,18 +53,6 @@ public class BindType<T> : IReadOnlyBindType<T>
 		mData = value;
 		if (TypedValueChanged != null)
 			TypedValueChanged(value);
-	}
-
-	public void Bind(Action<T> handler, bool bindPastEvents)
-	{
-		TypedValueChanged += handler;
-		if (bindPastEvents)
-			handler(mData);
-	}
-
-	public void Detach(Action<T> handler)
-	{
-		TypedValueChanged -= handler;
 	}
 
 	public static explicit operator T(BindType<T> value)

@@ -2,9 +2,8 @@
  * Stand-in for the Wwise sound engine's Unity integration (AkSoundEngine, AkBankManager,
  * AkCallbackManager, AkBasePathGetter), not the engine: nothing is heard. The engine starts and
  * stops; base paths must be folders that exist; a bank loads when its .bnk file is found in one of
- * the base paths (the last one added first); a posted event, an RTPC value, the loaded banks, the
- * language and suspend state are recorded, and the program may read them (PostedEvents,
- * RTPCValues, LoadedBanks). Banks ship at Application.streamingAssetsPath/Audio/GeneratedSoundBanks.
+ * the base paths (the last one added first); the posted events, the RTPC values and the loaded
+ * banks are recorded, and the program may read them (PostedEvents, RTPCValues, LoadedBanks). Banks ship at Application.streamingAssetsPath/Audio/GeneratedSoundBanks.
  */
 using System;
 using System.Collections.Generic;
@@ -72,12 +71,6 @@ public static class AkSoundEngine
 	private static bool sInitialized;
 	private static uint sLastPlayingId;
 
-	public static string GameName { get; private set; }
-
-	public static string CurrentLanguage { get; private set; }
-
-	public static bool Suspended { get; private set; }
-
 	/// <summary>Each posted event: its name (or its id as text) and the name of the GameObject it was posted on.</summary>
 	public static IList<KeyValuePair<string, string>> PostedEvents
 	{
@@ -134,7 +127,6 @@ public static class AkSoundEngine
 
 	public static AKRESULT SetGameName(string name)
 	{
-		GameName = name;
 		return AKRESULT.AK_Success;
 	}
 
@@ -157,7 +149,6 @@ public static class AkSoundEngine
 
 	public static AKRESULT SetCurrentLanguage(string language)
 	{
-		CurrentLanguage = language;
 		return AKRESULT.AK_Success;
 	}
 
@@ -224,13 +215,11 @@ public static class AkSoundEngine
 
 	public static AKRESULT Suspend()
 	{
-		Suspended = true;
 		return AKRESULT.AK_Success;
 	}
 
 	public static AKRESULT WakeupFromSuspend()
 	{
-		Suspended = false;
 		return AKRESULT.AK_Success;
 	}
 

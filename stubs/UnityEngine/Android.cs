@@ -2,8 +2,8 @@
  * Stand-in for the Unity engine (not the engine): the Java side of an Android player.
  * A Java class is a .NET class marked [JavaClass("package.Name")] in a loaded assembly (the SDK
  * stand-ins in stubs/Plugins); AndroidJavaObject makes one with the given arguments, Call and
- * Call<T> invoke its public method of that name (CallStatic/GetStatic its static ones), and a
- * class no stand-in provides throws AndroidJavaException, as a missing class does on a device.
+ * Call<T> invoke its public method of that name and argument count, and a class no stand-in
+ * provides throws AndroidJavaException, as a missing class does on a device.
  * A Java object that answers its listener calls UnityPlayer.UnitySendMessage(object, method,
  * text); as in Unity, the message goes at the next frame to every behaviour of the active
  * GameObject of that name that has the method (any visibility, one string or no parameter).
@@ -33,13 +33,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		private static readonly string[] sStandInAssemblies = { "Plugins" };
 		private static Dictionary<string, Type> sClasses;
 
-		internal readonly Type mType;
-		internal readonly object mInstance;
+		private readonly Type mType;
+		private readonly object mInstance;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -47,57 +47,26 @@ namespace UnityEngine
 			mInstance = Activator.CreateInstance(mType, args ?? new object[0]);
 		}
 
-		internal AndroidJavaObject(Type type, object instance)
-		{
-			mType = type;
-			mInstance = instance;
-		}
-
 		public void Call(string methodName, params object[] args)
 		{
-			Invoke(methodName, args, false);
+			Invoke(methodName, args);
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			return Convert<T>(Invoke(methodName, args, false));
+			object value = Invoke(methodName, args);
+			return value == null ? default(T) : (T)value;
 		}
 
-		public T CallStatic<T>(string methodName, params object[] args)
-		{
-			return Convert<T>(Invoke(methodName, args, true));
-		}
-
-		public void CallStatic(string methodName, params object[] args)
-		{
-			Invoke(methodName, args, true);
-		}
-
-		public T GetStatic<T>(string fieldName)
-		{
-			var field = mType.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
-			if (field != null)
-				return Convert<T>(field.GetValue(null));
-			var property = mType.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static);
-			if (property == null)
-				throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
-			return Convert<T>(property.GetValue(null));
-		}
-
-		public void Dispose()
-		{
-		}
-
-		private object Invoke(string methodName, object[] args, bool isStatic)
+		private object Invoke(string methodName, object[] args)
 		{
 			args = args ?? new object[0];
-			var flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			var method = mType.GetMethods(flags).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+			var method = mType.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
 			if (method == null)
 				throw new AndroidJavaException("java.lang.NoSuchMethodError: " + mType.Name + "." + methodName + " with " + args.Length + " arguments");
 			try
 			{
-				return method.Invoke(isStatic ? null : mInstance, args);
+				return method.Invoke(mInstance, args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -105,14 +74,7 @@ namespace UnityEngine
 			}
 		}
 
-		private static T Convert<T>(object value)
-		{
-			if (typeof(T) == typeof(AndroidJavaObject) && value != null && !(value is AndroidJavaObject))
-				return (T)(object)new AndroidJavaObject(value.GetType(), value);
-			return value == null ? default(T) : (T)value;
-		}
-
-		internal static Type FindClass(string className)
+		private static Type FindClass(string className)
 		{
 			lock (sStandInAssemblies)
 			{
@@ -148,17 +110,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(FindClass(className), null)
-		{
-		}
-	}
 }
 
 namespace UnityEngine.StandIn
 {
-	[JavaClass("com.unity3d.player.UnityPlayer")]
+	/// <summary>The Java side's way back to the game (com.unity3d.player.UnityPlayer).</summary>
 	public static class UnityPlayer
 	{
 		private static readonly Queue<string[]> sMessages = new Queue<string[]>();

@@ -211,7 +211,7 @@ namespace Client.Tests
 
 				otherMeta.Stop();
 				var changed = 0;
-				recent.RecentPlayers.Bind(_ => changed++, false);
+				recent.RecentPlayers.TypedValueChanged += _ => changed++;
 				recent.UpdateRecentPlayedStatus(meta);
 				Pump(() => changed == 1 && recent.RecentPlayers.Get()[0].onlineStatus == FriendOnlineStatus.Offline);
 				Assert.Equal(2, mServers.State.FindById(playerId).BattleResults.Count);
