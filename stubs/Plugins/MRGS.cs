@@ -1,6 +1,13 @@
 /*
- * Stand-in for the MRGS SDK's Android billing wrappers (the Java classes the game's
- * MRGS.Android.Billing makes through AndroidJavaObject), not the SDK: a store with no account on
+ * Stand-in for the game's MRGS Android plugins (the Java classes the game makes through
+ * AndroidJavaObject), not the SDK.
+ *
+ * Local pushes (com.my.moba.mrgs.localpush.LocalPushWrapper): a notification added as JSON fires
+ * at its date ("date", unix seconds; at once when that has passed; the clock is looked at every
+ * second): its JSON goes to the listening GameObject named at init (OnLocalNotificationReceived),
+ * as the device would show it. Removed notifications do not fire.
+ *
+ * Billing (com.my.moba.mrgs.billing.GoogleBillingWrapper): a store with no account on
  * this machine. It knows no product (product info answers an empty list) and no payment goes
  * through: each buyItem is answered PaymentFailed, unpaid, with a transaction in state Failed; a
  * restore finds nothing. Answers go to the listening GameObject named at init, as the SDK sends
@@ -8,6 +15,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Facebook.MiniJSON;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -80,6 +88,71 @@ namespace Mrgs.StandIn
         {
             if (mListener != null)
                 UnityPlayer.UnitySendMessage(mListener, method, Json.Serialize(answer));
+        }
+    }
+
+    [JavaClass("com.my.moba.mrgs.localpush.LocalPushWrapper")]
+    public sealed class LocalPushWrapper
+    {
+        /// <summary>Id → (due unix seconds, JSON); looked through every second.</summary>
+        private readonly Dictionary<long, KeyValuePair<long, string>> mScheduled = new Dictionary<long, KeyValuePair<long, string>>();
+        private Timer mClock;
+        private string mListener;
+
+        public void init(string listeningGameObject)
+        {
+            mListener = listeningGameObject;
+            mClock = new Timer(_ => FireDue(), null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
+        }
+
+        public void addNotification(string notificationJson)
+        {
+            var notification = (Dictionary<string, object>)Json.Deserialize(notificationJson);
+            lock (mScheduled)
+                mScheduled[(long)notification["id"]] = new KeyValuePair<long, string>((long)notification["date"], notificationJson);
+            FireDue();
+        }
+
+        public void removeNotification(int id)
+        {
+            lock (mScheduled)
+                mScheduled.Remove(id);
+        }
+
+        public void removeAllNotifications()
+        {
+            lock (mScheduled)
+                mScheduled.Clear();
+        }
+
+        public void destroy()
+        {
+            removeAllNotifications();
+            if (mClock != null)
+                mClock.Dispose();
+            mListener = null;
+        }
+
+        private void FireDue()
+        {
+            var due = new List<string>();
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            lock (mScheduled)
+            {
+                foreach (var entry in new List<KeyValuePair<long, KeyValuePair<long, string>>>(mScheduled))
+                {
+                    if (entry.Value.Key <= now)
+                    {
+                        mScheduled.Remove(entry.Key);
+                        due.Add(entry.Value.Value);
+                    }
+                }
+            }
+            foreach (var json in due)
+            {
+                if (mListener != null)
+                    UnityPlayer.UnitySendMessage(mListener, "OnLocalNotificationReceived", json);
+            }
         }
     }
 

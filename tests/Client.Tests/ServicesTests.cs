@@ -17,6 +17,7 @@ using Servers;
 using Services.Billing;
 using Services.DeviceInfoSender;
 using Services.PushNotifications;
+using Services.PushNotifications.Local;
 using Services.Support;
 using Shared;
 using Shared.CommonData;
@@ -225,10 +226,8 @@ namespace Client.Tests
 		[Fact]
 		public void SoundFollowsTheSettingsSwitchesBankSetsAndPlaysOneTrackAtATime()
 		{
-			// The banks as the resource system leaves them when downloaded (the test runs outside the repository's Assets).
-			Directory.CreateDirectory(SoundFilesCache.ROOT_PATH);
-			foreach (var bank in new[] { "Init", "UI", "UIBattle", "Emoji", "PVE", "SFX" })
-				File.WriteAllBytes(Path.Combine(SoundFilesCache.ROOT_PATH, bank + ".bnk"), new byte[0]);
+			// The resource system makes the sound files' cache before the sound starts.
+			new SoundFilesCache(SoundFilesCache.ROOT_PATH);
 			var config = GameConfig.GetInstance();
 			var sound = SoundSystem.Instance;
 			Assert.True(AkSoundEngine.IsInitialized());
@@ -468,6 +467,61 @@ namespace Client.Tests
 			}
 			Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.game", written.ToString());
 			Assert.Contains("Application.OpenURL: https://itunes.apple.com/app/id123", written.ToString());
+		}
+
+		/// <summary>The player's data with only the artefact research set.</summary>
+		public class PlayerDataProxy : System.Reflection.DispatchProxy
+		{
+			public object ArtefactResearch;
+
+			protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args)
+			{
+				Assert.Equal("get_ArtefactResearch", targetMethod.Name);
+				return ArtefactResearch;
+			}
+		}
+
+		private sealed class Pushes : ILocalPushesDelegate
+		{
+			public readonly List<string> Received = new List<string>();
+
+			public void ReceivedNotification(ID<ILocalNotification> id, string title, string message, bool isLocal)
+			{
+				Received.Add(id.SerializeTo() + ":" + message);
+			}
+
+			public void ClickOnNotification(ID<ILocalNotification> id, string title, string message, bool isLocal)
+			{
+			}
+		}
+
+		[Fact]
+		public void ArtefactResearchPushesAreScheduledAwayFromTheNightAndAPushFiresWhenDue()
+		{
+			var completeTime = new DateTime(2030, 5, 1, 20, 30, 0, DateTimeKind.Local);
+			var research = new Shared.Protocol.PlayerContext.ArtefactResearches(new Shared.Protocol.PlayerContext.ArtefactResearch
+			{
+				Status = ArtefactResearchStatus.Active,
+				CompleteTime = (int)UnixTime.DateTimeToUnixTime(completeTime),
+			});
+			var playerData = System.Reflection.DispatchProxy.Create<IPlayerData, PlayerDataProxy>();
+			((PlayerDataProxy)(object)playerData).ArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(research);
+			var pushes = new Pushes();
+			var service = new Services.PushNotifications.Local.MrgsImpl.LocalPushService(pushes);
+			var manager = new LocalPushManager(service, playerData);
+			new LocalPushControllerArtefactResearches(manager).ScheduleAll();
+
+			var scheduled = service.GetAllNotification().OrderBy(n => n.Id.SerializeTo()).ToList();
+			Assert.Equal(new[] { "Your artefact research is complete", "Your artefacts are waiting to be researched", "Your artefacts are waiting to be researched", "Your artefacts are waiting to be researched" }, scheduled.Select(n => n.Message));
+			// 20:30 stays; 22:30 and 6:30 are night and come at 9:00; 14:30 stays.
+			Assert.Equal(new[] { completeTime, new DateTime(2030, 5, 2, 9, 0, 0), new DateTime(2030, 5, 2, 9, 0, 0), new DateTime(2030, 5, 2, 14, 30, 0) }, scheduled.Select(n => n.Date));
+
+			manager.RemoveLocalNotification(scheduled[0].Id);
+			manager.Shedulle(new LocalNotification { Id = ID<ILocalNotification>.DeserializeFrom(9), Message = "now", Date = DateTime.Now });
+			Pump(() => pushes.Received.Count == 1);
+			Assert.Equal("9:now", pushes.Received.Single());
+			Assert.Equal(3, service.GetAllNotification().Count());
+			service.Destroy();
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace Services.PushNotifications.Local
             var lastPlayerActivity = UnixTime.UnixTimeToDateTime(artefactResearch.CompleteLastTime);
 
             var research = artefactResearch.Research;
-            if (null != research && research.Status == Shared.Meta.ArtefactResearchStatus.Inprogress)
+            if (null != research && research.Status == Shared.Meta.ArtefactResearchStatus.Active)
             {
                 var completeTime = UnixTime.UnixTimeToDateTime(research.CompleteTime);
                 lastPlayerActivity = completeTime;
