@@ -1,8 +1,8 @@
 using System;
 using Shared;
 using I2.Loc;
-using IDLib;
 using Tutorial;
+using TimeSpan = System.TimeSpan;
 
 namespace Services.PushNotifications.Local
 {
@@ -97,7 +97,7 @@ namespace Services.PushNotifications.Local
 			RewardsQueueData queueData = null;
 			if (rewardsQueues != null)
 			{
-				rewardsQueues.GetDefaultQueueIdAndState(out queueData);
+				queueData = rewardsQueues.GetDefaultQueue();
 			}
 
 			var dailyRewardTime = DateTime.Now.Date.Add(DailyRewardPushTime);
