@@ -523,5 +523,31 @@ namespace Client.Tests
 			Assert.Equal(3, service.GetAllNotification().Count());
 			service.Destroy();
 		}
+
+		[Fact]
+		public void ADownloadedSoundBankWhoseHashDiffersIsRefusedAndTheCachedVersionStays()
+		{
+			var root = Path.Combine(Path.GetTempPath(), "SoundBanksCache-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				var cache = new SoundFilesCache(root);
+				var first = new byte[] { 1, 2, 3 };
+				var firstHash = MD5Helper.msdnGetMd5Hash(first);
+				Assert.True(cache.AddItem("PVP", AssetBundles.ResourceFileType.SoundBank, firstHash, first));
+				Assert.True(cache.IsItemVersionCached("PVP", AssetBundles.ResourceFileType.SoundBank, firstHash));
+
+				var second = new byte[] { 4, 5, 6 };
+				var secondHash = MD5Helper.msdnGetMd5Hash(second);
+				var corrupt = new byte[] { 4, 5, 7 };
+				Assert.False(cache.AddItem("PVP", AssetBundles.ResourceFileType.SoundBank, secondHash, corrupt));
+				Assert.False(cache.IsItemVersionCached("PVP", AssetBundles.ResourceFileType.SoundBank, secondHash));
+				Assert.True(cache.IsItemVersionCached("PVP", AssetBundles.ResourceFileType.SoundBank, firstHash));
+				Assert.Equal(first, File.ReadAllBytes(Path.Combine(root, "PVP.bnk")));
+			}
+			finally
+			{
+				Directory.Delete(root, true);
+			}
+		}
 	}
 }

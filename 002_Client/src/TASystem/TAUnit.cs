@@ -2,7 +2,6 @@ namespace TASystem
 {
     using System;
     using System.Collections.Generic;
-    using UnityEngine;
 
     /// <summary>
     /// One step of the tutorial. Activate arms its success, skip and fail triggers; the first of
@@ -22,9 +21,7 @@ namespace TASystem
         private Action<ITAUnit>[] _handlers = new Action<ITAUnit>[3];
         private bool _isActive;
 
-        [SerializeField]
         private List<ITATrigger>[] _triggers = { new List<ITATrigger>(), new List<ITATrigger>(), new List<ITATrigger>() };
-        [SerializeField]
         private List<TAAction>[] _actions = { new List<TAAction>(), new List<TAAction>(), new List<TAAction>() };
 
         const string TASYSTEM_UNIT_FOLDER = "TASYSTEM_UNIT_FOLDER";
