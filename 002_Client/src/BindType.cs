@@ -1,7 +1,7 @@
 /*
  * A value that tells its listeners when it changes: Set (or Data) stores a new value and raises
- * TypedValueChanged with it; setting an equal value raises nothing. IReadOnlyBindType is the view
- * of it handed to those who may only read and listen.
+ * TypedValueChanged with it; setting an equal value raises nothing unless forced (a list changed in
+ * place). IReadOnlyBindType is the view of it handed to those who may only read and listen.
  */
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,12 @@ public class BindType<T> : IReadOnlyBindType<T>
 
 	public void Set(T value)
 	{
-		if (EqualityComparer<T>.Default.Equals(mData, value))
+		Set(value, false);
+	}
+
+	public void Set(T value, bool force)
+	{
+		if (!force && EqualityComparer<T>.Default.Equals(mData, value))
 			return;
 		mData = value;
 		if (TypedValueChanged != null)

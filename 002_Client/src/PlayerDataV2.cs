@@ -14,6 +14,7 @@ public class PlayerDataV2 : IPlayerData
 {
 	private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 	private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
+	private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 	private PlayerContextHandler mHandler;
 
 	public long PlayerID
@@ -29,6 +30,11 @@ public class PlayerDataV2 : IPlayerData
 	public IReadOnlyBindType<CommonData> CommonData
 	{
 		get { return mCommonData; }
+	}
+
+	public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactResearch> ArtefactResearch
+	{
+		get { return mArtefactResearch; }
 	}
 
 	public bool HasCommonData { get; private set; }

@@ -99,6 +99,7 @@ namespace Servers
             ShopHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
+            ServiceHandlers.Register(this);
         }
 
         public int TcpPort

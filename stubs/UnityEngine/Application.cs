@@ -32,8 +32,10 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
+		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
+		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13,
@@ -68,6 +70,24 @@ namespace UnityEngine
 		public static string dataPath { get { return sDataPath; } }
 
 		public static string streamingAssetsPath { get { return sDataPath + "/StreamingAssets"; } }
+
+		public static string productName { get { return "Client"; } }
+
+		/// <summary>Nothing here opens a browser or a mail program: the URL is printed to standard output.</summary>
+		public static void OpenURL(string url)
+		{
+			Console.WriteLine("Application.OpenURL: " + url);
+		}
+
+		/// <summary>The language of the current culture, Unknown when Unity names no such language.</summary>
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				SystemLanguage language;
+				return Enum.TryParse(CultureInfo.CurrentCulture.EnglishName.Split(' ')[0], out language) ? language : SystemLanguage.Unknown;
+			}
+		}
 
 		public static string persistentDataPath
 		{

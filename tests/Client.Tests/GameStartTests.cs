@@ -14,6 +14,21 @@ namespace Client.Tests
 	/// The game from its start (the Director, as the player adds it) to the main menu and out, against the stand-in
 	/// servers in-process on free ports. One engine for the class: each test starts a Director and ends the run.
 	/// </summary>
+	/// <summary>Every test runs the engine stand-in as the player does: from the repository root (Assets/).</summary>
+	internal static class PlayerDirectories
+	{
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void Init()
+		{
+			var root = new DirectoryInfo(AppContext.BaseDirectory);
+			while (!File.Exists(Path.Combine(root.FullName, "Client.sln")))
+				root = root.Parent;
+			Directory.SetCurrentDirectory(root.FullName);
+			Environment.SetEnvironmentVariable("PLAYER_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Environment.ProcessId));
+		}
+	}
+
+	[Collection("engine")]
 	public class GameStartTests : IDisposable
 	{
 		private sealed class Recorder : Log.ILogConsumer
@@ -32,16 +47,17 @@ namespace Client.Tests
 
 		static GameStartTests()
 		{
-			var root = new DirectoryInfo(AppContext.BaseDirectory);
-			while (!File.Exists(Path.Combine(root.FullName, "Client.sln")))
-				root = root.Parent;
-			Directory.SetCurrentDirectory(root.FullName);
-			Environment.SetEnvironmentVariable("PLAYER_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Environment.ProcessId));
 			Log.AddConsumer(sLog, false);
 		}
 
 		public GameStartTests()
 		{
+			// A Director another test made (through Director.Instance) is not this game's start,
+			// and its windows go with it.
+			if (MonoSingleton<Director>.Exists)
+				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
+			if (UISystem.WindowsPool.Instance != null)
+				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
 			mServers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
 			lock (sLog.Lines) sLog.Lines.Clear();

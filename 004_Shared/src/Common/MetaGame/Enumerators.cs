@@ -205,7 +205,16 @@ namespace MetaGame
 		SetFacebookAccount,
 		ChangeHeroSkin,
 		/// <summary>
-		/// ChangeHeroSkin is 20, making max 21.
+		/// The device's language, country, time zone offset and platform (PlayerExtraData).
+		/// </summary>
+		SetExtraData,
+		/// <summary>
+		/// The account a social account is bound to, to choose between it and the local one
+		/// (ObjectValueString of the auth server's merge text → PlayerDataForMerge).
+		/// </summary>
+		GetPlayerDataForMerge,
+		/// <summary>
+		/// GetPlayerDataForMerge is 22, making max 23.
 		/// </summary>
 		max
 	}
