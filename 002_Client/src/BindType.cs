@@ -13,6 +13,13 @@ public interface IReadOnlyBindType<T>
 	event Action<T> TypedValueChanged;
 
 	T Get();
+
+	/// <summary>
+	/// Adds the handler to TypedValueChanged; with callNow it is also called with the current value.
+	/// </summary>
+	void Bind(Action<T> handler, bool callNow = false);
+
+	void Detach(Action<T> handler);
 }
 
 public class BindType<T> : IReadOnlyBindType<T>
@@ -48,6 +55,18 @@ public class BindType<T> : IReadOnlyBindType<T>
 		mData = value;
 		if (TypedValueChanged != null)
 			TypedValueChanged(value);
+	}
+
+	public void Bind(Action<T> handler, bool callNow = false)
+	{
+		TypedValueChanged += handler;
+		if (callNow)
+			handler(mData);
+	}
+
+	public void Detach(Action<T> handler)
+	{
+		TypedValueChanged -= handler;
 	}
 
 	public static explicit operator T(BindType<T> value)

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UISystem;
-using Shared.Battle.Common;
-using Shared.Common;
+using Constants = UISystem.Constants;
+using static Shared.Battle.Common;
 using Shared;
 using Client.Utils;
 using Client;
@@ -98,14 +98,14 @@ public class GUIBaseScoreBoardController : BaseWindowController
             RefreshHeroesView();
             _playerHeroWasChanched = false;
         }
-        Client.MonoSingleton<Client.Director>.Instance.Scheduler.ScheduleUpdate (updateTime, 1.0f);
+        Client.Core.Director.Instance.Scheduler.ScheduleUpdate (updateTime, 1.0f);
     }
 
     public override void OnWindowWillHide()
     {
         _isWindowShow = false;
-        if (Client.MonoSingleton<Client.Director>.Exists) {
-            Client.MonoSingleton<Client.Director>.Instance.Scheduler.Unschedule (updateTime, false);
+        if (Client.Core.Director.Exists) {
+            Client.Core.Director.Instance.Scheduler.Unschedule (updateTime, false);
         }
     }
 

@@ -1,6 +1,6 @@
 using System;
 using UISystem;
-using UISystem.Constants;
+using static UISystem.Constants;
 using UnityEngine;
 
 public class GUIButtonController : BaseWindowController

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using Client;
 using I2.Loc;
-using Shared.Common;
+using static Shared.Battle.Common;
 using UISystem;
-using UISystem.Constants;
+using static UISystem.Constants;
+using Constants = Client.Constants;
 using UnityEngine;
 
 public class GUIIngameAbilityInfoController : BaseWindowController, IBackActionHandler

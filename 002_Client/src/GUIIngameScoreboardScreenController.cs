@@ -1,12 +1,13 @@
 using UnityEngine;
 using UISystem;
-using Shared.Battle.Common;
+using Constants = UISystem.Constants;
+using static Shared.Battle.Common;
 using Shared.ParameterSerializeUtils;
 using Shared.Shop;
 using Shared.Meta.Perk;
 using Shared;
 using Client;
-using Shared.Common;
+using static Shared.Battle.Common;
 using System.Collections.Generic;
 
 public class GUIIngameScoreboardScreenController : GUIBaseScoreBoardController
@@ -76,7 +77,7 @@ public class GUIIngameScoreboardScreenController : GUIBaseScoreBoardController
         IngameScoreboardScreenView.UpdateDeathColor();
         base.OnWindowWillShow();
 
-        Client.MonoSingleton<Client.Director>.Instance.Scheduler.ScheduleUpdate(Update, 0.5f);
+        Client.Core.Director.Instance.Scheduler.ScheduleUpdate(Update, 0.5f);
         foreach (KeyValuePair<Shared.ID<Shared.Battle.IEntity>, UIUserScoreControlView> pair in _boards) {
             var isDead = _deadHero.Contains(pair.Key);
             pair.Value.SetUserDead(isDead);
@@ -89,8 +90,8 @@ public class GUIIngameScoreboardScreenController : GUIBaseScoreBoardController
 	public override void OnWindowWillHide()
 	{
         base.OnWindowWillHide();
-        if (Client.MonoSingleton<Client.Director>.Exists)
-            Client.MonoSingleton<Client.Director>.Instance.Scheduler.Unschedule(Update, false);
+        if (Client.Core.Director.Exists)
+            Client.Core.Director.Instance.Scheduler.Unschedule(Update, false);
 	}
 
     void Update() {

@@ -1,12 +1,13 @@
 using UnityEngine;
 using UISystem;
-using Shared.Battle.Common;
+using Constants = UISystem.Constants;
+using static Shared.Battle.Common;
 using Shared.ParameterSerializeUtils;
 using Shared.Shop;
 using Shared.Meta.Perk;
 using Shared;
 using Client;
-using Shared.Common;
+using static Shared.Battle.Common;
 using I2.Loc;
 
 public class GUIScoreboardAfterbattleScreenController : GUIBaseScoreBoardController

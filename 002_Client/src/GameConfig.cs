@@ -78,4 +78,15 @@ public class GameConfig
 			}
 		}
 	}
+
+	// The battle HUD (issue 10): the kind of move stick, and the idle seconds after which the player
+	// of an automatic battle is warned and then flagged AFK.
+	public BindType<bool> UseJoystickWithTap = new BindType<bool>(false);
+	public BindType<bool> UseSlimeJoystick = new BindType<bool>(false);
+	public BindType<int> inactiveDelaySeconds = new BindType<int>(30);
+	public BindType<int> inactiveToAfkDelaySeconds = new BindType<int>(15);
+
+	public void SetUseJoystickWithTap(bool value) { UseJoystickWithTap.Set(value); }
+	public void SetUseSlimeJoystick(bool value) { UseSlimeJoystick.Set(value); }
+	public void SetUseAutoattack(bool value) { UseAutoattack.Set(value); }
 }

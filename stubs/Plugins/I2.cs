@@ -88,7 +88,7 @@ namespace I2.Loc
 		}
 	}
 
-	public static class ScriptLocalization
+	public static partial class ScriptLocalization
 	{
 		/// <summary>The translation of the term, or null when the current language has none.</summary>
 		public static string Get(string Term)

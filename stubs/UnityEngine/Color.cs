@@ -155,7 +155,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Vector2 : IEquatable<Vector2>
+	public partial struct Vector2 : IEquatable<Vector2>
 	{
 		public float x;
 		public float y;

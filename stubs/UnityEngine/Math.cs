@@ -9,7 +9,7 @@ using System.Globalization;
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Vector3 : IEquatable<Vector3>
+	public partial struct Vector3 : IEquatable<Vector3>
 	{
 		public float x;
 		public float y;

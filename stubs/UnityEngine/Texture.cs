@@ -90,7 +90,7 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	public class Animation : Behaviour
+	public partial class Animation : Behaviour
 	{
 		[SerializeField] private AnimationClip m_Animation;
 
@@ -121,7 +121,7 @@ namespace UnityEngine
 		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
 	}
 
-	public class Camera : Behaviour
+	public partial class Camera : Behaviour
 	{
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

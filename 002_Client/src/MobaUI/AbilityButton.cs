@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Client;
 using Client.Battle;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 
 namespace MobaUI
 {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using TMPro;
 using Client;
 using UISystem;
+using Constants = Client.Constants;
 
 namespace MobaUI
 {

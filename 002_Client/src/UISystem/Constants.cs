@@ -34,6 +34,14 @@ namespace UISystem
             Spinner,
             ChoosePlayerAccountAlert,
             CameraPresetWidget,
+            // The battle HUD's windows.
+            AnnounceWidget,
+            IngameScoreboard,
+            SettingsButton,
+            ScoreboardButton,
+            SummonerPowerPopup,
+            AfterBattlePVE,
+            WidgetAlertPopup,
         }
 
         /// <summary>

@@ -117,7 +117,7 @@ namespace Client
                 {
                     public override void Process(IBlueprintViewer viewer)
                     {
-                        viewer.Camera.MoveToCinematicPositionWaitAndReturnToPlayer((UnityEngine.Vector3)Data.Position, Data.Distance, Data.MoveToTargetDuration, Data.ReturnToPlayer, Data.StayAtTargetDuration, Data.ReturnDuration);
+                        viewer.Camera.MoveToCinematicPositionWaitAndReturnToPlayer(Data.Position, Data.Distance, Data.MoveToTargetDuration, Data.ReturnToPlayer, Data.StayAtTargetDuration, Data.ReturnDuration);
                     }
                 }
 

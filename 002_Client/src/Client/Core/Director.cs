@@ -39,6 +39,14 @@ namespace Client.Core
 			}
 		}
 
+		/// <summary>
+		/// Whether the director has been made (and not destroyed), so teardown code can skip it.
+		/// </summary>
+		public static bool Exists
+		{
+			get { return sInstance != null; }
+		}
+
 		public GameConfig GameConfig
 		{
 			get { return GameConfig.GetInstance(); }

@@ -1,4 +1,3 @@
-using Log = Client.Utils.Log;
 using System;
 using Shared;
 using Client.Battle;
@@ -9,6 +8,8 @@ using UISystem;
 
 namespace Client.UI
 {
+    // An older version of the button (its Info a class); GUISummonerPowerButton.cs holds the one built.
+#if OLD_SUMMONER_POWER_BUTTON
     [Serializable]
     public class GUISummonerPowerButton : View
     {
@@ -68,6 +69,8 @@ namespace Client.UI
             _selectedFrame.SetActive(isSelected);
         }
     }
+
+#endif
 
     public class GUISummonerPowerGrid : View
     {

@@ -1,5 +1,6 @@
 /*
- * Four read-only camera float settings: PrAlpha, PrBeta, PrDistance and PrFOV.
+ * Four read-only camera float settings: PrAlpha, PrBeta, PrDistance and PrFOV, and whether the
+ * camera turns 180 degrees for the second team (PrFlipForOtherTeam).
  */
 using System.Xml.Serialization;
 
@@ -11,5 +12,6 @@ namespace Shared.Battle
 		float PrBeta { get; }
 		float PrDistance { get; }
 		float PrFOV { get; }
+		bool PrFlipForOtherTeam { get; }
 	}
 }

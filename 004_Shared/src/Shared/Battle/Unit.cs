@@ -20,6 +20,11 @@ namespace Shared.Battle {
 		// every unit but buildings; Base, used once the player locked onto a tower, adds them.
 		Structure		= Hero | Minion | Neutral | Summoned,
 		Base			= Structure | Tower,
+
+		// Names the client's HUD gives two of the classes: the neutral elder monsters and the
+		// buildings (towers and bases).
+		Elder			= Neutral,
+		Building		= Tower,
 	}
 
 	[Flags]
@@ -40,7 +45,11 @@ namespace Shared.Battle {
 
 		NotAUnit = (byte)(UnitClassType.Glyph | UnitClassType.Supervisor),
 		Dead = (byte)UnitClassType.Corpse,
-		PseudoUnit = NotAUnit | Dead
+		PseudoUnit = NotAUnit | Dead,
+
+		// The HUD's names: any hero, and the life status it watches (a dead hero).
+		Hero = (byte)UnitClassType.Hero,
+		UnitLifeStatus = DeadHero,
 	}
 
 	//--------------------------Unit---------------------------//

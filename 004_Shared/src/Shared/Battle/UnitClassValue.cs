@@ -33,6 +33,11 @@ namespace Shared.Battle
             return absolute ? mValue == other.mValue : (mValue & other.mValue) != 0;
         }
 
+        public bool Matches(UnitClassMask mask, bool absolute)
+        {
+            return Matches(new UnitClassValue((UnitClassType)mask), absolute);
+        }
+
         public bool Equals(UnitClassValue other)
         {
             return mValue == other.mValue;

@@ -14,6 +14,17 @@ namespace Shared.CommonData
 		{
 			DescriptionId = -1;
 			RecommendedArtefacts = new short[0];
+			SkinData = new UnitSkinData();
+		}
+
+		/// <summary>
+		/// The unit's art per skin variant (the HUD's icons).
+		/// </summary>
+		public UnitSkinData SkinData { get; private set; }
+
+		public string GetSkinData(UnitSkinDataKind kind, int variant)
+		{
+			return SkinData.GetData(kind, variant, true);
 		}
 
 		public short DescriptionId { get; set; }

@@ -3,14 +3,10 @@ using Client.Battle;
 using Client.Control;
 using Client.Core;
 using Client.Network;
-using Client.Utility;
 using Shared;
-using Shared.AI;
 using Shared.Battle;
 using UISystem;
 using UnityEngine;
-using Formulas = Shared.Battle.Common.Formulas;
-using Client.Visual.SeverMessageVisualisation;
 using Utils;
 
 namespace Client.Visual.Controllers
@@ -28,7 +24,7 @@ namespace Client.Visual.Controllers
         public event Action ScreenTouchBeganEvent = delegate { };
 
         public JoystickController(IVisibilityController visibilityController) : 
-            base(null, Constants.WindowType.Joystick)
+            base(null, UISystem.Constants.WindowType.Joystick)
         {
             _visibilityController = visibilityController;
             // The view is set up before the bindings below, because both handlers write to its

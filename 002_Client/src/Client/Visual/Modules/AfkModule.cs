@@ -1,6 +1,6 @@
 using System;
 using Shared.Meta;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Client.Core;
 
 namespace Client.Visual.Modules

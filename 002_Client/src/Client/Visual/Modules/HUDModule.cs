@@ -1,0 +1,272 @@
+/*
+ * The battle's HUD: it owns the in-battle windows and joins them to the battle. The move stick and
+ * the ability and attack buttons (the joystick window) drive the player's input handler; the
+ * joystick follows the battle's events and blueprints (parameters, cast results, the end of the
+ * battle) and the HUD lists the pings and chat; idle time in automatic battles goes
+ * through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
+ * battle connects and calls Show; the owner of the battle hears Surrendered and, at the end
+ * of a PVE mission, shows the result with ShowPVEBattleResult and hears AfterBattleContinue.
+ */
+using System;
+using System.Collections.Generic;
+using Client.Battle;
+using Client.UI;
+using Client.Visual.Controllers;
+using Geom2d;
+using MobaUI;
+using Shared;
+using Shared.Battle;
+using Shared.Battle.Blueprints;
+using Shared.Battle.Trusted.PVEBattleScriptEvents;
+using Shared.Meta;
+using UISystem;
+using static Shared.Battle.Common;
+using WindowType = UISystem.Constants.WindowType;
+using WindowsLayer = UISystem.Constants.WindowsLayer;
+
+namespace Client.Visual.Modules
+{
+    public class HUDModule : IVisibilityController
+    {
+        private const int MAX_NOTIFICATIONS = 20;
+
+        private readonly IUntrustedWorldCtl mWorldCtl;
+        private readonly bool mIsSync;
+        private readonly Dictionary<HUDElement, IVisibilityElement> mElements = new Dictionary<HUDElement, IVisibilityElement>();
+        private readonly HashSet<HUDElement> mBlocked = new HashSet<HUDElement>();
+        private readonly List<string> mNotifications = new List<string>();
+        private readonly AfkModule mAfk;
+        private IUserInputHandler mInput;
+        private ID<IEntity> mControlledUnit = ID<IEntity>.Invalid;
+
+        /// <summary>The player gave the battle up (the settings' surrender button).</summary>
+        public event Action Surrendered;
+
+        /// <summary>The player closed the battle result.</summary>
+        public event Action AfterBattleContinue;
+
+        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType)
+        {
+            mWorldCtl = worldCtl;
+            mIsSync = battleType == BattleType.SyncPVP;
+
+            Joystick = new JoystickController(this);
+            Joystick.World = World;
+            Joystick.MoveEvent += OnMove;
+            Joystick.AbilityButtonEvent += OnAbilityButton;
+            Joystick.AttackEvent += OnAttack;
+
+            SummonerPowerPopup = new GUIPopupSummonerPowerController(null, WindowType.SummonerPowerPopup);
+
+            mAfk = new AfkModule(battleType);
+            mAfk.OnUserActivityChange += OnUserActivityChange;
+        }
+
+        public IWorldView World { get { return mWorldCtl.World; } }
+
+        public JoystickController Joystick { get; private set; }
+        public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
+
+        /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
+        public IList<string> Notifications { get { return mNotifications; } }
+
+        /// <summary>The battle's last statistics (kills, deaths, levels per team and hero).</summary>
+        public StatisticsSummary Statistics { get; private set; }
+
+        /// <summary>Shows the HUD's standing window: the joystick.</summary>
+        public void Show()
+        {
+            WindowsPool.Instance.ShowWindow(Joystick, WindowsLayer.Normal);
+            mAfk.SetActive(true);
+            Core.Director.Instance.Scheduler.ScheduleUpdate(Update, 0f);
+        }
+
+        public void Hide()
+        {
+            mAfk.SetActive(false);
+            if (Core.Director.Exists)
+                Core.Director.Instance.Scheduler.Unschedule(Update, false);
+            WindowsPool.Instance.HideWindow(Joystick);
+        }
+
+        /// <summary>
+        /// Shows a PVE mission's result (won or lost, the battle's time, the mission's quests) in
+        /// place of the HUD; its continue button raises AfterBattleContinue.
+        /// </summary>
+        public GUIAfterBattlePVEController ShowPVEBattleResult(bool isVictory, int battleSeconds, List<QuestInfo> quests)
+        {
+            Hide();
+            var result = new GUIAfterBattlePVEController(battleSeconds, quests, WindowType.AfterBattlePVE, isVictory);
+            result.ContinueClicked = OnAfterBattleContinue;
+            WindowsPool.Instance.ShowWindow(result, WindowsLayer.High);
+            return result;
+        }
+
+        /// <summary>The settings' surrender button.</summary>
+        public void Surrender(bool surrender)
+        {
+            if (surrender && Surrendered != null)
+                Surrendered();
+        }
+
+        public void SetUserInputHandler(IUserInputHandler handler)
+        {
+            mInput = handler;
+        }
+
+        public void SetControlledUnit(ID<IEntity> unitId)
+        {
+            mControlledUnit = unitId;
+        }
+
+        public void UpdateStatistics(StatisticsSummary statistics)
+        {
+            Statistics = statistics;
+        }
+
+        public void RefreshParamSet(IUnit unit, IUnitParams parameters)
+        {
+            if (unit.Id == mControlledUnit)
+                Joystick.RefreshParamSet(parameters);
+        }
+
+        public void ExecuteBlueprint(TowerPing data)
+        {
+            AddNotification(string.Format("ping: tower {0}", data.Target));
+        }
+
+        public void ExecuteBlueprint(PositionPing data)
+        {
+            AddNotification(string.Format("ping: {0} at {1}", data.Notification, data.Position));
+        }
+
+        public void ExecuteBlueprint(PlayerPing data)
+        {
+            AddNotification(string.Format("ping: {0} on {1}", data.Notification, data.Target));
+        }
+
+        public void ExecuteBlueprint(PlayerChatMessage data)
+        {
+            AddNotification(string.Format("chat: {0}", I2.Loc.ScriptLocalization.GetUseKeyIfEmpty(string.Format("battle/chat/{0}/{1}", data.MessageGroup, data.MessageId))));
+        }
+
+        /// <summary>The server answered a cast: the buttons leave their pressed and after-cast states.</summary>
+        public void ProcessTryCastResult(TryCastResult data)
+        {
+            Joystick.RefreshJoystick();
+        }
+
+        private void AddNotification(string text)
+        {
+            mNotifications.Add(text);
+            if (mNotifications.Count > MAX_NOTIFICATIONS)
+                mNotifications.RemoveAt(0);
+        }
+
+        private void Update()
+        {
+            if (mInput != null)
+                mAfk.Update(mInput.LastActivityTime);
+        }
+
+        private void OnUserActivityChange(AfkState state)
+        {
+            if (mInput != null)
+                mInput.AfkStateChange(state);
+        }
+
+        private void OnMove(UnityEngine.Vector2 direction, float power)
+        {
+            if (mInput != null)
+                mInput.Move(new Vector(direction.x, direction.y), power);
+        }
+
+        private void OnAbilityButton(JoystickButtonEventArgs args)
+        {
+            if (mInput != null)
+                mInput.AbilityAction(args, (type, selector) => { });
+        }
+
+        private void OnAttack(DefaultAttackButtonEventArgs args)
+        {
+            if (mInput != null)
+                mInput.AttackAction(args);
+        }
+
+        private void OnAfterBattleContinue()
+        {
+            if (AfterBattleContinue != null)
+                AfterBattleContinue();
+        }
+
+        #region IVisibilityController
+
+        void IVisibilityController.RegisterElement(IVisibilityElement element, bool isShowed)
+        {
+            mElements[element.Identifier] = element;
+            if (isShowed)
+                element.ShowElement();
+            else
+                element.HideElement();
+        }
+
+        void IVisibilityController.UnregisterElement(IVisibilityElement element)
+        {
+            IVisibilityElement registered;
+            if (mElements.TryGetValue(element.Identifier, out registered) && registered == element)
+                mElements.Remove(element.Identifier);
+        }
+
+        void IVisibilityController.ShowElement(HUDElement elementIdentifier)
+        {
+            IVisibilityElement element;
+            if (mElements.TryGetValue(elementIdentifier, out element) && !mBlocked.Contains(elementIdentifier))
+                element.ShowElement();
+        }
+
+        void IVisibilityController.HideElement(HUDElement elementIdentifier)
+        {
+            IVisibilityElement element;
+            if (mElements.TryGetValue(elementIdentifier, out element) && !mBlocked.Contains(elementIdentifier))
+                element.HideElement();
+        }
+
+        void IVisibilityController.BlockElement(HUDElement elementIdentifier)
+        {
+            IVisibilityElement element;
+            mBlocked.Add(elementIdentifier);
+            if (mElements.TryGetValue(elementIdentifier, out element))
+                element.BlockElement();
+        }
+
+        void IVisibilityController.UnblockElement(HUDElement elementIdentifier)
+        {
+            IVisibilityElement element;
+            mBlocked.Remove(elementIdentifier);
+            if (mElements.TryGetValue(elementIdentifier, out element))
+                element.UnblockElement();
+        }
+
+        void IVisibilityController.HightlightElement(HUDElement elementIdentifier, string actionId)
+        {
+            IVisibilityElement element;
+            if (mElements.TryGetValue(elementIdentifier, out element))
+                element.EnableElementHighlight(() => { });
+        }
+
+        void IVisibilityController.HightlightOffElement(HUDElement elementIdentifier, string actionId)
+        {
+            IVisibilityElement element;
+            if (mElements.TryGetValue(elementIdentifier, out element))
+                element.DisableElementHighlight();
+        }
+
+        void IVisibilityController.Destroy()
+        {
+            Hide();
+            mElements.Clear();
+        }
+
+        #endregion
+    }
+}
