@@ -19,6 +19,8 @@
  *                (when active and interactable), a Toggle flips isOn. Says what it reached.
  *   type PATH TEXT   sets the text of the InputField at PATH, as typing it would (onValueChanged);
  *                PATH has no spaces here: the text starts after the first space.
+ *   drag PATH DX DY  touches the object at PATH (pointer down) and moves the finger DX, DY
+ *                pixels away (drag), holding it there; release PATH lifts it (pointer up).
  *   back         presses the back button (KeyCode.Escape is down during the frame).
  *   help         lists the commands.
  *
@@ -37,13 +39,15 @@ using UnityEngine.UI;
 
 namespace UnityEngine.StandIn
 {
-	public static class ScreenDevice
+	public static partial class ScreenDevice
 	{
 		private const string Help =
 			"commands:\n" +
 			"  dump              print the active UI tree (paths, component types, texts)\n" +
 			"  click PATH        touch the object at PATH (invokes a Button's onClick, flips a Toggle)\n" +
 			"  type PATH TEXT    set the text of the InputField at PATH\n" +
+			"  drag PATH DX DY   touch the object at PATH and hold the finger DX, DY pixels away\n" +
+			"  release PATH      lift the finger held on the object at PATH\n" +
 			"  back              press the back button (Escape)\n" +
 			"  help              this list\n";
 
@@ -113,6 +117,10 @@ namespace UnityEngine.StandIn
 						return Click(rest);
 					case "type":
 						return Type(rest);
+					case "drag":
+						return Drag(rest);
+					case "release":
+						return Release(rest);
 					case "back":
 						Input.Press(KeyCode.Escape);
 						return "back: pressed\n";

@@ -1,7 +1,8 @@
 /*
  * The move stick: a screen area that takes a touch. A press starts it (OnPress), a drag moves it
- * (OnMove with the power, 0 to 1 over maxRadius pixels, and the direction from where the touch
- * went down), a release ends it (OnRelease); a touch released without moving past the dead zone
+ * and, while the finger is held away from where it went down, every frame reports the move
+ * (OnMove with the power, 0 to 1 over maxRadius pixels, and the direction), a release ends it
+ * (OnRelease); a touch released without moving past the dead zone
  * is a tap on the screen (OnTap). While not Idle-able (Disabled or Locked) it reports nothing.
  */
 using Client.Control.Internal;
@@ -69,6 +70,12 @@ namespace Client.Control
             _direction = offset.normalized;
             _power = Mathf.Clamp01(offset.magnitude / _maxRadius);
             _handler.OnMove(_id, _power, _direction, false);
+        }
+
+        private void Update()
+        {
+            if (State == InternalJoystickState.Moved)
+                _handler.OnMove(_id, _power, _direction, false);
         }
 
         public void OnPointerUp(PointerEventData eventData)

@@ -1,0 +1,286 @@
+/*
+ * The battle HUD through a running battle: the client battle (Untrusted.CreateSyncBattleNest) with
+ * the battle's view (BattleViewer) as its listener, against a small battle server over the
+ * stand-in transport (one hero, the player's, moved by the move commands it gets), under the
+ * engine stand-in's frames. The screen is used through the screen device.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Client;
+using Client.Battle;
+using Client.Visual;
+using Geom2d;
+using Network.Core.Operations;
+using Servers.Transport;
+using Services.Statistic;
+using Shared;
+using Shared.Battle;
+using Shared.Battle.LogicMessages;
+using Shared.BinarySerializer;
+using Shared.CommonData;
+using Shared.Meta;
+using Shared.Protocol;
+using UISystem;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	public sealed class BattleFixture : IDisposable
+	{
+		private const long PlayerId = 4242;
+
+		public readonly HudBattleServer Server = new HudBattleServer(PlayerId);
+		public readonly BattleViewer Viewer = new BattleViewer(BattleType.SyncPVP);
+		public readonly BattleNest Nest;
+
+		private sealed class Driver : MonoBehaviour
+		{
+			public BattleNest Nest;
+
+			private void FixedUpdate()
+			{
+				var dt = DeltaTime.FromMiliseconds((int)Math.Round(UnityEngine.Time.fixedDeltaTime * 1000));
+				Nest.Service(BattleNest.ServiceType.SendReceive);
+				Nest.BattleLogicTick(dt);
+				Nest.BattleVisualTick(dt);
+			}
+		}
+
+		public BattleFixture()
+		{
+			string root = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "Client.sln")))
+				root = Path.GetDirectoryName(root.TrimEnd('/'));
+			Directory.SetCurrentDirectory(root);
+
+			ResourceSystem.Initialize(null, new DummyStatisticStub(), false);
+			Pump(() => ResourceSystem.Instance.IsReady, 5);
+			bool loaded = false;
+			ResourceSystem.Instance.LoadAllBundles(() => loaded = true);
+			Pump(() => loaded, 5);
+			new GameObject("Windows").AddComponent<WindowsPool>();
+			Untrusted.ExtendProtoModels();
+
+			Server.Start();
+			var info = new ServerInfo { ServerHost = "127.0.0.1", TcpPort = (ushort)Server.TcpPort, UdpPort = (ushort)Server.UdpPort, ServerName = "BattleServer.Test", ServerKey = "token" };
+			Nest = Untrusted.CreateSyncBattleNest(IDLong<IClient>.DeserializeFrom(PlayerId), info, Viewer, new DummyLogicInfoVisualizer(), DeltaTime.FromMiliseconds(200), 2f, 10000, 5000);
+			Nest.PreparedForBattle += (topology, role, mission, map, descriptions, players, artefacts, resources) =>
+			{
+				Nest.UpdateLoadingProgress(100);
+				Nest.ReadyForBattle();
+			};
+			new GameObject("Battle").AddComponent<Driver>().Nest = Nest;
+			string error;
+			Assert.True(Nest.Connect(out error), error);
+			Assert.True(Pump(() => Viewer.HUD != null && Server.HeroSent, 10), "the battle started and the HUD was made");
+		}
+
+		/// <summary>Runs frames until the condition holds or the seconds pass.</summary>
+		public static bool Pump(Func<bool> until, double seconds)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			while (!until())
+			{
+				if (DateTime.UtcNow > end)
+					return false;
+				EngineLoop.RunFrame();
+				Thread.Sleep(5);
+			}
+			return true;
+		}
+
+		public static string PathTo<T>() where T : Component
+		{
+			T component = UnityEngine.Object.FindObjectOfType<T>();
+			Assert.NotNull(component);
+			var parts = new List<string>();
+			for (Transform t = component.transform; t != null; t = t.parent)
+				parts.Insert(0, t.gameObject.name);
+			return string.Join("/", parts);
+		}
+
+		public void Dispose()
+		{
+			Server.Stop();
+		}
+	}
+
+	public class HudTests : IClassFixture<BattleFixture>
+	{
+		private readonly BattleFixture mBattle;
+
+		public HudTests(BattleFixture battle)
+		{
+			mBattle = battle;
+		}
+
+		[Fact]
+		public void TheMoveStickHeldToTheRightMovesTheHeroThere()
+		{
+			int before = mBattle.Server.MovesRight;
+			string stick = BattleFixture.PathTo<Client.Control.TapJoystick>();
+			Assert.StartsWith("drag: ", ScreenDevice.Execute("drag " + stick + " 100 0"));
+			Assert.True(BattleFixture.Pump(() => mBattle.Server.MovesRight > before + 3, 5), "the server got moves to the right");
+			ScreenDevice.Execute("release " + stick);
+		}
+	}
+
+	/// <summary>
+	/// A battle server for one player with one hero: it prepares and starts the battle, sends a
+	/// server tick every 100 ms (the hero's place, moved by the player's move commands) and counts
+	/// what the client sends.
+	/// </summary>
+	public sealed class HudBattleServer : Shared.Battle.Common
+	{
+		private readonly TransportServer mTransport = new TransportServer(0, 0);
+		private readonly object mLock = new object();
+		private readonly BattleProtocol.Deserializer mDeserializer = new BattleProtocol.Deserializer(false);
+		private readonly long mPlayerId;
+		private readonly BattleTopology.PlayerRole mRole = new BattleTopology.PlayerRole(1, 0);
+		private readonly ID<IEntity> mHeroId = ID<IEntity>.DeserializeFrom(101);
+		private readonly List<KeyValuePair<ID<LogicTick>, DateTime>> mTicksToAck = new List<KeyValuePair<ID<LogicTick>, DateTime>>();
+		private readonly List<ILogicMessage> mPending = new List<ILogicMessage>();
+		private ServerPeer mPeer;
+		private BattleProtocol.Serializer mSerializer;
+		private UnitData mHero;
+		private Vector mHeroPosition = new Vector(10f, 20f);
+		private int mTimeMs;
+		private volatile bool mRunning;
+
+		public volatile bool HeroSent;
+		public volatile int MovesRight;
+		public readonly List<string> Commands = new List<string>();
+
+		public HudBattleServer(long playerId)
+		{
+			mPlayerId = playerId;
+			mTransport.PeerConnected += OnConnected;
+			mTransport.OperationRequestReceived += OnRequest;
+		}
+
+		public int TcpPort { get { return mTransport.TcpPort; } }
+		public int UdpPort { get { return mTransport.UdpPort; } }
+
+		public void Start() { mTransport.Start(); }
+
+		public void Stop()
+		{
+			mRunning = false;
+			mTransport.Stop();
+		}
+
+		/// <summary>Sends the message with the next server tick.</summary>
+		public void SendWithNextTick(ILogicMessage message)
+		{
+			lock (mLock)
+				mPending.Add(message);
+		}
+
+		private void OnConnected(ServerPeer peer)
+		{
+			lock (mLock)
+			{
+				mPeer = peer;
+				mSerializer = new BattleProtocol.Serializer(true);
+			}
+			var topology = new BattleTopologyModel();
+			topology.playerRoles = new List<IDLong<IClient>[]> { new IDLong<IClient>[0], new[] { IDLong<IClient>.DeserializeFrom(mPlayerId) }, new IDLong<IClient>[0] };
+			var players = new PlayerDataSet();
+			var player = new PlayerData();
+			player.AddHero(new PlayerHero(1, 0, 1, new byte[0], null, null));
+			players.Add(mRole, player);
+			Send(MessageType.PrepareForBattle, new BattleDescription(77, mRole, topology, 2, players, new ResourcesList(new string[0])));
+		}
+
+		private void OnRequest(ServerPeer peer, OperationRequest request)
+		{
+			object value;
+			if (request.OperationCode != (byte)OperationCode.RCALL || !request.Parameters.TryGetValue((byte)RCallKeyCode.DATA, out value))
+				return;
+			var wrapper = mDeserializer.FromArray<MessageWrapper>((byte[])value);
+			switch (wrapper.Type)
+			{
+				case MessageType.LoadingProgress:
+					var progress = (BattleLoadingProgress)wrapper.Data;
+					Send(MessageType.TotalLoadingProgress, new BattleLoadingProgress(progress.Role, progress.Progress));
+					break;
+				case MessageType.ReadyForBattle:
+					Send(MessageType.StartBattle, null);
+					mRunning = true;
+					new Thread(() => { while (mRunning) { Thread.Sleep(100); if (mRunning) Tick(); } }) { IsBackground = true }.Start();
+					break;
+				case MessageType.ClientLogicTick:
+					var tick = (UntrustedLogicTickData)wrapper.Data;
+					lock (mLock)
+					{
+						mTicksToAck.Add(new KeyValuePair<ID<LogicTick>, DateTime>(tick.TickId, DateTime.UtcNow));
+						foreach (var command in tick.Commands ?? new IDataStruct[0])
+						{
+							var move = command as Commands.MoveToCommandData;
+							if (move != null && !move.IsHidden)
+							{
+								mHeroPosition = mHeroPosition + move.Delta;
+								if (move.Delta.x > 0.01f)
+									MovesRight++;
+							}
+							else if (command != null)
+								Commands.Add(command.ToString());
+						}
+					}
+					break;
+			}
+		}
+
+		private void Send(MessageType type, IDataStruct data)
+		{
+			lock (mLock)
+			{
+				using (var array = mSerializer.ToArray(new MessageWrapper(type, data)))
+					mPeer.SendEvent((byte)OperationCode.RCALL, new Dictionary<byte, object> { { (byte)RCallKeyCode.DATA, array.DataCopy() } });
+			}
+		}
+
+		private void Tick()
+		{
+			var messages = new List<ILogicMessage>();
+			var chunk = DeltaTime.FromMiliseconds(100);
+			var start = Shared.Time.FromMiliseconds(mTimeMs);
+			mTimeMs += 100;
+			var end = Shared.Time.FromMiliseconds(mTimeMs);
+			lock (mLock)
+			{
+				bool first = mHero == null;
+				if (first)
+				{
+					var create = UnitCreateMessage.Construct(mHeroId, start, mRole, new UnitClassValue(UnitClassType.Hero), 1, 0, new AbilitySetData(new AbilitySlotData[0]), new byte[0], new byte[0], 0);
+					mHero = new UnitData(mHeroId, create, start, null);
+					mHero.SpeedComponent.Set(5f, 1f, 1f);
+					mHero.HealthComponent.Set(500, 500, 0, true);
+					mHero.ModelComponent.Set(1, 0, 0.6f);
+					mHero.ControlComponent.ControlledBy = WorldType.Local;
+					messages.Add(create);
+					messages.Add(UnitOnCreateMessage.Construct(mHeroId));
+				}
+				mHero.PositionComponent.SetPosition(new Shared.TimeSpan(start, chunk), mHeroPosition, Rotation.Identity);
+				mHero.TimeComponent.Advance(end);
+				messages.Add(EntityUpdateMessage.Construct(mHeroId, chunk, mHero.ChangeableComponents.SerializeChunk(first)));
+				mHero.ChangeableComponents.ClearChangedComponents();
+				if (first)
+					messages.Add(ChangeControllableUnitSetMessage.Constuct(0, new[] { mHeroId }));
+				foreach (var ack in mTicksToAck)
+					messages.Add(SyncTimeMessage.Construct(ack.Key, end, end, ack.Value, DateTime.UtcNow));
+				mTicksToAck.Clear();
+				messages.AddRange(mPending);
+				mPending.Clear();
+			}
+			Send(MessageType.ServerLogicTick, new TrustedLogicTickData(end, messages.ToArray()));
+			foreach (var message in messages)
+				message.Release();
+			HeroSent = true;
+		}
+	}
+}
