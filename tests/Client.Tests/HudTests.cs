@@ -109,7 +109,14 @@ namespace Client.Tests
 		}
 	}
 
-	public class HudTests : IClassFixture<BattleFixture>
+	// The battle's threads share the battle model's pools with the other tests: this one runs alone.
+	[CollectionDefinition("Battle HUD", DisableParallelization = true)]
+	public class BattleHudCollection : ICollectionFixture<BattleFixture>
+	{
+	}
+
+	[Collection("Battle HUD")]
+	public class HudTests
 	{
 		private readonly BattleFixture mBattle;
 
