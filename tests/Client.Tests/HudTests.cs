@@ -56,6 +56,8 @@ namespace Client.Tests
 			while (!File.Exists(Path.Combine(root, "Client.sln")))
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
 			Directory.SetCurrentDirectory(root);
+			GameConfig.GetInstance().inactiveDelaySeconds.Set(1);
+			GameConfig.GetInstance().inactiveToAfkDelaySeconds.Set(1);
 
 			ResourceSystem.Initialize(null, new DummyStatisticStub(), false);
 			Pump(() => ResourceSystem.Instance.IsReady, 5);
@@ -134,6 +136,55 @@ namespace Client.Tests
 			Assert.True(BattleFixture.Pump(() => mBattle.Server.MovesRight > before + 3, 5), "the server got moves to the right");
 			ScreenDevice.Execute("release " + stick);
 		}
+
+		[Fact]
+		public void AnIdlePlayerIsWarnedThenReportedAway()
+		{
+			Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("dump").Contains("Are you still there?"), 5), "the idle warning is on the screen");
+			Assert.True(BattleFixture.Pump(() => mBattle.Server.AfkStates.Contains(Shared.Battle.Common.AfkState.Afk), 5), "the server was told the player is away");
+			Assert.DoesNotContain("Are you still there?", ScreenDevice.Execute("dump"));
+		}
+
+		[Fact]
+		public void TheCameraFollowsTheControlledHero()
+		{
+			Assert.True(BattleFixture.Pump(() =>
+			{
+				IUnit hero = mBattle.Viewer.HUD.World.FindUnit(ID<IEntity>.DeserializeFrom(101));
+				var camera = CameraControl2.Default;
+				return hero != null && camera != null && Math.Abs(camera.Position.x - hero.Position.x) < 0.5f && Math.Abs(camera.Position.z - hero.Position.y) < 0.5f;
+			}, 5), "the camera looks at the hero");
+		}
+
+		[Fact]
+		public void ThePVEResultShowsTheMissionAndItsContinueButtonIsHeard()
+		{
+			bool continued = false;
+			var hud = mBattle.Viewer.HUD;
+			hud.AfterBattleContinue += () => continued = true;
+			var quests = new List<Shared.Battle.Trusted.PVEBattleScriptEvents.QuestInfo>
+			{
+				new Shared.Battle.Trusted.PVEBattleScriptEvents.QuestInfo { ProgressInfo = "quests/towers", CurrValue = 2, MaxValue = 3, Stars = 1, State = Shared.Battle.Trusted.PVEBattleScriptEvents.PVEQuestState.Raised },
+			};
+			var result = hud.ShowPVEBattleResult(true, 125, quests);
+			try
+			{
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains("\"02:05\"", screen);
+				Assert.Contains("LblProgress [TextMeshProUGUI] \": 2/3\"", screen);
+				Assert.Contains("CompletedMark", screen);
+				Assert.Contains("WinLose/VictoryText", screen);
+				Assert.DoesNotContain("WinLose/DefeatText", screen);
+				Assert.DoesNotContain("Joystick", screen);
+				ScreenDevice.Execute("click " + BattleFixture.PathTo<GUIVictoryPVEView>() + "/_continueButton");
+				Assert.True(continued);
+			}
+			finally
+			{
+				WindowsPool.Instance.HideWindow(result);
+				hud.Show();
+			}
+		}
 	}
 
 	/// <summary>
@@ -161,6 +212,7 @@ namespace Client.Tests
 		public volatile bool HeroSent;
 		public volatile int MovesRight;
 		public readonly List<string> Commands = new List<string>();
+		public readonly List<AfkState> AfkStates = new List<AfkState>();
 
 		public HudBattleServer(long playerId)
 		{
@@ -234,6 +286,8 @@ namespace Client.Tests
 								if (move.Delta.x > 0.01f)
 									MovesRight++;
 							}
+							else if (command is Commands.SendAfkStateCommandData)
+								AfkStates.Add(((Commands.SendAfkStateCommandData)command).AfkState);
 							else if (command != null)
 								Commands.Add(command.ToString());
 						}
