@@ -89,4 +89,30 @@ public class GameConfig
 	public void SetUseJoystickWithTap(bool value) { UseJoystickWithTap.Set(value); }
 	public void SetUseSlimeJoystick(bool value) { UseSlimeJoystick.Set(value); }
 	public void SetUseAutoattack(bool value) { UseAutoattack.Set(value); }
+
+	// The battle's settings screen: a developer build (the cheat console, leaving a synchronous
+	// battle) and its debug options; the player's preferences (GameSettings, kept in PlayerPrefs).
+	public BindType<bool> DevelopersBuild = new BindType<bool>(false);
+	public BindType<bool> LogStatistics = new BindType<bool>(false);
+	public BindType<bool> ShowUnitGizmos = new BindType<bool>(false);
+	public BindType<bool> IsDisableDebugInterface = new BindType<bool>(false);
+	public BindType<bool> ShowBattleOutlineOption = new BindType<bool>(true);
+	private GameSettings mGameSettings;
+
+	public void SetShowUnitGizmos(bool value) { ShowUnitGizmos.Set(value); }
+	public void SetShowBattleOutlineOption(bool value) { ShowBattleOutlineOption.Set(value); }
+
+	/// <summary>The player's preferences, loaded from PlayerPrefs when first asked for.</summary>
+	public GameSettings GameSettings
+	{
+		get
+		{
+			if (mGameSettings == null)
+			{
+				mGameSettings = new GameSettings();
+				mGameSettings.LoadSettings(DevelopersBuild.Get());
+			}
+			return mGameSettings;
+		}
+	}
 }

@@ -1,10 +1,4 @@
 using UnityEngine;
-using Utils;
-using Client.Sound;
-using Services.PushNotifications;
-using ServicesManagerSystem;
-using Services.PushNotifications.Local;
-using Services.PushNotifications.Local.External;
 
 
 /// <summary>

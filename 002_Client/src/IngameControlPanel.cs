@@ -136,21 +136,11 @@ public class IngameControlPanel : MonoBehaviour, ITapJoystickHandler
             _panel.gameObject.SetActive(false);
         }
 
-        public void BlockElement()
-        {
-            _panel.ApplyJoystickState(JoystickState.Blocked);
-        }
-
-        public void UnblockElement()
-        {
-            _panel.ApplyJoystickState(JoystickState.None);
-        }
-
-        public void EnableElementHighlight(Action onStopHighLight)
+        public void HightlightElement(Action onStopHighLight)
         {
         }
 
-        public void DisableElementHighlight()
+        public void HightlightOffElement()
         {
         }
     }

@@ -22,6 +22,7 @@
  *   - any other non-abstract Component type: such a child with that component added, whose own
  *     components' fields are filled the same way (not for a type already being filled higher up
  *     the chain, and no deeper than 8 levels);
+ *   - a ScriptableObject type (a settings asset): a new one, with its fields' defaults;
  *   - string: ""; array or List<T>: empty; a [Serializable] class of the program: a new one.
  * Other engine object fields (Sprite, Material, abstract component types such as Graphic) stay
  * null. The asset is loaded once per file (later loads give the same object until it is
@@ -125,6 +126,8 @@ namespace UnityEngine.StandIn
 		{
 			if (depth > MaxDepth)
 				return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+				return (Object)Activator.CreateInstance(type);
 			bool isComponent = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 			if (type != typeof(GameObject) && !isComponent)
 				return null;

@@ -2,7 +2,7 @@
  * The battle's view: the listener the client battle tells of its world (given to
  * Untrusted.CreateSyncBattleNest as its IBattleEventListener), and the viewer each blueprint shows
  * itself through (IBlueprintViewer: ExecuteBlueprint calls the blueprint's Process). When the
- * server prepares the battle it keeps the player's role; when the battle
+ * server prepares the battle it keeps the player's role and the players' heroes; when the battle
  * connects it makes the HUD (and shows it), the camera and the units and debug modules, and from
  * then on hands the HUD and the modules the battle's changes. Nothing is rendered: units are
  * kept, not drawn.
@@ -24,6 +24,7 @@ namespace Client.Visual
     {
         private readonly BattleType mBattleType;
         private BattleTopology.PlayerRole mRole;
+        private PlayerDataSet mPlayers;
         private IUntrustedWorldCtl mWorldCtl;
 
         public BattleViewer(BattleType battleType)
@@ -52,6 +53,7 @@ namespace Client.Visual
         void IBattleEventListener.OnPreparedForBattle(BattleDescription description)
         {
             mRole = description.Role;
+            mPlayers = description.PlayersData;
         }
 
         void IBattleEventListener.ConnectToBattle(IUntrustedWorldCtl world)
@@ -59,7 +61,7 @@ namespace Client.Visual
             mWorldCtl = world;
             var pool = NotSingleton<GameObjectsPool>.InstanceForScene(SceneManager.GetActiveScene());
             Camera = new CameraModule2(pool, new CameraSettings(), mRole);
-            HUD = new HUDModule(world, mBattleType);
+            HUD = new HUDModule(world, mBattleType, mPlayers);
             HUD.Show();
         }
 
@@ -159,6 +161,7 @@ namespace Client.Visual
 
         void IBattleEventListener.RefreshClassType(IUnit unit, IUnitClassTypeComponent component)
         {
+            HUD.RefreshClassType(unit, component.ClassType);
         }
 
         void IBattleEventListener.RefreshTower(IUnit tower, IAggroComponent component)

@@ -10,6 +10,12 @@ namespace Shared.Battle {
 		SwitchHeroesWidget,
 		MinimapWidget,
 		ObjectivesWidget,
-		SettingsExit
+		SettingsExit,
+		// The HUD's windows that scenarios show, hide and highlight.
+		GUIIngameSettings,
+		FastSelectArtifact,
+		ArtifactsCollectionButton,
+		ActivateArtifactButton,
+		CloseArtifactButton,
 	}
 }

@@ -42,13 +42,10 @@ namespace Client.Visual.Controllers
         void ShowElement();
         void HideElement();
 
-        void BlockElement();
-        void UnblockElement();
-
         /// <summary>
         /// The element calls onStopHighLight when its highlight ends.
         /// </summary>
-        void EnableElementHighlight(System.Action onStopHighLight);
-        void DisableElementHighlight();
+        void HightlightElement(System.Action onStopHighLight);
+        void HightlightOffElement();
     }
 }

@@ -1,8 +1,8 @@
 /*
  * The battle's HUD: it owns the in-battle windows and joins them to the battle. The move stick and
  * the ability and attack buttons (the joystick window) drive the player's input handler; the
- * joystick follows the battle's events and blueprints (parameters, cast results, the end of the
- * battle) and the HUD lists the pings and chat; idle time in automatic battles goes
+ * announcer and the joystick follow the battle's events and blueprints (kills, spawns, class
+ * changes, parameters, cast results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic battles goes
  * through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
  * battle connects and calls Show; the owner of the battle hears Surrendered and, at the end
  * of a PVE mission, shows the result with ShowPVEBattleResult and hears AfterBattleContinue.
@@ -45,7 +45,7 @@ namespace Client.Visual.Modules
         /// <summary>The player closed the battle result.</summary>
         public event Action AfterBattleContinue;
 
-        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType)
+        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType, PlayerDataSet playerHeroSet)
         {
             mWorldCtl = worldCtl;
             mIsSync = battleType == BattleType.SyncPVP;
@@ -56,6 +56,10 @@ namespace Client.Visual.Modules
             Joystick.AbilityButtonEvent += OnAbilityButton;
             Joystick.AttackEvent += OnAttack;
 
+            AnnounceMessage = new AnnounceWidgetController(WindowType.AnnounceWidget);
+            AnnounceMessage.World = World;
+            AnnounceMessage.PlayerHeroSet = playerHeroSet;
+
             SummonerPowerPopup = new GUIPopupSummonerPowerController(null, WindowType.SummonerPowerPopup);
 
             mAfk = new AfkModule(battleType);
@@ -65,6 +69,7 @@ namespace Client.Visual.Modules
         public IWorldView World { get { return mWorldCtl.World; } }
 
         public JoystickController Joystick { get; private set; }
+        public AnnounceWidgetController AnnounceMessage { get; private set; }
         public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
 
         /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
@@ -73,10 +78,11 @@ namespace Client.Visual.Modules
         /// <summary>The battle's last statistics (kills, deaths, levels per team and hero).</summary>
         public StatisticsSummary Statistics { get; private set; }
 
-        /// <summary>Shows the HUD's standing window: the joystick.</summary>
+        /// <summary>Shows the HUD's standing windows: the joystick and the announcer.</summary>
         public void Show()
         {
             WindowsPool.Instance.ShowWindow(Joystick, WindowsLayer.Normal);
+            WindowsPool.Instance.ShowWindow(AnnounceMessage, WindowsLayer.Normal);
             mAfk.SetActive(true);
             Core.Director.Instance.Scheduler.ScheduleUpdate(Update, 0f);
         }
@@ -87,6 +93,7 @@ namespace Client.Visual.Modules
             if (Core.Director.Exists)
                 Core.Director.Instance.Scheduler.Unschedule(Update, false);
             WindowsPool.Instance.HideWindow(Joystick);
+            WindowsPool.Instance.HideWindow(AnnounceMessage);
         }
 
         /// <summary>
@@ -117,11 +124,19 @@ namespace Client.Visual.Modules
         public void SetControlledUnit(ID<IEntity> unitId)
         {
             mControlledUnit = unitId;
+            IUnit unit = World.FindUnit(unitId);
+            if (unit != null)
+                AnnounceMessage.UpdateCurrentPlayerUnit(unit, World.ServerTime);
         }
 
         public void UpdateStatistics(StatisticsSummary statistics)
         {
             Statistics = statistics;
+        }
+
+        public void RefreshClassType(IUnit unit, UnitClassValue classType)
+        {
+            AnnounceMessage.RefreshUnitClassType(unit.Id, classType);
         }
 
         public void RefreshParamSet(IUnit unit, IUnitParams parameters)
@@ -231,34 +246,29 @@ namespace Client.Visual.Modules
                 element.HideElement();
         }
 
+        /// <summary>A blocked element stays as it is: showing and hiding it is refused.</summary>
         void IVisibilityController.BlockElement(HUDElement elementIdentifier)
         {
-            IVisibilityElement element;
             mBlocked.Add(elementIdentifier);
-            if (mElements.TryGetValue(elementIdentifier, out element))
-                element.BlockElement();
         }
 
         void IVisibilityController.UnblockElement(HUDElement elementIdentifier)
         {
-            IVisibilityElement element;
             mBlocked.Remove(elementIdentifier);
-            if (mElements.TryGetValue(elementIdentifier, out element))
-                element.UnblockElement();
         }
 
         void IVisibilityController.HightlightElement(HUDElement elementIdentifier, string actionId)
         {
             IVisibilityElement element;
             if (mElements.TryGetValue(elementIdentifier, out element))
-                element.EnableElementHighlight(() => { });
+                element.HightlightElement(() => { });
         }
 
         void IVisibilityController.HightlightOffElement(HUDElement elementIdentifier, string actionId)
         {
             IVisibilityElement element;
             if (mElements.TryGetValue(elementIdentifier, out element))
-                element.DisableElementHighlight();
+                element.HightlightOffElement();
         }
 
         void IVisibilityController.Destroy()

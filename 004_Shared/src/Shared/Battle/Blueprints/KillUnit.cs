@@ -8,6 +8,16 @@ namespace Shared.Battle.Blueprints
 {
     public sealed class KillUnit : BlueprintMessage
     {
+        /// <summary>
+        /// How many heroes the slayer has killed in quick succession with this kill.
+        /// </summary>
+        public enum SerialKill
+        {
+            Single,
+            Double,
+            Tripple,
+        }
+
         private ID<IEntity> mSlayerId;
 
         private BattleTopology.PlayerRole mSlayerRole;
@@ -25,11 +35,15 @@ namespace Shared.Battle.Blueprints
         private String mKilledTag;
 
         private Time mKillingTime;
+
+        private SerialKill mSeries;
+
+        private Int32 mKillsCount;
 		public KillUnit()
         {
         }
 
-		public static KillUnit Construct(ID<IEntity> target, ID<IEntity> killerId, BattleTopology.PlayerRole slayer, BattleTopology.PlayerRole killed, Int16 descriptionIdSlayer, Int16 skinIdSlayer, Int16 descriptionIdKilled, Int16 skinIdKilled, String killedTag, Time killingTime)
+		public static KillUnit Construct(ID<IEntity> target, ID<IEntity> killerId, BattleTopology.PlayerRole slayer, BattleTopology.PlayerRole killed, Int16 descriptionIdSlayer, Int16 skinIdSlayer, Int16 descriptionIdKilled, Int16 skinIdKilled, String killedTag, Time killingTime, SerialKill series = SerialKill.Single, Int32 killsCount = 1)
         {
             var result = ObjectPool<KillUnit>.Allocate();
 			result.mSlayerId = killerId;
@@ -42,6 +56,8 @@ namespace Shared.Battle.Blueprints
             result.mSkinIdKilled = skinIdKilled;
             result.mKilledTag = killedTag;
             result.mKillingTime = killingTime;
+            result.mSeries = series;
+            result.mKillsCount = killsCount;
             return result;
         }
 
@@ -57,6 +73,10 @@ namespace Shared.Battle.Blueprints
             saver.Add(ref mSkinIdKilled);
             saver.Add(ref mKilledTag);
             saver.Add(ref mKillingTime);
+            int series = (int)mSeries;
+            saver.Add(ref series);
+            mSeries = (SerialKill)series;
+            saver.Add(ref mKillsCount);
             return true;
         }
 
@@ -107,5 +127,18 @@ namespace Shared.Battle.Blueprints
 
         public Time KillingTime
         {get { return mKillingTime; }}
+
+        public SerialKill Series
+        {
+            get { return mSeries; }
+        }
+
+        /// <summary>
+        /// The slayer's kills without dying, this one included.
+        /// </summary>
+        public Int32 KillsCount
+        {
+            get { return mKillsCount; }
+        }
     }
 }
