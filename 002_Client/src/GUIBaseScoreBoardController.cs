@@ -6,6 +6,7 @@ using static Shared.Battle.Common;
 using Shared;
 using Client.Utils;
 using Client;
+using Shared.CommonData;
 using UnityEngine;
 
 public class GUIBaseScoreBoardController : BaseWindowController
@@ -260,7 +261,7 @@ public class GUIBaseScoreBoardController : BaseWindowController
         if (playerStat.UnitId != Shared.ID<Shared.Battle.IEntity>.Invalid)
         {
             Shared.Battle.IUnit unit = World.FindUnit(playerStat.UnitId);
-            Shared.Common.UnitDescription desc;
+            Shared.CommonData.UnitDescription desc;
             World.Descriptions.UnitDescriptions.TryGetValue(unit.DescriptionId, out desc);
             unitIcon = ResourceSystem.Instance.LoadAsset<Sprite>(desc.GetSkinData(UnitSkinDataKind.Icon, 0));
             userScoreView.SetupIcon (unitIcon);
@@ -288,7 +289,7 @@ public class GUIBaseScoreBoardController : BaseWindowController
         }
         foreach (SummaryHeroStatisticsInfo playerStat in Summary.EnumHeroesSummary()) {
             short id = World.FindUnit(playerStat.UnitId).DescriptionId;
-            Shared.Common.UnitDescription desc;
+            Shared.CommonData.UnitDescription desc;
             World.Descriptions.UnitDescriptions.TryGetValue(id, out desc);
 
             if (desc == null) {

@@ -44,10 +44,60 @@ public class GUIBaseScoreBoardView : View
         base.Hide();
     }
 
+    private UIUserScoreControlView[] _leftTeamBoards;
+    private UIUserScoreControlView[] _rightTeamBoards;
+
+    public TextMeshProUGUI LblLeftTeam { get { return leftTeam._lblTeam; } }
+    public TextMeshProUGUI LblRightTeam { get { return rightTeam._lblTeam; } }
+    public TextMeshProUGUI LblLeftTeamLevel { get { return leftTeam.LblTeamLevel; } }
+    public TextMeshProUGUI LblRightTeamLevel { get { return rightTeam.LblTeamLevel; } }
+
+    /// <summary>
+    /// The three score rows of each team, spawned into the team panels when first asked for
+    /// (again after ClearTeamPanels returned them).
+    /// </summary>
+    public UIUserScoreControlView[] LeftTeamBoards
+    {
+        get { return _leftTeamBoards ?? (_leftTeamBoards = SpawnBoards(leftTeam)); }
+    }
+
+    public UIUserScoreControlView[] RightTeamBoards
+    {
+        get { return _rightTeamBoards ?? (_rightTeamBoards = SpawnBoards(rightTeam)); }
+    }
+
+    public void SetScoreLabelColors(Color leftTeamColor, Color rightTeamColor)
+    {
+        leftTeam.LblTeamScore.color = leftTeamColor;
+        rightTeam.LblTeamScore.color = rightTeamColor;
+    }
+
+    public void SetLeftTeamScore(string score)
+    {
+        leftTeam.LblTeamScore.text = score;
+    }
+
+    public void SetRightTeamScore(string score)
+    {
+        rightTeam.LblTeamScore.text = score;
+    }
+
     public void ClearTeamPanels()
     {
         leftTeam.Hide();
         rightTeam.Hide();
+        _leftTeamBoards = null;
+        _rightTeamBoards = null;
+    }
+
+    private static UIUserScoreControlView[] SpawnBoards(GUIScoreboardTeamView team)
+    {
+        var boards = new UIUserScoreControlView[3];
+        for (int i = 0; i < boards.Length; i++)
+        {
+            boards[i] = team.SpawnTeammate();
+        }
+        return boards;
     }
 
     /// <summary>

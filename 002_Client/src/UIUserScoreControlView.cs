@@ -51,6 +51,9 @@ public class UIUserScoreControlView : View
     [SerializeField]
     private GameObject _objArtefactContainer;
 
+    [SerializeField]
+    private List<GUIScoreBoardRuneItemView> _runes = new List<GUIScoreBoardRuneItemView>();
+
     private int _revieveTime;
 
     private Color _playerNameColor;
@@ -239,6 +242,33 @@ public class UIUserScoreControlView : View
             item.Clear();
             _artefacts.Add(item);
         }
+    }
+
+    /// <summary>
+    /// Hides the hero's rune icons; AddRune shows them again one by one.
+    /// </summary>
+    public void DisableRunes()
+    {
+        for (int i = 0; i < _runes.Count; i++)
+        {
+            _runes[i].gameObject.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Shows the rune at the index (in the row's artefact line), spawning rune icons as needed.
+    /// </summary>
+    public void AddRune(string iconPath, Color color, int index)
+    {
+        while (_runes.Count <= index)
+        {
+            GUIScoreBoardRuneItemView item = pool.SpawnAndReturnComponent<GUIScoreBoardRuneItemView>("Assets/_DATA/GUI/windows/4_4_ingamestats_screen/ScoreRuneView.prefab", false);
+            item.transform.SetParent(_objArtefactContainer.transform);
+            item.transform.localScale = Vector3.one;
+            _runes.Add(item);
+        }
+        _runes[index].gameObject.SetActive(true);
+        _runes[index].Setup(iconPath, color);
     }
 
     public int GetFilledArtefactSlotCount()

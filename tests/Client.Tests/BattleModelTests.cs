@@ -107,6 +107,7 @@ namespace Client.Tests
 		{
 			public ArtefactType Type { get; set; }
 			public ArtefactRarity Rarity { get; set; }
+			public string Tag { get; set; }
 		}
 
 		private sealed class Artefacts : IArtefactsDescriptions

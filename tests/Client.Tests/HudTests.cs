@@ -34,7 +34,7 @@ namespace Client.Tests
 		private const long PlayerId = 4242;
 
 		public readonly HudBattleServer Server = new HudBattleServer(PlayerId);
-		public readonly BattleViewer Viewer = new BattleViewer(BattleType.SyncPVP);
+		public readonly BattleViewer Viewer = new BattleViewer(BattleType.SyncPVP, false);
 		public readonly BattleNest Nest;
 
 		private sealed class Driver : MonoBehaviour
@@ -157,6 +157,55 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TheScoreboardButtonOpensTheScoreboardWithTheServersStatistics()
+		{
+			mBattle.Server.SendStatistics(2);
+			var hero = ID<IEntity>.DeserializeFrom(101);
+			Assert.True(BattleFixture.Pump(() =>
+			{
+				var summary = mBattle.Viewer.HUD.Scoreboard.Summary;
+				return summary != null && summary.GetSummaryHero(hero) != null && summary.GetSummaryHero(hero).FragsHero == 2;
+			}, 5), "the statistics reached the HUD");
+			Assert.Contains("click: ", ScreenDevice.Execute("click Windows/Normal/ScoreboardButton(Clone)"));
+			try
+			{
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains("leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_kills [TextMeshProUGUI] \"2\"", screen);
+				Assert.Contains("ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"Tester\"", screen);
+				Assert.Contains("leftTeam/_lblTeamScore [TextMeshProUGUI] \"2\"", screen);
+			}
+			finally
+			{
+				WindowsPool.Instance.HideWindow(mBattle.Viewer.HUD.Scoreboard);
+			}
+		}
+
+		[Fact]
+		public void TheResultScoreboardShowsTheDefeatAndItsContinueButtonIsHeard()
+		{
+			mBattle.Server.SendStatistics(1);
+			var hud = mBattle.Viewer.HUD;
+			Assert.True(BattleFixture.Pump(() => hud.Scoreboard.Summary != null && hud.Scoreboard.Summary.GetSummaryHero(ID<IEntity>.DeserializeFrom(101)) != null, 5), "the statistics reached the HUD");
+			bool continued = false;
+			hud.AfterBattleContinue += () => continued = true;
+			var result = hud.ShowBattleResult(false, false, 300, null);
+			try
+			{
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains("GUI_4_7_scoreboardafterbattle(Clone)/WinLose/DefeatText", screen);
+				Assert.DoesNotContain("WinLose/VictoryText", screen);
+				Assert.Contains("GUI_4_7_scoreboardafterbattle(Clone)/leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"Tester\"", screen);
+				ScreenDevice.Execute("click Windows/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
+				Assert.True(continued);
+			}
+			finally
+			{
+				WindowsPool.Instance.HideWindow(result);
+				hud.Show();
+			}
+		}
+
+		[Fact]
 		public void ThePVEResultShowsTheMissionAndItsContinueButtonIsHeard()
 		{
 			bool continued = false;
@@ -166,7 +215,7 @@ namespace Client.Tests
 			{
 				new Shared.Battle.Trusted.PVEBattleScriptEvents.QuestInfo { ProgressInfo = "quests/towers", CurrValue = 2, MaxValue = 3, Stars = 1, State = Shared.Battle.Trusted.PVEBattleScriptEvents.PVEQuestState.Raised },
 			};
-			var result = hud.ShowPVEBattleResult(true, 125, quests);
+			var result = hud.ShowBattleResult(true, true, 125, quests);
 			try
 			{
 				string screen = ScreenDevice.Execute("dump");
@@ -232,6 +281,15 @@ namespace Client.Tests
 			mTransport.Stop();
 		}
 
+		/// <summary>Sends the battle's statistics: the player's hero has made the kills.</summary>
+		public void SendStatistics(int kills)
+		{
+			var model = new StatisticsModel();
+			model.summaryTeams = new[] { new SummaryTeamStatisticsInfo { TeamId = 1, FragsHero = kills }.ToModel(), new SummaryTeamStatisticsInfo { TeamId = 2 }.ToModel() };
+			model.summaryPlayers = new[] { new SummaryHeroStatisticsInfo { Role = mRole, UnitId = mHeroId, FragsHero = kills }.ToModel() };
+			SendWithNextTick(StatisticsMessage.Construct(model));
+		}
+
 		/// <summary>Sends the message with the next server tick.</summary>
 		public void SendWithNextTick(ILogicMessage message)
 		{
@@ -251,6 +309,7 @@ namespace Client.Tests
 			var players = new PlayerDataSet();
 			var player = new PlayerData();
 			player.AddHero(new PlayerHero(1, 0, 1, new byte[0], null, null));
+			player.Name = "Tester";
 			players.Add(mRole, player);
 			Send(MessageType.PrepareForBattle, new BattleDescription(77, mRole, topology, 2, players, new ResourcesList(new string[0])));
 		}

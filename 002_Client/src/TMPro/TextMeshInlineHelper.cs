@@ -1,4 +1,5 @@
 using Shared;
+using CommonData = Shared.CommonData;
 
 namespace TMPro
 {

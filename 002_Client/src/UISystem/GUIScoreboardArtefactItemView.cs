@@ -1,8 +1,6 @@
 using System;
-using Client.CoreLoop;
 using I2.Loc;
 using Shared.CommonData;
-using Shared.Debug;
 using Shared.Utils;
 using UnityEngine;
 using UnityEngine.UI;

@@ -55,6 +55,10 @@ namespace UISystem
             base.Hide();
         }
 
+        public TextMeshProUGUI LblTeamLevel { get { return _lblTeamLevel; } }
+
+        public TextMeshProUGUI LblTeamScore { get { return _lblTeamScore; } }
+
         public void SetScore(int score)
         {
             _lblTeamScore.text = score.ToString();

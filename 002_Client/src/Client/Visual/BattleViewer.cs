@@ -23,13 +23,15 @@ namespace Client.Visual
     public class BattleViewer : IBattleEventListener, IBlueprintViewer
     {
         private readonly BattleType mBattleType;
+        private readonly bool mGameWithBots;
         private BattleTopology.PlayerRole mRole;
         private PlayerDataSet mPlayers;
         private IUntrustedWorldCtl mWorldCtl;
 
-        public BattleViewer(BattleType battleType)
+        public BattleViewer(BattleType battleType, bool gameWithBots)
         {
             mBattleType = battleType;
+            mGameWithBots = gameWithBots;
             Units = new UnitsModule();
             Debug = new DebugModule();
             XDebug = new XDebugModule();
@@ -61,7 +63,7 @@ namespace Client.Visual
             mWorldCtl = world;
             var pool = NotSingleton<GameObjectsPool>.InstanceForScene(SceneManager.GetActiveScene());
             Camera = new CameraModule2(pool, new CameraSettings(), mRole);
-            HUD = new HUDModule(world, mBattleType, mPlayers);
+            HUD = new HUDModule(world, mBattleType, mGameWithBots, mPlayers);
             HUD.Show();
         }
 

@@ -1,6 +1,6 @@
 /*
  * The heroes each player brings to a battle: PlayerDataSet maps a player's role to its PlayerData,
- * which lists the player's heroes (PlayerHero: the hero's description id, skin, level, the runes
+ * which holds the player's name and lists the player's heroes (PlayerHero: the hero's description id, skin, level, the runes
  * chosen, equipment levels and the battle items preset). The battle description carries it to
  * the client; a local battle builds it itself. Each reads and writes itself in binary.
  */
@@ -54,12 +54,18 @@ namespace Shared.Battle
 	public class PlayerData : IDataStruct
 	{
 		private List<PlayerHero> mHeroes = new List<PlayerHero>();
+		private string mName = string.Empty;
 
 		public PlayerData()
 		{
 		}
 
 		public List<PlayerHero> Heroes { get { return mHeroes; } }
+
+		/// <summary>
+		/// The player's name, as the battle's scoreboard shows it.
+		/// </summary>
+		public string Name { get { return mName; } set { mName = value ?? string.Empty; } }
 
 		public void AddHero(PlayerHero hero)
 		{
@@ -71,6 +77,7 @@ namespace Shared.Battle
 			saver.Add(ref mHeroes);
 			if (mHeroes == null)
 				mHeroes = new List<PlayerHero>();
+			saver.Add(ref mName);
 			return true;
 		}
 	}

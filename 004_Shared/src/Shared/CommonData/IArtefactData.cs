@@ -1,5 +1,6 @@
 /*
- * The design data of one artefact, as the artefact ranking reads it.
+ * The design data of one artefact, as the artefact ranking reads it, and its tag, which the
+ * localization keys of its name and description are made from.
  */
 namespace Shared.CommonData
 {
@@ -7,5 +8,6 @@ namespace Shared.CommonData
 	{
 		ArtefactType Type { get; }
 		ArtefactRarity Rarity { get; }
+		string Tag { get; }
 	}
 }

@@ -1,6 +1,7 @@
 /*
  * The design data of one unit kind (hero, minion, tower...): its description id, -1 for a
  * description that is no real unit, its name and class, the artefacts it recommends to its player,
+ * its art (icons per skin) and the runes it can take,
  * and the texts shown for it: DisplayName and Description, set in the player's language when the
  * descriptions are loaded (null until then, or when the language has no text).
  */
@@ -15,6 +16,17 @@ namespace Shared.CommonData
 			DescriptionId = -1;
 			RecommendedArtefacts = new short[0];
 			SkinData = new UnitSkinData();
+			UnitRunes = new UnitRunes();
+		}
+
+		/// <summary>
+		/// The runes the hero kind can take.
+		/// </summary>
+		public UnitRunes UnitRunes { get; private set; }
+
+		public string GetRuneIcon50(int level, int orderInLevel)
+		{
+			return UnitRunes.GetIcon50(level, orderInLevel);
 		}
 
 		/// <summary>

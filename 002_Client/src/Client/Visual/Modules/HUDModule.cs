@@ -1,11 +1,12 @@
 /*
  * The battle's HUD: it owns the in-battle windows and joins them to the battle. The move stick and
  * the ability and attack buttons (the joystick window) drive the player's input handler; the
- * announcer and the joystick follow the battle's events and blueprints (kills, spawns, class
- * changes, parameters, cast results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic battles goes
- * through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
- * battle connects and calls Show; the owner of the battle hears Surrendered and, at the end
- * of a PVE mission, shows the result with ShowPVEBattleResult and hears AfterBattleContinue.
+ * scoreboard button opens the scoreboard; the announcer, the scoreboard and the joystick follow
+ * the battle's events and blueprints (kills, spawns, statistics, class changes, parameters, cast
+ * results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic
+ * battles goes through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
+ * battle connects and calls Show; the owner of the battle hears Surrendered and, at the end, shows
+ * the result with ShowBattleResult and hears AfterBattleContinue.
  */
 using System;
 using System.Collections.Generic;
@@ -31,6 +32,8 @@ namespace Client.Visual.Modules
         private const int MAX_NOTIFICATIONS = 20;
 
         private readonly IUntrustedWorldCtl mWorldCtl;
+        private readonly bool mGameWithBots;
+        private readonly PlayerDataSet mPlayerHeroSet;
         private readonly bool mIsSync;
         private readonly Dictionary<HUDElement, IVisibilityElement> mElements = new Dictionary<HUDElement, IVisibilityElement>();
         private readonly HashSet<HUDElement> mBlocked = new HashSet<HUDElement>();
@@ -45,9 +48,11 @@ namespace Client.Visual.Modules
         /// <summary>The player closed the battle result.</summary>
         public event Action AfterBattleContinue;
 
-        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType, PlayerDataSet playerHeroSet)
+        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType, bool gameWithBots, PlayerDataSet playerHeroSet)
         {
             mWorldCtl = worldCtl;
+            mGameWithBots = gameWithBots;
+            mPlayerHeroSet = playerHeroSet;
             mIsSync = battleType == BattleType.SyncPVP;
 
             Joystick = new JoystickController(this);
@@ -60,6 +65,13 @@ namespace Client.Visual.Modules
             AnnounceMessage.World = World;
             AnnounceMessage.PlayerHeroSet = playerHeroSet;
 
+            Scoreboard = new GUIIngameScoreboardScreenController(WindowType.IngameScoreboard, gameWithBots);
+            Scoreboard.World = World;
+            Scoreboard.PlayerHeroSet = playerHeroSet;
+
+            ScoreboardButton = new GUIButtonController(WindowType.ScoreboardButton);
+            ScoreboardButton.ClickActionDelegate = () => WindowsPool.Instance.ShowWindow(Scoreboard, WindowsLayer.High);
+
             SummonerPowerPopup = new GUIPopupSummonerPowerController(null, WindowType.SummonerPowerPopup);
 
             mAfk = new AfkModule(battleType);
@@ -70,19 +82,19 @@ namespace Client.Visual.Modules
 
         public JoystickController Joystick { get; private set; }
         public AnnounceWidgetController AnnounceMessage { get; private set; }
+        public GUIIngameScoreboardScreenController Scoreboard { get; private set; }
+        public GUIButtonController ScoreboardButton { get; private set; }
         public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
 
         /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
         public IList<string> Notifications { get { return mNotifications; } }
 
-        /// <summary>The battle's last statistics (kills, deaths, levels per team and hero).</summary>
-        public StatisticsSummary Statistics { get; private set; }
-
-        /// <summary>Shows the HUD's standing windows: the joystick and the announcer.</summary>
+        /// <summary>Shows the HUD's standing windows: the joystick, the announcer and the scoreboard button.</summary>
         public void Show()
         {
             WindowsPool.Instance.ShowWindow(Joystick, WindowsLayer.Normal);
             WindowsPool.Instance.ShowWindow(AnnounceMessage, WindowsLayer.Normal);
+            WindowsPool.Instance.ShowWindow(ScoreboardButton, WindowsLayer.Normal);
             mAfk.SetActive(true);
             Core.Director.Instance.Scheduler.ScheduleUpdate(Update, 0f);
         }
@@ -94,17 +106,36 @@ namespace Client.Visual.Modules
                 Core.Director.Instance.Scheduler.Unschedule(Update, false);
             WindowsPool.Instance.HideWindow(Joystick);
             WindowsPool.Instance.HideWindow(AnnounceMessage);
+            WindowsPool.Instance.HideWindow(ScoreboardButton);
+            WindowsPool.Instance.HideWindow(Scoreboard);
         }
 
         /// <summary>
-        /// Shows a PVE mission's result (won or lost, the battle's time, the mission's quests) in
-        /// place of the HUD; its continue button raises AfterBattleContinue.
+        /// Shows the battle's result in place of the HUD: a PVE mission's result (won or lost, the
+        /// battle's time, the mission's quests), else the after-battle scoreboard; its continue
+        /// button raises AfterBattleContinue.
         /// </summary>
-        public GUIAfterBattlePVEController ShowPVEBattleResult(bool isVictory, int battleSeconds, List<QuestInfo> quests)
+        public BaseWindowController ShowBattleResult(bool isVictory, bool isPve, int battleSeconds, List<QuestInfo> quests)
         {
             Hide();
-            var result = new GUIAfterBattlePVEController(battleSeconds, quests, WindowType.AfterBattlePVE, isVictory);
-            result.ContinueClicked = OnAfterBattleContinue;
+            BaseWindowController result;
+            if (isPve)
+            {
+                var pve = new GUIAfterBattlePVEController(battleSeconds, quests, WindowType.AfterBattlePVE, isVictory);
+                pve.ContinueClicked = OnAfterBattleContinue;
+                result = pve;
+            }
+            else
+            {
+                var scoreboard = new GUIScoreboardAfterbattleScreenController(mGameWithBots);
+                scoreboard.IsVictory = isVictory;
+                scoreboard.World = World;
+                scoreboard.PlayerHeroSet = mPlayerHeroSet;
+                scoreboard.ControlledUnitID = mControlledUnit;
+                scoreboard.Summary = Scoreboard.Summary;
+                scoreboard.ClickContinueDelegate = OnAfterBattleContinue;
+                result = scoreboard;
+            }
             WindowsPool.Instance.ShowWindow(result, WindowsLayer.High);
             return result;
         }
@@ -124,6 +155,7 @@ namespace Client.Visual.Modules
         public void SetControlledUnit(ID<IEntity> unitId)
         {
             mControlledUnit = unitId;
+            Scoreboard.ControlledUnitID = unitId;
             IUnit unit = World.FindUnit(unitId);
             if (unit != null)
                 AnnounceMessage.UpdateCurrentPlayerUnit(unit, World.ServerTime);
@@ -131,11 +163,12 @@ namespace Client.Visual.Modules
 
         public void UpdateStatistics(StatisticsSummary statistics)
         {
-            Statistics = statistics;
+            Scoreboard.Summary = statistics;
         }
 
         public void RefreshClassType(IUnit unit, UnitClassValue classType)
         {
+            Scoreboard.RefreshUnitClassType(unit.Id, classType);
             AnnounceMessage.RefreshUnitClassType(unit.Id, classType);
         }
 
