@@ -9,8 +9,11 @@
  *
  * One "component: TYPE" a line, added to the root in that order (TYPE is a Component class by its
  * full name, or by its short name when that is unique among the loaded assemblies); empty lines
- * and lines starting with '#' are skipped. Anything else is an error, and so is an unknown or
- * abstract type: the load then gives null.
+ * and lines starting with '#' are skipped. A line "array: FIELD.FIELD... COUNT" gives an array (or
+ * List) field of engine objects COUNT elements, each a blank child named as the field with its
+ * index (_buttons0, _buttons1...) filled as below: the first FIELD is a serialized field of a root
+ * component, each next one a field of the object the previous one holds. Anything else is an
+ * error, and so is an unknown or abstract type: the load then gives null.
  *
  * Prefabs.Load(file) makes the prefab asset: a GameObject named as the file (without extension),
  * outside every scene (never active in the hierarchy, so its behaviours get no messages; see
@@ -40,6 +43,7 @@ namespace UnityEngine.StandIn
 		public const string Extension = ".prefab";
 
 		private const string ComponentKey = "component:";
+		private const string ArrayKey = "array:";
 		private const int MaxDepth = 8;
 
 		private static readonly Dictionary<string, GameObject> sLoaded = new Dictionary<string, GameObject>(StringComparer.Ordinal);
@@ -65,12 +69,18 @@ namespace UnityEngine.StandIn
 		private static GameObject Make(string file)
 		{
 			var types = new List<Type>();
+			var arrays = new List<string>();
 			string[] lines = File.ReadAllLines(file);
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string line = lines[i].Trim();
 				if (line.Length == 0 || line[0] == '#')
 					continue;
+				if (line.StartsWith(ArrayKey, StringComparison.Ordinal))
+				{
+					arrays.Add(line.Substring(ArrayKey.Length).Trim());
+					continue;
+				}
 				if (!line.StartsWith(ComponentKey, StringComparison.Ordinal))
 				{
 					Debug.LogErrorFormat("Prefab {0}({1}): expected \"component: TYPE\", got \"{2}\".", file, i + 1, line);
@@ -96,7 +106,49 @@ namespace UnityEngine.StandIn
 				if (!(component is Transform))
 					Fill(component, 1, chain);
 			}
+			foreach (string array in arrays)
+			{
+				if (!FillArray(root, array))
+				{
+					Debug.LogErrorFormat("Prefab {0}: \"array: {1}\" names no array field of engine objects.", file, array);
+					return null;
+				}
+			}
 			return root;
+		}
+
+		/// <summary>Gives the array field at the path its count of blank elements (see the file header).</summary>
+		private static bool FillArray(GameObject root, string line)
+		{
+			string[] parts = line.Split(' ');
+			int count;
+			if (parts.Length != 2 || !int.TryParse(parts[1], out count) || count < 0)
+				return false;
+			string[] names = parts[0].Split('.');
+			object owner = null;
+			FieldInfo field = null;
+			foreach (Component component in root.GetComponents<Component>())
+			{
+				field = Array.Find(SerializedFields.Of(component.GetType()), f => f.Name == names[0]);
+				if (field != null)
+				{
+					owner = component;
+					break;
+				}
+			}
+			for (int i = 1; i < names.Length && field != null; i++)
+			{
+				owner = field.GetValue(owner);
+				field = owner == null ? null : Array.Find(SerializedFields.Of(owner.GetType()), f => f.Name == names[i]);
+			}
+			Type element = field == null ? null : SerializedFields.ElementType(field.FieldType);
+			if (element == null || !typeof(Object).IsAssignableFrom(element) || !(owner is Component))
+				return false;
+			var items = new List<object>();
+			for (int i = 0; i < count; i++)
+				items.Add(MakeChild(((Component)owner).transform, names[names.Length - 1] + i, element, 2, new HashSet<Type>()));
+			field.SetValue(owner, SerializedFields.MakeCollection(field.FieldType, element, items));
+			return true;
 		}
 
 		/// <summary>Fills the null serialized fields of the component (see the file header).</summary>

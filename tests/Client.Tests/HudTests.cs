@@ -23,6 +23,7 @@ using Shared.CommonData;
 using Shared.Meta;
 using Shared.Protocol;
 using UISystem;
+using static UISystem.Constants;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -203,6 +204,30 @@ namespace Client.Tests
 				WindowsPool.Instance.HideWindow(result);
 				hud.Show();
 			}
+		}
+
+		[Fact]
+		public void TheSummonerPowerPopupSendsThePowerPicked()
+		{
+			var popup = mBattle.Viewer.HUD.SummonerPowerPopup;
+			short picked = -1;
+			popup.OnSelectSummonerPower = id => picked = id;
+			WindowsPool.Instance.ShowWindow(popup, WindowsLayer.High);
+			popup.UpdateSummonerPowers(new[]
+			{
+				new Client.UI.SummonerPowerInfo { id = 7, name = "Heal", isUnlocked = true, cooldownTime = 60 },
+				new Client.UI.SummonerPowerInfo { id = 9, name = "Blink", isUnlocked = true, cooldownTime = 90 },
+			});
+			string grid = BattleFixture.PathTo<GUIPopupSummonerPowerView>() + "/_buttonsGrid";
+			Assert.Contains("_lblPowerName [TextMeshProUGUI] \"Heal\"", ScreenDevice.Execute("dump"));
+			ScreenDevice.Execute("click " + grid + "/_buttons1");
+			string screen = ScreenDevice.Execute("dump");
+			Assert.Contains("_lblPowerName [TextMeshProUGUI] \"Blink\"", screen);
+			Assert.Contains("_lblCooldownTime [TextMeshProUGUI] \"Cooldown: 90 s\"", screen);
+			Assert.DoesNotContain(grid + "/_buttons2", screen);
+			ScreenDevice.Execute("click " + BattleFixture.PathTo<GUIPopupSummonerPowerView>() + "/_btnSelectPower");
+			Assert.Equal(9, picked);
+			Assert.False(popup.IsActive());
 		}
 
 		[Fact]
