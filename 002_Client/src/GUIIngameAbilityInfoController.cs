@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Client;
 using I2.Loc;
+using Shared.CommonData;
 using static Shared.Battle.Common;
 using UISystem;
 using static UISystem.Constants;
@@ -130,6 +131,6 @@ public class GUIIngameAbilityInfoController : BaseWindowController, IBackActionH
 
 	private void HandleHideBtnClick()
 	{
-		MonoSingleton<WindowsPool>.Instance.HideWindow(WindowType.GUI_IngameAbiltiyInfo_screen);
+		WindowsPool.Instance.HideWindow(WindowType.GUI_IngameAbiltiyInfo_screen);
 	}
 }

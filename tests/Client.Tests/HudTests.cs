@@ -79,7 +79,7 @@ namespace Client.Tests
 			new GameObject("Battle").AddComponent<Driver>().Nest = Nest;
 			string error;
 			Assert.True(Nest.Connect(out error), error);
-			Assert.True(Pump(() => Viewer.HUD != null && Server.HeroSent, 10), "the battle started and the HUD was made");
+			Assert.True(Pump(() => Viewer.HUD != null && Viewer.HUD.Scoreboard.ControlledUnitID.IsValid, 10), "the battle started, the HUD was made and the hero is the player's");
 		}
 
 		/// <summary>Runs frames until the condition holds or the seconds pass.</summary>
@@ -230,6 +230,37 @@ namespace Client.Tests
 			Assert.False(popup.IsActive());
 		}
 
+		private sealed class SummonersPower : ISummonersPower
+		{
+			public short Id { get; set; }
+			public bool Enabled { get; set; }
+			public string Name { get; set; }
+			public string Description { get; set; }
+		}
+
+		private sealed class SummonersPowers : ISummonersPowerDescriptions
+		{
+			public IEnumerable<ISummonersPower> Descriptions { get; set; }
+			public string GetIconPath(short id) { return null; }
+		}
+
+		[Fact]
+		public void TheAbilityInfoShowsTheSummonersPowerTakenAndItsHideButtonClosesIt()
+		{
+			var powers = new SummonersPowers { Descriptions = new[]
+			{
+				new SummonersPower { Id = 3, Enabled = true, Name = "summoner_power/blink", Description = "summoner_power/blink_text" },
+				new SummonersPower { Id = 4, Enabled = true, Name = "summoner_power/heal", Description = "summoner_power/heal_text" },
+			} };
+			mBattle.Viewer.HUD.ShowAbilityInfo(powers, 4);
+			string screen = ScreenDevice.Execute("dump");
+			// The hero has no abilities described: the passive's line (empty) and the power taken.
+			Assert.Contains("_lblTitles1 [TextMeshProUGUI] \" (Summoner's power)\"", screen);
+			Assert.DoesNotContain("_lblTitles2", screen);
+			ScreenDevice.Execute("click " + BattleFixture.PathTo<GUIIngameAbilityInfoView>() + "/_btnHide");
+			Assert.False(mBattle.Viewer.HUD.AbilityInfo.IsActive());
+		}
+
 		[Fact]
 		public void ThePVEResultShowsTheMissionAndItsContinueButtonIsHeard()
 		{
@@ -283,7 +314,6 @@ namespace Client.Tests
 		private int mTimeMs;
 		private volatile bool mRunning;
 
-		public volatile bool HeroSent;
 		public volatile int MovesRight;
 		public readonly List<string> Commands = new List<string>();
 		public readonly List<AfkState> AfkStates = new List<AfkState>();
@@ -425,7 +455,6 @@ namespace Client.Tests
 			Send(MessageType.ServerLogicTick, new TrustedLogicTickData(end, messages.ToArray()));
 			foreach (var message in messages)
 				message.Release();
-			HeroSent = true;
 		}
 	}
 }

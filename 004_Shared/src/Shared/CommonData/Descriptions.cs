@@ -7,6 +7,10 @@
  *   Name                  str, the design name
  *   ClassType             str, a UnitClassType name (Hero, Minion, Tower...)
  *   RecommendedArtefacts  str, optional: artefact ids separated by commas
+ *   Abilities             folder, optional: one folder per ability slot, with SlotType (str, an
+ *                         AbilitySlotType name), SlotTypeId (int), AbilityId (int), and the
+ *                         optional OverviewHeader and Overview (str, localization keys) and Icon
+ *                         (str, the icon's asset path)
  * for example
  *   <folder name="Units">
  *     <folder name="Unit"><int name="DescriptionId">1</int><str name="Name">Knight</str><str name="ClassType">Hero</str></folder>
@@ -27,6 +31,7 @@ namespace Shared.CommonData
 		private const string ITEM_NAME = "Name";
 		private const string ITEM_CLASS_TYPE = "ClassType";
 		private const string ITEM_RECOMMENDED_ARTEFACTS = "RecommendedArtefacts";
+		private const string FOLDER_ABILITIES = "Abilities";
 
 		private readonly Dictionary<short, UnitDescription> mUnitDescriptions = new Dictionary<short, UnitDescription>();
 
@@ -125,6 +130,29 @@ namespace Shared.CommonData
 				for (int i = 0; i < ids.Length; i++)
 					recommended[i] = short.Parse(ids[i].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture);
 				unit.RecommendedArtefacts = recommended;
+			}
+
+			StorageFolder abilities = folder.GetFolder(FOLDER_ABILITIES);
+			if (abilities != null)
+			{
+				var slots = new List<AbilitySlotData>();
+				foreach (StorageItem item in abilities.Items)
+				{
+					var slot = item as StorageFolder;
+					if (slot == null)
+						continue;
+					var data = new AbilitySlotData(
+						(AbilitySlotType)Enum.Parse(typeof(AbilitySlotType), slot.GetItemAsString("SlotType"), false),
+						int.Parse(slot.GetItemAsString("SlotTypeId"), NumberStyles.Integer, CultureInfo.InvariantCulture),
+						int.Parse(slot.GetItemAsString("AbilityId"), NumberStyles.Integer, CultureInfo.InvariantCulture),
+						slot.GetItemAsString("OverviewHeader"),
+						slot.GetItemAsString("Overview"));
+					slots.Add(data);
+					string icon = slot.GetItemAsString("Icon");
+					if (!string.IsNullOrEmpty(icon))
+						unit.SetAbilityIcon(data.SlotTypeId, icon);
+				}
+				unit.Abilities = new AbilitySetData(slots.ToArray());
 			}
 			return unit;
 		}

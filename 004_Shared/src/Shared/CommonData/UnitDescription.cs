@@ -1,7 +1,7 @@
 /*
  * The design data of one unit kind (hero, minion, tower...): its description id, -1 for a
  * description that is no real unit, its name and class, the artefacts it recommends to its player,
- * its art (icons per skin) and the runes it can take,
+ * its art (icons per skin), its abilities (slots and their icons) and the runes it can take,
  * and the texts shown for it: DisplayName and Description, set in the player's language when the
  * descriptions are loaded (null until then, or when the language has no text).
  */
@@ -17,6 +17,30 @@ namespace Shared.CommonData
 			RecommendedArtefacts = new short[0];
 			SkinData = new UnitSkinData();
 			UnitRunes = new UnitRunes();
+			Abilities = new AbilitySetData(new AbilitySlotData[0]);
+			mAbilityIcons = new System.Collections.Generic.Dictionary<int, string>();
+		}
+
+		private readonly System.Collections.Generic.Dictionary<int, string> mAbilityIcons;
+
+		/// <summary>
+		/// The unit's ability slots, as its ability descriptions show them (titles and texts are
+		/// localization keys).
+		/// </summary>
+		public IAbilitySetData Abilities { get; set; }
+
+		/// <summary>
+		/// The icon of the ability in the slot of that type id, or null.
+		/// </summary>
+		public string GetAbilityIcon(int slotTypeId)
+		{
+			string icon;
+			return mAbilityIcons.TryGetValue(slotTypeId, out icon) ? icon : null;
+		}
+
+		public void SetAbilityIcon(int slotTypeId, string icon)
+		{
+			mAbilityIcons[slotTypeId] = icon;
 		}
 
 		/// <summary>

@@ -5,8 +5,8 @@
  * the battle's events and blueprints (kills, spawns, statistics, class changes, parameters, cast
  * results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic
  * battles goes through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
- * battle connects and calls Show; the owner of the battle hears Surrendered and, at the end, shows
- * the result with ShowBattleResult and hears AfterBattleContinue.
+ * battle connects and calls Show; at the end the owner of the battle shows the result with
+ * ShowBattleResult and hears AfterBattleContinue.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ using Shared;
 using Shared.Battle;
 using Shared.Battle.Blueprints;
 using Shared.Battle.Trusted.PVEBattleScriptEvents;
+using Shared.CommonData;
 using Shared.Meta;
 using UISystem;
 using static Shared.Battle.Common;
@@ -41,9 +42,6 @@ namespace Client.Visual.Modules
         private readonly AfkModule mAfk;
         private IUserInputHandler mInput;
         private ID<IEntity> mControlledUnit = ID<IEntity>.Invalid;
-
-        /// <summary>The player gave the battle up (the settings' surrender button).</summary>
-        public event Action Surrendered;
 
         /// <summary>The player closed the battle result.</summary>
         public event Action AfterBattleContinue;
@@ -72,6 +70,7 @@ namespace Client.Visual.Modules
             ScoreboardButton = new GUIButtonController(WindowType.ScoreboardButton);
             ScoreboardButton.ClickActionDelegate = () => WindowsPool.Instance.ShowWindow(Scoreboard, WindowsLayer.High);
 
+            AbilityInfo = new GUIIngameAbilityInfoController();
             SummonerPowerPopup = new GUIPopupSummonerPowerController(null, WindowType.SummonerPowerPopup);
 
             mAfk = new AfkModule(battleType);
@@ -84,6 +83,7 @@ namespace Client.Visual.Modules
         public AnnounceWidgetController AnnounceMessage { get; private set; }
         public GUIIngameScoreboardScreenController Scoreboard { get; private set; }
         public GUIButtonController ScoreboardButton { get; private set; }
+        public GUIIngameAbilityInfoController AbilityInfo { get; private set; }
         public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
 
         /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
@@ -140,11 +140,16 @@ namespace Client.Visual.Modules
             return result;
         }
 
-        /// <summary>The settings' surrender button.</summary>
-        public void Surrender(bool surrender)
+        /// <summary>
+        /// Shows what the controlled hero's abilities and the player's summoner's power do.
+        /// </summary>
+        public void ShowAbilityInfo(ISummonersPowerDescriptions summonersPowers, int summonerPowerId)
         {
-            if (surrender && Surrendered != null)
-                Surrendered();
+            IUnit unit = World.FindUnit(mControlledUnit);
+            if (unit == null)
+                return;
+            WindowsPool.Instance.ShowWindow(AbilityInfo, WindowsLayer.High);
+            AbilityInfo.UpdateDescription(World.Descriptions.GetUnitDescription(unit.DescriptionId), summonersPowers, summonerPowerId);
         }
 
         public void SetUserInputHandler(IUserInputHandler handler)
