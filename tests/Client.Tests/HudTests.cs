@@ -147,6 +147,25 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ASilencedHerosAbilityButtonsShowTheStatusAndTheAttackButtonDoesNot()
+		{
+			const string buttons = "Windows/Normal/Joystick(Clone)/_controlPanel/_buttonPanel/";
+			mBattle.Server.Silence(true);
+			try
+			{
+				Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("dump").Contains(buttons + "_ability1Button/_spriteController/_underStatusSprite"), 5), "the silence shows on the ability buttons");
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains(buttons + "_summonerPowerButton/_spriteController/_underStatusSprite", screen);
+				Assert.DoesNotContain(buttons + "_attackButton/_spriteController/_underStatusSprite", screen);
+			}
+			finally
+			{
+				mBattle.Server.Silence(false);
+			}
+			Assert.True(BattleFixture.Pump(() => !ScreenDevice.Execute("dump").Contains(buttons + "_ability1Button/_spriteController/_underStatusSprite"), 5), "the silence is lifted from the buttons");
+		}
+
+		[Fact]
 		public void TheCameraFollowsTheControlledHero()
 		{
 			Assert.True(BattleFixture.Pump(() =>
@@ -313,6 +332,7 @@ namespace Client.Tests
 		private Vector mHeroPosition = new Vector(10f, 20f);
 		private int mTimeMs;
 		private volatile bool mRunning;
+		private bool mSilenced;
 
 		public volatile int MovesRight;
 		public readonly List<string> Commands = new List<string>();
@@ -343,6 +363,13 @@ namespace Client.Tests
 			model.summaryTeams = new[] { new SummaryTeamStatisticsInfo { TeamId = 1, FragsHero = kills }.ToModel(), new SummaryTeamStatisticsInfo { TeamId = 2 }.ToModel() };
 			model.summaryPlayers = new[] { new SummaryHeroStatisticsInfo { Role = mRole, UnitId = mHeroId, FragsHero = kills }.ToModel() };
 			SendWithNextTick(StatisticsMessage.Construct(model));
+		}
+
+		/// <summary>Silences the player's hero (no casts), or lifts the silence, from the next tick on.</summary>
+		public void Silence(bool silenced)
+		{
+			lock (mLock)
+				mSilenced = silenced;
 		}
 
 		/// <summary>Sends the message with the next server tick.</summary>
@@ -441,6 +468,7 @@ namespace Client.Tests
 					messages.Add(UnitOnCreateMessage.Construct(mHeroId));
 				}
 				mHero.PositionComponent.SetPosition(new Shared.TimeSpan(start, chunk), mHeroPosition, Rotation.Identity);
+				mHero.ParamSetComponent.SetFlags(mSilenced ? UnitParamSetComponent.Flag.Silence : 0, uint.MaxValue);
 				mHero.TimeComponent.Advance(end);
 				messages.Add(EntityUpdateMessage.Construct(mHeroId, chunk, mHero.ChangeableComponents.SerializeChunk(first)));
 				mHero.ChangeableComponents.ClearChangedComponents();
