@@ -4,7 +4,6 @@ using Constants = UISystem.Constants;
 using static Shared.Battle.Common;
 using Shared;
 using Client;
-using static Shared.Battle.Common;
 using System.Collections.Generic;
 
 public class GUIIngameScoreboardScreenController : GUIBaseScoreBoardController

@@ -24,7 +24,6 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
     private IngameControlPanel _controlPanel;
     private readonly AbilityButton[] _buttons = new AbilityButton[(int)JoystickButtonType.COUNT];
     private readonly bool[] _blocked = new bool[(int)JoystickButtonType.COUNT];
-    private AbilityButton _readyButton;
 
     public void Init(IngameControlPanel controlPanel, Camera worldCamera, Camera guiCamera)
     {
@@ -41,12 +40,6 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
             aim[i].Init(this, JoystickButtonType.ABILITY_1 + i, worldCamera, guiCamera, null, null, -1);
             aim[i].gameObject.SetActive(false);
         }
-    }
-
-    /// <summary>The button of that type now shown (the aiming one when the ability aims).</summary>
-    public AbilityButton GetButton(JoystickButtonType type)
-    {
-        return _buttons[(int)type];
     }
 
     public void HideButton(JoystickButtonType type)
@@ -116,12 +109,11 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
     {
         for (int i = 0; i < _buttons.Length; i++)
             _buttons[i].Clear();
-        _readyButton = null;
     }
 
+    /// <summary>A pressed button is used when it reports its use; nothing is kept before.</summary>
     void IJoystickButtonsMediator.SetReadyToUseButton(AbilityButton button)
     {
-        _readyButton = button;
     }
 
     void IJoystickButtonsMediator.ButtonUsed(IJoystickButton button, JoystickButtonEventArgs.EventType tapType)
@@ -132,7 +124,6 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
         {
             _controlPanel.RaiseAttackButtonEvent(new DefaultAttackButtonEventArgs(DefaultAttackButtonEventArgs.AttackButtonState.Press));
             button.Clear();
-            _readyButton = null;
             return;
         }
         else
@@ -141,7 +132,6 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
             _controlPanel.RaiseAbilityButtonEvent(new JoystickButtonEventArgs(tapType, button.JoystickButtonType, aim, aim.Magnitude()));
         }
         button.AfterCast();
-        _readyButton = null;
     }
 
     void IJoystickButtonsMediator.StartPressedAttackButton(bool isPressed)
