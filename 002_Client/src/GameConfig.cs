@@ -30,6 +30,8 @@ public class GameConfig
 	/// <summary>Whether the hero attacks the nearest enemy by itself in battle (the battle input reads it as useAutoattack).</summary>
 	public BindType<bool> UseAutoattack = new BindType<bool>(true);
 	public BindType<bool> useAutoattack { get { return UseAutoattack; } }
+	/// <summary>The auth server's address as the social networks read it (AuthServerAddress).</summary>
+	public BindType<string> authServerAddress { get { return AuthServerAddress; } }
 
 	public static GameConfig GetInstance()
 	{
@@ -98,6 +100,10 @@ public class GameConfig
 	public BindType<bool> IsDisableDebugInterface = new BindType<bool>(false);
 	public BindType<bool> ShowBattleOutlineOption = new BindType<bool>(true);
 	private GameSettings mGameSettings;
+
+	/// <summary>The game's ids in the App Store and Google Play (the store pages the game links to).</summary>
+	public BindType<string> appstoreAppID = new BindType<string>(string.Empty);
+	public BindType<string> googleStoreAppID = new BindType<string>(string.Empty);
 
 	public void SetShowUnitGizmos(bool value) { ShowUnitGizmos.Set(value); }
 	public void SetShowBattleOutlineOption(bool value) { ShowBattleOutlineOption.Set(value); }

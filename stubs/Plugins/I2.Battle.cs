@@ -1,6 +1,6 @@
 /*
  * Stand-in for I2 Localization (not the vendor's code): the overloads of ScriptLocalization the
- * battle screens call, and the generated term classes they name (I2 generates one static class
+ * battle screens and the social networks call, and the generated term classes they name (I2 generates one static class
  * per term category, one property per term). Right-to-left fixing does nothing here: the texts
  * are English.
  */
@@ -18,6 +18,17 @@ namespace I2.Loc
 		{
 			string translation = Get(Term);
 			return string.IsNullOrEmpty(translation) ? Term : translation;
+		}
+
+		public static class common
+		{
+			public static string confirm_button_text { get { return Get("common/confirm_button_text"); } }
+			public static string cancel_button_text { get { return Get("common/cancel_button_text"); } }
+		}
+
+		public static class errors
+		{
+			public static string unexpected_error_text { get { return Get("errors/unexpected_error_text"); } }
 		}
 
 		public static class warnings

@@ -32,8 +32,10 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
+		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
+		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13,
@@ -46,6 +48,12 @@ namespace UnityEngine
 		private static string sPersistentDataPath;
 
 		public static bool isEditor { get { return false; } }
+
+		/// <summary>Nothing opens web pages here: the address is written to the console.</summary>
+		public static void OpenURL(string url)
+		{
+			Console.WriteLine("OpenURL: " + url);
+		}
 
 		public static bool isBatchMode { get { return Array.IndexOf(Environment.GetCommandLineArgs(), "-batchmode") >= 0; } }
 

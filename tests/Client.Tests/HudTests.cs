@@ -35,8 +35,23 @@ namespace Client.Tests
 		private const long PlayerId = 4242;
 
 		public readonly HudBattleServer Server = new HudBattleServer(PlayerId);
-		public readonly BattleViewer Viewer = new BattleViewer(BattleType.SyncPVP, false);
+		public readonly BattleViewer Viewer;
 		public readonly BattleNest Nest;
+
+		/// <summary>The player's data the battle's screens read: a guest account.</summary>
+		private sealed class GuestData : IPlayerData
+		{
+			public IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; } = new BindType<Client.Auth.PlayerInfo>(new Client.Auth.PlayerInfo { AccountKey = "guest" });
+			public IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; } = new BindType<Client.CoreLoop.CommonData>(new Client.CoreLoop.CommonData());
+			public void HandleFirstFBRequestShow() { }
+		}
+
+		private sealed class NoSocialOwner : Client.Social.ISocialNetworksDelegate
+		{
+			public void OnPlayerInfoChanged(Client.Auth.PlayerInfo playerInfo, bool isNeededToReload) { }
+			public void OnBindFailed() { }
+			public void OnRestoreFailed(Client.Social.RestoreFailureReason reason) { }
+		}
 
 		private sealed class Driver : MonoBehaviour
 		{
@@ -57,6 +72,7 @@ namespace Client.Tests
 			while (!File.Exists(Path.Combine(root, "Client.sln")))
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
 			Directory.SetCurrentDirectory(root);
+			GameConfig.GetInstance().DevelopersBuild.Set(true);
 			GameConfig.GetInstance().inactiveDelaySeconds.Set(1);
 			GameConfig.GetInstance().inactiveToAfkDelaySeconds.Set(1);
 
@@ -67,6 +83,8 @@ namespace Client.Tests
 			Pump(() => loaded, 5);
 			new GameObject("Windows").AddComponent<WindowsPool>();
 			Untrusted.ExtendProtoModels();
+			var playerData = new GuestData();
+			Viewer = new BattleViewer(BattleType.SyncPVP, false, new GameContext(playerData, new Client.Social.SocialNetworks(new NoSocialOwner(), null, new PlayerDataV2(playerData), null), null));
 
 			Server.Start();
 			var info = new ServerInfo { ServerHost = "127.0.0.1", TcpPort = (ushort)Server.TcpPort, UdpPort = (ushort)Server.UdpPort, ServerName = "BattleServer.Test", ServerKey = "token" };
@@ -280,6 +298,138 @@ namespace Client.Tests
 			Assert.False(mBattle.Viewer.HUD.AbilityInfo.IsActive());
 		}
 
+		private const string Settings = "Windows/High/GUI_4_2_ingamesettings_screen(Clone)/";
+
+		[Fact]
+		public void TheSettingsButtonOpensTheSettingsAndTheMusicSwitchTurnsTheMusicOff()
+		{
+			var settings = GameConfig.GetInstance().GameSettings;
+			settings.SetMusicValue(1f);
+			ScreenDevice.Execute("click Windows/Normal/SettingsButton(Clone)");
+			try
+			{
+				Assert.Contains(Settings + "TogleSwitchMusic [Toggle, UIToggleView] isOn=true", ScreenDevice.Execute("dump"));
+				ScreenDevice.Execute("click " + Settings + "TogleSwitchMusic");
+				Assert.Equal(0f, settings.MusicValue.Get());
+				ScreenDevice.Execute("click " + Settings + "TogleSwitchMusic");
+				Assert.Equal(1f, settings.MusicValue.Get());
+			}
+			finally
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnReturn");
+			}
+			Assert.DoesNotContain(Settings, ScreenDevice.Execute("dump"));
+		}
+
+		[Fact]
+		public void TheSurrenderButtonIsHeardByTheBattlesOwner()
+		{
+			bool surrendered = false;
+			mBattle.Viewer.HUD.Surrendered += () => surrendered = true;
+			ScreenDevice.Execute("click Windows/Normal/SettingsButton(Clone)");
+			try
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnSurrenderButton");
+				Assert.True(surrendered);
+			}
+			finally
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnReturn");
+			}
+		}
+
+		[Fact]
+		public void TheCheatConsoleSendsTheCommandAndShowsTheServersAnswerOnlyInADevelopersBuild()
+		{
+			ScreenDevice.Execute("click Windows/Normal/SettingsButton(Clone)");
+			try
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnShowCheatPanel");
+				ScreenDevice.Execute("type " + Settings + "CheatsPanel/InFldCheat /cmd killallunits");
+				ScreenDevice.Execute("click " + Settings + "CheatsPanel/BtnSendCheat");
+				Assert.True(BattleFixture.Pump(() => mBattle.Server.Cheats.Exists(c => c.Command == "/cmd killallunits"), 5), "the server got the cheat");
+				var cheat = mBattle.Server.Cheats.Find(c => c.Command == "/cmd killallunits");
+				mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.CheatResponce.Construct(mBattle.Server.HeroId, cheat.SequenceId, Shared.Battle.Blueprints.CheatResponce.CHEAT_EXECUTION_STATUS.STATUS_OK, cheat.Command));
+				Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("dump").Contains("LblConsoleCommandResult [TextMeshProUGUI] \"/CMD KILLALLUNITS: RESULT:  STATUS_OK\""), 5), "the console shows the server's answer");
+			}
+			finally
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnReturn");
+			}
+
+			GameConfig.GetInstance().DevelopersBuild.Set(false);
+			ScreenDevice.Execute("click Windows/Normal/SettingsButton(Clone)");
+			try
+			{
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains(Settings + "TabsPanel", screen);
+				Assert.DoesNotContain(Settings + "BtnShowCheatPanel", screen);
+				Assert.DoesNotContain(Settings + "BtnSurrenderButton", screen);
+			}
+			finally
+			{
+				ScreenDevice.Execute("click " + Settings + "BtnReturn");
+				GameConfig.GetInstance().DevelopersBuild.Set(true);
+			}
+		}
+
+		[Fact]
+		public void TheServersKillAndMinionsAreAnnounced()
+		{
+			var enemy = new BattleTopology.PlayerRole(2, 0);
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.KillUnit.Construct(ID<IEntity>.DeserializeFrom(202), mBattle.Server.HeroId, mBattle.Server.Role, enemy, 1, 0, 2, 0, "Archer", Shared.Time.FromMiliseconds(100)));
+			Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("dump").Contains("\"You have slain an enemy!\""), 10), "the kill is announced");
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.StartSpawnMinions.Construct());
+			Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("dump").Contains("\"Minions have spawned!\""), 10), "the minions are announced");
+		}
+
+		[Fact]
+		public void TheServersPingsChatAndHealthChangesReachTheHud()
+		{
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.TowerPing.Construct(ID<IEntity>.DeserializeFrom(303)));
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.PlayerChatMessage.Construct(mBattle.Server.HeroId, default(Shared.Battle.Common.ChatMessageGroup), 2));
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.HPChange.Construct(ID<IEntity>.DeserializeFrom(202), mBattle.Server.HeroId, -40));
+			var hud = mBattle.Viewer.HUD;
+			Assert.True(BattleFixture.Pump(() => hud.Notifications.Contains("ping: tower 303") && System.Linq.Enumerable.Any(hud.Notifications, n => n.StartsWith("chat: ")), 5), "the ping and the chat message are listed");
+			Assert.Contains(mBattle.Viewer.Units.FlyingTexts, t => t.Unit == mBattle.Server.HeroId && t.Text == "-40" && !t.IsHeal);
+		}
+
+		[Fact]
+		public void TheCameraGoesToTheServersPointAndBackToTheHero()
+		{
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.MoveCameraToPoint.Construct(new Vector(50f, 60f), 20f, 0.2f, true, 0.5f, 0.2f));
+			Assert.True(BattleFixture.Pump(() => Math.Abs(CameraControl2.Default.Position.x - 50f) < 0.1f && Math.Abs(CameraControl2.Default.Position.z - 60f) < 0.1f, 5), "the camera looks at the point");
+			Assert.True(BattleFixture.Pump(() => Math.Abs(CameraControl2.Default.Position.x - 50f) > 5f, 5), "the camera went back to the hero");
+		}
+
+		[Fact]
+		public void TheEndOfTheBattleLocksTheControls()
+		{
+			string stick = BattleFixture.PathTo<Client.Control.TapJoystick>();
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.EndBattle.Construct());
+			try
+			{
+				Assert.True(BattleFixture.Pump(() => ScreenDevice.Execute("drag " + stick + " 100 0").Contains("drag") && LockedAfter(stick), 5), "the move stick no longer moves the hero");
+			}
+			finally
+			{
+				ScreenDevice.Execute("release " + stick);
+				// The battle goes on for the other tests: the controls are made again.
+				UnityEngine.Object.FindObjectOfType<JoystickView>().Init();
+				UnityEngine.Object.FindObjectOfType<IngameControlPanel>().ApplyJoystickState(Client.Control.JoystickState.None);
+			}
+		}
+
+		/// <summary>Holds the stick for half a second: true when the server got no move meanwhile.</summary>
+		private bool LockedAfter(string stick)
+		{
+			BattleFixture.Pump(() => false, 0.3);
+			int before = mBattle.Server.MovesRight;
+			BattleFixture.Pump(() => false, 0.5);
+			ScreenDevice.Execute("release " + stick);
+			return mBattle.Server.MovesRight == before;
+		}
+
 		[Fact]
 		public void ThePVEResultShowsTheMissionAndItsContinueButtonIsHeard()
 		{
@@ -337,6 +487,10 @@ namespace Client.Tests
 		public volatile int MovesRight;
 		public readonly List<string> Commands = new List<string>();
 		public readonly List<AfkState> AfkStates = new List<AfkState>();
+		public readonly List<Commands.CheatCommandData> Cheats = new List<Commands.CheatCommandData>();
+
+		public ID<IEntity> HeroId { get { return mHeroId; } }
+		public BattleTopology.PlayerRole Role { get { return mRole; } }
 
 		public HudBattleServer(long playerId)
 		{
@@ -427,6 +581,8 @@ namespace Client.Tests
 								if (move.Delta.x > 0.01f)
 									MovesRight++;
 							}
+							else if (command is Commands.CheatCommandData)
+								Cheats.Add((Commands.CheatCommandData)command);
 							else if (command is Commands.SendAfkStateCommandData)
 								AfkStates.Add(((Commands.SendAfkStateCommandData)command).AfkState);
 							else if (command != null)

@@ -1,10 +1,15 @@
 /*
  * A fast-cheat button of the cheat console: it holds one command, or several that it goes
  * through one per click (an on/off pair). Its own click handler (added before the console's)
- * picks the command of this click, which Value then gives.
+ * picks the command of this click, which Value then gives. The console lays the buttons out in a
+ * row by their layout element's width.
  */
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace UISystem
 {
+    [RequireComponent(typeof(LayoutElement))]
     public class UICheatButtonView : UIButtonView
     {
         private string[] _values = new string[0];

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace UISystem
 {
+    [RequireComponent(typeof(RectTransform))]
     public class UILayoutGroupView : View
     {
         public void AddChild(Transform child)

@@ -14,9 +14,9 @@ namespace Client.Social
     public interface ISocialNetworksDelegate
     {
         /// <summary>
-        /// shouldReload tells whether a reload follows the change of player info.
+        /// isNeededToReload tells whether a reload follows the change of player info.
         /// </summary>
-        void OnPlayerInfoChanged(PlayerInfo playerInfo, bool shouldReload);
+        void OnPlayerInfoChanged(PlayerInfo playerInfo, bool isNeededToReload);
         void OnBindFailed();
         void OnRestoreFailed(RestoreFailureReason reason);
     }

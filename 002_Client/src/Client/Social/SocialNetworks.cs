@@ -1,9 +1,7 @@
 using Client.Auth;
 using Client.CoreLoop;
-using Assets.MetaInfo;
 using Client.UI;
 using HttpClient;
-using HttpClient.JSONRequestBase;
 using Shared.Protocol;
 using Facebook.Unity;
 using System;
@@ -787,7 +785,7 @@ namespace Client.Social
             {
                 request =
                     Network.NetworkLayer.Instance.MetaNetwork
-                            .enqueueToSend(MetaGame.MetaCommand.Server, MetaGame.MetaAction.GetPlayerDataForMerge,
+                            .SendQuery(MetaGame.MetaCommand.Player, (byte)MetaGame.PlayerSubCommand.GetPlayerDataForMerge,
                                         new ObjectValueString(data), this )
                             .ResponseHandler((msg) =>
                             {
@@ -1020,7 +1018,7 @@ namespace Client.Social
                 // Only the PlayerNotFound subcode maps to NoPlayerWithLinkedAccount. Any other
                 // code, or no body at all, is reported as UnknownError.
                 RestoreFailureReason reason = subCode == AuthorizationErrorSubCode.PlayerNotFound ?
-                                RestoreFailureReason.NoPlayerWithLinkedAccount : RestoreFailureReason.UnknownError;
+                                RestoreFailureReason.AccountDoesntExist : RestoreFailureReason.UnknownError;
                 Log.e( error );
                 _delegate.OnRestoreFailed( reason );
             }

@@ -1,6 +1,8 @@
 /*
  * A small alert over the screen (an error, a warning, a success): the popup with its title, its
- * text and one button that closes it; the close callback runs when it closes.
+ * text, an OK button (its own text and handler when given) and, when a cancel text is given and
+ * the close buttons are not hidden, a cancel button. Either button closes it; the close callback
+ * runs when it closes.
  */
 using System;
 using UISystem;
@@ -11,28 +13,35 @@ namespace Client.UI
     {
         private readonly string mTitle;
         private readonly string mMessage;
+        private readonly string mOkButtonText;
+        private readonly string mCancelButtonText;
+        private readonly Action mOkHandler;
         private Action mCloseCallback;
+        private bool mHideCloseButtons;
 
-        private WidgetAlertPopupController(string title, string message)
+        private WidgetAlertPopupController(string title, string message, string okButtonText, string cancelButtonText, Action okHandler)
             : base(null, UISystem.Constants.WindowType.WidgetAlertPopup)
         {
             mTitle = title;
             mMessage = message;
+            mOkButtonText = okButtonText;
+            mCancelButtonText = cancelButtonText;
+            mOkHandler = okHandler;
         }
 
-        public static WidgetAlertPopupController CreateErrorAlert(string title, string message)
+        public static WidgetAlertPopupController CreateErrorAlert(string title, string message, string okButtonText = null, string cancelButtonText = null, Action okHandler = null)
         {
-            return new WidgetAlertPopupController(title, message);
+            return new WidgetAlertPopupController(title, message, okButtonText, cancelButtonText, okHandler);
         }
 
-        public static WidgetAlertPopupController CreateWarningAlert(string title, string message)
+        public static WidgetAlertPopupController CreateWarningAlert(string title, string message, string okButtonText = null, string cancelButtonText = null, Action okHandler = null)
         {
-            return new WidgetAlertPopupController(title, message);
+            return new WidgetAlertPopupController(title, message, okButtonText, cancelButtonText, okHandler);
         }
 
-        public static WidgetAlertPopupController CreateSuccessAlert(string title, string message)
+        public static WidgetAlertPopupController CreateSuccessAlert(string title, string message, string okButtonText = null, Action okHandler = null)
         {
-            return new WidgetAlertPopupController(title, message);
+            return new WidgetAlertPopupController(title, message, okButtonText, null, okHandler);
         }
 
         public void SetCloseCallback(Action callback)
@@ -40,11 +49,25 @@ namespace Client.UI
             mCloseCallback = callback;
         }
 
+        public void SetHideCloseButtons(bool hide)
+        {
+            mHideCloseButtons = hide;
+        }
+
         public override void ShowWindow(int priority)
         {
             base.ShowWindow(priority);
             Setup(mTitle, mMessage);
-            SetupAcceptButton(I2.Loc.ScriptLocalization.GetUseKeyIfEmpty("common/ok"), Close);
+            SetupAcceptButton(mOkButtonText ?? I2.Loc.ScriptLocalization.GetUseKeyIfEmpty("common/ok"), OnOk);
+            if (!string.IsNullOrEmpty(mCancelButtonText) && !mHideCloseButtons)
+                SetupCancelButton(mCancelButtonText, Close);
+        }
+
+        private void OnOk()
+        {
+            Close();
+            if (mOkHandler != null)
+                mOkHandler();
         }
 
         private void Close()

@@ -1,7 +1,9 @@
 /*
  * The battle's view: the listener the client battle tells of its world (given to
  * Untrusted.CreateSyncBattleNest as its IBattleEventListener), and the viewer each blueprint shows
- * itself through (IBlueprintViewer: ExecuteBlueprint calls the blueprint's Process). When the
+ * itself through (IBlueprintViewer: ExecuteBlueprint calls the blueprint's Process). It is made
+ * with the battle's type, whether the other players are bots, and the game's context (the
+ * player's data and social networks, for the settings screen). When the
  * server prepares the battle it keeps the player's role and the players' heroes; when the battle
  * connects it makes the HUD (and shows it), the camera and the units and debug modules, and from
  * then on hands the HUD and the modules the battle's changes. Nothing is rendered: units are
@@ -24,14 +26,16 @@ namespace Client.Visual
     {
         private readonly BattleType mBattleType;
         private readonly bool mGameWithBots;
+        private readonly GameContext mGameContext;
         private BattleTopology.PlayerRole mRole;
         private PlayerDataSet mPlayers;
         private IUntrustedWorldCtl mWorldCtl;
 
-        public BattleViewer(BattleType battleType, bool gameWithBots)
+        public BattleViewer(BattleType battleType, bool gameWithBots, GameContext gameContext)
         {
             mBattleType = battleType;
             mGameWithBots = gameWithBots;
+            mGameContext = gameContext;
             Units = new UnitsModule();
             Debug = new DebugModule();
             XDebug = new XDebugModule();
@@ -63,14 +67,13 @@ namespace Client.Visual
             mWorldCtl = world;
             var pool = NotSingleton<GameObjectsPool>.InstanceForScene(SceneManager.GetActiveScene());
             Camera = new CameraModule2(pool, new CameraSettings(), mRole);
-            HUD = new HUDModule(world, mBattleType, mGameWithBots, mPlayers);
+            HUD = new HUDModule(world, mBattleType, mGameWithBots, mPlayers, mGameContext);
             HUD.Show();
         }
 
-        // Each blueprint is shown by its Process(IBlueprintViewer) (Battle/Untrusted.Blueprints.View.cs),
-        // which is not built yet: the cheat result it shows needs the in-game settings screen.
         void IBattleEventListener.ExecuteBlueprint<TBlueprint>(Untrusted.IBluePrintMessageWrapper<TBlueprint> blueprint)
         {
+            blueprint.Process(this);
         }
 
         void IBattleEventListener.OnUpdateStatistics(StatisticsSummary statistics)

@@ -205,7 +205,12 @@ namespace MetaGame
 		SetFacebookAccount,
 		ChangeHeroSkin,
 		/// <summary>
-		/// ChangeHeroSkin is 20, making max 21.
+		/// The save of another player, to offer the choice between it and this one when a social
+		/// account being bound belongs to it.
+		/// </summary>
+		GetPlayerDataForMerge,
+		/// <summary>
+		/// GetPlayerDataForMerge is 21, making max 22.
 		/// </summary>
 		max
 	}

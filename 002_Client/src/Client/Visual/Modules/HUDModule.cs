@@ -1,7 +1,8 @@
 /*
  * The battle's HUD: it owns the in-battle windows and joins them to the battle. The move stick and
  * the ability and attack buttons (the joystick window) drive the player's input handler; the
- * scoreboard button opens the scoreboard; the announcer, the scoreboard and the joystick follow
+ * scoreboard and settings buttons open their windows (the settings' cheat console sends its
+ * commands to the battle, its surrender button raises Surrendered); the announcer, the scoreboard and the joystick follow
  * the battle's events and blueprints (kills, spawns, statistics, class changes, parameters, cast
  * results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic
  * battles goes through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
@@ -46,7 +47,7 @@ namespace Client.Visual.Modules
         /// <summary>The player closed the battle result.</summary>
         public event Action AfterBattleContinue;
 
-        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType, bool gameWithBots, PlayerDataSet playerHeroSet)
+        public HUDModule(IUntrustedWorldCtl worldCtl, BattleType battleType, bool gameWithBots, PlayerDataSet playerHeroSet, GameContext gameContext)
         {
             mWorldCtl = worldCtl;
             mGameWithBots = gameWithBots;
@@ -70,6 +71,15 @@ namespace Client.Visual.Modules
             ScoreboardButton = new GUIButtonController(WindowType.ScoreboardButton);
             ScoreboardButton.ClickActionDelegate = () => WindowsPool.Instance.ShowWindow(Scoreboard, WindowsLayer.High);
 
+            InGameSettings = new GUIIngameSettingsScreenController(battleType == BattleType.SyncPVP, gameContext);
+            InGameSettings.CheatEnterDelegate = worldCtl.PushCheat;
+            InGameSettings.DisableDebugUIDelegate = Core.Director.Instance.GameConfig.IsDisableDebugInterface.Set;
+            InGameSettings.SurrenderClickedDelegate = OnSurrenderClicked;
+            ((IVisibilityController)this).RegisterElement(InGameSettings);
+
+            SettingsButton = new GUIButtonController(WindowType.SettingsButton);
+            SettingsButton.ClickActionDelegate = () => WindowsPool.Instance.ShowWindow(InGameSettings, WindowsLayer.High);
+
             AbilityInfo = new GUIIngameAbilityInfoController();
             SummonerPowerPopup = new GUIPopupSummonerPowerController(null, WindowType.SummonerPowerPopup);
 
@@ -84,17 +94,26 @@ namespace Client.Visual.Modules
         public GUIIngameScoreboardScreenController Scoreboard { get; private set; }
         public GUIButtonController ScoreboardButton { get; private set; }
         public GUIIngameAbilityInfoController AbilityInfo { get; private set; }
+        public GUIIngameSettingsScreenController InGameSettings { get; private set; }
+        public GUIButtonController SettingsButton { get; private set; }
+
+        /// <summary>The player gave the battle up (the settings' surrender button).</summary>
+        public event Action Surrendered;
         public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
 
         /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
         public IList<string> Notifications { get { return mNotifications; } }
 
-        /// <summary>Shows the HUD's standing windows: the joystick, the announcer and the scoreboard button.</summary>
+        /// <summary>
+        /// Shows the HUD's standing windows: the joystick, the announcer and the scoreboard and
+        /// settings buttons.
+        /// </summary>
         public void Show()
         {
             WindowsPool.Instance.ShowWindow(Joystick, WindowsLayer.Normal);
             WindowsPool.Instance.ShowWindow(AnnounceMessage, WindowsLayer.Normal);
             WindowsPool.Instance.ShowWindow(ScoreboardButton, WindowsLayer.Normal);
+            WindowsPool.Instance.ShowWindow(SettingsButton, WindowsLayer.Normal);
             mAfk.SetActive(true);
             Core.Director.Instance.Scheduler.ScheduleUpdate(Update, 0f);
         }
@@ -107,6 +126,8 @@ namespace Client.Visual.Modules
             WindowsPool.Instance.HideWindow(Joystick);
             WindowsPool.Instance.HideWindow(AnnounceMessage);
             WindowsPool.Instance.HideWindow(ScoreboardButton);
+            WindowsPool.Instance.HideWindow(SettingsButton);
+            WindowsPool.Instance.HideWindow(InGameSettings);
             WindowsPool.Instance.HideWindow(Scoreboard);
         }
 
@@ -207,6 +228,12 @@ namespace Client.Visual.Modules
         public void ProcessTryCastResult(TryCastResult data)
         {
             Joystick.RefreshJoystick();
+        }
+
+        private void OnSurrenderClicked(bool surrender)
+        {
+            if (surrender && Surrendered != null)
+                Surrendered();
         }
 
         private void AddNotification(string text)
