@@ -184,6 +184,19 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TheHerosAbilitiesShowOnTheirButtons()
+		{
+			string screen = ScreenDevice.Execute("dump");
+			const string buttons = "Windows/Normal/Joystick(Clone)/_controlPanel/_buttonPanel/";
+			Assert.Contains(buttons + "_attackButton ", screen);
+			Assert.Contains(buttons + "_ability1Button ", screen);
+			Assert.Contains(buttons + "_summonerPowerButton ", screen);
+			Assert.DoesNotContain(buttons + "_ability2Button", screen);
+			Assert.DoesNotContain(buttons + "_ability3Button", screen);
+			Assert.DoesNotContain(buttons + "_specialButton", screen);
+		}
+
+		[Fact]
 		public void TheCameraFollowsTheControlledHero()
 		{
 			Assert.True(BattleFixture.Pump(() =>
@@ -614,7 +627,12 @@ namespace Client.Tests
 				bool first = mHero == null;
 				if (first)
 				{
-					var create = UnitCreateMessage.Construct(mHeroId, start, mRole, new UnitClassValue(UnitClassType.Hero), 1, 0, new AbilitySetData(new AbilitySlotData[0]), new byte[0], new byte[0], 0);
+					var create = UnitCreateMessage.Construct(mHeroId, start, mRole, new UnitClassValue(UnitClassType.Hero), 1, 0, new AbilitySetData(new[]
+					{
+						new AbilitySlotData(AbilitySlotType.Skill, 0, 11, null, null),
+						new AbilitySlotData(AbilitySlotType.Skill, 1, 12, null, null),
+						new AbilitySlotData(AbilitySlotType.SummonersPower, 0, 13, null, null),
+					}), new byte[0], new byte[0], 0);
 					mHero = new UnitData(mHeroId, create, start, null);
 					mHero.SpeedComponent.Set(5f, 1f, 1f);
 					mHero.HealthComponent.Set(500, 500, 0, true);

@@ -133,6 +133,7 @@ namespace Client.Visual
 
         void IBattleEventListener.RefreshAbilitySet(IUnit unit, IAbilitySetComponent component)
         {
+            HUD.RefreshAbilitySet(unit, component);
         }
 
         void IBattleEventListener.RefreshDispatchProgress(IDispatch dispatch, IDispatchProgressComponent component)

@@ -2,12 +2,13 @@
  * The battle's HUD: it owns the in-battle windows and joins them to the battle. The move stick and
  * the ability and attack buttons (the joystick window) drive the player's input handler; the
  * scoreboard and settings buttons open their windows (the settings' cheat console sends its
- * commands to the battle, its surrender button raises Surrendered); the announcer, the scoreboard and the joystick follow
- * the battle's events and blueprints (kills, spawns, statistics, class changes, parameters, cast
- * results, the end of the battle) and the HUD lists the pings and chat; idle time in automatic
- * battles goes through the AFK module to the input handler. The battle's view (BattleViewer) makes it when the
- * battle connects and calls Show; at the end the owner of the battle shows the result with
- * ShowBattleResult and hears AfterBattleContinue.
+ * commands to the battle, its surrender button raises Surrendered); the announcer, the scoreboard
+ * and the joystick follow the battle's events and blueprints (kills, spawns, statistics, class
+ * changes, the hero's abilities and parameters, cast results, the end of the battle) and the HUD
+ * lists the pings and chat; idle time in automatic battles goes through the AFK module to the
+ * input handler. The battle's view (BattleViewer) makes it when the battle connects and calls
+ * Show; at the end the owner of the battle shows the result with ShowBattleResult and hears
+ * AfterBattleContinue.
  */
 using System;
 using System.Collections.Generic;
@@ -184,12 +185,43 @@ namespace Client.Visual.Modules
             Scoreboard.ControlledUnitID = unitId;
             IUnit unit = World.FindUnit(unitId);
             if (unit != null)
+            {
                 AnnounceMessage.UpdateCurrentPlayerUnit(unit, World.ServerTime);
+                RefreshAbilitySet(unit, unit.AbilitySet);
+            }
         }
 
         public void UpdateStatistics(StatisticsSummary statistics)
         {
             Scoreboard.Summary = statistics;
+        }
+
+        /// <summary>
+        /// The controlled hero's abilities: each button shows the ability in its slot (its icon,
+        /// an aiming stick when the ability aims, the cooldown left) or hides when the slot is
+        /// empty.
+        /// </summary>
+        public void RefreshAbilitySet(IUnit unit, IAbilitySet abilitySet)
+        {
+            if (unit.Id != mControlledUnit || abilitySet == null)
+                return;
+            for (var type = JoystickButtonType.ATTACK; type < JoystickButtonType.COUNT; type++)
+            {
+                int slotTypeId;
+                AbilitySlotType slotType = Untrusted.GetSlot(type, out slotTypeId);
+                IAbilitySlotInfo slot = abilitySet.GetSlotInfo(slotType, slotTypeId);
+                if (slot == null || slot.AbilityId <= 0)
+                {
+                    Joystick.HideButton(type);
+                    continue;
+                }
+                Joystick.ShowButton(type);
+                var ui = slot.TargetSelector != null ? slot.TargetSelector.UIData : null;
+                Joystick.ChangeAbility(type, ui != null && ui.UseMiniJoystick, ui != null ? ui.JoystickIconPrefabId : (ushort)0, slot.AbilityId);
+                float timeLeft = (float)(slot.Readiness - World.ServerTime).Seconds;
+                if (timeLeft > 0f)
+                    Joystick.SetButtonCooldown(type, timeLeft, (float)slot.Cooldown.Seconds);
+            }
         }
 
         public void RefreshClassType(IUnit unit, UnitClassValue classType)
