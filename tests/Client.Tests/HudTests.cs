@@ -314,7 +314,7 @@ namespace Client.Tests
 		private const string Settings = "Windows/High/GUI_4_2_ingamesettings_screen(Clone)/";
 
 		[Fact]
-		public void TheSettingsButtonOpensTheSettingsAndTheMusicSwitchTurnsTheMusicOff()
+		public void TheSettingsOpenOnTheirButtonTheirTabsSwitchAndTheMusicAndFacebookSwitchesWork()
 		{
 			var settings = GameConfig.GetInstance().GameSettings;
 			settings.SetMusicValue(1f);
@@ -326,6 +326,18 @@ namespace Client.Tests
 				Assert.Equal(0f, settings.MusicValue.Get());
 				ScreenDevice.Execute("click " + Settings + "TogleSwitchMusic");
 				Assert.Equal(1f, settings.MusicValue.Get());
+
+				Assert.Contains(Settings + "TabsContent0", ScreenDevice.Execute("dump"));
+				ScreenDevice.Execute("click " + Settings + "TabsPanel/_tabButtons3");
+				string screen = ScreenDevice.Execute("dump");
+				Assert.Contains(Settings + "TabsContent3", screen);
+				Assert.DoesNotContain(Settings + "TabsContent0", screen);
+
+				// Facebook is not on this host: connecting it ends in an error the player closes.
+				ScreenDevice.Execute("click " + Settings + "FacebookConnectButton");
+				Assert.Contains("_lblMessage [TextMeshProUGUI] \"Facebook is not available on this host\"", ScreenDevice.Execute("dump"));
+				ScreenDevice.Execute("click " + BattleFixture.PathTo<GUIPopupView>() + "/_btnAccept");
+				Assert.DoesNotContain("Facebook is not available", ScreenDevice.Execute("dump"));
 			}
 			finally
 			{
