@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UISystem;
-using Shared.Battle.Common;
-using Shared.Common;
+using Constants = UISystem.Constants;
+using static Shared.Battle.Common;
 using Shared;
 using Client.Utils;
 using Client;
+using Shared.CommonData;
 using UnityEngine;
 
 public class GUIBaseScoreBoardController : BaseWindowController
@@ -98,14 +99,14 @@ public class GUIBaseScoreBoardController : BaseWindowController
             RefreshHeroesView();
             _playerHeroWasChanched = false;
         }
-        Client.MonoSingleton<Client.Director>.Instance.Scheduler.ScheduleUpdate (updateTime, 1.0f);
+        Client.Core.Director.Instance.Scheduler.ScheduleUpdate (updateTime, 1.0f);
     }
 
     public override void OnWindowWillHide()
     {
         _isWindowShow = false;
-        if (Client.MonoSingleton<Client.Director>.Exists) {
-            Client.MonoSingleton<Client.Director>.Instance.Scheduler.Unschedule (updateTime, false);
+        if (Client.Core.Director.Exists) {
+            Client.Core.Director.Instance.Scheduler.Unschedule (updateTime, false);
         }
     }
 
@@ -260,7 +261,7 @@ public class GUIBaseScoreBoardController : BaseWindowController
         if (playerStat.UnitId != Shared.ID<Shared.Battle.IEntity>.Invalid)
         {
             Shared.Battle.IUnit unit = World.FindUnit(playerStat.UnitId);
-            Shared.Common.UnitDescription desc;
+            Shared.CommonData.UnitDescription desc;
             World.Descriptions.UnitDescriptions.TryGetValue(unit.DescriptionId, out desc);
             unitIcon = ResourceSystem.Instance.LoadAsset<Sprite>(desc.GetSkinData(UnitSkinDataKind.Icon, 0));
             userScoreView.SetupIcon (unitIcon);
@@ -288,7 +289,7 @@ public class GUIBaseScoreBoardController : BaseWindowController
         }
         foreach (SummaryHeroStatisticsInfo playerStat in Summary.EnumHeroesSummary()) {
             short id = World.FindUnit(playerStat.UnitId).DescriptionId;
-            Shared.Common.UnitDescription desc;
+            Shared.CommonData.UnitDescription desc;
             World.Descriptions.UnitDescriptions.TryGetValue(id, out desc);
 
             if (desc == null) {

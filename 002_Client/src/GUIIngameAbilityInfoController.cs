@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using Client;
 using I2.Loc;
-using Shared.Common;
+using Shared.CommonData;
+using static Shared.Battle.Common;
 using UISystem;
-using UISystem.Constants;
+using static UISystem.Constants;
+using Constants = Client.Constants;
 using UnityEngine;
 
 public class GUIIngameAbilityInfoController : BaseWindowController, IBackActionHandler
@@ -129,6 +131,6 @@ public class GUIIngameAbilityInfoController : BaseWindowController, IBackActionH
 
 	private void HandleHideBtnClick()
 	{
-		MonoSingleton<WindowsPool>.Instance.HideWindow(WindowType.GUI_IngameAbiltiyInfo_screen);
+		WindowsPool.Instance.HideWindow(WindowType.GUI_IngameAbiltiyInfo_screen);
 	}
 }

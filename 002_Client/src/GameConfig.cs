@@ -33,6 +33,8 @@ public class GameConfig
 	/// <summary>Whether the hero attacks the nearest enemy by itself in battle (the battle input reads it as useAutoattack).</summary>
 	public BindType<bool> UseAutoattack = new BindType<bool>(true);
 	public BindType<bool> useAutoattack { get { return UseAutoattack; } }
+	/// <summary>The auth server's address as the social networks read it (AuthServerAddress).</summary>
+	public BindType<string> authServerAddress { get { return AuthServerAddress; } }
 
 	public static GameConfig GetInstance()
 	{
@@ -82,19 +84,41 @@ public class GameConfig
 		}
 	}
 
-	// Services and sound (issue 11): the developer build switch; support's mail address; the store
-	// ids; the auth server's address under the name the social networks read it by; the
-	// player's settings (kept in PlayerPrefs, loaded when first asked for), whose sound switch and
-	// volumes (0..1) the sound system follows under the names it reads them by.
-	public BindType<bool> developersBuild = new BindType<bool>(false);
+	// Services and sound (issue 11): support's mail address; the auth server's address under the
+	// name the social networks read it by; the player's settings (kept in PlayerPrefs, loaded when
+	// first asked for), whose sound switch and volumes (0..1) the sound system follows under the
+	// names it reads them by.
 	public BindType<string> SupportEmail = new BindType<string>(string.Empty);
-	/// <summary>The game's ids in the App Store and Google Play (their store pages).</summary>
-	public BindType<string> appstoreAppID = new BindType<string>(string.Empty);
-	public BindType<string> googleStoreAppID = new BindType<string>(string.Empty);
-	public BindType<string> authServerAddress { get { return AuthServerAddress; } }
 
+	// The battle HUD (issue 10): the kind of move stick, and the idle seconds after which the player
+	// of an automatic battle is warned and then flagged AFK.
+	public BindType<bool> UseJoystickWithTap = new BindType<bool>(false);
+	public BindType<bool> UseSlimeJoystick = new BindType<bool>(false);
+	public BindType<int> inactiveDelaySeconds = new BindType<int>(30);
+	public BindType<int> inactiveToAfkDelaySeconds = new BindType<int>(15);
+
+	public void SetUseJoystickWithTap(bool value) { UseJoystickWithTap.Set(value); }
+	public void SetUseSlimeJoystick(bool value) { UseSlimeJoystick.Set(value); }
+	public void SetUseAutoattack(bool value) { UseAutoattack.Set(value); }
+
+	// The battle's settings screen: a developer build (the cheat console, leaving a synchronous
+	// battle; the services read it as developersBuild) and its debug options.
+	public BindType<bool> DevelopersBuild = new BindType<bool>(false);
+	public BindType<bool> developersBuild { get { return DevelopersBuild; } }
+	public BindType<bool> LogStatistics = new BindType<bool>(false);
+	public BindType<bool> ShowUnitGizmos = new BindType<bool>(false);
+	public BindType<bool> IsDisableDebugInterface = new BindType<bool>(false);
+	public BindType<bool> ShowBattleOutlineOption = new BindType<bool>(true);
 	private GameSettings mGameSettings;
 
+	/// <summary>The game's ids in the App Store and Google Play (the store pages the game links to).</summary>
+	public BindType<string> appstoreAppID = new BindType<string>(string.Empty);
+	public BindType<string> googleStoreAppID = new BindType<string>(string.Empty);
+
+	public void SetShowUnitGizmos(bool value) { ShowUnitGizmos.Set(value); }
+	public void SetShowBattleOutlineOption(bool value) { ShowBattleOutlineOption.Set(value); }
+
+	/// <summary>The player's preferences, loaded from PlayerPrefs when first asked for.</summary>
 	public GameSettings GameSettings
 	{
 		get
@@ -102,7 +126,7 @@ public class GameConfig
 			if (mGameSettings == null)
 			{
 				mGameSettings = new GameSettings();
-				mGameSettings.LoadSettings(developersBuild.Data);
+				mGameSettings.LoadSettings(DevelopersBuild.Get());
 			}
 			return mGameSettings;
 		}

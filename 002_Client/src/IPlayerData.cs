@@ -1,21 +1,16 @@
 /*
- * The player's data as the game keeps it between the meta server's answers: who the player is
- * (the account from the auth server), the player's common data (name, level, balances, as the
- * meta server pushes them) and the state of the artefact research. Each is a bound value, so
- * screens and services can follow its changes.
+ * The player's data the client keeps, each part a value that tells its listeners when the server
+ * changes it: the account (PlayerInfo), the common data (name, level, balance) and the state of the
+ * artefact research. The first Facebook connect request shown is remembered.
  */
-using System;
-using Client.Auth;
-using Client.UI;
 using Shared.Protocol.PlayerContext;
 
 public interface IPlayerData
 {
 	long PlayerID { get; }
-
-	IReadOnlyBindType<PlayerInfo> PlayerInfo { get; }
-
-	IReadOnlyBindType<CommonData> CommonData { get; }
-
+	IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; }
+	IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; }
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
+
+	void HandleFirstFBRequestShow();
 }

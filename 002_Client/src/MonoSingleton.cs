@@ -7,6 +7,7 @@ using UnityEngine;
 public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
 {
 	private static T sInstance;
+	private static bool sMaking;
 
 	public static bool Exists
 	{
@@ -18,7 +19,17 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 		get
 		{
 			if (sInstance == null)
-				new GameObject(typeof(T).Name).AddComponent<T>();
+			{
+				sMaking = true;
+				try
+				{
+					new GameObject(typeof(T).Name).AddComponent<T>();
+				}
+				finally
+				{
+					sMaking = false;
+				}
+			}
 			return sInstance;
 		}
 	}
@@ -31,8 +42,12 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 			return;
 		}
 		sInstance = (T)this;
+		MadeOnDemand = sMaking;
 		Init();
 	}
+
+	/// <summary>Whether Instance made this one because nothing had placed one in the scene.</summary>
+	protected bool MadeOnDemand { get; private set; }
 
 	protected virtual void Init()
 	{

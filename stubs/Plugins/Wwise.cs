@@ -295,3 +295,21 @@ public static class AkBasePathGetter
 		return Path.Combine(Application.streamingAssetsPath, "Audio", "GeneratedSoundBanks");
 	}
 }
+
+/// <summary>The event ids the game computes from event names: a 32-bit FNV-1 hash of the lower-cased name, as Wwise's short ids are made.</summary>
+public static class AkUtilities
+{
+	public static class ShortIDGenerator
+	{
+		public static uint Compute(string in_name)
+		{
+			uint hash = 2166136261;
+			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(in_name.ToLowerInvariant()))
+			{
+				hash *= 16777619;
+				hash ^= b;
+			}
+			return hash;
+		}
+	}
+}

@@ -15,8 +15,12 @@
  *
  * makes the child object at PATH (names joined by '/', below the root; missing ones on the way
  * are made blank), adds the component TYPE to it and sets its serialized fields named (an enum
- * value by name, a string, number or bool), as the editor would have set them. Anything else is
- * an error, and so is an unknown or abstract type: the load then gives null.
+ * value by name, a string, number or bool), as the editor would have set them. A line
+ * "array: FIELD.FIELD... COUNT" gives an array (or List) field of engine objects COUNT elements,
+ * each a blank child named as the field with its index (_buttons0, _buttons1...) filled as below:
+ * the first FIELD is a serialized field of a root component, each next one a field of the object
+ * the previous one holds. Anything else is an error, and so is an unknown or abstract type: the
+ * load then gives null.
  *
  * Prefabs.Load(file) makes the prefab asset: a GameObject named as the file (without extension),
  * outside every scene (never active in the hierarchy, so its behaviours get no messages; see
@@ -29,6 +33,7 @@
  *   - any other non-abstract Component type: such a child with that component added, whose own
  *     components' fields are filled the same way (not for a type already being filled higher up
  *     the chain, and no deeper than 8 levels);
+ *   - a ScriptableObject type (a settings asset): a new one, with its fields' defaults;
  *   - string: ""; array or List<T>: empty; a [Serializable] class of the program: a new one.
  * Other engine object fields (Sprite, Material, abstract component types such as Graphic) stay
  * null. The asset is loaded once per file (later loads give the same object until it is
@@ -47,6 +52,7 @@ namespace UnityEngine.StandIn
 
 		private const string ComponentKey = "component:";
 		private const string ChildKey = "child:";
+		private const string ArrayKey = "array:";
 		private const int MaxDepth = 8;
 
 		private static readonly Dictionary<string, GameObject> sLoaded = new Dictionary<string, GameObject>(StringComparer.Ordinal);
@@ -73,12 +79,18 @@ namespace UnityEngine.StandIn
 		{
 			var types = new List<Type>();
 			var children = new List<string[]>();
+			var arrays = new List<string>();
 			string[] lines = File.ReadAllLines(file);
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string line = lines[i].Trim();
 				if (line.Length == 0 || line[0] == '#')
 					continue;
+				if (line.StartsWith(ArrayKey, StringComparison.Ordinal))
+				{
+					arrays.Add(line.Substring(ArrayKey.Length).Trim());
+					continue;
+				}
 				bool isChild = line.StartsWith(ChildKey, StringComparison.Ordinal);
 				if (!isChild && !line.StartsWith(ComponentKey, StringComparison.Ordinal))
 				{
@@ -116,6 +128,14 @@ namespace UnityEngine.StandIn
 				if (!(component is Transform))
 					Fill(component, 1, new HashSet<Type>(types) { component.GetType() });
 			}
+			foreach (string array in arrays)
+			{
+				if (!FillArray(root, array))
+				{
+					Debug.LogErrorFormat("Prefab {0}: \"array: {1}\" names no array field of engine objects.", file, array);
+					return null;
+				}
+			}
 			return root;
 		}
 
@@ -152,6 +172,40 @@ namespace UnityEngine.StandIn
 			field.SetValue(component, type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
+		/// <summary>Gives the array field at the path its count of blank elements (see the file header).</summary>
+		private static bool FillArray(GameObject root, string line)
+		{
+			string[] parts = line.Split(' ');
+			int count;
+			if (parts.Length != 2 || !int.TryParse(parts[1], out count) || count < 0)
+				return false;
+			string[] names = parts[0].Split('.');
+			object owner = null;
+			FieldInfo field = null;
+			foreach (Component component in root.GetComponents<Component>())
+			{
+				field = Array.Find(SerializedFields.Of(component.GetType()), f => f.Name == names[0]);
+				if (field != null)
+				{
+					owner = component;
+					break;
+				}
+			}
+			for (int i = 1; i < names.Length && field != null; i++)
+			{
+				owner = field.GetValue(owner);
+				field = owner == null ? null : Array.Find(SerializedFields.Of(owner.GetType()), f => f.Name == names[i]);
+			}
+			Type element = field == null ? null : SerializedFields.ElementType(field.FieldType);
+			if (element == null || !typeof(Object).IsAssignableFrom(element) || !(owner is Component))
+				return false;
+			var items = new List<object>();
+			for (int i = 0; i < count; i++)
+				items.Add(MakeChild(((Component)owner).transform, names[names.Length - 1] + i, element, 2, new HashSet<Type>()));
+			field.SetValue(owner, SerializedFields.MakeCollection(field.FieldType, element, items));
+			return true;
+		}
+
 		/// <summary>Fills the null serialized fields of the component (see the file header).</summary>
 		private static void Fill(Component component, int depth, HashSet<Type> chain)
 		{
@@ -180,6 +234,8 @@ namespace UnityEngine.StandIn
 		{
 			if (depth > MaxDepth)
 				return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+				return (Object)Activator.CreateInstance(type);
 			bool isComponent = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 			if (type != typeof(GameObject) && !isComponent)
 				return null;

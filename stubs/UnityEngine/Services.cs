@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Unity engine (not the engine): what the game's services and settings use
- * beyond the rest of the stand-in: Mathf.Clamp01, the AddComponentMenu editor attribute, the
+ * beyond the rest of the stand-in: the AddComponentMenu editor attribute, the
  * size an encoded image states (Texture2D.LoadImage keeps it; no pixels are decoded), and the
  * device's language (Application.systemLanguage, from the current culture).
  */
@@ -8,14 +8,6 @@ using System;
 
 namespace UnityEngine
 {
-	public static class Mathf
-	{
-		public static float Clamp01(float value)
-		{
-			return value < 0f ? 0f : value > 1f ? 1f : value;
-		}
-	}
-
 	/// <summary>Where the editor lists a component; nothing at run time.</summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute

@@ -22,6 +22,8 @@ namespace UISystem
 
         private readonly HashSet<UIButtonView> _listened = new HashSet<UIButtonView>();
 
+        public int ActiveTabIndex { get { return _activeTabIndex; } }
+
         public UIButtonView[] TabButtons
         {
             get

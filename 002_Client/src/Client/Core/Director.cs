@@ -40,11 +40,12 @@ namespace Client.Core
 		}
 
 		/// <summary>
-		/// Starts the core loop, but in a bot run (-bots), where BotStarter drives the program.
+		/// Starts the core loop when the scene placed this director; one made on demand (the bot
+		/// program's, which BotStarter drives) only serves its schedulers.
 		/// </summary>
 		private void Start()
 		{
-			if (Array.IndexOf(Environment.GetCommandLineArgs(), "-bots") >= 0)
+			if (MadeOnDemand)
 				return;
 			mCoreLoop = new CoreLoopStateMachine();
 			mCoreLoop.SetStartState(CoreLoopState.LoadExtraData);

@@ -39,8 +39,8 @@ namespace Client.CoreLoop
 			mParameters = _context.GetParameters<AuthorizationParameters>();
 			if (mParameters.BlockUI && WindowsPool.Instance != null)
 			{
-				mWaitIndicator = new GUIWaitIndicatorController(Constants.WindowType.Spinner);
-				WindowsPool.Instance.ShowWindow(mWaitIndicator, Constants.WindowsLayer.Blocker);
+				mWaitIndicator = new GUIWaitIndicatorController(UISystem.Constants.WindowType.Spinner);
+				WindowsPool.Instance.ShowWindow(mWaitIndicator, UISystem.Constants.WindowsLayer.Blocker);
 			}
 			Start();
 		}

@@ -23,7 +23,7 @@ namespace Client.CoreLoop
 
 		public CoreLoopStateMachine()
 		{
-			PlayerData = new PlayerDataV2();
+			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
@@ -34,7 +34,7 @@ namespace Client.CoreLoop
 			AddState(CoreLoopState.ApplicationQuit, new ApplicationQuit(this));
 		}
 
-		public PlayerDataV2 PlayerData { get; private set; }
+		public PlayerDataLegacy PlayerData { get; private set; }
 
 		/// <summary>
 		/// Windows waiting for a state (and a condition) to be shown in; Init starts it once the

@@ -26,7 +26,7 @@ namespace Client.CoreLoop
 			mMainMenu.OnScreenRequested += ShowScreen;
 			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
-			WindowsPool.Instance.ShowWindow(mMainMenu, Constants.WindowsLayer.Normal);
+			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 

@@ -1,9 +1,7 @@
 using Client.Auth;
 using Client.CoreLoop;
-using Assets.MetaInfo;
 using Client.UI;
 using HttpClient;
-using HttpClient.JSONRequestBase;
 using Shared.Protocol;
 using Facebook.Unity;
 using System;

@@ -36,7 +36,7 @@ namespace Client.UI
         public event Action OnBackRequested = () => { };
 
         public GUIMainMenuScreenController(IPlayerData playerData)
-            : base(null, Constants.WindowType.GUI_2_0_mainmenu_screen)
+            : base(null, UISystem.Constants.WindowType.GUI_2_0_mainmenu_screen)
         {
             _playerData = playerData;
             IsFullScreen = true;

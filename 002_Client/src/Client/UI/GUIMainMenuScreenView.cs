@@ -4,6 +4,7 @@
  * button (name, level and balances); the left panel the buff icons; the bottom the tab panel of
  * the state buttons (GUIMainMenuStateButtonView), each opening its screen.
  */
+using Client.CoreLoop;
 using TMPro;
 using UISystem;
 using UnityEngine;
@@ -62,8 +63,8 @@ namespace Client.UI
         {
             _lblPlayerName.text = commonData.PlayerName;
             _lblPlayerLevel.text = commonData.PlayerLevel.ToString();
-            _lblHardBalance.text = commonData.HardBalance.ToString();
-            _lblSoftBalance.text = commonData.SoftBalance.ToString();
+            _lblHardBalance.text = commonData.Balance.HardBalance.ToString();
+            _lblSoftBalance.text = commonData.Balance.SoftBalance.ToString();
         }
     }
 }

@@ -1,0 +1,84 @@
+/*
+ * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
+ * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
+ * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
+ * first common data, which the meta server sends when it acknowledges the session.
+ */
+using Client.Auth;
+using Client.CoreLoop;
+using UnityEngine;
+using Meta.Client.Network;
+using MetaGame;
+using Shared.BinarySerializer;
+
+namespace Client
+{
+	public class PlayerDataLegacy : IPlayerData
+	{
+		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
+		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
+		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
+		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
+		private PlayerContextHandler mHandler;
+
+		public long PlayerID
+		{
+			get { return mPlayerInfo.Get().PlayerId; }
+		}
+
+		public IReadOnlyBindType<PlayerInfo> PlayerInfo
+		{
+			get { return mPlayerInfo; }
+		}
+
+		public IReadOnlyBindType<CommonData> CommonData
+		{
+			get { return mCommonData; }
+		}
+
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactResearch> ArtefactResearch
+		{
+			get { return mArtefactResearch; }
+		}
+
+		public bool HasCommonData { get; private set; }
+
+		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
+		public void HandleFirstFBRequestShow()
+		{
+			PlayerPrefs.SetInt(FIRST_FB_REQUEST_SHOWN, 1);
+		}
+
+		public void SetPlayerInfo(PlayerInfo playerInfo)
+		{
+			mPlayerInfo.Set(playerInfo);
+		}
+
+		/// <summary>
+		/// Takes the meta connection's PlayerContext pushes from now on.
+		/// </summary>
+		public void Listen(IMetaNetwork network)
+		{
+			HasCommonData = false;
+			mHandler = new PlayerContextHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+		}
+
+		private void OnUpdateCommonData(IDataStruct response)
+		{
+			var common = response as Shared.Protocol.PlayerContext.Common;
+			if (common == null)
+				return;
+			HasCommonData = true;
+			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
+		}
+
+		private class PlayerContextHandler : AbstractHandler
+		{
+			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+			}
+		}
+	}
+}
