@@ -415,7 +415,7 @@ namespace Client.Tests
 			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.PlayerChatMessage.Construct(mBattle.Server.HeroId, default(Shared.Battle.Common.ChatMessageGroup), 2));
 			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.HPChange.Construct(ID<IEntity>.DeserializeFrom(202), mBattle.Server.HeroId, -40));
 			var hud = mBattle.Viewer.HUD;
-			Assert.True(BattleFixture.Pump(() => hud.Notifications.Contains("ping: tower 303") && System.Linq.Enumerable.Any(hud.Notifications, n => n.StartsWith("chat: ")), 5), "the ping and the chat message are listed");
+			Assert.True(BattleFixture.Pump(() => hud.Notifications.Contains("ping: tower 303") && hud.Notifications.Contains("chat: Phrase 2 from " + mBattle.Server.HeroId), 5), "the ping and the chat message are listed");
 			Assert.Contains(mBattle.Viewer.Units.FlyingTexts, t => t.Unit == mBattle.Server.HeroId && t.Text == "-40" && !t.IsHeal);
 		}
 

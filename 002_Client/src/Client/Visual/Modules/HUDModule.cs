@@ -253,7 +253,7 @@ namespace Client.Visual.Modules
 
         public void ExecuteBlueprint(PlayerChatMessage data)
         {
-            AddNotification(string.Format("chat: {0}", I2.Loc.ScriptLocalization.GetUseKeyIfEmpty(string.Format("battle/chat/{0}/{1}", data.MessageGroup, data.MessageId))));
+            AddNotification(string.Format("chat: {0} {1} from {2}", data.MessageGroup, data.MessageId, data.Target));
         }
 
         /// <summary>The server answered a cast: the buttons leave their pressed and after-cast states.</summary>
