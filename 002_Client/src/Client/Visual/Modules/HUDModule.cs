@@ -37,13 +37,15 @@ namespace Client.Visual.Modules
         private readonly IUntrustedWorldCtl mWorldCtl;
         private readonly bool mGameWithBots;
         private readonly PlayerDataSet mPlayerHeroSet;
-        private readonly bool mIsSync;
         private readonly Dictionary<HUDElement, IVisibilityElement> mElements = new Dictionary<HUDElement, IVisibilityElement>();
         private readonly HashSet<HUDElement> mBlocked = new HashSet<HUDElement>();
         private readonly List<string> mNotifications = new List<string>();
         private readonly AfkModule mAfk;
         private IUserInputHandler mInput;
         private ID<IEntity> mControlledUnit = ID<IEntity>.Invalid;
+
+        /// <summary>The player gave the battle up (the settings' surrender button).</summary>
+        public event Action Surrendered;
 
         /// <summary>The player closed the battle result.</summary>
         public event Action AfterBattleContinue;
@@ -53,7 +55,6 @@ namespace Client.Visual.Modules
             mWorldCtl = worldCtl;
             mGameWithBots = gameWithBots;
             mPlayerHeroSet = playerHeroSet;
-            mIsSync = battleType == BattleType.SyncPVP;
 
             Joystick = new JoystickController(this);
             Joystick.World = World;
@@ -97,9 +98,6 @@ namespace Client.Visual.Modules
         public GUIIngameAbilityInfoController AbilityInfo { get; private set; }
         public GUIIngameSettingsScreenController InGameSettings { get; private set; }
         public GUIButtonController SettingsButton { get; private set; }
-
-        /// <summary>The player gave the battle up (the settings' surrender button).</summary>
-        public event Action Surrendered;
         public GUIPopupSummonerPowerController SummonerPowerPopup { get; private set; }
 
         /// <summary>Pings and chat messages of the battle as the HUD lists them, newest last.</summary>
