@@ -1,7 +1,8 @@
 /*
  * The player's data the client keeps, each part a value that tells its listeners when the server
  * changes it: the account (PlayerInfo), the common data (name, level, balance) and the state of the
- * artefact research. The first Facebook connect request shown is remembered.
+ * artefact research, the special offers made to the player and how far the server's clock is ahead
+ * of this device's. The first Facebook connect request shown is remembered.
  */
 using Shared.Protocol.PlayerContext;
 
@@ -11,6 +12,8 @@ public interface IPlayerData
 	IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; }
 	IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; }
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
+	IReadOnlyBindType<Client.CoreLoop.ISpecialOffersData> Offers { get; }
+	IReadOnlyBindType<System.TimeSpan> ServerTimeDelta { get; }
 
 	void HandleFirstFBRequestShow();
 }

@@ -15,6 +15,12 @@
  *         <folder name="Prices"> <folder name="any label"> <int name="Id">1</int> <int name="Soft">500</int> </folder> </folder>
  *       </folder>
  *     </folder>
+ *     <folder name="SpecialOffers">   (optional: the special offers each new player is made)
+ *       <folder name="any label">
+ *         <int name="Id">1</int> <str name="InAppProductId">..</str> <int name="ProductId">103</int>
+ *         <int name="Hours">72</int>   (how long it lasts from the account's making)
+ *       </folder>
+ *     </folder>
  *   </folder>
  */
 using System;
@@ -30,10 +36,11 @@ namespace Servers
     {
         private readonly Dictionary<long, ItemMall.Product> mById = new Dictionary<long, ItemMall.Product>();
 
-        private Catalogue(Currencies startBalance, ItemMall.Product[] products)
+        private Catalogue(Currencies startBalance, ItemMall.Product[] products, SpecialOfferTemplate[] specialOffers)
         {
             StartBalance = startBalance;
             Products = products;
+            SpecialOffers = specialOffers;
             foreach (var product in products)
             {
                 mById.Add(product.Id, product);
@@ -43,6 +50,17 @@ namespace Servers
         public Currencies StartBalance { get; private set; }
 
         public ItemMall.Product[] Products { get; private set; }
+
+        /// <summary>A special offer each new player is made: its product from the catalogue, sold by the store as InAppProductId.</summary>
+        public sealed class SpecialOfferTemplate
+        {
+            public long Id;
+            public string InAppProductId;
+            public ItemMall.Product Product;
+            public int Hours;
+        }
+
+        public SpecialOfferTemplate[] SpecialOffers { get; private set; }
 
         public ItemMall.Product Find(long productId)
         {
@@ -96,7 +114,31 @@ namespace Servers
                 throw new InvalidDataException(file + ": product ids repeat");
             }
 
-            return new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray());
+            var catalogue = new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray(), new SpecialOfferTemplate[0]);
+            var offers = new List<SpecialOfferTemplate>();
+            folder = root.GetFolder("SpecialOffers");
+            if (folder != null)
+            {
+                foreach (StorageFolder item in folder.Items)
+                {
+                    var offer = new SpecialOfferTemplate
+                    {
+                        Id = item.GetItemAsInt("Id"),
+                        InAppProductId = item.GetItemAsString("InAppProductId"),
+                        Product = catalogue.Find(item.GetItemAsInt("ProductId")),
+                        Hours = item.GetItemAsInt("Hours"),
+                    };
+                    if (offer.Id <= 0 || offer.Product == null || offer.Hours <= 0 || offers.Any(o => o.Id == offer.Id))
+                    {
+                        throw new InvalidDataException(file + ": special offer '" + item.Name + "' needs a new positive Id, a ProductId of the catalogue and positive Hours");
+                    }
+
+                    offers.Add(offer);
+                }
+            }
+
+            catalogue.SpecialOffers = offers.ToArray();
+            return catalogue;
         }
 
         private static ItemMall.Product ReadProduct(StorageFolder folder, string file)

@@ -1,7 +1,7 @@
 /*
  * Stand-in game servers: the meta server, on the Photon stand-in's wire (Transport/). It holds the
  * sessions (which connection plays which account) and the table of request handlers; the handlers
- * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs and Battles.cs.
+ * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs, Battles.cs and SpecialOffers.cs.
  *
  * Wire contract, as the game's Meta.Client.Network.MetaNetwork speaks it:
  *  - connect: custom data {LoginKeyCodes.PLAYER_ID: long, TOKEN: string, CLIENT_VERSION: string};
@@ -9,8 +9,8 @@
  *    server sends event OperationCode.CLOSE_CONNECTION {CLOSE_REASON: (byte)AUTHORIZATION_FAILED,
  *    CLOSE_DATA: text} and drops the connection if the client has not left within KickGrace.
  *    A second session of the same player kicks the first with CONNECTED_FROM_OTHER_PLACE.
- *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and a
- *    push of the player's common data.
+ *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and
+ *    pushes of the player's common data and special offers.
  *  - every server→client payload is event OperationCode.RCALL {RCallKeyCode.DATA: bytes of a
  *    MetaMessageResponse}; every request is operation RCALL {DATA: bytes of a MetaMessageRequest}
  *    and is answered with the same Command, SubCommand and RequestId, a state and a data struct
@@ -100,6 +100,7 @@ namespace Servers
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
+            SpecialOffers.Register(this);
         }
 
         public int TcpPort
@@ -165,6 +166,8 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                Send(peer, new MetaMessageResponse(SpecialOffers.Info(account), MetaCommand.Offer, (byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, Error.Success, 0));
+                mLog.Write(Name, "push to {0}: TRIGGERED_OFFERS_INFO", account);
             }
         }
 

@@ -63,11 +63,33 @@ namespace Servers
                 return Answer.Fail(Error.PriceNotFound, "product " + product.Id + ", price " + request.priceId);
             }
 
-            var item = product.Item;
-            short heroId = item.ParamAs<short>(ItemMall.HeroItemDescription.HERO_ID);
             OwnedHero hero;
+            string what;
+            var refused = CheckItem(player, product.Item, out hero, out what);
+            if (refused != null)
+            {
+                return refused.Value;
+            }
+
+            if (!price.IsLessOrEqualThan(player.Balance))
+            {
+                return Answer.Fail(Error.NotEnoughResources, what + " costs " + Text(price) + ", balance " + Text(player.Balance));
+            }
+
+            var before = player.Balance;
+            player.Balance = player.Balance.Sub(price);
+            hero = GiveItem(player, product.Item, hero);
+            PushContext(call, hero);
+            return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + what + ") for " + Text(price)
+                + ": balance " + Text(before) + " -> " + Text(player.Balance));
+        }
+
+        /// <summary>Null when the player may get the item; else the refusal. The hero it is of (null when not owned).</summary>
+        internal static Answer? CheckItem(Account player, ItemMall.Item item, out OwnedHero hero, out string what)
+        {
+            short heroId = item.ParamAs<short>(ItemMall.HeroItemDescription.HERO_ID);
             player.Heroes.TryGetValue(heroId, out hero);
-            string what = item.ItemType + " of hero " + heroId;
+            what = item.ItemType + " of hero " + heroId;
             switch (item.ItemType)
             {
                 case ItemMall.Item.Type.Hero:
@@ -105,13 +127,13 @@ namespace Servers
                     break;
             }
 
-            if (!price.IsLessOrEqualThan(player.Balance))
-            {
-                return Answer.Fail(Error.NotEnoughResources, what + " costs " + Text(price) + ", balance " + Text(player.Balance));
-            }
+            return null;
+        }
 
-            var before = player.Balance;
-            player.Balance = player.Balance.Sub(price);
+        /// <summary>Gives the item (a hero with one default rune set, a rune, a rune set); the hero it is of.</summary>
+        internal static OwnedHero GiveItem(Account player, ItemMall.Item item, OwnedHero hero)
+        {
+            short heroId = item.ParamAs<short>(ItemMall.HeroItemDescription.HERO_ID);
             switch (item.ItemType)
             {
                 case ItemMall.Item.Type.Hero:
@@ -128,9 +150,7 @@ namespace Servers
                     break;
             }
 
-            PushContext(call, hero);
-            return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + what + ") for " + Text(price)
-                + ": balance " + Text(before) + " -> " + Text(player.Balance));
+            return hero;
         }
 
         private static Answer UpdateRuneSet(MetaCall call)
@@ -182,7 +202,7 @@ namespace Servers
         }
 
         /// <summary>Pushes the player context after a purchase: balance, heroes, the hero's runes, rune sets.</summary>
-        private static void PushContext(MetaCall call, OwnedHero hero)
+        internal static void PushContext(MetaCall call, OwnedHero hero)
         {
             var player = call.Player;
             call.Push(player, PlayerContextSubCommand.UpdateCommonData, CommonData(player));

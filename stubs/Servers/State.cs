@@ -68,6 +68,9 @@ namespace Servers
 
         public List<SaveAsyncBattleResultRequest> BattleResults { get; private set; }
 
+        /// <summary>The special offers made to this player and not accepted yet (also those expired).</summary>
+        public readonly List<Shared.Meta.Offers.SpecialOffer> SpecialOffers = new List<Shared.Meta.Offers.SpecialOffer>();
+
         /// <summary>Reports other players sent about this one: the reporter's id and the report.</summary>
         public readonly List<KeyValuePair<long, SendReportRequest>> ReportsReceived = new List<KeyValuePair<long, SendReportRequest>>();
 
@@ -125,6 +128,17 @@ namespace Servers
         public Account CreateAccount()
         {
             var account = new Account(++mLastPlayerId, NewKey(), new Currencies(Catalogue.StartBalance));
+            foreach (var offer in Catalogue.SpecialOffers)
+            {
+                account.SpecialOffers.Add(new Shared.Meta.Offers.SpecialOffer
+                {
+                    OfferId = offer.Id,
+                    ExpireDate = (int)(Shared.UnixTime.UnixTimeNow() + offer.Hours * 3600L),
+                    InAppProductId = offer.InAppProductId,
+                    Product = offer.Product,
+                });
+            }
+
             mById.Add(account.PlayerId, account);
             mByKey.Add(account.AccountKey, account);
             return account;

@@ -1,8 +1,9 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session.
+ * Listen has joined it to a meta connection (UpdateCommonData), and the special offers it pushes on
+ * its Offer command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the first common data,
+ * which the meta server sends when it acknowledges the session.
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -18,6 +19,9 @@ namespace Client
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
+		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
 
@@ -41,6 +45,16 @@ namespace Client
 			get { return mArtefactResearch; }
 		}
 
+		public IReadOnlyBindType<ISpecialOffersData> Offers
+		{
+			get { return mOffers; }
+		}
+
+		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
+		{
+			get { return mServerTimeDelta; }
+		}
+
 		public bool HasCommonData { get; private set; }
 
 		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
@@ -62,6 +76,17 @@ namespace Client
 			HasCommonData = false;
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+			mOffersHandler = new OffersHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.Offer, mOffersHandler);
+		}
+
+		private void OnTriggeredOffersInfo(IDataStruct response)
+		{
+			var info = response as Shared.Protocol.Offers.TriggeredOffersInfo;
+			if (info == null)
+				return;
+			mOffers.Get().Update(info.Offers);
+			mOffers.Set(mOffers.Get(), true);
 		}
 
 		private void OnUpdateCommonData(IDataStruct response)
@@ -78,6 +103,14 @@ namespace Client
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+			}
+		}
+
+		private class OffersHandler : AbstractHandler
+		{
+			public OffersHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, owner.OnTriggeredOffersInfo);
 			}
 		}
 	}

@@ -5,8 +5,8 @@
  * state every frame; what a state scheduled on the Director's StateScheduler ends with the state.
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
- * server's address and key from the authorization (it is the authorization's delegate), and the
- * queue of windows waiting for a state to show in.
+ * server's address and key from the authorization (it is the authorization's delegate), the
+ * queue of windows waiting for a state to show in, the store (BillingManager) and the statistics.
  */
 using Client.Auth;
 using Client.Core;
@@ -25,6 +25,8 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
+			BillingManager = new Services.Billing.BillingManager();
+			StatisticProv = new Services.Statistic.StatisticProvider();
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -41,6 +43,13 @@ namespace Client.CoreLoop
 		/// window pool is there.
 		/// </summary>
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
+
+		/// <summary>
+		/// The store the game's purchases for real money go through.
+		/// </summary>
+		public Services.Billing.IBillingManager BillingManager { get; internal set; }
+
+		public Services.Statistic.IStatisticProvider StatisticProv { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Shared.Meta.Offers;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 
 namespace Client.CoreLoop
 {

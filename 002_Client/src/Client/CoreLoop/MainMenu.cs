@@ -5,8 +5,12 @@
  * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
  * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
  * from the home screen leaves the game (ApplicationQuit).
+ * The window's special-offer widget shows the first special offer the player has while there is
+ * one; the offers' in-app products are made known to the store, which sells them.
  */
+using System.Linq;
 using Client.UI;
+using Shared.CommonData;
 using UISystem;
 
 namespace Client.CoreLoop
@@ -14,6 +18,7 @@ namespace Client.CoreLoop
 	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
+		private GUIMenuHomeSpecialOfferController mOfferWidget;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -27,15 +32,61 @@ namespace Client.CoreLoop
 			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
+			var offerView = ((GUIMainMenuScreenView)mMainMenu.View).SpecialOffer;
+			offerView.Hide();
+			mOfferWidget = new GUIMenuHomeSpecialOfferController(_context.PlayerData, _context.BillingManager, _context.StatisticProv, offerView);
+			_context.PlayerData.Offers.Bind(OnOffersChanged, true);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			_context.PlayerData.Offers.Detach(OnOffersChanged);
 			if (WindowsPool.Instance != null)
+			{
+				WindowsPool.Instance.HideWindow(mOfferWidget);
 				WindowsPool.Instance.HideWindow(mMainMenu);
+			}
+			mOfferWidget = null;
 			mMainMenu = null;
 			base.Exit();
+		}
+
+		/// <summary>
+		/// The widget shows again for the first offer of the new list, or hides when none is left.
+		/// </summary>
+		private void OnOffersChanged(ISpecialOffersData offers)
+		{
+			var products = offers.Offers.Where(o => !string.IsNullOrEmpty(o.InAppProductId))
+				.Select(o => (IPurchaseProductData)new OfferProduct(o.InAppProductId)).ToList();
+			if (products.Count > 0)
+				_context.BillingManager.TryGetProductsInfo(products);
+			WindowsPool.Instance.HideWindow(mOfferWidget);
+			if (offers.Offers.Any())
+				WindowsPool.Instance.ShowWindow(mOfferWidget, UISystem.Constants.WindowsLayer.Normal);
+		}
+
+		/// <summary>
+		/// An offer's in-app product: bought once.
+		/// </summary>
+		private class OfferProduct : IPurchaseProductData
+		{
+			public OfferProduct(string productId)
+			{
+				ProductId = productId;
+			}
+
+			public string ProductId { get; private set; }
+
+			public PurchaseProductTypes Type
+			{
+				get { return PurchaseProductTypes.Consumable; }
+			}
+
+			public PurchaseProductGroup Group
+			{
+				get { return PurchaseProductGroup.Default; }
+			}
 		}
 
 		private void HandleBack()

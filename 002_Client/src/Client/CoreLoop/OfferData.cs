@@ -8,7 +8,7 @@ namespace Client.CoreLoop
 	using UnityEngine;
 	using WWWLoading;
 	using Shared.Meta.Offers;
-	using Shared.Meta.ItemMall;
+	using static Shared.Meta.ItemMall;
 
     public sealed class OfferData : IOfferData
     {
@@ -93,7 +93,7 @@ namespace Client.CoreLoop
 				return;
 			}
 
-			if (DataLoader.GetResourceLocation(_specialOffer.Banner) == ResourceLocation.Network)
+			if (DataLoader.GetResourceLocation(_specialOffer.Banner) == DataLoader.ResourceLocation.WWW)
 			{
 				_bannerPath = DataLoader.GetRuntimeDefinedURL(_specialOffer.Banner);
 			}

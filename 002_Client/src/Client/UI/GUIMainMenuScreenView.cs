@@ -2,7 +2,8 @@
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
  * button (name, level and balances); the left panel the buff icons; the bottom the tab panel of
- * the state buttons (GUIMainMenuStateButtonView), each opening its screen.
+ * the state buttons (GUIMainMenuStateButtonView), each opening its screen; the home screen the
+ * special-offer widget.
  */
 using Client.CoreLoop;
 using TMPro;
@@ -47,6 +48,9 @@ namespace Client.UI
         [SerializeField, Header("Tabs")]
         GUIMainMenuTabPanelView _tabPanel;
 
+        [SerializeField, Header("Home")]
+        GUIMenuHomeSpecialOfferView _specialOffer;
+
         public TextMeshProUGUI LblTitle { get { return _lblTitle; } }
         public UIButtonView BtnBack { get { return _btnBack; } }
         public UIButtonView BtnHome { get { return _btnHome; } }
@@ -58,6 +62,7 @@ namespace Client.UI
         public Image ImgEnergonBuff { get { return _imgEnergonBuff; } }
         public Image ImgXPBuff { get { return _imgXPBuff; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
+        public GUIMenuHomeSpecialOfferView SpecialOffer { get { return _specialOffer; } }
 
         public void SetPlayerInfo(CommonData commonData)
         {

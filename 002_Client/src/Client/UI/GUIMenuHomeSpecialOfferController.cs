@@ -32,14 +32,14 @@ namespace Client.UI
 
         private TimerLabelWidget _timeLabelWidget;
 
-        public GUIMenuHomeSpecialOfferController(IContextHolder contextHolder, GUIMenuHomeSpecialOfferView targetView) :
-            base(null, Constants.WindowType.GUI_offer_widget)
+        public GUIMenuHomeSpecialOfferController(IPlayerData playerData, IBillingManager billing, IStatisticProvider statistics, GUIMenuHomeSpecialOfferView targetView) :
+            base(null, UISystem.Constants.WindowType.GUI_offer_widget)
         {
             _localView = targetView;
             View = localView;
-            _playerData = contextHolder.playerData;
-            _billingManager = contextHolder.billing;
-            _statisticProvider = contextHolder.statistics;
+            _playerData = playerData;
+            _billingManager = billing;
+            _statisticProvider = statistics;
 
             _timeLabelWidget = new TimerLabelWidget();
         }
@@ -89,7 +89,7 @@ namespace Client.UI
                 _playerData.Offers,
                 _statisticProvider);
             
-            WindowsPool.Instance.ShowWindow(controller, Constants.WindowsLayer.Blocker);
+            WindowsPool.Instance.ShowWindow(controller, UISystem.Constants.WindowsLayer.Blocker);
         }
     }
 }

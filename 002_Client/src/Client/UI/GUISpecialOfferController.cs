@@ -25,7 +25,7 @@ namespace Client.UI
         private DataCache _dataCache;
         private List<CancellableObjectLoadOperation<Sprite>> _loadAsyncSprites;
 
-        public GUISpecialOfferController(IOfferData offerData, IReadOnlyBindType<TimeSpan> serverTimeOffset, IBillingManager billingManager, IReadOnlyBindType<ISpecialOffersData> allOffersContainer, Services.Statistic.IStatisticProvider statisticProvider) : base(null, Constants.WindowType.GUI_special_offer_window)
+        public GUISpecialOfferController(IOfferData offerData, IReadOnlyBindType<TimeSpan> serverTimeOffset, IBillingManager billingManager, IReadOnlyBindType<ISpecialOffersData> allOffersContainer, Services.Statistic.IStatisticProvider statisticProvider) : base(null, UISystem.Constants.WindowType.GUI_special_offer_window)
         {
             _offerData = offerData;
             _statistics = statisticProvider;
@@ -102,7 +102,7 @@ namespace Client.UI
                     _loadAsyncSprites = new List<CancellableObjectLoadOperation<Sprite>>();
                 }
                 List<string> urlSet = new List<string> { _offerData.Banner };
-                var res = DataLoader.LoadAsync(_dataCache, urlSet, OnSpriteLoaded);
+                var res = DataLoader.LoadAsync<Sprite>(_dataCache, urlSet, OnSpriteLoaded);
                 // Only loads still pending are tracked for cancellation; a load that finished at
                 // once has already delivered its sprite.
                 if (!res.isDone)
@@ -117,7 +117,7 @@ namespace Client.UI
             {
                 CurrentLanguage = LocalizationController.CurrentLanguage,
                 InAppProductId = _offerData.InAppProductId,
-                ProductTag = (_offerData.Product == null) ? null : _offerData.Product.Tag,
+                ProductTag = (_offerData.Product == null) ? null : _offerData.Product.Name,
                 IsClick = false
             };
             _statistics.CommonStatistic.SendEvent(evnt, Services.Statistic.StatisticExtraDataFlags.PlayerId |
@@ -178,7 +178,7 @@ namespace Client.UI
             {
                 CurrentLanguage = LocalizationController.CurrentLanguage,
                 InAppProductId = _offerData.InAppProductId,
-                ProductTag = (_offerData.Product == null) ? null : _offerData.Product.Tag,
+                ProductTag = (_offerData.Product == null) ? null : _offerData.Product.Name,
                 IsClick = true
             };
             _statistics.CommonStatistic.SendEvent(evnt, Services.Statistic.StatisticExtraDataFlags.PlayerId |

@@ -160,7 +160,11 @@ namespace MetaGame
 		/// <summary>
 		/// MetaProtocol is 17, so max is 18.
 		/// </summary>
-		max
+		max,
+		// The names the special-offer window sends its requests under: accepting an offer is
+		// Offer (OfferSubCommand.Accept), the product list Purchases (GetAllProducts).
+		ACCEPT_SPECIAL_OFFER = Offer,
+		PLAYER_GET_VERY_ALL_PRODUCT = Purchases
 	}
 
 	public enum PlayerContextSubCommand : byte

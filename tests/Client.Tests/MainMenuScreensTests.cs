@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Client.Core;
+using Client.CoreLoop;
+using Servers;
+using Services.Billing;
+using Shared.CommonData;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// The main menu's screens and dialogs as a person reaches them: the game runs to its main menu against the
+	/// stand-in servers (in-process, free ports) and the tests click on the screen device.
+	/// </summary>
+	[Collection("engine")]
+	public class MainMenuScreensTests : IDisposable
+	{
+		private const string Menu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
+		private const string OfferWindow = "UI/Blocker/GUI_special_offer_window(Clone)/";
+
+		/// <summary>A store that takes the money (the stand-in answers unpaid): what the player pays with here.</summary>
+		private sealed class PaidStore : IBillingManager
+		{
+			public readonly List<string> Bought = new List<string>();
+			public bool ProductsLoaded { get { return true; } }
+			public string GetLastSubscriptionId() { return null; }
+			public void TryGetProductsInfo(IEnumerable<IPurchaseProductData> products) { }
+			public IProductInfo GetProductById(string id) { return null; }
+			public IPurchaseProductData GetProductContentInfoById(string productId) { return null; }
+			public IEnumerable<IProductInfo> GetProductsByGroup(PurchaseProductGroup group) { return new IProductInfo[0]; }
+			public void RegisterOnInit(Action callback) { callback(); }
+			public void UnregisterOnInit(Action callback) { }
+			public bool BuyProduct(string productId, Action<bool, string> callback) { Bought.Add(productId); callback(true, "paid"); return true; }
+			public bool RestorePurchases() { return false; }
+		}
+
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private GameObject mDirector;
+		private CoreLoopStateMachine mCoreLoop;
+
+		public MainMenuScreensTests()
+		{
+			if (MonoSingleton<Director>.Exists)
+				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
+			if (UISystem.WindowsPool.Instance != null)
+				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			mServers.Start();
+			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			PlayerPrefs.DeleteKey("AccountKey");
+		}
+
+		public void Dispose()
+		{
+			if (mDirector != null)
+				UnityEngine.Object.DestroyImmediate(mDirector);
+			mServers.Stop();
+		}
+
+		/// <summary>Starts the game (with the store given, else the stand-in's) and runs it to its main menu.</summary>
+		private Account StartGame(IBillingManager store = null)
+		{
+			mDirector = new GameObject("Director");
+			mDirector.AddComponent<Director>();
+			EngineLoop.RunFrame();
+			mCoreLoop = (CoreLoopStateMachine)typeof(Director).GetField("mCoreLoop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Director.Instance);
+			if (store != null)
+				mCoreLoop.BillingManager = store;
+			Frames(() => mCoreLoop.CurrentStateType == CoreLoopState.MainMenu && ((PlayerDataLegacy)mCoreLoop.PlayerData).HasCommonData, 30);
+			return mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey"));
+		}
+
+		private static void Frames(Func<bool> done, double seconds = 5)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s");
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		private static bool Shown(string path)
+		{
+			var go = ScreenDevice.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		private static void Click(string path)
+		{
+			Assert.True(Shown(path), path + " is not on the screen");
+			ScreenDevice.Execute("click " + path);
+		}
+
+		private bool Enabled(string button)
+		{
+			return ScreenDevice.Find(OfferWindow + button).GetComponent<UnityEngine.UI.Button>().interactable;
+		}
+
+		[Fact]
+		public void ASpecialOfferBoughtFromTheHomeWidgetGivesItsProductAndEnds()
+		{
+			var store = new PaidStore();
+			var player = StartGame(store);
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Assert.False(player.Heroes.ContainsKey(3));
+
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
+			Click(OfferWindow + "buyButton");
+			Frames(() => !Shown(OfferWindow + "buyButton"));
+
+			Assert.Equal(new[] { "offer_hero_3" }, store.Bought);
+			Assert.True(player.Heroes.ContainsKey(3));
+			Assert.Empty(player.SpecialOffers);
+			Frames(() => !Shown(Menu + "_specialOffer"));
+		}
+
+		[Fact]
+		public void AnOfferTheServerRefusesLeavesTheWindowOpenToTryAgainOrClose()
+		{
+			var player = StartGame(new PaidStore());
+			lock (mServers.State.Sync)
+				player.Heroes.Add(3, new OwnedHero(3));
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
+
+			Click(OfferWindow + "buyButton");
+			Assert.False(Enabled("buyButton"));
+			Frames(() => Enabled("buyButton") && Enabled("closeButton"));
+			Assert.Single(player.SpecialOffers);
+
+			Click(OfferWindow + "closeButton");
+			Assert.False(Shown(OfferWindow + "buyButton"));
+			Assert.True(Shown(Menu + "_specialOffer"));
+		}
+
+		[Fact]
+		public void TheStoreAnswersUnpaidAndTheOfferStays()
+		{
+			var player = StartGame();
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
+			Click(OfferWindow + "buyButton");
+			for (int i = 0; i < 20; i++)
+				EngineLoop.RunFrame();
+
+			Assert.True(Shown(OfferWindow + "buyButton") && Enabled("buyButton"));
+			Assert.Single(player.SpecialOffers);
+			Assert.False(player.Heroes.ContainsKey(3));
+		}
+	}
+}
