@@ -137,4 +137,7 @@ public class GameConfig
 	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
+
+	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).
+	public BindType<string> DailyEventUrl = new BindType<string>(string.Empty);
 }

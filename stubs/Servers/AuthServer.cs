@@ -11,6 +11,9 @@
  *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
  *                  unknown key, 400 for a body that is not such JSON
  *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
+ *   GET /daily_event        → 200 the daily event the game shows once a day (Data/daily_event.json: "id",
+ *                             "image", "url"; an image named without a scheme is served here, its URL made absolute)
+ *   GET /daily_event.png    → 200 that image (Data/daily_event.png, blank)
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -152,6 +155,12 @@ namespace Servers
                 case "restore":
                     Social(context, path);
                     return;
+                case "daily_event":
+                    DailyEvent(context);
+                    return;
+                case "daily_event.png":
+                    ReplyFile(context, "image/png", Path.Combine(AppContext.BaseDirectory, "Data", path));
+                    return;
                 default:
                     mLog.Write(Name, "{0} /{1}: no such endpoint", request.HttpMethod, path);
                     Reply(context, 404, new { error = "no such endpoint: /" + path });
@@ -241,6 +250,31 @@ namespace Servers
         {
             JsonElement value;
             return root.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
+        }
+
+        private void DailyEvent(HttpListenerContext context)
+        {
+            var data = JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, string>>(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "daily_event.json")));
+            string image;
+            if (data.TryGetValue("image", out image) && !image.Contains("://"))
+            {
+                data["image"] = new Uri(context.Request.Url, "/" + image).ToString();
+            }
+
+            mLog.Write(Name, "/daily_event: {0}", data["id"]);
+            Reply(context, 200, data);
+        }
+
+        private static void ReplyFile(HttpListenerContext context, string type, string file)
+        {
+            var bytes = File.ReadAllBytes(file);
+            var response = context.Response;
+            response.StatusCode = 200;
+            response.ContentType = type;
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.Close();
         }
 
         private static void Reply(HttpListenerContext context, int status, object body)

@@ -52,7 +52,26 @@ namespace Client.Tests
 				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
 			mServers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			GameConfig.GetInstance().DailyEventUrl.Set(mServers.AuthUrl + "daily_event");
 			PlayerPrefs.DeleteKey("AccountKey");
+			PlayerPrefs.DeleteKey("DAILY_EVENT_LAST_SHOWN_DAY");
+		}
+
+		/// <summary>Ends the game's run (its director and windows) as the player's quitting would.</summary>
+		private void EndGame()
+		{
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			mDirector = null;
+			UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+		}
+
+		private static void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(10);
+			}
 		}
 
 		public void Dispose()
@@ -140,6 +159,41 @@ namespace Client.Tests
 			Click(OfferWindow + "closeButton");
 			Assert.False(Shown(OfferWindow + "buyButton"));
 			Assert.True(Shown(Menu + "_specialOffer"));
+		}
+
+		[Fact]
+		public void HoldingABuffShowsItsTooltipWhichOnlyItsOwnerTakesAway()
+		{
+			StartGame();
+			ScreenDevice.Execute("drag " + Menu + "_imgXPBuff 0 0");
+			Assert.Equal("Experience boost", ScreenDevice.Find("UI/High/Tooltip(Clone)/_lblTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+			ScreenDevice.Execute("drag " + Menu + "_imgEnergonBuff 0 0");
+			ScreenDevice.Execute("release " + Menu + "_imgXPBuff");
+			Assert.Equal("Energon boost", ScreenDevice.Find("UI/High/Tooltip(Clone)/_lblTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+			ScreenDevice.Execute("release " + Menu + "_imgEnergonBuff");
+			Assert.False(Shown("UI/High/Tooltip(Clone)"));
+		}
+
+		[Fact]
+		public void TheDailyEventShowsOnceADayButNotAtTheFirstLaunch()
+		{
+			StartGame();
+			RunFrames(100);
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
+			EndGame();
+
+			StartGame();
+			Frames(() => Shown("UI/High/DailyEvent(Clone)"));
+			Assert.True(Shown("UI/High/DailyEvent(Clone)/MoreButton"));
+			Click("UI/High/DailyEvent(Clone)/CloseButton");
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
+			EndGame();
+
+			StartGame();
+			RunFrames(100);
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
 		}
 
 		[Fact]

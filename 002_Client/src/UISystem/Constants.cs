@@ -42,6 +42,9 @@ namespace UISystem
             SummonerPowerPopup,
             AfterBattlePVE,
             WidgetAlertPopup,
+            // The main menu's dialogs.
+            Tooltip,
+            DailyEvent,
         }
 
         /// <summary>

@@ -27,6 +27,7 @@ namespace Client.CoreLoop
 			DelayedWindowQueue = new DelayedWindowQueueController();
 			BillingManager = new Services.Billing.BillingManager();
 			StatisticProv = new Services.Statistic.StatisticProvider();
+			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -50,6 +51,11 @@ namespace Client.CoreLoop
 		public Services.Billing.IBillingManager BillingManager { get; internal set; }
 
 		public Services.Statistic.IStatisticProvider StatisticProv { get; private set; }
+
+		/// <summary>
+		/// The game's first launch on this device: it kept no account from an earlier run.
+		/// </summary>
+		public bool IsFirstLaunch { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.

@@ -6,9 +6,11 @@
  * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
  * from the home screen leaves the game (ApplicationQuit).
  * The window's special-offer widget shows the first special offer the player has while there is
- * one; the offers' in-app products are made known to the store, which sells them.
+ * one; the offers' in-app products are made known to the store, which sells them. The daily event
+ * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
  */
 using System.Linq;
+using Client.Network;
 using Client.UI;
 using Shared.CommonData;
 using UISystem;
@@ -19,6 +21,7 @@ namespace Client.CoreLoop
 	{
 		private GUIMainMenuScreenController mMainMenu;
 		private GUIMenuHomeSpecialOfferController mOfferWidget;
+		private DailyEventController mDailyEvent;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -36,18 +39,24 @@ namespace Client.CoreLoop
 			offerView.Hide();
 			mOfferWidget = new GUIMenuHomeSpecialOfferController(_context.PlayerData, _context.BillingManager, _context.StatisticProv, offerView);
 			_context.PlayerData.Offers.Bind(OnOffersChanged, true);
+			NetworkLayer.Instance.InitDailyEvent(GameConfig.GetInstance().DailyEventUrl.Get());
+			NetworkLayer.Instance.CheckDailyEvent(_context.IsFirstLaunch, false, ShowDailyEvent);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
 			_context.PlayerData.Offers.Detach(OnOffersChanged);
+			NetworkLayer.Instance.StopCheckingDailyEvent();
 			if (WindowsPool.Instance != null)
 			{
+				if (mDailyEvent != null)
+					WindowsPool.Instance.HideWindow(mDailyEvent);
 				WindowsPool.Instance.HideWindow(mOfferWidget);
 				WindowsPool.Instance.HideWindow(mMainMenu);
 			}
 			mOfferWidget = null;
+			mDailyEvent = null;
 			mMainMenu = null;
 			base.Exit();
 		}
@@ -64,6 +73,13 @@ namespace Client.CoreLoop
 			WindowsPool.Instance.HideWindow(mOfferWidget);
 			if (offers.Offers.Any())
 				WindowsPool.Instance.ShowWindow(mOfferWidget, UISystem.Constants.WindowsLayer.Normal);
+		}
+
+		private void ShowDailyEvent(DailyEvent.DailyEventData data, UnityEngine.Texture image)
+		{
+			Log.i("Main menu: daily event {0}", data.Id);
+			mDailyEvent = new DailyEventController(data, image);
+			WindowsPool.Instance.ShowWindow(mDailyEvent, UISystem.Constants.WindowsLayer.High);
 		}
 
 		/// <summary>
