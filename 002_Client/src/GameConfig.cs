@@ -137,4 +137,7 @@ public class GameConfig
 	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
+
+	// The units' animation sounds: log each sound event an animation change posts.
+	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
 }

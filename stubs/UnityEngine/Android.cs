@@ -33,7 +33,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaObject
+	public partial class AndroidJavaObject
 	{
 		private static readonly string[] sStandInAssemblies = { "Plugins" };
 		private static Dictionary<string, Type> sClasses;

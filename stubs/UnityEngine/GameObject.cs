@@ -19,7 +19,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public sealed class GameObject : Object
+	public sealed partial class GameObject : Object
 	{
 		/// <summary>The GameObject a component being constructed belongs to.</summary>
 		[ThreadStatic] internal static GameObject sConstructingOwner;
@@ -395,7 +395,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Component : Object
+	public partial class Component : Object
 	{
 		internal GameObject mGameObject;
 
@@ -519,7 +519,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public partial class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> mChildren = new List<Transform>();
 		internal Transform mParent;

@@ -11,10 +11,12 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
+		Return = 13,
 		Escape = 27,
+		Space = 32,
 	}
 
-	public static class Input
+	public static partial class Input
 	{
 		private static readonly HashSet<KeyCode> sDown = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> sPressed = new HashSet<KeyCode>();

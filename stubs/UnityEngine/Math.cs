@@ -102,7 +102,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Quaternion : IEquatable<Quaternion>
+	public partial struct Quaternion : IEquatable<Quaternion>
 	{
 		public float x;
 		public float y;

@@ -7,7 +7,7 @@ using System;
 
 namespace UnityEngine
 {
-	public static class Mathf
+	public static partial class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = 57.29578f;

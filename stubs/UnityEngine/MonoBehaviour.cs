@@ -17,7 +17,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public class MonoBehaviour : Behaviour
+	public partial class MonoBehaviour : Behaviour
 	{
 		internal bool mAwoken;
 		internal bool mEnabledState;

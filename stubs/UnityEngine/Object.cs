@@ -15,7 +15,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public class Object
+	public partial class Object
 	{
 		internal static readonly List<Object> All = new List<Object>();
 		internal bool destroyed;

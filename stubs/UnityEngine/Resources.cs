@@ -70,7 +70,7 @@ namespace UnityEngine
 		public Object asset { get { return mAsset; } }
 	}
 
-	public static class Resources
+	public static partial class Resources
 	{
 		private static readonly HashSet<string> sTextExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
 		{

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public int height { get; protected set; }
 	}
 
-	public class Texture2D : Texture
+	public partial class Texture2D : Texture
 	{
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
 		{
@@ -56,10 +56,11 @@ namespace UnityEngine
 
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
+			mPixel = RenderTexture.active != null ? RenderTexture.active.mPixel : mPixel;
 		}
 	}
 
-	public class RenderTexture : Texture
+	public partial class RenderTexture : Texture
 	{
 		public RenderBuffer colorBuffer { get { return new RenderBuffer(); } }
 		public RenderBuffer depthBuffer { get { return new RenderBuffer(); } }
@@ -104,7 +105,7 @@ namespace UnityEngine
 	{
 	}
 
-	public class Material : Object
+	public partial class Material : Object
 	{
 	}
 
@@ -133,7 +134,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
+	public partial class Renderer : Component
 	{
 		[SerializeField] private bool m_Enabled = true;
 		[SerializeField] private int m_SortingOrder;

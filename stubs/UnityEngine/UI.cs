@@ -515,7 +515,7 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>A text field: setting its text (the screen device's "type" does) calls onValueChanged.</summary>
-	public class InputField : Selectable
+	public partial class InputField : Selectable
 	{
 		[Serializable]
 		public class OnChangeEvent : UnityEvent<string>
@@ -548,7 +548,7 @@ namespace TMPro
 	using UnityEngine.UI;
 
 	/// <summary>TextMesh Pro's text component base: holds its text (nothing is laid out).</summary>
-	public abstract class TMP_Text : MaskableGraphic
+	public abstract partial class TMP_Text : MaskableGraphic
 	{
 		[SerializeField] private string m_text = string.Empty;
 

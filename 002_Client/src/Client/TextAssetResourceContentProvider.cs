@@ -10,7 +10,7 @@ namespace Client
     /// </summary>
     public class TextAssetResourceContentProvider : Shared.ResourceChecker.IResourceContentProvider
     {
-	    byte[] ResourceChecker.IResourceContentProvider.GetResourceBytes(string objPath)
+	    byte[] Shared.ResourceChecker.IResourceContentProvider.GetResourceBytes(string objPath)
         {
 	        TextAsset asset = ResourceSystem.Instance.LoadAsset<TextAsset>(objPath);
 	        if (asset == null) 

@@ -2,13 +2,6 @@ using UnityEngine;
 using Client;
 using Visual;
 using Shared;
-using WELRITECNetwork;
-using Profile.ProfileManager;
-using Scripts.Utils.Tools;
-using MobaGameObject;
-using GameCamera;
-using PlayerAndBotSpawner;
-using VisualMath;
 
 namespace Polygon
 {

@@ -3,14 +3,7 @@ using UnityEngine;
 using Visual;
 using Utils;
 using Client;
-using GameCamera;
-using PlayerAndBotSpawner;
-using PlayerSpawnAndCamera;
 using Shared;
-using WELRITECNetwork;
-using Profile.ProfileManager;
-using MobaGameObject;
-using MobaScript;
 
 namespace Polygon
 {
@@ -44,7 +37,7 @@ namespace Polygon
             AnimationDataStorage animationDataStorage = skin.GetComponent<AnimationDataStorage>();
             if (animator != null && animationDataStorage != null)
             {
-                animationController = new AnimationController(prefabPath, animator, animationDataStorage, AnimationKey.Idle.ToString());
+                animationController = new AnimationController(prefabPath, animator, animationDataStorage, AnimationKey.Idle.ToString(), null, null);
             }
 
             return animationController;
@@ -124,7 +117,7 @@ namespace Polygon
                 Collider gameCollider = gameGameObject.GetComponent<Collider>();
                 System.Type type = gameCollider.GetType();
                 Component lobbyCollider = lobbyGameObject.AddComponent(type);
-                lobbyCollider.CopyComponentValues(gameCollider);
+                GameObjectUtils.CopyComponentValues(lobbyCollider, gameCollider);
                 continue;
             }
         }
@@ -149,7 +142,7 @@ namespace Polygon
             {
                 if (c != null)
                 {
-                    c.PlayAnimationByKey(key);
+                    c.PlayAnimationByKey(key, 1f, Shared.Time.Zero, Shared.Time.Zero);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace Visual
                     // The field is assigned before the event fires, so handlers that read Debug
                     // see the new value.
                     debug = value;
-                    Log.Log.d("NEW DEBUG: {0}", debug);
+                    Log.d("NEW DEBUG: {0}", debug);
                     if (OnDebugChanged != null) OnDebugChanged();                    
                 }
             }

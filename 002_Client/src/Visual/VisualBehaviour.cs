@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Client;
 using I2.Loc;
 using System;

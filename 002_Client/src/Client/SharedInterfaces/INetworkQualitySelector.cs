@@ -1,6 +1,5 @@
 using Client.Network;
 using System;
-using Util;
 
 namespace Client.SharedInterfaces
 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Instruments;
 using System;
 using System.Reflection;
 using UnityEngine;
-using Log = Instruments.Log;
 
 
 namespace Utils.ResourceTracker

@@ -9,7 +9,7 @@ namespace Visual.Tweens
 	/// them on reset.
 	/// </summary>
 	[AddComponentMenu("FXTween/All Fade Out")]
-	public class AllFadeOutTween : FXTween
+	public class AllFadeOutTween : FXUITween
 	{
 		public bool TurnOffEmission = true;
 

@@ -9,7 +9,7 @@ namespace Visual.Tweens
 	/// </summary>
 	[RequireComponent(typeof(Renderer))]
 	[AddComponentMenu("FXTween/Material Fade Out")]
-	public class MaterialFadeOutTween : FXTween
+	public class MaterialFadeOutTween : FXUITween
 	{
 		private Material material;
 		private Renderer cachedRenderer;

@@ -9,7 +9,7 @@ namespace Visual.Tweens
 	/// same object is required by Awake.
 	/// </summary>
 	[AddComponentMenu("FXTween/ParticleSystem Fade Out")]
-	public class ParticleSystemFadeOutTween : FXTween
+	public class ParticleSystemFadeOutTween : FXUITween
 	{
 		private ParticleSystem ps;
 		private bool initialEmission;

@@ -8,7 +8,7 @@ namespace Visual.Tweens
 	/// Shrinks the local scale linearly to zero from whatever scale it had when the tween started.
 	/// </summary>
 	[AddComponentMenu("FXTween/Scale To Zero")]
-	public class ScaleToZeroTween : FXTween
+	public class ScaleToZeroTween : FXUITween
 	{
 		private Transform cachedTransform;
 

@@ -9,7 +9,7 @@ namespace Visual.Tweens
 	/// </summary>
 	[RequireComponent(typeof(Animation))]
 	[AddComponentMenu("FXTween/Set Animation")]
-	public class SetAnimationTween : FXTween
+	public class SetAnimationTween : FXUITween
 	{
 		public AnimationClip Clip;
 

@@ -10,7 +10,7 @@ namespace Visual.Tweens
 	/// </summary>
 	[RequireComponent(typeof(Animator))]
 	[AddComponentMenu("FXTween/Set State")]
-	public class SetStateTween : FXTween
+	public class SetStateTween : FXUITween
 	{
 		public string State = "Hide";
 		

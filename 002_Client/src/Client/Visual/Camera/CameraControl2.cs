@@ -41,6 +41,7 @@ namespace Client
         public void SetAsDefaultGameCamera()
         {
             sDefault = this;
+            GameCameraListeners.InstanceForScene(gameObject.scene).SetCamera(this);
         }
 
         private void LateUpdate()
