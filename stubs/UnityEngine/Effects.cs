@@ -124,7 +124,6 @@ namespace UnityEngine
 	{
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		/// <summary>Turns the transform by the Euler angles (degrees) about its own axes.</summary>
 		public void Rotate(float xAngle, float yAngle, float zAngle)
@@ -350,7 +349,6 @@ namespace UnityEngine
 		/// <summary>The keys, ordered by time.</summary>
 		public Keyframe[] keys
 		{
-			get { return (Keyframe[])m_Keys.Clone(); }
 			set
 			{
 				m_Keys = value != null ? (Keyframe[])value.Clone() : new Keyframe[0];
@@ -423,15 +421,6 @@ namespace UnityEngine
 	{
 		[SerializeField] private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		[SerializeField] private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public GradientColorKey[] colorKeys { get { return m_ColorKeys; } set { m_ColorKeys = value; } }
-		public GradientAlphaKey[] alphaKeys { get { return m_AlphaKeys; } set { m_AlphaKeys = value; } }
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			m_ColorKeys = colorKeys;
-			m_AlphaKeys = alphaKeys;
-		}
 
 		/// <summary>The colour at the time (0..1): colour and alpha each blended between their keys.</summary>
 		public Color Evaluate(float time)
@@ -537,19 +526,6 @@ namespace UnityEngine
 				return id;
 			}
 		}
-
-		internal static string NameOf(int id)
-		{
-			lock (sIds)
-			{
-				foreach (var pair in sIds)
-				{
-					if (pair.Value == id)
-						return pair.Key;
-				}
-			}
-			return null;
-		}
 	}
 
 	public partial class Material
@@ -601,11 +577,6 @@ namespace UnityEngine
 			mProperties[propertyName] = value;
 		}
 
-		public float GetFloat(string propertyName)
-		{
-			return Get<float>(propertyName);
-		}
-
 		public void SetVector(string propertyName, Vector4 vector)
 		{
 			mProperties[propertyName] = vector;
@@ -655,11 +626,6 @@ namespace UnityEngine
 		{
 			Vector4 value;
 			return mValues.TryGetValue(nameID, out value) ? value : new Vector4();
-		}
-
-		public void Clear()
-		{
-			mValues.Clear();
 		}
 	}
 
@@ -745,9 +711,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		[SerializeField] private bool m_Enabled = true;
-
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 	}
 
 	public class TextMesh : Component
@@ -1017,12 +980,6 @@ namespace UnityEngine
 		public void SetBool(int id, bool value)
 		{
 			mBools[id] = value;
-		}
-
-		public bool GetBool(string name)
-		{
-			bool value;
-			return mBools.TryGetValue(StringToHash(name), out value) && value;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -32,7 +32,7 @@ namespace Client.Tests
 				Vector3 toCamera = camera.transform.position - bullet.transform.position;
 				Vector3 facing = (toCamera - flight * Vector3.Dot(toCamera, flight)).normalized;
 				Assert.True((bullet.transform.forward - flight).magnitude < 1e-4f);
-				Assert.True((bullet.transform.up - facing).magnitude < 1e-4f);
+				Assert.True((bullet.transform.rotation * Vector3.up - facing).magnitude < 1e-4f);
 			}
 			finally
 			{
