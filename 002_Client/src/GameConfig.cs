@@ -137,4 +137,7 @@ public class GameConfig
 	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
+
+	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
 }

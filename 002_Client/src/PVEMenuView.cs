@@ -33,7 +33,8 @@ public class PVEMenuView : View, IScrollViewDelegate {
     }
 
     private void HandleMissionClick(View button) {
-        PVEMissionView info = button as PVEMissionView;
+        // The click comes from the cell's button: its cell holds the mission.
+        PVEMissionView info = button.GetComponentInParent<PVEMissionView>();
         OnMissionClicked(info);
     }
 

@@ -87,6 +87,11 @@ namespace Servers
             get { return mMeta; }
         }
 
+        public BattleServer Battle
+        {
+            get { return mBattle; }
+        }
+
         /// <summary>The ports bound by Start (0 when none).</summary>
         public int AuthPort { get; private set; }
 

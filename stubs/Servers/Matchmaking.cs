@@ -1,7 +1,8 @@
 /*
  * Stand-in game servers: the meta server's matchmaking (MetaCommand.Battle), as the game's join-
  * battle code follows it. Players who send JoinBattle wait in a queue; PlayersPerBattle of them make
- * a team, and the team goes through the JoinBattleState states, each change pushed to every member
+ * a team (a player who asks to match now, matchNow, waits for no one: those waiting make the team,
+ * if only the player), and the team goes through the JoinBattleState states, each change pushed to every member
  * (request id 0, so the client's battle handler takes it):
  *   CreateTeam (CreateTeamInfo) and CheckTeam (WaitAcceptTeam)     when the team is made;
  *   CheckTeam (WaitAcceptHeroes)                                   when every member sent AcceptTeam;
@@ -11,7 +12,9 @@
  * GetBattleState answers the member's current state; GetBattleNode (in ProcessBattle) answers the
  * AcceptBattleResponse: battle id, the battle server's name and "host:port", the member's token.
  * A battle's arena: the PVE mission for a Pve location, else the PVP map (the shipped MissionsData).
- * When the battle server says the battle is over, the team is gone and its members may join again.
+ * When the battle server says the battle is over, the team is gone and its members may join again;
+ * so is a team not accepted by its confirm time, once one of its members asks to join again: the
+ * others are pushed StartBattle (true to those who accepted: they may join again, false to the rest).
  */
 using System;
 using System.Collections.Generic;
@@ -70,16 +73,29 @@ namespace Servers
             {
                 return Answer.Fail(Error.BadRequest, "no JoinBattleRequest");
             }
-            if (mTeams.ContainsKey(call.Player.PlayerId))
+            Team current;
+            if (mTeams.TryGetValue(call.Player.PlayerId, out current))
             {
-                return Answer.Fail(Error.TeamOtherState, "already in a team");
+                if (current.State != JoinBattleState.State.WaitAcceptTeam || UnixTime.UnixTimeMsNow() < current.ConfirmTime)
+                {
+                    return Answer.Fail(Error.TeamOtherState, "already in a team");
+                }
+                foreach (var member in current.Members)
+                {
+                    mTeams.Remove(member.PlayerId);
+                    if (member != call.Player)
+                    {
+                        call.Push(member, MetaCommand.Battle, (byte)BattleSubCommand.StartBattle, new ObjectValueBoolean(current.Accepted.Contains(member.PlayerId)));
+                    }
+                }
             }
             if (!mQueue.Contains(call.Player))
             {
                 mQueue.Add(call.Player);
             }
             mQueue.RemoveAll(a => !a.Online);
-            if (mQueue.Count < mPlayersPerBattle)
+            int size = request.matchNow ? Math.Min(mQueue.Count, mPlayersPerBattle) : mPlayersPerBattle;
+            if (mQueue.Count < size)
             {
                 return Answer.Ok(null, "waits in the queue (" + mQueue.Count + " of " + mPlayersPerBattle + ")");
             }
@@ -88,11 +104,11 @@ namespace Servers
             {
                 BattleId = mState.NextBattleId(),
                 Location = request.locationId,
-                Members = mQueue.Take(mPlayersPerBattle).ToList(),
+                Members = mQueue.Take(size).ToList(),
                 State = JoinBattleState.State.WaitAcceptTeam,
                 ConfirmTime = UnixTime.FutureUnixTimeMs(30000),
             };
-            mQueue.RemoveRange(0, mPlayersPerBattle);
+            mQueue.RemoveRange(0, size);
             foreach (var member in team.Members)
             {
                 mTeams[member.PlayerId] = team;

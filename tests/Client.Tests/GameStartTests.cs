@@ -42,7 +42,7 @@ namespace Client.Tests
 		}
 
 		private static readonly Recorder sLog = new Recorder();
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = new StringWriter() });
 		private GameObject mDirector;
 
 		static GameStartTests()
@@ -131,6 +131,69 @@ namespace Client.Tests
 			string key = PlayerPrefs.GetString("AccountKey");
 			Assert.NotEqual(unknown, key);
 			Assert.NotNull(mServers.State.FindByKey(key));
+			Quit();
+		}
+	
+		private const string MainMenu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
+
+		/// <summary>The core loop's states from the main menu on, each "A -> B".</summary>
+		private static string[] StatesSinceMainMenu()
+		{
+			return sLog.Take("CoreLoop: ").SkipWhile(l => !l.EndsWith("-> MainMenu")).Skip(1).Select(l => l.Substring("CoreLoop: ".Length)).ToArray();
+		}
+
+		/// <summary>Clicks what the screen shows at the path, once it shows it.</summary>
+		private static void Click(string path)
+		{
+			Frames(() => ScreenDevice.Execute("dump").Contains(path + " ["), 10);
+			Assert.StartsWith("click: ", ScreenDevice.Execute("click " + path));
+		}
+
+		[Fact]
+		public void ABattleFromThePlayButtonIsAcceptedPlayedAndEndsWithItsScoreboardBackInTheMainMenu()
+		{
+			StartGame();
+			Click(MainMenu + "_btnPlay");
+			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
+			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
+
+			Assert.Equal(new[] { "MainMenu -> SyncLobby", "SyncLobby -> BattleLoading", "BattleLoading -> Battle", "Battle -> BattleResults", "BattleResults -> MainMenu" }, StatesSinceMainMenu());
+			Assert.Contains("Battle results: victory after 2 s", sLog.Take("Battle results: "));
+			string screen = ScreenDevice.Execute("dump");
+			Assert.Contains(MainMenu + "_btnPlay [", screen);
+			Assert.DoesNotContain("scoreboard", screen);
+			Quit();
+		}
+
+		[Fact]
+		public void APveMissionFromThePveMenuIsPlayedAndEndsWithItsResultBackInTheMainMenu()
+		{
+			StartGame();
+			Click(MainMenu + "_btnPve");
+			Assert.Contains("UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/MissionName [TextMeshProUGUI] \"First Mission\"", ScreenDevice.Execute("dump"));
+			Click("UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/missionButton");
+			Click("UI/High/AfterBattlePVE(Clone)/_continueButton");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
+
+			Assert.Equal(new[] { "MainMenu -> PVEMenuState", "PVEMenuState -> SyncLobby", "SyncLobby -> BattleLoading", "BattleLoading -> Battle", "Battle -> BattleResults", "BattleResults -> MainMenu" }, StatesSinceMainMenu());
+			Assert.Contains("Battle loading: pve_mission_1 as Role(1:0)", sLog.Take("Battle loading: "));
+			Quit();
+		}
+
+		[Fact]
+		public void ABattleWhoseServerIsLostEndsWithoutAResultInTheMainMenu()
+		{
+			StartGame();
+			Click(MainMenu + "_btnPlay");
+			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
+			Frames(() => sLog.Take("Battle: ").Contains("Battle: started"), 10);
+			mServers.Battle.Stop();
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 10);
+
+			Assert.Equal("Battle -> MainMenu", StatesSinceMainMenu().Last());
+			Assert.Empty(sLog.Take("Battle results: "));
+			Assert.DoesNotContain("Joystick", ScreenDevice.Execute("dump"));
 			Quit();
 		}
 	}

@@ -2,24 +2,28 @@
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
  * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session.
+ * first common data, which the meta server sends when it acknowledges the session. It is the
+ * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
  */
 using Client.Auth;
 using Client.CoreLoop;
 using UnityEngine;
 using Meta.Client.Network;
 using MetaGame;
+using Shared;
 using Shared.BinarySerializer;
+using Shared.CommonData;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData
+	public class PlayerDataLegacy : IPlayerData, Services.Statistic.IPlayerInfoProvider
 	{
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
+		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
 		public long PlayerID
 		{
@@ -70,8 +74,22 @@ namespace Client
 			if (common == null)
 				return;
 			HasCommonData = true;
+			mCommon = common;
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
 		}
+
+		#region IPlayerInfoProvider
+
+		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
+		public string FacebookId { get { return mPlayerInfo.Get().FacebookID; } }
+		public int SyncPvPBattles { get { return mCommon.SyncPvpWins + mCommon.SyncPvpDefeats + mCommon.SyncPvpLeaves; } }
+		public int AsyncPvPBattles { get { return mCommon.AsyncPvpWins + mCommon.AsyncPvpDefeats; } }
+		public short PlayerLevel { get { return (short)mCommonData.Get().PlayerLevel; } }
+		public IDLong<IClient> PlayerIDLong { get { return IDLong<IClient>.DeserializeFrom(PlayerID); } }
+		public int SessionOrderId { get { return mCommon.SessionOrderId; } }
+		public AccountType AccountType { get { return mCommonData.Get().AccountType; } }
+
+		#endregion
 
 		private class PlayerContextHandler : AbstractHandler
 		{

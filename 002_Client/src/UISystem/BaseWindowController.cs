@@ -79,6 +79,14 @@ namespace UISystem
         }
 
         /// <summary>
+        /// The window is shown with its view.
+        /// </summary>
+        protected bool IsViewActive()
+        {
+            return _isActive && _view != null;
+        }
+
+        /// <summary>
         /// Shows the view with the priority (its drawing order); a window whose view does not
         /// load stays hidden.
         /// </summary>
@@ -239,6 +247,8 @@ namespace UISystem
             {
                 instance.transform.SetParent(windowsPool.GetLayerRoot(Layer), false);
             }
+            // Off the screen until the window is shown.
+            instance.SetActive(false);
             _view = view;
             _ownsView = true;
             _viewReleased = false;

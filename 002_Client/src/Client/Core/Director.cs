@@ -6,7 +6,7 @@
  * from LoadExtraData). It gets the engine's Update, focus and destroy messages itself
  * (IDirectorHelperOwner names them). GlobalScheduler lives for the whole run, StateScheduler for
  * one core-loop state, Scheduler for everything else; all three are ticked every frame, then the
- * core loop's state.
+ * core loop's state; each fixed step goes to the core loop too (the battle runs on it).
  */
 using System;
 using Client.CoreLoop;
@@ -59,6 +59,12 @@ namespace Client.Core
 			Scheduler.Update(deltaTime);
 			if (mCoreLoop != null)
 				mCoreLoop.Update(deltaTime);
+		}
+
+		public void FixedUpdate()
+		{
+			if (mCoreLoop != null)
+				mCoreLoop.FixedUpdate(Time.fixedDeltaTime);
 		}
 
 		void IDirectorHelperOwner.OnDestroy()

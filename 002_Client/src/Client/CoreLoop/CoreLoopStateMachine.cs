@@ -1,21 +1,30 @@
 /*
  * The game's core loop: a state machine over CoreLoopState whose states run the game from its
  * start to its end: LoadExtraData (LoadExternalConfig) → Init → Loading → Authorization →
- * MetaServerConnect → MainMenu, and ApplicationQuit. The Director makes it, starts it and runs its
- * state every frame; what a state scheduled on the Director's StateScheduler ends with the state.
+ * MetaServerConnect → MainMenu; from the main menu into a battle, PVEMenuState (a PVE mission) or
+ * straight to SyncLobby (matchmaking) → BattleLoading → Battle → BattleResults → MainMenu; and
+ * ApplicationQuit. The Director makes it, starts it and runs its state every frame (and each
+ * fixed step, the states that have a FixedUpdate: ICoreLoopState); what a state scheduled on the
+ * Director's StateScheduler ends with the state.
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
- * server's address and key from the authorization (it is the authorization's delegate), and the
- * queue of windows waiting for a state to show in.
+ * server's address and key from the authorization (it is the authorization's delegate), the
+ * queue of windows waiting for a state to show in, the social networks (it is their delegate) and
+ * the services that work over the meta connection.
  */
 using Client.Auth;
 using Client.Core;
+using Client.Social;
+using Meta.Offers;
+using Reports;
+using Services.Billing;
+using Services.PushNotifications;
 using UISystem;
 using UnityEngine;
 
 namespace Client.CoreLoop
 {
-	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate
 	{
 		private const string ACCOUNT_KEY = "AccountKey";
 
@@ -25,12 +34,23 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
+			SocialNetworks = new SocialNetworks(this, null, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			BillingManager = new BillingManager();
+			Offers = new OffersManager();
+			ReportManager = new ReportManager();
+			BattleResultsStorage = new BattleResultsStorage(PlayerData);
+			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
 			AddState(CoreLoopState.Authorization, new Authorization(this));
 			AddState(CoreLoopState.MetaServerConnect, new MetaServerConnect(this));
 			AddState(CoreLoopState.MainMenu, new MainMenu(this));
+			AddState(CoreLoopState.PVEMenuState, new PVEMenuState(this));
+			AddState(CoreLoopState.SyncLobby, new SyncLobby(this));
+			AddState(CoreLoopState.BattleLoading, new BattleLoading(this));
+			AddState(CoreLoopState.Battle, new BattleState(this));
+			AddState(CoreLoopState.BattleResults, new BattleResults(this));
 			AddState(CoreLoopState.ApplicationQuit, new ApplicationQuit(this));
 		}
 
@@ -41,6 +61,22 @@ namespace Client.CoreLoop
 		/// window pool is there.
 		/// </summary>
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
+
+		public SocialNetworks SocialNetworks { get; private set; }
+
+		public IBillingManager BillingManager { get; private set; }
+
+		/// <summary>
+		/// The services over the meta connection: MetaServerConnect starts them when the server
+		/// has acknowledged the session.
+		/// </summary>
+		public OffersManager Offers { get; private set; }
+
+		public ReportManager ReportManager { get; private set; }
+
+		public BattleResultsStorage BattleResultsStorage { get; private set; }
+
+		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.
@@ -64,6 +100,16 @@ namespace Client.CoreLoop
 		{
 			Execute(deltaTime);
 			DelayedWindowQueue.Update(CurrentStateType);
+		}
+
+		/// <summary>
+		/// One fixed step, for a state that has a FixedUpdate (the battle's).
+		/// </summary>
+		public void FixedUpdate(float fixedDeltaTime)
+		{
+			var state = _currentState as ICoreLoopState;
+			if (state != null)
+				state.FixedUpdate(fixedDeltaTime);
 		}
 
 		public override void SwitchState(CoreLoopState nextStateType, bool force = false)
@@ -121,6 +167,27 @@ namespace Client.CoreLoop
 			MetaServerKey = null;
 			PlayerData.SetPlayerInfo(new PlayerInfo());
 			Log.i("Logged out");
+		}
+
+		void ISocialNetworksDelegate.OnPlayerInfoChanged(PlayerInfo playerInfo, bool isNeededToReload)
+		{
+			PlayerData.SetPlayerInfo(playerInfo);
+			if (!isNeededToReload)
+				return;
+			// Another account: the game logs in with it.
+			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
+			PlayerPrefs.Save();
+			SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		void ISocialNetworksDelegate.OnBindFailed()
+		{
+			Log.w("Social: binding the account failed");
+		}
+
+		void ISocialNetworksDelegate.OnRestoreFailed(RestoreFailureReason reason)
+		{
+			Log.w("Social: restoring the account failed ({0})", reason);
 		}
 	}
 }

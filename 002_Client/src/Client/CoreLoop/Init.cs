@@ -1,7 +1,8 @@
 /*
  * The core loop's Init state: sets up what every later state shows its windows on, the window
- * pool (the UI root object, kept for the whole run), and the queue of delayed windows on it; then
- * goes on to Loading, which starts the resource system afresh.
+ * pool (the UI root object, kept for the whole run), and the queue of delayed windows on it, and
+ * the client battle's own kinds of the battle messages; then goes on to Loading, which starts the
+ * resource system afresh.
  */
 using UISystem;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace Client.CoreLoop
 				ui.AddComponent<WindowsPool>();
 			}
 			_context.DelayedWindowQueue.Init();
+			Client.Battle.Untrusted.ExtendProtoModels();
 
 			_context.SwitchState(CoreLoopState.Loading, new LoadingParameters { ReloadResourceSystem = true });
 		}

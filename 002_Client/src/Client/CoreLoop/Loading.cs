@@ -1,8 +1,9 @@
 /*
  * The core loop's Loading state: starts the resource system (anew when the parameters say
- * ReloadResourceSystem), waits until it is ready, loads every bundle, then the game data the
+ * ReloadResourceSystem) over the caches of its downloaded files, waits until it is ready, loads every bundle, then the game data the
  * logic needs (the logic blobs) and the hash of the important resources the login
- * reports. Then it goes on to Authorization, which leads to the meta server and the main menu.
+ * reports, and starts the sound system (whose banks the resource system's files hold). Then it
+ * goes on to Authorization, which leads to the meta server and the main menu.
  */
 using Services.Statistic;
 
@@ -23,6 +24,7 @@ namespace Client.CoreLoop
 			mBundlesRequested = false;
 			mLoaded = false;
 			LoadingParameters parameters = _context.GetParameters<LoadingParameters>();
+			ResourceFilesCache.Init();
 			ResourceSystem.Initialize(null, new DummyStatisticStub(), parameters.ReloadResourceSystem);
 		}
 
@@ -42,6 +44,8 @@ namespace Client.CoreLoop
 			{
 				ResourceSystem.Instance.RefreshImportantResourceHash();
 				ResourceSystem.Instance.ReloadBlobs();
+				// The sound system starts when first asked for.
+				_ = Client.Sound.SoundSystem.Instance;
 				Log.i("Resources loaded");
 				mLoaded = true;
 			});

@@ -3,10 +3,14 @@
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
  * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
- * from the home screen leaves the game (ApplicationQuit).
+ * needs the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
+ * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
+ * game (ApplicationQuit).
  */
+using Client.Sound;
 using Client.UI;
+using Shared.Battle;
 using UISystem;
 
 namespace Client.CoreLoop
@@ -26,6 +30,9 @@ namespace Client.CoreLoop
 			mMainMenu.OnScreenRequested += ShowScreen;
 			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
+			mMainMenu.OnPlayRequested += HandlePlay;
+			mMainMenu.OnPveRequested += HandlePve;
+			SoundSystem.Instance.SwitchToUIBanksSet();
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
@@ -41,6 +48,16 @@ namespace Client.CoreLoop
 		private void HandleBack()
 		{
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
+		}
+
+		private void HandlePlay()
+		{
+			_context.SwitchState(CoreLoopState.SyncLobby, new SyncLobbyParameters { Location = BattleScriptType.R101 });
+		}
+
+		private void HandlePve()
+		{
+			_context.SwitchState(CoreLoopState.PVEMenuState);
 		}
 
 		#region IScreenHolder

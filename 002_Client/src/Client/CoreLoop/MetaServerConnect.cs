@@ -2,8 +2,9 @@
  * The core loop's MetaServerConnect state: connects to the meta server the login named
  * ("photon|host:port|name|tcp") with the session key, the player's data listening to the
  * connection, and goes on to the parameters' NextState (the main menu) once the server has
- * acknowledged the session and sent the player's common data. A connection that fails or is lost
- * meanwhile goes back to Authorization for a new session key.
+ * acknowledged the session and sent the player's common data; then the services start on the
+ * connection (offers, reports, the upload of battle results kept offline, the device's data). A
+ * connection that fails or is lost meanwhile goes back to Authorization for a new session key.
  */
 using Client.Network;
 using Meta.Client.Network;
@@ -44,6 +45,7 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
+			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Offer, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
@@ -58,6 +60,10 @@ namespace Client.CoreLoop
 		{
 			if (mNetwork != null && mNetwork.Connected && _context.PlayerData.HasCommonData)
 			{
+				_context.Offers.Activate(mNetwork);
+				_context.ReportManager.Activate(mNetwork);
+				_context.BattleResultsStorage.SendBattleResults(mNetwork);
+				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;
 				_context.SwitchState(mParameters.NextState);
 			}
@@ -80,6 +86,16 @@ namespace Client.CoreLoop
 		{
 			mNetwork = null;
 			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		/// <summary>
+		/// A command whose pushes go only to the handlers its listeners register (the offers').
+		/// </summary>
+		private class ListenersHandler : AbstractHandler
+		{
+			public ListenersHandler(IMetaNetwork network) : base(network)
+			{
+			}
 		}
 	}
 }

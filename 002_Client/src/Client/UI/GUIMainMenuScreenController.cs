@@ -2,7 +2,8 @@
  * The main-menu window: the frame around the main-menu screens (IMainMenuControlFrame), shown for
  * as long as the main menu is. Its view shows the player's name, level and balances as the meta
  * server pushes them. A tap on a state button of the tab panel asks for that button's screen
- * (OnScreenRequested), the home and return buttons for the home screen (OnHomeRequested). The back
+ * (OnScreenRequested), the home and return buttons for the home screen (OnHomeRequested), the play
+ * and PVE buttons for a battle (OnPlayRequested, OnPveRequested). The back
  * button, and the device's back key, go to the screen that listens to BackButtonHandler, else to
  * the owner (OnBackRequested: close the top screen, or leave the game from the home screen).
  */
@@ -34,6 +35,8 @@ namespace Client.UI
         public event Action<ScreenType> OnScreenRequested = type => { };
         public event Action OnHomeRequested = () => { };
         public event Action OnBackRequested = () => { };
+        public event Action OnPlayRequested = () => { };
+        public event Action OnPveRequested = () => { };
 
         public GUIMainMenuScreenController(IPlayerData playerData)
             : base(null, UISystem.Constants.WindowType.GUI_2_0_mainmenu_screen)
@@ -53,6 +56,8 @@ namespace Client.UI
             LocalView.BtnBack.Command.Clicked += HandleBackClick;
             LocalView.BtnHome.Command.Clicked += HandleHomeClick;
             LocalView.BtnReturn.Command.Clicked += HandleHomeClick;
+            LocalView.BtnPlay.Command.Clicked += HandlePlayClick;
+            LocalView.BtnPve.Command.Clicked += HandlePveClick;
             LocalView.TabPanel.Init(this);
             _playerData.CommonData.TypedValueChanged += LocalView.SetPlayerInfo;
             LocalView.SetPlayerInfo(_playerData.CommonData.Get());
@@ -65,6 +70,8 @@ namespace Client.UI
             LocalView.BtnBack.Command.Clicked -= HandleBackClick;
             LocalView.BtnHome.Command.Clicked -= HandleHomeClick;
             LocalView.BtnReturn.Command.Clicked -= HandleHomeClick;
+            LocalView.BtnPlay.Command.Clicked -= HandlePlayClick;
+            LocalView.BtnPve.Command.Clicked -= HandlePveClick;
             base.OnWindowWillHide();
         }
 
@@ -76,6 +83,16 @@ namespace Client.UI
         private void HandleHomeClick(View sender)
         {
             OnHomeRequested();
+        }
+
+        private void HandlePlayClick(View sender)
+        {
+            OnPlayRequested();
+        }
+
+        private void HandlePveClick(View sender)
+        {
+            OnPveRequested();
         }
 
         bool IBackActionHandler.HandleBackAction()

@@ -1,8 +1,9 @@
 /*
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
- * button (name, level and balances); the left panel the buff icons; the bottom the tab panel of
- * the state buttons (GUIMainMenuStateButtonView), each opening its screen.
+ * button (name, level and balances); the left panel the buff icons and the battle buttons (play:
+ * a battle against other players; PVE: the PVE missions); the bottom the tab panel of the state
+ * buttons (GUIMainMenuStateButtonView), each opening its screen.
  */
 using Client.CoreLoop;
 using TMPro;
@@ -43,6 +44,10 @@ namespace Client.UI
         Image _imgEnergonBuff;
         [SerializeField]
         Image _imgXPBuff;
+        [SerializeField]
+        UIButtonView _btnPlay;
+        [SerializeField]
+        UIButtonView _btnPve;
 
         [SerializeField, Header("Tabs")]
         GUIMainMenuTabPanelView _tabPanel;
@@ -57,6 +62,8 @@ namespace Client.UI
         public Image ImgPlanetonBuff { get { return _imgPlanetonBuff; } }
         public Image ImgEnergonBuff { get { return _imgEnergonBuff; } }
         public Image ImgXPBuff { get { return _imgXPBuff; } }
+        public UIButtonView BtnPlay { get { return _btnPlay; } }
+        public UIButtonView BtnPve { get { return _btnPve; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
 
         public void SetPlayerInfo(CommonData commonData)

@@ -72,6 +72,11 @@ namespace Shared.CommonData
 			}
 		}
 
+		public IEnumerable<IMissionInfo> Missions
+		{
+			get { return mMissions.Values; }
+		}
+
 		/// <summary>
 		/// Null when no mission has the uid.
 		/// </summary>

@@ -1,0 +1,211 @@
+/*
+ * The core loop's SyncLobby state: the way into a battle on the battle server, through the meta
+ * server's matchmaking (MetaCommand.Battle), as the bot's JoinBattle follows it. It asks to join a
+ * battle of the parameters' location (JoinBattle with matchNow, as the first commit's debug panel
+ * forces a start: the team is made of the players waiting now), then follows the join-battle
+ * states the server pushes (CreateTeam, CheckTeam, CheckBattleBeginning):
+ *   WaitAcceptTeam    the accept-battle window (GUIAcceptBattleController) with the team's size and
+ *                     the time left; its accept button sends AcceptTeam. A PVE mission's team is
+ *                     accepted at once: the player chose the mission.
+ *   WaitAcceptHeroes  the window shows who accepted, and the player's hero is looked at (ViewHero):
+ *                     the first hero described, as no hero-pick (Lobby) screen is built.
+ *   ProcessBattle     GetBattleNode: its AcceptBattleResponse names the battle server and the
+ *                     player's token, which BattleLoading connects with.
+ * A refused request (or none sent: the meta connection is gone), a StartBattle push or the Break state (the team fell apart; StartBattle true:
+ * join again), and the back key go back to the main menu.
+ */
+using System.Linq;
+using Client.Network;
+using Client.UI;
+using Meta.Client.Network;
+using MetaGame;
+using Shared;
+using Shared.Battle;
+using Shared.BinarySerializer;
+using Shared.Meta;
+using Shared.Protocol;
+using UISystem;
+
+namespace Client.CoreLoop
+{
+	public class SyncLobby : BaseState<CoreLoopStateMachine, CoreLoopState>, INetworkResponseListener
+	{
+		private const string HERO_DESCRIPTIONS = "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes";
+
+		private SyncLobbyParameters mParameters;
+		private IMetaNetwork mMeta;
+		private IMetaNetwork mHandlerMeta;
+		private GUIAcceptBattleController mAcceptWindow;
+		private JoinBattleState.State mState;
+		private bool mActive;
+
+		public SyncLobby(CoreLoopStateMachine context) : base(context)
+		{
+		}
+
+		public override void Enter()
+		{
+			base.Enter();
+			mParameters = _context.GetParameters<SyncLobbyParameters>();
+			mMeta = NetworkLayer.Instance.MetaNetwork;
+			mState = JoinBattleState.State.Break;
+			mActive = true;
+			// The battle command's pushes come through one handler a meta connection.
+			if (mHandlerMeta != mMeta)
+			{
+				mMeta.CommandHandler.RegisterGlobalHandler(MetaCommand.Battle, new JoinBattleHandler(mMeta, this));
+				mHandlerMeta = mMeta;
+			}
+			mAcceptWindow = new GUIAcceptBattleController();
+			mAcceptWindow.AcceptButtonClick = AcceptTeam;
+			WindowsPool.Instance.OnBackAction += Leave;
+			JoinBattle();
+		}
+
+		public override void Exit()
+		{
+			mActive = false;
+			WindowsPool.Instance.OnBackAction -= Leave;
+			WindowsPool.Instance.HideWindow(mAcceptWindow);
+			mAcceptWindow = null;
+			base.Exit();
+		}
+
+		private void JoinBattle()
+		{
+			Log.i("SyncLobby: join a battle at {0}", mParameters.Location);
+			Query(BattleSubCommand.JoinBattle, new JoinBattleRequest(mParameters.Location, true), null);
+		}
+
+		private void AcceptTeam()
+		{
+			Query(BattleSubCommand.AcceptTeam, null, null);
+		}
+
+		/// <summary>
+		/// A query of the battle command whose refusal leaves the lobby.
+		/// </summary>
+		private void Query(BattleSubCommand command, IDataStruct data, System.Action<IDataStruct> answered)
+		{
+			ClientMessage query = mMeta.SendQuery(MetaCommand.Battle, (byte)command, data, this);
+			if (query == null)
+			{
+				Log.w("SyncLobby: no meta connection");
+				_context.SwitchState(CoreLoopState.MainMenu);
+				return;
+			}
+			query.ResponseHandler(message =>
+			{
+				if (!mActive)
+					return;
+				if (!message.IsOk)
+				{
+					Log.w("SyncLobby: {0} refused ({1})", command, message.ResponseState);
+					_context.SwitchState(CoreLoopState.MainMenu);
+				}
+				else if (answered != null)
+				{
+					answered(message.ResponseData);
+				}
+			});
+		}
+
+		private void OnTeamCreated(IDataStruct data)
+		{
+			var team = data as CreateTeamInfo;
+			if (!mActive || team == null)
+				return;
+			Log.i("SyncLobby: team for battle {0}", team.battleId);
+			mAcceptWindow.SetPlayersCount(team.teams.Sum(t => t.getPlayerCount()));
+			mAcceptWindow.SetTime((team.confirmTime - UnixTime.UnixTimeMsNow()) / 1000f);
+		}
+
+		private void OnStateChanged(IDataStruct data)
+		{
+			var state = data as JoinBattleState;
+			if (!mActive || state == null || state.state == mState)
+				return;
+			mState = state.state;
+			Log.i("SyncLobby: {0}", mState);
+			switch (mState)
+			{
+				case JoinBattleState.State.WaitAcceptTeam:
+					if (mParameters.Location == BattleScriptType.Pve)
+						AcceptTeam();
+					else
+						WindowsPool.Instance.ShowWindow(mAcceptWindow, UISystem.Constants.WindowsLayer.High);
+					break;
+				case JoinBattleState.State.WaitAcceptHeroes:
+					if (mAcceptWindow.IsActive())
+						mAcceptWindow.FinalUpdate(state.playerAcceptTeam.Length);
+					short heroId = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS).UnitDescriptions.Keys.DefaultIfEmpty((short)1).Min();
+					Query(BattleSubCommand.ViewHero, new ViewHeroRequest(heroId), null);
+					break;
+				case JoinBattleState.State.ProcessBattle:
+					Query(BattleSubCommand.GetBattleNode, null, OnBattleNode);
+					break;
+				case JoinBattleState.State.Break:
+					Log.w("SyncLobby: the team fell apart");
+					_context.SwitchState(CoreLoopState.MainMenu);
+					break;
+			}
+		}
+
+		private void OnBattleNode(IDataStruct data)
+		{
+			var node = data as AcceptBattleResponse;
+			if (node == null)
+			{
+				Log.e("SyncLobby: no battle node ({0})", data);
+				_context.SwitchState(CoreLoopState.MainMenu);
+				return;
+			}
+			// battleHost is "host:port", the port serving both TCP and UDP.
+			string[] address = node.battleHost.Split(':');
+			ushort port = System.Convert.ToUInt16(address[1]);
+			var server = new ServerInfo { ServerAddress = node.battleHost, ServerHost = address[0], TcpPort = port, UdpPort = port, ServerName = node.battleNode, ServerKey = node.token };
+			Log.i("SyncLobby: battle {0} on {1}", node.battleId, node.battleHost);
+			_context.SwitchState(CoreLoopState.BattleLoading, new BattleParameters
+			{
+				Server = server,
+				Type = mParameters.Location == BattleScriptType.Pve ? BattleType.AsyncPVE : BattleType.SyncPVP,
+			});
+		}
+
+		/// <summary>
+		/// StartBattle: the battle will not start; true asks to join again, false to go back.
+		/// </summary>
+		private void OnStartBattleRefused(IDataStruct data)
+		{
+			var again = data as ObjectValueBoolean;
+			if (!mActive)
+				return;
+			if (again != null && again.value)
+			{
+				mState = JoinBattleState.State.Break;
+				JoinBattle();
+			}
+			else
+			{
+				_context.SwitchState(CoreLoopState.MainMenu);
+			}
+		}
+
+		private void Leave()
+		{
+			Log.i("SyncLobby: left");
+			_context.SwitchState(CoreLoopState.MainMenu);
+		}
+
+		private class JoinBattleHandler : AbstractHandler
+		{
+			public JoinBattleHandler(IMetaNetwork network, SyncLobby owner) : base(network)
+			{
+				RegisterHandler((byte)BattleSubCommand.CreateTeam, owner.OnTeamCreated);
+				RegisterHandler((byte)BattleSubCommand.CheckTeam, owner.OnStateChanged);
+				RegisterHandler((byte)BattleSubCommand.CheckBattleBeginning, owner.OnStateChanged);
+				RegisterHandler((byte)BattleSubCommand.StartBattle, owner.OnStartBattleRefused);
+			}
+		}
+	}
+}
