@@ -5,7 +5,8 @@
  * forces a start: the team is made of the players waiting now), then follows the join-battle
  * states the server pushes (CreateTeam, CheckTeam, CheckBattleBeginning):
  *   WaitAcceptTeam    the accept-battle window (GUIAcceptBattleController) with the team's size and
- *                     the time left; its accept button sends AcceptTeam. A PVE mission's team is
+ *                     the time left (whether bots play too goes on to the battle's view); its
+ *                     accept button sends AcceptTeam. A PVE mission's team is
  *                     accepted at once: the player chose the mission.
  *   WaitAcceptHeroes  the window shows who accepted, and the player's hero is looked at (ViewHero):
  *                     the first hero described, as no hero-pick (Lobby) screen is built.
@@ -37,6 +38,7 @@ namespace Client.CoreLoop
 		private IMetaNetwork mHandlerMeta;
 		private GUIAcceptBattleController mAcceptWindow;
 		private JoinBattleState.State mState;
+		private bool mWithBots;
 		private bool mActive;
 
 		public SyncLobby(CoreLoopStateMachine context) : base(context)
@@ -116,6 +118,7 @@ namespace Client.CoreLoop
 			if (!mActive || team == null)
 				return;
 			Log.i("SyncLobby: team for battle {0}", team.battleId);
+			mWithBots = team.withBots;
 			mAcceptWindow.SetPlayersCount(team.teams.Sum(t => t.getPlayerCount()));
 			mAcceptWindow.SetTime((team.confirmTime - UnixTime.UnixTimeMsNow()) / 1000f);
 		}
@@ -169,6 +172,7 @@ namespace Client.CoreLoop
 			{
 				Server = server,
 				Type = mParameters.Location == BattleScriptType.Pve ? BattleType.AsyncPVE : BattleType.SyncPVP,
+				GameWithBots = mWithBots,
 			});
 		}
 
