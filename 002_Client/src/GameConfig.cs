@@ -140,4 +140,6 @@ public class GameConfig
 
 	// The units' animation sounds: log each sound event an animation change posts.
 	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
+	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
 }
