@@ -138,6 +138,11 @@ public class GameConfig
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
 
+	// The units' animation sounds: log each sound event an animation change posts.
+	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
+	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
+
 	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).
 	public BindType<string> DailyEventUrl = new BindType<string>(string.Empty);
 }

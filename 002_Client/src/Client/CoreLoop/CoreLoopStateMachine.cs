@@ -1,21 +1,30 @@
 /*
  * The game's core loop: a state machine over CoreLoopState whose states run the game from its
  * start to its end: LoadExtraData (LoadExternalConfig) → Init → Loading → Authorization →
- * MetaServerConnect → MainMenu, and ApplicationQuit. The Director makes it, starts it and runs its
- * state every frame; what a state scheduled on the Director's StateScheduler ends with the state.
+ * MetaServerConnect → MainMenu; from the main menu into a battle, PVEMenuState (a PVE mission) or
+ * straight to SyncLobby (matchmaking) → BattleLoading → Battle → BattleResults → MainMenu; and
+ * ApplicationQuit. The Director makes it, starts it and runs its state every frame (and each
+ * fixed step, the states that have a FixedUpdate: ICoreLoopState); what a state scheduled on the
+ * Director's StateScheduler ends with the state.
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), the
- * queue of windows waiting for a state to show in, the store (BillingManager) and the statistics.
+ * queue of windows waiting for a state to show in, the social networks (it is their delegate),
+ * the services that work over the meta connection, the store (BillingManager) and the statistics.
  */
 using Client.Auth;
 using Client.Core;
+using Client.Social;
+using Meta.Offers;
+using Reports;
+using Services.Billing;
+using Services.PushNotifications;
 using UISystem;
 using UnityEngine;
 
 namespace Client.CoreLoop
 {
-	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate
 	{
 		private const string ACCOUNT_KEY = "AccountKey";
 
@@ -25,7 +34,12 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
-			BillingManager = new Services.Billing.BillingManager();
+			SocialNetworks = new SocialNetworks(this, null, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			BillingManager = new BillingManager();
+			Offers = new OffersManager();
+			ReportManager = new ReportManager();
+			BattleResultsStorage = new BattleResultsStorage(PlayerData);
+			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
 			StatisticProv = new Services.Statistic.StatisticProvider();
 			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
@@ -34,6 +48,11 @@ namespace Client.CoreLoop
 			AddState(CoreLoopState.Authorization, new Authorization(this));
 			AddState(CoreLoopState.MetaServerConnect, new MetaServerConnect(this));
 			AddState(CoreLoopState.MainMenu, new MainMenu(this));
+			AddState(CoreLoopState.PVEMenuState, new PVEMenuState(this));
+			AddState(CoreLoopState.SyncLobby, new SyncLobby(this));
+			AddState(CoreLoopState.BattleLoading, new BattleLoading(this));
+			AddState(CoreLoopState.Battle, new BattleState(this));
+			AddState(CoreLoopState.BattleResults, new BattleResults(this));
 			AddState(CoreLoopState.ApplicationQuit, new ApplicationQuit(this));
 		}
 
@@ -45,10 +64,24 @@ namespace Client.CoreLoop
 		/// </summary>
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
 
+		public SocialNetworks SocialNetworks { get; private set; }
+
 		/// <summary>
 		/// The store the game's purchases for real money go through.
 		/// </summary>
-		public Services.Billing.IBillingManager BillingManager { get; internal set; }
+		public IBillingManager BillingManager { get; internal set; }
+
+		/// <summary>
+		/// The services over the meta connection: MetaServerConnect starts them when the server
+		/// has acknowledged the session.
+		/// </summary>
+		public OffersManager Offers { get; private set; }
+
+		public ReportManager ReportManager { get; private set; }
+
+		public BattleResultsStorage BattleResultsStorage { get; private set; }
+
+		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
 
 		public Services.Statistic.IStatisticProvider StatisticProv { get; private set; }
 
@@ -79,6 +112,16 @@ namespace Client.CoreLoop
 		{
 			Execute(deltaTime);
 			DelayedWindowQueue.Update(CurrentStateType);
+		}
+
+		/// <summary>
+		/// One fixed step, for a state that has a FixedUpdate (the battle's).
+		/// </summary>
+		public void FixedUpdate(float fixedDeltaTime)
+		{
+			var state = _currentState as ICoreLoopState;
+			if (state != null)
+				state.FixedUpdate(fixedDeltaTime);
 		}
 
 		public override void SwitchState(CoreLoopState nextStateType, bool force = false)
@@ -136,6 +179,27 @@ namespace Client.CoreLoop
 			MetaServerKey = null;
 			PlayerData.SetPlayerInfo(new PlayerInfo());
 			Log.i("Logged out");
+		}
+
+		void ISocialNetworksDelegate.OnPlayerInfoChanged(PlayerInfo playerInfo, bool isNeededToReload)
+		{
+			PlayerData.SetPlayerInfo(playerInfo);
+			if (!isNeededToReload)
+				return;
+			// Another account: the game logs in with it.
+			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
+			PlayerPrefs.Save();
+			SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		void ISocialNetworksDelegate.OnBindFailed()
+		{
+			Log.w("Social: binding the account failed");
+		}
+
+		void ISocialNetworksDelegate.OnRestoreFailed(RestoreFailureReason reason)
+		{
+			Log.w("Social: restoring the account failed ({0})", reason);
 		}
 	}
 }

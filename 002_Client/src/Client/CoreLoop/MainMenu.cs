@@ -3,15 +3,19 @@
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
  * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
- * from the home screen leaves the game (ApplicationQuit).
+ * needs the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
+ * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
+ * game (ApplicationQuit).
  * The window's special-offer widget shows the first special offer the player has while there is
  * one; the offers' in-app products are made known to the store, which sells them. The daily event
  * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
  */
 using System.Linq;
 using Client.Network;
+using Client.Sound;
 using Client.UI;
+using Shared.Battle;
 using Shared.CommonData;
 using UISystem;
 
@@ -34,6 +38,9 @@ namespace Client.CoreLoop
 			mMainMenu.OnScreenRequested += ShowScreen;
 			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
+			mMainMenu.OnPlayRequested += HandlePlay;
+			mMainMenu.OnPveRequested += HandlePve;
+			SoundSystem.Instance.SwitchToUIBanksSet();
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
 			var offerView = ((GUIMainMenuScreenView)mMainMenu.View).SpecialOffer;
 			offerView.Hide();
@@ -108,6 +115,16 @@ namespace Client.CoreLoop
 		private void HandleBack()
 		{
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
+		}
+
+		private void HandlePlay()
+		{
+			_context.SwitchState(CoreLoopState.SyncLobby, new SyncLobbyParameters { Location = BattleScriptType.R101 });
+		}
+
+		private void HandlePve()
+		{
+			_context.SwitchState(CoreLoopState.PVEMenuState);
 		}
 
 		#region IScreenHolder

@@ -1,7 +1,7 @@
 namespace Client.UI
 {
     /// <summary>
-    /// A window whose showing closes the open tooltip (TooltipsController).
+    /// A window that closes the open tooltip when it is shown (TooltipsController).
     /// </summary>
     public interface ITooltipHider
     {
