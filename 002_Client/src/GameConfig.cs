@@ -145,4 +145,7 @@ public class GameConfig
 
 	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).
 	public BindType<string> DailyEventUrl = new BindType<string>(string.Empty);
+	// The subscription's terms the store's subscription popup links to.
+	public string PrivacyPolicyURL = string.Empty;
+	public string TermOfUseURL = string.Empty;
 }

@@ -101,6 +101,7 @@ namespace Servers
             Battles.Register(this);
             ServiceHandlers.Register(this);
             SpecialOffers.Register(this);
+            Chat.Register(this);
         }
 
         public int TcpPort

@@ -83,6 +83,9 @@ namespace Servers
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;
 
+        /// <summary>The id of the chat's language room the player is in (Chat.cs); 0 before the first.</summary>
+        public long LanguageRoom;
+
         /// <summary>The meta connection of the acknowledged session, or null.</summary>
         public ServerPeer Peer;
 
@@ -118,6 +121,9 @@ namespace Servers
         public Shared.Meta.Quests.Server.Descriptions QuestData { get; private set; }
 
         public ServerLog Log { get; private set; }
+
+        /// <summary>The chat's messages of each language room (Chat.cs), oldest first.</summary>
+        public readonly Dictionary<long, List<Shared.Chat.GlobalMessage>> ChatMessages = new Dictionary<long, List<Shared.Chat.GlobalMessage>>();
 
         public IEnumerable<Account> Accounts
         {

@@ -211,5 +211,86 @@ namespace Client.Tests
 			Assert.Single(player.SpecialOffers);
 			Assert.False(player.Heroes.ContainsKey(3));
 		}
+
+		private const string Chat = "UI/Normal/ChatScreen(Clone)/";
+		private const string Rooms = "UI/High/LanguageRoomsPopup(Clone)/";
+
+		private static string Label(string path)
+		{
+			return ScreenDevice.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+		}
+
+		private static void Say(string text)
+		{
+			ScreenDevice.Execute("type " + Chat + "_input " + text);
+			Click(Chat + "_btnSend");
+		}
+
+		[Fact]
+		public void AChatMessageSentGoesToThePlayersRoomAndIsListed()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			Assert.Equal("English", Label(Chat + "_lblRoom"));
+
+			Say("Hello @Bob");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+
+			var sent = Assert.Single(mServers.State.ChatMessages[player.LanguageRoom]);
+			Assert.Equal("Hello @Bob", sent.Content);
+			Assert.Equal(player.PlayerId, sent.UserId);
+			Assert.True(Shown(Chat + "_messages/Separator0"));
+			Assert.Equal(player.Name, Label(Chat + "_messages/Message1/_lblName"));
+			Assert.Equal("Hello <color=#FFC800>@Bob</color>", Label(Chat + "_messages/Message1/_lblMessage"));
+			Assert.True(Shown(Chat + "_messages/Message1/_headerLeft"));
+			Assert.False(Shown(Chat + "_emptyList"));
+		}
+
+		[Fact]
+		public void ARoomChosenInTheLanguageRoomsPopupMovesThePlayerAndListsThatRoom()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			Say("in English");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+
+			Click(Chat + "_btnRooms");
+			Frames(() => Shown(Rooms + "scroll/1"));
+			Assert.Equal("Russian (Русский)", Label(Rooms + "scroll/1/label"));
+			Assert.True(Shown(Rooms + "scroll/0/selection"));
+			Assert.False(Shown(Rooms + "scroll/1/selection"));
+			Click(Rooms + "scroll/1/button");
+
+			Frames(() => Label(Chat + "_lblRoom") == "Русский" && Shown(Chat + "_emptyList"));
+			Assert.Equal(2, player.LanguageRoom);
+			Assert.False(Shown(Rooms + "scroll"));
+			Assert.Null(ScreenDevice.Find(Chat + "_messages/Message1"));
+
+			Click(Chat + "_btnRooms");
+			Frames(() => Shown(Rooms + "scroll/0"));
+			Click(Rooms + "scroll/0/button");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+			Assert.Equal("in English", Label(Chat + "_messages/Message1/_lblMessage"));
+		}
+
+		[Fact]
+		public void ARoomTheServerRefusesLeavesThePlayerInItsRoom()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			bool refreshed = false;
+			mCoreLoop.ChatStorage.InfoWasRefreshed += p => refreshed = true;
+
+			mCoreLoop.ChatStorage.ChangeRoom(99);
+			Frames(() => refreshed);
+
+			Assert.Equal(1, player.LanguageRoom);
+			Assert.Equal(1, mCoreLoop.ChatStorage.CurrentLanguageRoom.Id);
+			Assert.Equal("English", Label(Chat + "_lblRoom"));
+			Assert.True(Shown(Chat + "_emptyList"));
+		}
 	}
 }

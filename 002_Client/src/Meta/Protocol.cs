@@ -1,5 +1,5 @@
 /*
- * Command codes of the meta services (offers, reports): the meta command, the requests the client
+ * Command codes of the meta services (offers, reports, chat): the meta command, the requests the client
  * sends (cToD) and the messages the server sends on its own (dToC). A command the MetaCommand table
  * has keeps its number there; the sub-commands follow those the table's own sub-command enums use.
  */
@@ -11,7 +11,9 @@ namespace MetaGame
         {
             PLAYER_CONTEXT = MetaCommand.PlayerContext,
             SPECIAL_OFFER = MetaCommand.Offer,
-            GACHA = MetaCommand.max
+            GACHA = MetaCommand.max,
+            // The chat: its sub-commands are Shared.Chat.ChatSubCommand.
+            CHAT = MetaCommand.max + 1
         }
 
         public enum cToD : byte

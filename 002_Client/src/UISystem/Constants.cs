@@ -45,6 +45,7 @@ namespace UISystem
             // The main menu's dialogs.
             Tooltip,
             DailyEvent,
+            ChatScreen,
         }
 
         /// <summary>

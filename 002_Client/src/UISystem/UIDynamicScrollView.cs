@@ -1,9 +1,11 @@
 /*
  * A scroll view of cells (UIScrollViewCell) that a data source (IScrollViewDataSource) counts and
  * fills and a delegate (IScrollViewDelegate) hears of. A cell is a copy of the scroll's template
- * child named by the cell type key the data source gives for its index (the templates stay
- * hidden); the copies are named key and index (slot0, slot1...). Nothing is drawn here, so nothing
- * scrolls: Reset shows the scroll and makes every cell again; Clear hides and drops them.
+ * child named by the cell type key the data source gives for its index (an empty key: the first
+ * template; the templates stay hidden); the copies are named key and index (slot0, slot1...).
+ * Nothing is drawn here, so nothing scrolls: Reset shows the scroll and makes every cell again;
+ * Clear hides and drops them; a row the handler adds at the end gets its cell (and the delegate
+ * hears the table reloaded).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,9 +26,18 @@ namespace UISystem
         {
             _delegate = scrollDelegate;
             _dataSource = dataSource;
+            foreach (Transform child in transform)
+            {
+                UIScrollViewCell template = child.GetComponent<UIScrollViewCell>();
+                if (template != null && !_cellList.Contains(template))
+                {
+                    child.gameObject.SetActive(false);
+                }
+            }
             if (handler != null)
             {
                 handler.OnDataChanged += changed => ReloadData();
+                handler.OnCellAdded += AddCell;
             }
         }
 
@@ -45,29 +56,72 @@ namespace UISystem
             }
             for (int i = 0, count = _dataSource.GetCellsCount(); i < count; i++)
             {
-                string key = _dataSource.GetCellTypeKeyForIndex(i);
-                Transform template = transform.Find(key);
-                UIScrollViewCell prototype = template != null ? template.GetComponent<UIScrollViewCell>() : null;
-                if (prototype == null)
-                {
-                    Log.e("{0}: no cell template {1}", name, key);
-                    continue;
-                }
-                template.gameObject.SetActive(false);
-                UIScrollViewCell cell = Instantiate(prototype, transform);
-                cell.name = key + i;
-                _cellList.Add(cell);
-                _dataSource.UpdateCellAtIndex(cell, i);
-                if (_delegate != null)
-                {
-                    _delegate.CellWillDraw(cell);
-                }
-                cell.Show(transform.childCount - 1);
+                MakeCell(i);
             }
             if (_delegate != null)
             {
                 _delegate.TableReloaded();
             }
+        }
+
+        /// <summary>
+        /// A row added at the end gets its cell; one added elsewhere makes the cells again.
+        /// </summary>
+        private void AddCell(int index)
+        {
+            if (_dataSource == null)
+            {
+                return;
+            }
+            if (index != _cellList.Count)
+            {
+                ReloadData();
+                return;
+            }
+            MakeCell(index);
+            if (_delegate != null)
+            {
+                _delegate.TableReloaded();
+            }
+        }
+
+        private void MakeCell(int index)
+        {
+            string key = _dataSource.GetCellTypeKeyForIndex(index);
+            UIScrollViewCell prototype = FindTemplate(key);
+            if (prototype == null)
+            {
+                Log.e("{0}: no cell template {1}", name, key);
+                return;
+            }
+            prototype.gameObject.SetActive(false);
+            UIScrollViewCell cell = Instantiate(prototype, transform);
+            cell.name = key + index;
+            _cellList.Add(cell);
+            _dataSource.UpdateCellAtIndex(cell, index);
+            if (_delegate != null)
+            {
+                _delegate.CellWillDraw(cell);
+            }
+            cell.Show(transform.childCount - 1);
+        }
+
+        private UIScrollViewCell FindTemplate(string key)
+        {
+            if (!string.IsNullOrEmpty(key))
+            {
+                Transform template = transform.Find(key);
+                return template != null ? template.GetComponent<UIScrollViewCell>() : null;
+            }
+            foreach (Transform child in transform)
+            {
+                UIScrollViewCell cell = child.GetComponent<UIScrollViewCell>();
+                if (cell != null && !_cellList.Contains(cell))
+                {
+                    return cell;
+                }
+            }
+            return null;
         }
 
         public void Clear()

@@ -1,8 +1,6 @@
 using System;
 using Client.Core;
-using Client.States;
 using UISystem;
-using IDLib;
 using Shared.Chat;
 using Shared.CommonData;
 

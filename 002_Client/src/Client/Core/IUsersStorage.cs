@@ -73,7 +73,7 @@ namespace Client.Core
         /// Проверяет данные Player PvP на признаки обновления данных о недавних игроках.
         /// </summary>
         /// <param name="pvpData"></param>
-        void CheckForRecentPlayedUpdate(CommonData pvpData);
+        void CheckForRecentPlayedUpdate(Shared.Protocol.PlayerContext.Common pvpData);
 
         /// <summary>
         /// Запрос на проверку обновлений для статуса "Недавних игроков"

@@ -10,7 +10,8 @@
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), the
  * queue of windows waiting for a state to show in, the social networks (it is their delegate),
- * the services that work over the meta connection, the store (BillingManager) and the statistics.
+ * the services that work over the meta connection (and the chat), the store (BillingManager) and
+ * the statistics.
  */
 using Client.Auth;
 using Client.Core;
@@ -41,6 +42,7 @@ namespace Client.CoreLoop
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
 			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
 			StatisticProv = new Services.Statistic.StatisticProvider();
+			ChatStorage = new Core.ChatStorage.ChatStorage(PlayerData);
 			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
@@ -84,6 +86,11 @@ namespace Client.CoreLoop
 		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
 
 		public Services.Statistic.IStatisticProvider StatisticProv { get; private set; }
+
+		/// <summary>
+		/// The chat (the player's language room), joined to each meta session by MetaServerConnect.
+		/// </summary>
+		public Core.ChatStorage.ChatStorage ChatStorage { get; private set; }
 
 		/// <summary>
 		/// The game's first launch on this device: it kept no account from an earlier run.

@@ -2,11 +2,12 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * home screen (no other screen open). The chat screen (GUIChatScreenController over the core loop's
+ * chat) is the one screen built; no other screen class is (their base, MainMenuBaseScreen, needs
+ * the IContextHolder services), so asking for one is logged and the home screen stays. Its
  * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
- * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
- * game (ApplicationQuit).
+ * missions (PVEMenuState). The sound plays the menu's banks. Back closes the open screen, and from
+ * the home screen leaves the game (ApplicationQuit).
  * The window's special-offer widget shows the first special offer the player has while there is
  * one; the offers' in-app products are made known to the store, which sells them. The daily event
  * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
@@ -26,6 +27,7 @@ namespace Client.CoreLoop
 		private GUIMainMenuScreenController mMainMenu;
 		private GUIMenuHomeSpecialOfferController mOfferWidget;
 		private DailyEventController mDailyEvent;
+		private GUIChatScreenController mChat;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -53,6 +55,7 @@ namespace Client.CoreLoop
 
 		public override void Exit()
 		{
+			HideAllScreen();
 			_context.PlayerData.Offers.Detach(OnOffersChanged);
 			NetworkLayer.Instance.StopCheckingDailyEvent();
 			if (WindowsPool.Instance != null)
@@ -114,6 +117,11 @@ namespace Client.CoreLoop
 
 		private void HandleBack()
 		{
+			if (mChat != null)
+			{
+				HideAllScreen();
+				return;
+			}
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
 
@@ -141,8 +149,15 @@ namespace Client.CoreLoop
 				HideAllScreen();
 				return;
 			}
-			Log.w("Main menu: no screen {0} in this build", type);
 			HideAllScreen();
+			if (type == ScreenType.Chat)
+			{
+				mChat = new GUIChatScreenController(_context.ChatStorage, _context.PlayerData.PlayerID);
+				WindowsPool.Instance.ShowWindow(mChat, UISystem.Constants.WindowsLayer.Normal);
+				mMainMenu.SwitchToScreen(type);
+				return;
+			}
+			Log.w("Main menu: no screen {0} in this build", type);
 		}
 
 		public void HideScreen(ScreenType type)
@@ -152,6 +167,9 @@ namespace Client.CoreLoop
 
 		public void HideAllScreen()
 		{
+			if (mChat != null && WindowsPool.Instance != null)
+				WindowsPool.Instance.HideWindow(mChat);
+			mChat = null;
 			if (mMainMenu != null)
 				mMainMenu.SwitchToScreen(ScreenType.Home);
 		}

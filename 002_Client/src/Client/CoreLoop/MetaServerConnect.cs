@@ -62,6 +62,7 @@ namespace Client.CoreLoop
 			{
 				_context.Offers.Activate(mNetwork);
 				_context.ReportManager.Activate(mNetwork);
+				_context.ChatStorage.Activate(mNetwork);
 				_context.BattleResultsStorage.SendBattleResults(mNetwork);
 				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;

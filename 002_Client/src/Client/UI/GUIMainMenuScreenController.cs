@@ -2,8 +2,9 @@
  * The main-menu window: the frame around the main-menu screens (IMainMenuControlFrame), shown for
  * as long as the main menu is. Its view shows the player's name, level and balances as the meta
  * server pushes them. A tap on a state button of the tab panel asks for that button's screen
- * (OnScreenRequested), the home and return buttons for the home screen (OnHomeRequested), the play
- * and PVE buttons for a battle (OnPlayRequested, OnPveRequested). The back
+ * (OnScreenRequested), the chat button for the chat's, the home and return buttons for the home
+ * screen (OnHomeRequested), the play and PVE buttons for a battle (OnPlayRequested,
+ * OnPveRequested). The back
  * button, and the device's back key, go to the screen that listens to BackButtonHandler, else to
  * the owner (OnBackRequested: close the top screen, or leave the game from the home screen).
  */
@@ -58,6 +59,7 @@ namespace Client.UI
             LocalView.BtnReturn.Command.Clicked += HandleHomeClick;
             LocalView.BtnPlay.Command.Clicked += HandlePlayClick;
             LocalView.BtnPve.Command.Clicked += HandlePveClick;
+            LocalView.BtnChat.Command.Clicked += HandleChatClick;
             LocalView.TabPanel.Init(this);
             _playerData.CommonData.TypedValueChanged += LocalView.SetPlayerInfo;
             LocalView.SetPlayerInfo(_playerData.CommonData.Get());
@@ -72,6 +74,7 @@ namespace Client.UI
             LocalView.BtnReturn.Command.Clicked -= HandleHomeClick;
             LocalView.BtnPlay.Command.Clicked -= HandlePlayClick;
             LocalView.BtnPve.Command.Clicked -= HandlePveClick;
+            LocalView.BtnChat.Command.Clicked -= HandleChatClick;
             base.OnWindowWillHide();
         }
 
@@ -93,6 +96,11 @@ namespace Client.UI
         private void HandlePveClick(View sender)
         {
             OnPveRequested();
+        }
+
+        private void HandleChatClick(View sender)
+        {
+            OnScreenRequested(ScreenType.Chat);
         }
 
         bool IBackActionHandler.HandleBackAction()

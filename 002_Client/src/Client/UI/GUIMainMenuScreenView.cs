@@ -2,9 +2,9 @@
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
  * button (name, level and balances); the left panel the buff icons and the battle buttons (play:
- * a battle against other players; PVE: the PVE missions); the bottom the tab panel of the state
- * buttons (GUIMainMenuStateButtonView), each opening its screen; the home screen the special-offer
- * widget.
+ * a battle against other players; PVE: the PVE missions) and the chat button; the bottom the tab
+ * panel of the state buttons (GUIMainMenuStateButtonView), each opening its screen; the home
+ * screen the special-offer widget.
  */
 using Client.CoreLoop;
 using TMPro;
@@ -49,6 +49,8 @@ namespace Client.UI
         UIButtonView _btnPlay;
         [SerializeField]
         UIButtonView _btnPve;
+        [SerializeField]
+        UIButtonView _btnChat;
 
         [SerializeField, Header("Tabs")]
         GUIMainMenuTabPanelView _tabPanel;
@@ -68,6 +70,7 @@ namespace Client.UI
         public Image ImgXPBuff { get { return _imgXPBuff; } }
         public UIButtonView BtnPlay { get { return _btnPlay; } }
         public UIButtonView BtnPve { get { return _btnPve; } }
+        public UIButtonView BtnChat { get { return _btnChat; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
         public GUIMenuHomeSpecialOfferView SpecialOffer { get { return _specialOffer; } }
 

@@ -1,3 +1,4 @@
+using Client.Core;
 using UnityEngine;
 
 namespace Client.UI {

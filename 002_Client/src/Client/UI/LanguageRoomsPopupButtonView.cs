@@ -61,7 +61,7 @@ namespace Client.UI
             }
         }
 
-        private void OnClicked(UIButtonView sender)
+        private void OnClicked(View sender)
         {
             clicked(Id);
         }

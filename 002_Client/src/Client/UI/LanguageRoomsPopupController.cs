@@ -76,7 +76,7 @@ namespace Client.UI
         }
 
         public LanguageRoomsPopupController()
-            : base(null, Constants.WindowType.LanguageRoomsPopup)
+            : base(null, UISystem.Constants.WindowType.LanguageRoomsPopup)
         {
         }
 

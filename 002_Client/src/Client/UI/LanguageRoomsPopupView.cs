@@ -61,7 +61,7 @@ namespace Client.UI
             base.Hide();
         }
 
-        private void OnClose(UIButtonView sender)
+        private void OnClose(View sender)
         {
             Closed();
         }
