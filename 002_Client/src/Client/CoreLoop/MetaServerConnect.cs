@@ -45,7 +45,6 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
-			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Offer, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
@@ -87,16 +86,6 @@ namespace Client.CoreLoop
 		{
 			mNetwork = null;
 			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
-		}
-
-		/// <summary>
-		/// A command whose pushes go only to the handlers its listeners register (the offers').
-		/// </summary>
-		private class ListenersHandler : AbstractHandler
-		{
-			public ListenersHandler(IMetaNetwork network) : base(network)
-			{
-			}
 		}
 	}
 }
