@@ -1,8 +1,11 @@
 /*
- * Stand-in for the Facebook SDK for Unity (Facebook.Unity; not the SDK): there is no Facebook on
- * this host. Init completes at once; a login is answered at once with an error and no access
- * token; an app request (an invite) fails the same way; app events are kept, as the statistics
- * the SDK would send.
+ * Stand-in for the Facebook SDK for Unity (Facebook.Unity; not the SDK): a plain sign-in of this
+ * device's Facebook user, the one the environment variable PLAYER_FACEBOOK_ID names. A login
+ * signs that user in at once: the access token's user id is that id and its token string is the
+ * same id (nothing checks it; the auth server stand-in takes the token as the user's id). With no
+ * such setting there is no Facebook here: a login is answered at once with an error and no access
+ * token. Init completes at once; log out drops the token; an app request (an invite) fails as
+ * not available; app events are kept, as the statistics the SDK would send.
  */
 using System;
 using System.Collections.Generic;
@@ -36,8 +39,8 @@ namespace Facebook.Unity
 		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 
-		/// <summary>The token of the signed-in user: none here.</summary>
-		public static AccessToken CurrentAccessToken { get; private set; }
+		/// <summary>The token of the signed-in user, null before a login.</summary>
+		public static AccessToken CurrentAccessToken { get; internal set; }
 	}
 
 	public static class FB
@@ -59,12 +62,15 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
 		{
+			string userId = Environment.GetEnvironmentVariable("PLAYER_FACEBOOK_ID");
+			AccessToken.CurrentAccessToken = string.IsNullOrEmpty(userId) ? null : new AccessToken(userId, userId);
 			if (callback != null)
-				callback(new Result());
+				callback(new Result { AccessToken = AccessToken.CurrentAccessToken });
 		}
 
 		public static void LogOut()
 		{
+			AccessToken.CurrentAccessToken = null;
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, Action<IAppRequestResult> callback)
@@ -81,9 +87,9 @@ namespace Facebook.Unity
 
 		private sealed class Result : ILoginResult, IAppRequestResult
 		{
-			public string Error { get { return NotAvailable; } }
+			public string Error { get { return AccessToken == null ? NotAvailable : null; } }
 			public bool Cancelled { get { return false; } }
-			public AccessToken AccessToken { get { return null; } }
+			public AccessToken AccessToken { get; set; }
 			public IEnumerable<string> To { get { return new string[0]; } }
 		}
 	}

@@ -1,7 +1,12 @@
 /*
- * Stand-in for the GameCenter4U plugin (Apple Game Center sign-in; not the vendor's code): there
- * is no Game Center on this host. It is never available, no player is signed in, and an
- * authentication asked for is answered at once, to the delegate, as disabled.
+ * Stand-in for the GameCenter4U plugin (Apple Game Center sign-in; not the vendor's code): a plain
+ * sign-in of this device's Game Center player, the one the environment variable
+ * PLAYER_GAMECENTER_ID names (PLAYER_GAMECENTER_NAME its name, else the id). With it set, Game
+ * Center is available and an authentication signs that player in at once and tells the delegate
+ * so; the public key URL, signature and salt are empty and the timestamp is now (no server checks
+ * them here: the auth server stand-in takes the player id). With no such setting there is no Game
+ * Center here: it is not available, no player is signed in, and an authentication is answered at
+ * once as disabled.
  */
 public static class GameCenter4U
 {
@@ -33,15 +38,26 @@ public static class GameCenter4U
 
 	public static IGameCenter4UDelegate Delegate { get; set; }
 
-	public static bool IsAvailable { get { return false; } }
+	private static string DevicePlayerId { get { return System.Environment.GetEnvironmentVariable("PLAYER_GAMECENTER_ID"); } }
 
-	public static bool IsAuthenticated { get { return false; } }
+	public static bool IsAvailable { get { return !string.IsNullOrEmpty(DevicePlayerId); } }
+
+	public static bool IsAuthenticated { get { return IsAvailable && sPlayer.PlayerID == DevicePlayerId; } }
 
 	public static PlayerInfo Player { get { return sPlayer; } }
 
 	public static void Authenticate(bool showUI)
 	{
+		if (!IsAvailable)
+		{
+			if (Delegate != null)
+				Delegate.OnGameCenterAuthenticationInfoAvailable(sPlayer, AuthenticationCode.GameCenter4UDisabled, "Game Center is not available");
+			return;
+		}
+		sPlayer.PlayerID = DevicePlayerId;
+		sPlayer.UserName = System.Environment.GetEnvironmentVariable("PLAYER_GAMECENTER_NAME") ?? DevicePlayerId;
+		sPlayer.Timestamp = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
 		if (Delegate != null)
-			Delegate.OnGameCenterAuthenticationInfoAvailable(sPlayer, AuthenticationCode.GameCenter4UDisabled, "Game Center is not available");
+			Delegate.OnGameCenterAuthenticationInfoAvailable(sPlayer, AuthenticationCode.GameCenter4USuccess, null);
 	}
 }

@@ -3,8 +3,8 @@
  * to), not the service: built into the game (Client.csproj), as it implements the game's
  * interfaces. No analytics server is reachable here: each event the client sends is written to
  * the log with its type and the extra data flags asked for; metrics and telemetry likewise; time
- * tracking is measured. Only the common channel is used by the built code; the other channels are
- * none.
+ * tracking is measured. Only the common and Facebook channels are used by the built code; the
+ * other channels are none.
  */
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using Telemetry;
 
 namespace Services.Statistic
 {
-    public class StatisticProvider : IStatisticProvider, ICommonStatistics
+    public class StatisticProvider : IStatisticProvider, ICommonStatistics, IFacebookStatistic
     {
         private readonly Dictionary<string, DateTime> mTimeTracking = new Dictionary<string, DateTime>();
 
@@ -22,7 +22,7 @@ namespace Services.Statistic
         public IPromoCodeActivation PromoCodeActivation { get { return null; } }
         public ICommonStatistics CommonStatistic { get { return this; } }
         public IBattleStatistic BattleStatistic { get { return null; } }
-        public IFacebookStatistic Facebook { get { return null; } }
+        public IFacebookStatistic Facebook { get { return this; } }
         public ISocialNetworkStatistic SocialNetworkStatistic { get { return null; } }
         public IAssetStatistic Assets { get { return null; } }
         public IMetaStatistic Meta { get { return null; } }
@@ -91,6 +91,26 @@ namespace Services.Statistic
         public void LoginAccountCompleted(long playerId)
         {
             Log.i("Statistics: account {0} logged in", playerId);
+        }
+
+        public void BeginConnect(int countNumber)
+        {
+            Log.i("Statistics: Facebook connect asked ({0})", countNumber);
+        }
+
+        public void EndConnect(bool status, string email, string fbId)
+        {
+            Log.i("Statistics: Facebook connect {0} ({1})", status ? "done" : "not done", fbId);
+        }
+
+        public void BeginFriendsInvite()
+        {
+            Log.i("Statistics: Facebook invite");
+        }
+
+        public void EndFriendsInvite(bool status, string extraData, int invitesCount)
+        {
+            Log.i("Statistics: Facebook invite {0}, {1} friends", status ? "sent" : "not sent", invitesCount);
         }
     }
 }

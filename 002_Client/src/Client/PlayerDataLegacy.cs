@@ -67,9 +67,10 @@ namespace Client
 			PlayerPrefs.SetInt(FIRST_FB_REQUEST_SHOWN, 1);
 		}
 
+		/// <summary>Tells the listeners even when it is the info they have, changed in place (an unbind).</summary>
 		public void SetPlayerInfo(PlayerInfo playerInfo)
 		{
-			mPlayerInfo.Set(playerInfo);
+			mPlayerInfo.Set(playerInfo, true);
 		}
 
 		/// <summary>

@@ -4,7 +4,8 @@
  * ticks); it starts when every player is ready, and its view shows it (the HUD, the camera, which
  * the state's scheduler runs). Its end goes to BattleResults: the battle server's result, or none when
  * the player surrenders (the client leaves the battle). A battle server lost meanwhile ends the
- * battle without a result: back to the main menu.
+ * battle without a result: back to the main menu. A battle left for any other state (a reload
+ * into another account the social networks ask for) ends with it.
  */
 using Client.Battle;
 using Network.Core;
@@ -16,6 +17,7 @@ namespace Client.CoreLoop
 	public class BattleState : BaseState<CoreLoopStateMachine, CoreLoopState>, ICoreLoopState
 	{
 		private BattleParameters mBattle;
+		private bool mHandedOn;
 
 		public BattleState(CoreLoopStateMachine context) : base(context)
 		{
@@ -25,6 +27,7 @@ namespace Client.CoreLoop
 		{
 			base.Enter();
 			mBattle = _context.GetParameters<BattleParameters>();
+			mHandedOn = false;
 			mBattle.Nest.BattleStarted += OnBattleStarted;
 			mBattle.Nest.BattleFinished += OnBattleFinished;
 			mBattle.Nest.Disconnected += OnDisconnected;
@@ -40,6 +43,8 @@ namespace Client.CoreLoop
 			}
 			if (mBattle.Viewer != null && mBattle.Viewer.HUD != null)
 				mBattle.Viewer.HUD.Surrendered -= OnSurrendered;
+			if (!mHandedOn)
+				Close(ref mBattle);
 			base.Exit();
 		}
 
@@ -52,6 +57,7 @@ namespace Client.CoreLoop
 		private void OnBattleFinished(BattleResult result)
 		{
 			mBattle.Result = result;
+			mHandedOn = true;
 			_context.SwitchState(CoreLoopState.BattleResults, mBattle);
 		}
 
@@ -65,6 +71,7 @@ namespace Client.CoreLoop
 			var viewer = mBattle.Viewer;
 			Close(ref mBattle);
 			mBattle.Viewer = viewer;
+			mHandedOn = true;
 			_context.SwitchState(CoreLoopState.BattleResults, mBattle);
 		}
 

@@ -35,13 +35,13 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
-			SocialNetworks = new SocialNetworks(this, null, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			StatisticProv = new Services.Statistic.StatisticProvider();
+			SocialNetworks = new SocialNetworks(this, StatisticProv, new PlayerDataV2(PlayerData), DelayedWindowQueue);
 			BillingManager = new BillingManager();
 			Offers = new OffersManager();
 			ReportManager = new ReportManager();
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
 			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
-			StatisticProv = new Services.Statistic.StatisticProvider();
 			ChatStorage = new Core.ChatStorage.ChatStorage(PlayerData);
 			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
