@@ -15,9 +15,9 @@ public interface IReadOnlyBindType<T>
 	T Get();
 
 	/// <summary>
-	/// Adds the handler to TypedValueChanged; with callNow it is also called with the current value.
+	/// Adds the handler to TypedValueChanged; with bindPastEvents it is also called with the current value.
 	/// </summary>
-	void Bind(Action<T> handler, bool callNow = false);
+	void Bind(Action<T> handler, bool bindPastEvents = false);
 
 	void Detach(Action<T> handler);
 }
@@ -62,10 +62,10 @@ public class BindType<T> : IReadOnlyBindType<T>
 			TypedValueChanged(value);
 	}
 
-	public void Bind(Action<T> handler, bool callNow = false)
+	public void Bind(Action<T> handler, bool bindPastEvents = false)
 	{
 		TypedValueChanged += handler;
-		if (callNow)
+		if (bindPastEvents)
 			handler(mData);
 	}
 

@@ -137,4 +137,11 @@ public class GameConfig
 	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
+
+	// Pushes and statistics (issue 11): the push service's application and sender ids and the seconds
+	// between its keep-alive tags; the game server that takes the statistics events.
+	public BindType<string> OneSignalApplicationId = new BindType<string>(string.Empty);
+	public BindType<string> GoogleProjectNumber = new BindType<string>(string.Empty);
+	public BindType<int> OneSignalKeepAliveMessageSendSec = new BindType<int>(3600);
+	public BindType<string> StatisticsServerAddress = new BindType<string>("http://localhost:9000/");
 }

@@ -1,7 +1,9 @@
 /*
  * The player's data the client keeps, each part a value that tells its listeners when the server
- * changes it: the account (PlayerInfo), the common data (name, level, balance) and the state of the
- * artefact research. The first Facebook connect request shown is remembered.
+ * changes it: the account (PlayerInfo), the common data (name, level, balance), the state of the
+ * artefact research and the reward queues; StartupEvent tells each time the meta server has sent
+ * the player's startup data (the player's data is loaded). The first Facebook connect request
+ * shown is remembered.
  */
 using Shared.Protocol.PlayerContext;
 
@@ -11,6 +13,8 @@ public interface IPlayerData
 	IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; }
 	IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; }
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
+	IReadOnlyBindType<StartupData> StartupEvent { get; }
+	IReadOnlyBindType<RewardsQueues> RewardsQueues { get; }
 
 	void HandleFirstFBRequestShow();
 }

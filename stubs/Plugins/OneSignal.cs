@@ -27,6 +27,12 @@ public static class OneSignal
 			RegisterForPushNotifications();
 	}
 
+	/// <summary>Whether this device has a push token (registered for pushes).</summary>
+	internal static bool IsRegistered
+	{
+		get { return sPushToken != null; }
+	}
+
 	public static void RegisterForPushNotifications()
 	{
 		if (sPushToken == null)

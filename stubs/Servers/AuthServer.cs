@@ -11,6 +11,7 @@
  *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
  *                  unknown key, 400 for a body that is not such JSON
  *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
+ *   POST /statistics: a statistics event (ClientServices.cs)
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -150,6 +151,7 @@ namespace Servers
                 case "bind":
                 case "unbind":
                 case "restore":
+                case "statistics":
                     Social(context, path);
                     return;
                 default:
@@ -222,7 +224,8 @@ namespace Servers
                 {
                     lock (mState.Sync)
                     {
-                        answer = SocialBinding.Handle(mState, path, json.RootElement, out status, out note);
+                        answer = path == "statistics" ? ClientServices.Statistics(mState, json.RootElement, out status, out note)
+                            : SocialBinding.Handle(mState, path, json.RootElement, out status, out note);
                     }
                 }
             }

@@ -100,6 +100,7 @@ namespace Servers
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
+            ClientServices.Register(this);
         }
 
         public int TcpPort
@@ -165,6 +166,11 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                foreach (var push in ClientServices.StartupPushes(account))
+                {
+                    Send(peer, new MetaMessageResponse(push.Value.Value, push.Key, push.Value.Key, Error.Success, 0));
+                    mLog.Write(Name, "push to {0}: {1}", account, push.Value.Value);
+                }
             }
         }
 

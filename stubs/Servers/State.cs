@@ -3,7 +3,8 @@
  * account is made by the auth server (player id, account key, the session key of its last login)
  * and played through the meta server (name, balance, heroes with their runes and rune sets,
  * friendships, quest slots, saved battle results, reports about it, its device's data, the social
- * accounts bound to it, the connection it is online on). Every reader
+ * accounts bound to it, its push id, tutorial missions and daily reward queue, the connection it is
+ * online on), and the statistics events the game sent. Every reader
  * and writer holds GameState.Sync, so the auth server's thread and the meta server's dispatch
  * thread never see a half-made change.
  */
@@ -80,6 +81,14 @@ namespace Servers
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;
 
+        /// <summary>The push service's id of the player's device, as the client last registered it.</summary>
+        public string PushPlayerId;
+
+        /// <summary>The tutorial's missions (made at the first session) and the daily reward queue: rewards taken, when the next is available (unix seconds).</summary>
+        public List<TutorialMission> TutorialMissions;
+        public int DailyRewardsTaken;
+        public long DailyRewardTime;
+
         /// <summary>The meta connection of the acknowledged session, or null.</summary>
         public ServerPeer Peer;
 
@@ -115,6 +124,9 @@ namespace Servers
         public Shared.Meta.Quests.Server.Descriptions QuestData { get; private set; }
 
         public ServerLog Log { get; private set; }
+
+        /// <summary>The statistics events the game sent (ClientServices.cs), in the order they came.</summary>
+        public readonly List<StatisticsEvent> StatisticsEvents = new List<StatisticsEvent>();
 
         public IEnumerable<Account> Accounts
         {

@@ -1,8 +1,12 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
+ * Listen has joined it to a meta connection (UpdateCommonData, UpdateTutorialMissions, StartupData), and the reward queues
+ * it sends on its RewardQueue command (CurrentItem). HasCommonData turns true with the
  * first common data, which the meta server sends when it acknowledges the session.
+ * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
+ * protocol tells the server's time, so its delta stays zero) and what they keep for this device in
+ * PlayerPrefs (IPushNotificationDataHolder).
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -13,8 +17,26 @@ using Shared.BinarySerializer;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData
+	public class PlayerDataLegacy : IPlayerData, IPlayerInfo, Services.PushNotifications.IPushNotificationDataHolder
 	{
+		private const string PUSH_REQUEST_SHOWN = "PushNotificationRequestWasShown";
+		private const string PUSH_PLAYER_ID = "PushNotificationPlayerId";
+		private readonly BindType<Shared.Protocol.PlayerContext.StartupData> mStartupEvent = new BindType<Shared.Protocol.PlayerContext.StartupData>(null);
+		private readonly BindType<RewardsQueues> mRewardsQueues = new BindType<RewardsQueues>(new RewardsQueues());
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private readonly BindType<ServerInfo> mMetaServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<ServerInfo> mBattleServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<bool> mPushRequestWasShown = new BindType<bool>(PlayerPrefs.GetInt(PUSH_REQUEST_SHOWN, 0) == 1);
+		private readonly BindType<string> mPushPlayerId = new BindType<string>(PlayerPrefs.GetString(PUSH_PLAYER_ID, string.Empty));
+		private readonly BindType<Shared.Protocol.PlayerContext.TutorialMissions> mTutorialMissions = new BindType<Shared.Protocol.PlayerContext.TutorialMissions>(null);
+		private RewardQueuesHandler mRewardQueuesHandler;
+
+		public PlayerDataLegacy()
+		{
+			mPushRequestWasShown.TypedValueChanged += value => PlayerPrefs.SetInt(PUSH_REQUEST_SHOWN, value ? 1 : 0);
+			mPushPlayerId.TypedValueChanged += value => PlayerPrefs.SetString(PUSH_PLAYER_ID, value);
+		}
+
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
@@ -41,6 +63,47 @@ namespace Client
 			get { return mArtefactResearch; }
 		}
 
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.StartupData> StartupEvent
+		{
+			get { return mStartupEvent; }
+		}
+
+		public IReadOnlyBindType<RewardsQueues> RewardsQueues
+		{
+			get { return mRewardsQueues; }
+		}
+
+		/// <summary>The tutorial's missions, as the meta server last sent them.</summary>
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.TutorialMissions> TutorialMissions
+		{
+			get { return mTutorialMissions; }
+		}
+
+		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
+		{
+			get { return mServerTimeDelta; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> MetaServerInfo
+		{
+			get { return mMetaServerInfo; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> BattleServerInfo
+		{
+			get { return mBattleServerInfo; }
+		}
+
+		public BindType<bool> PushNotificationRequestWasShown
+		{
+			get { return mPushRequestWasShown; }
+		}
+
+		public BindType<string> PushNotificationPlayerId
+		{
+			get { return mPushPlayerId; }
+		}
+
 		public bool HasCommonData { get; private set; }
 
 		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
@@ -62,6 +125,31 @@ namespace Client
 			HasCommonData = false;
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+			mRewardQueuesHandler = new RewardQueuesHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.RewardQueue, mRewardQueuesHandler);
+		}
+
+		private void OnStartupData(IDataStruct response)
+		{
+			var startup = response as Shared.Protocol.PlayerContext.StartupData;
+			if (startup != null)
+				mStartupEvent.Set(startup);
+		}
+
+		private void OnUpdateTutorialMissions(IDataStruct response)
+		{
+			var missions = response as Shared.Protocol.PlayerContext.TutorialMissions;
+			if (missions != null)
+				mTutorialMissions.Set(missions);
+		}
+
+		private void OnUpdateRewardQueues(IDataStruct response)
+		{
+			var queues = response as Shared.Protocol.PlayerContext.RewardQueues;
+			if (queues == null)
+				return;
+			mRewardsQueues.Get().Init(queues);
+			mRewardsQueues.Set(mRewardsQueues.Get(), true);
 		}
 
 		private void OnUpdateCommonData(IDataStruct response)
@@ -78,6 +166,16 @@ namespace Client
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+				RegisterHandler((byte)PlayerContextSubCommand.StartupData, owner.OnStartupData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateTutorialMissions, owner.OnUpdateTutorialMissions);
+			}
+		}
+
+		private class RewardQueuesHandler : AbstractHandler
+		{
+			public RewardQueuesHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)RewardQueueSubCommand.CurrentItem, owner.OnUpdateRewardQueues);
 			}
 		}
 	}

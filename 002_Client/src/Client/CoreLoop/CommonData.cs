@@ -1,6 +1,7 @@
 /*
  * The player's common data as the meta server last sent it (its player context): name, level,
- * balance and account type.
+ * balance and account type, the order of this session and the battles played (synchronous,
+ * asynchronous), which the statistics send.
  */
 using Shared.CommonData;
 
@@ -12,6 +13,9 @@ namespace Client.CoreLoop
         public int PlayerLevel;
         public Balance Balance = new Balance();
         public AccountType AccountType;
+        public int SessionOrderId;
+        public int SyncPvpBattles;
+        public int AsyncPvpBattles;
 
         /// <summary>The common data as the meta server's player context tells it.</summary>
         public static CommonData From(Shared.Protocol.PlayerContext.Common common)
@@ -23,6 +27,9 @@ namespace Client.CoreLoop
             data.Balance.SoftBalance = common.SoftBalance;
             data.Balance.UncomBalance = common.UncomBalance;
             data.Balance.RareBalance = common.RareBalance;
+            data.SessionOrderId = common.SessionOrderId;
+            data.SyncPvpBattles = common.SyncPvpWins + common.SyncPvpDefeats + common.SyncPvpLeaves;
+            data.AsyncPvpBattles = common.AsyncPvpWins + common.AsyncPvpDefeats;
             return data;
         }
     }

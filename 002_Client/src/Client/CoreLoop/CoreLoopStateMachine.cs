@@ -7,15 +7,25 @@
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), and the
  * queue of windows waiting for a state to show in.
+ * It also holds the game's services for the whole run: the statistics (started at once; the
+ * account's registration and login go to them), the social networks (it is their delegate: an
+ * account bound or restored there becomes the player's account, logged in anew when it must
+ * reload), the tutorial's progress (from the tutorial missions the meta server sends), the push
+ * notifications, and the local pushes, scheduled each time the meta server sends the startup data.
  */
 using Client.Auth;
 using Client.Core;
+using Client.Social;
+using Services.PushNotifications;
+using Services.PushNotifications.Local;
+using Services.Statistic;
+using Tutorial;
 using UISystem;
 using UnityEngine;
 
 namespace Client.CoreLoop
 {
-	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate
 	{
 		private const string ACCOUNT_KEY = "AccountKey";
 
@@ -25,6 +35,13 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
+			StatisticProv = new StatisticProvider(PlayerData, () => SocialNetworks.GetFacebookEventsProvider());
+			SocialNetworks = new SocialNetworks(this, StatisticProv, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			StatisticProv.Start();
+			Tutorial = new TutorialManager();
+			PlayerData.TutorialMissions.TypedValueChanged += missions => Tutorial.Activate(missions.Items, null);
+			PushNotifications = new PushNotificationManager(new OneSignalWrapper(), GameConfig.GetInstance(), PlayerData, PlayerData);
+			LocalPushes = new LocalPushNotificationScheduler(new Services.PushNotifications.Local.MrgsImpl.LocalPushService(null), Tutorial, PlayerData);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -35,6 +52,16 @@ namespace Client.CoreLoop
 		}
 
 		public PlayerDataLegacy PlayerData { get; private set; }
+
+		public IStatisticProvider StatisticProv { get; private set; }
+
+		public SocialNetworks SocialNetworks { get; private set; }
+
+		public ITutorialManager Tutorial { get; private set; }
+
+		internal IPushNotificationManager PushNotifications { get; private set; }
+
+		internal LocalPushNotificationScheduler LocalPushes { get; private set; }
 
 		/// <summary>
 		/// Windows waiting for a state (and a condition) to be shown in; Init starts it once the
@@ -98,6 +125,7 @@ namespace Client.CoreLoop
 			MetaServerAddress = address;
 			MetaServerKey = key;
 			PlayerData.SetPlayerInfo(playerInfo);
+			StatisticProv.CommonStatistic.LoginAccountCompleted(playerInfo.PlayerId);
 			Log.i("Logged in: {0}, meta server {1}", playerInfo, address);
 		}
 
@@ -105,11 +133,14 @@ namespace Client.CoreLoop
 		{
 			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
 			PlayerPrefs.Save();
+			PlayerData.SetPlayerInfo(playerInfo);
+			StatisticProv.CommonStatistic.RegisterAccountCompleted(playerInfo.PlayerId);
 			Log.i("Account made: {0}", playerInfo);
 		}
 
 		void IAuthorizationStateDelegate.RegisterAccountFailed()
 		{
+			StatisticProv.CommonStatistic.RegisterAccountFailed();
 			Log.e("No account could be made");
 		}
 
@@ -121,6 +152,29 @@ namespace Client.CoreLoop
 			MetaServerKey = null;
 			PlayerData.SetPlayerInfo(new PlayerInfo());
 			Log.i("Logged out");
+		}
+
+		void ISocialNetworksDelegate.OnPlayerInfoChanged(PlayerInfo playerInfo, bool isNeededToReload)
+		{
+			bool otherAccount = playerInfo.AccountKey != AccountKey;
+			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
+			PlayerPrefs.Save();
+			PlayerData.SetPlayerInfo(playerInfo);
+			Log.i("Social networks: the account is {0}", playerInfo);
+			if (otherAccount)
+				StatisticProv.CommonStatistic.RestartForNewAccount();
+			if (isNeededToReload || otherAccount)
+				SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		void ISocialNetworksDelegate.OnBindFailed()
+		{
+			Log.w("Social networks: bind failed");
+		}
+
+		void ISocialNetworksDelegate.OnRestoreFailed(RestoreFailureReason reason)
+		{
+			Log.w("Social networks: restore failed, {0}", reason);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 /*
  * The core loop's Init state: sets up what every later state shows its windows on, the window
- * pool (the UI root object, kept for the whole run), and the queue of delayed windows on it; then
- * goes on to Loading, which starts the resource system afresh.
+ * pool (the UI root object, kept for the whole run), and the queue of delayed windows on it; starts
+ * the social networks; then goes on to Loading, which starts the resource system afresh.
  */
 using UISystem;
 using UnityEngine;
@@ -25,6 +25,7 @@ namespace Client.CoreLoop
 				ui.AddComponent<WindowsPool>();
 			}
 			_context.DelayedWindowQueue.Init();
+			_context.SocialNetworks.Init();
 
 			_context.SwitchState(CoreLoopState.Loading, new LoadingParameters { ReloadResourceSystem = true });
 		}

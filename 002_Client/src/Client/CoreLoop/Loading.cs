@@ -2,7 +2,8 @@
  * The core loop's Loading state: starts the resource system (anew when the parameters say
  * ReloadResourceSystem), waits until it is ready, loads every bundle, then the game data the
  * logic needs (the logic blobs) and the hash of the important resources the login
- * reports. Then it goes on to Authorization, which leads to the meta server and the main menu.
+ * reports; the loads go to the statistics. Then it goes on to Authorization, which leads to the
+ * meta server and the main menu.
  */
 using Services.Statistic;
 
@@ -23,7 +24,7 @@ namespace Client.CoreLoop
 			mBundlesRequested = false;
 			mLoaded = false;
 			LoadingParameters parameters = _context.GetParameters<LoadingParameters>();
-			ResourceSystem.Initialize(null, new DummyStatisticStub(), parameters.ReloadResourceSystem);
+			ResourceSystem.Initialize(null, _context.StatisticProv.Assets, parameters.ReloadResourceSystem);
 		}
 
 		public override void Execute(float deltaTime)

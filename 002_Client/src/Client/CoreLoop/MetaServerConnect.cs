@@ -3,7 +3,9 @@
  * ("photon|host:port|name|tcp") with the session key, the player's data listening to the
  * connection, and goes on to the parameters' NextState (the main menu) once the server has
  * acknowledged the session and sent the player's common data. A connection that fails or is lost
- * meanwhile goes back to Authorization for a new session key.
+ * meanwhile goes back to Authorization for a new session key. The connection's start and end go
+ * to the statistics; once connected the push notifications register the device with the server
+ * and tag it with the player.
  */
 using Client.Network;
 using Meta.Client.Network;
@@ -14,6 +16,7 @@ namespace Client.CoreLoop
 	{
 		private MetaServerConnectionParameters mParameters;
 		private IMetaNetwork mNetwork;
+		private string mHost;
 
 		public MetaServerConnect(CoreLoopStateMachine context) : base(context)
 		{
@@ -47,9 +50,12 @@ namespace Client.CoreLoop
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
+			mHost = server.ServerAddress;
+			_context.StatisticProv.Meta.BeginConnectMeta(mHost);
 			if (!mNetwork.ConnectToFrontServer(server, out error))
 			{
 				Log.e("MetaServerConnect: {0}", error);
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
 			}
 		}
@@ -59,6 +65,9 @@ namespace Client.CoreLoop
 			if (mNetwork != null && mNetwork.Connected && _context.PlayerData.HasCommonData)
 			{
 				mNetwork = null;
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, true);
+				_context.PushNotifications.OnConnect();
+				_context.PushNotifications.SetPlayerId(_context.PlayerData.PlayerID);
 				_context.SwitchState(mParameters.NextState);
 			}
 		}
@@ -73,7 +82,10 @@ namespace Client.CoreLoop
 		{
 			Log.w("MetaServerConnect: the meta server is lost");
 			if (mNetwork != null)
+			{
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
+			}
 		}
 
 		private void Reauthorize()

@@ -1,6 +1,7 @@
 /*
  * The "rate the game" popup: asked for once (until it has been shown, NeedShowRateUsPopup says
- * so); each show is counted in the player's preferences and reported to the delegate.
+ * so); each show is counted in the player's preferences and reported to the delegate, and its OK
+ * button asks the delegate to open the game's store page.
  */
 using Client.UI;
 using UnityEngine;
@@ -29,7 +30,8 @@ namespace Client.Social
             PlayerPrefs.SetInt(SHOWN_COUNT_KEY, count);
             var popup = WidgetAlertPopupController.CreateSuccessAlert(
                 I2.Loc.ScriptLocalization.GetUseKeyIfEmpty("rate_us/title"),
-                I2.Loc.ScriptLocalization.GetUseKeyIfEmpty("rate_us/text"));
+                I2.Loc.ScriptLocalization.GetUseKeyIfEmpty("rate_us/text"),
+                okHandler: _delegate.OpenStore);
             UISystem.WindowsPool.Instance.ShowWindow(popup, UISystem.Constants.WindowsLayer.System);
             _delegate.OnRateUsPopupShow(count);
         }

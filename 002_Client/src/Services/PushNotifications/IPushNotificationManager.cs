@@ -1,8 +1,8 @@
 /*
- * Tracks push permission: whether the request was shown, the alert setting and the overall state.
- * It also gives access to local pushes and can ask for permission.
+ * Tracks push permission: whether the request was shown, the alert setting and the overall state,
+ * and can ask for permission. Once the meta server is connected (OnConnect) it registers the
+ * device's push id with it and tags the device with the build and the player (SetPlayerId).
  */
-using Services.PushNotifications.Local;
 
 namespace Services.PushNotifications
 {
@@ -18,8 +18,8 @@ namespace Services.PushNotifications
         bool NotificationsAlertSettingEnabled { get; }
         bool RequestWasShown { get; }
         NotificationsSettingsState NotificationsSettingState { get; }
-        ILocalPushController LocalPushController { get; }
         void OnConnect();
+        void SetPlayerId(long playerId);
         void RequestNotifications();
     }
 }

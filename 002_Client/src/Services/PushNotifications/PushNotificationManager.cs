@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Network;
+using Client.Core;
+using Client.Network;
+using Meta.Client.Network;
 using Shared.Protocol;
 using System.Runtime.InteropServices;
 
 namespace Services.PushNotifications
 {
-	internal sealed class PushNotificationManager: global::Network.Client.INetworkResponseListener, IPushNotificationManager 
+	internal sealed class PushNotificationManager: INetworkResponseListener, IPushNotificationManager 
 	{
 		#region Nested types
 
@@ -168,7 +170,7 @@ namespace Services.PushNotifications
 
 		#region IPushNotificationManager implementation
 
-		void IPushNotificationManager.OnConnectionAcknowledge()
+		void IPushNotificationManager.OnConnect()
 		{
 			mNotificationService.GetUserIdAndPushToken(OnPlayerIdAndPushTokenReceived);
 
@@ -223,10 +225,10 @@ namespace Services.PushNotifications
 			{
 				var objectValue = new ObjectValueString(playerId);
 
-				DBG.Diagnostics.Assert(MonoSingleton<NetworkLayer>.Instance.IsMetaConnected, "Can not send push player id to meta network, meta is disconnected");
-				if (MonoSingleton<NetworkLayer>.Instance.IsMetaConnected)
+				DBG.Diagnostics.Assert(NetworkLayer.Instance.IsMetaConnected, "Can not send push player id to meta network, meta is disconnected");
+				if (NetworkLayer.Instance.IsMetaConnected)
 				{
-					var message = MonoSingleton<NetworkLayer>.Instance.MetaNetwork.SendQuery(Common.MetaGame.MetaCommand.Auth, (byte)Common.MetaGame.AuthSubCommand.SetPushNotificationPlayerId, objectValue, this, false, 0);
+					var message = NetworkLayer.Instance.MetaNetwork.SendQuery(MetaGame.MetaCommand.Auth, (byte)MetaGame.AuthSubCommand.SetPushNotificationPlayerId, objectValue, this, false, 0);
 					message.ResponseHandler(OnPlayerIdAndPushTokenResponse);
 				}
 			}

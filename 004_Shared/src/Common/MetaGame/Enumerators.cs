@@ -157,9 +157,20 @@ namespace MetaGame
 		Rewards,
 		Artefacts,
 		MetaProtocol,
+		Auth,
 		/// <summary>
-		/// MetaProtocol is 17, so max is 18.
+		/// Auth is 18, so max is 19.
 		/// </summary>
+		max
+	}
+
+	/// <summary>
+	/// Auth requests: the push service's id of this device for the player (ObjectValueString → ObjectValueBoolean).
+	/// </summary>
+	public enum AuthSubCommand : byte
+	{
+		Undefined = 0,
+		SetPushNotificationPlayerId,
 		max
 	}
 

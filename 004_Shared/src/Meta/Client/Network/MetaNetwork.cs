@@ -281,6 +281,8 @@ namespace Meta.Client.Network
                 return ((ArtefactsSubCommand)subCommand).ToString();
                 case MetaCommand.MetaProtocol:
                 return ((MetaProtocolSubCommand)subCommand).ToString();
+                case MetaCommand.Auth:
+                return ((AuthSubCommand)subCommand).ToString();
             }
             Log.e("Unknown command type {0}", command);
             return subCommand.ToString();
