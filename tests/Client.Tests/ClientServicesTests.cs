@@ -106,6 +106,38 @@ namespace Client.Tests
 			Director.Instance.Scheduler.Update(GameConfig.GetInstance().OneSignalKeepAliveMessageSendSec.Get());
 			OneSignal.GetTags(t => tags = t);
 			Assert.InRange(long.Parse((string)tags["keep_alive"]), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+
+			// The next start: the id the server took is not sent again.
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			lock (mServers.State.Sync)
+				Player.PushPlayerId = null;
+			mConsole.GetStringBuilder().Clear();
+			StartGame();
+			var waited = DateTime.UtcNow.AddSeconds(1);
+			Frames(() => DateTime.UtcNow > waited);
+			Assert.Null(Player.PushPlayerId);
+		}
+
+		[Fact]
+		public void APushIdTheServerRefusesIsNotKeptAsRegistered()
+		{
+			var field = typeof(OneSignal).GetField("sPlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			var deviceId = field.GetValue(null);
+			PlayerPrefs.DeleteKey("AccountKey");
+			PlayerPrefs.DeleteKey("PushNotificationPlayerId");
+			try
+			{
+				field.SetValue(null, "not-a-push-id");
+				StartGame();
+				Frames(() => Printed.Contains("OnPlayerIdAndPushTokenResponse result is: False"));
+			}
+			finally
+			{
+				field.SetValue(null, deviceId);
+			}
+			Assert.Null(Player.PushPlayerId);
+			Assert.Equal(string.Empty, PlayerPrefs.GetString("PushNotificationPlayerId"));
 		}
 
 		[Fact]
