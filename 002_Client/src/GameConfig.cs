@@ -144,4 +144,8 @@ public class GameConfig
 	public BindType<string> GoogleProjectNumber = new BindType<string>(string.Empty);
 	public BindType<int> OneSignalKeepAliveMessageSendSec = new BindType<int>(3600);
 	public BindType<string> StatisticsServerAddress = new BindType<string>("http://localhost:9000/");
+	// The units' animation sounds: log each sound event an animation change posts.
+	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
+	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
 }

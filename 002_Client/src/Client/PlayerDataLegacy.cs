@@ -3,7 +3,8 @@
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
  * Listen has joined it to a meta connection (UpdateCommonData, UpdateTutorialMissions, StartupData), and the reward queues
  * it sends on its RewardQueue command (CurrentItem). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session.
+ * first common data, which the meta server sends when it acknowledges the session. It is the
+ * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
  * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
  * protocol tells the server's time, so its delta stays zero) and what they keep for this device in
  * PlayerPrefs (IPushNotificationDataHolder).
@@ -13,11 +14,13 @@ using Client.CoreLoop;
 using UnityEngine;
 using Meta.Client.Network;
 using MetaGame;
+using Shared;
 using Shared.BinarySerializer;
+using Shared.CommonData;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData, IPlayerInfo, Services.PushNotifications.IPushNotificationDataHolder
+	public class PlayerDataLegacy : IPlayerData, IPlayerInfo, Services.PushNotifications.IPushNotificationDataHolder, Services.Statistic.IPlayerInfoProvider
 	{
 		private const string PUSH_REQUEST_SHOWN = "PushNotificationRequestWasShown";
 		private const string PUSH_PLAYER_ID = "PushNotificationPlayerId";
@@ -42,6 +45,7 @@ namespace Client
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
+		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
 		public long PlayerID
 		{
@@ -158,8 +162,22 @@ namespace Client
 			if (common == null)
 				return;
 			HasCommonData = true;
+			mCommon = common;
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
 		}
+
+		#region IPlayerInfoProvider
+
+		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
+		public string FacebookId { get { return mPlayerInfo.Get().FacebookID; } }
+		public int SyncPvPBattles { get { return mCommon.SyncPvpWins + mCommon.SyncPvpDefeats + mCommon.SyncPvpLeaves; } }
+		public int AsyncPvPBattles { get { return mCommon.AsyncPvpWins + mCommon.AsyncPvpDefeats; } }
+		public short PlayerLevel { get { return (short)mCommonData.Get().PlayerLevel; } }
+		public IDLong<IClient> PlayerIDLong { get { return IDLong<IClient>.DeserializeFrom(PlayerID); } }
+		public int SessionOrderId { get { return mCommon.SessionOrderId; } }
+		public AccountType AccountType { get { return mCommonData.Get().AccountType; } }
+
+		#endregion
 
 		private class PlayerContextHandler : AbstractHandler
 		{
