@@ -122,7 +122,7 @@ namespace Client.Tests
 		[Fact]
 		public void APushIdTheServerRefusesIsNotKeptAsRegistered()
 		{
-			var field = typeof(OneSignal).GetField("sPlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			var field = typeof(OneSignal).Assembly.GetType("OneSignalDevice").GetField("sPlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 			var deviceId = field.GetValue(null);
 			PlayerPrefs.DeleteKey("AccountKey");
 			PlayerPrefs.DeleteKey("PushNotificationPlayerId");
