@@ -1,7 +1,8 @@
 /*
  * The player's data the client keeps, each part a value that tells its listeners when the server
  * changes it: the account (PlayerInfo), the common data (name, level, balance), the state of the
- * artefact research and the reward queues; StartupEvent tells each time the meta server has sent
+ * artefact research, the reward queues, the special offers made to the player and how far the
+ * server's clock is ahead of this device's; StartupEvent tells each time the meta server has sent
  * the player's startup data (the player's data is loaded). The first Facebook connect request
  * shown is remembered.
  */
@@ -15,6 +16,8 @@ public interface IPlayerData
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
 	IReadOnlyBindType<StartupData> StartupEvent { get; }
 	IReadOnlyBindType<RewardsQueues> RewardsQueues { get; }
+	IReadOnlyBindType<Client.CoreLoop.ISpecialOffersData> Offers { get; }
+	IReadOnlyBindType<System.TimeSpan> ServerTimeDelta { get; }
 
 	void HandleFirstFBRequestShow();
 }

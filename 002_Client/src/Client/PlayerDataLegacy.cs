@@ -2,7 +2,8 @@
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
  * Listen has joined it to a meta connection (UpdateCommonData, UpdateTutorialMissions, StartupData), and the reward queues
- * it sends on its RewardQueue command (CurrentItem). HasCommonData turns true with the
+ * it sends on its RewardQueue command (CurrentItem), and the special offers it pushes on its Offer
+ * command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the
  * first common data, which the meta server sends when it acknowledges the session. It is the
  * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
  * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
@@ -43,6 +44,8 @@ namespace Client
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
+		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
+		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
 		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
@@ -81,6 +84,11 @@ namespace Client
 		public IReadOnlyBindType<Shared.Protocol.PlayerContext.TutorialMissions> TutorialMissions
 		{
 			get { return mTutorialMissions; }
+		}
+
+		public IReadOnlyBindType<ISpecialOffersData> Offers
+		{
+			get { return mOffers; }
 		}
 
 		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
@@ -131,6 +139,8 @@ namespace Client
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
 			mRewardQueuesHandler = new RewardQueuesHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.RewardQueue, mRewardQueuesHandler);
+			mOffersHandler = new OffersHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.Offer, mOffersHandler);
 		}
 
 		private void OnStartupData(IDataStruct response)
@@ -154,6 +164,15 @@ namespace Client
 				return;
 			mRewardsQueues.Get().Init(queues);
 			mRewardsQueues.Set(mRewardsQueues.Get(), true);
+		}
+
+		private void OnTriggeredOffersInfo(IDataStruct response)
+		{
+			var info = response as Shared.Protocol.Offers.TriggeredOffersInfo;
+			if (info == null)
+				return;
+			mOffers.Get().Update(info.Offers);
+			mOffers.Set(mOffers.Get(), true);
 		}
 
 		private void OnUpdateCommonData(IDataStruct response)
@@ -194,6 +213,14 @@ namespace Client
 			public RewardQueuesHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)RewardQueueSubCommand.CurrentItem, owner.OnUpdateRewardQueues);
+			}
+		}
+
+		private class OffersHandler : AbstractHandler
+		{
+			public OffersHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, owner.OnTriggeredOffersInfo);
 			}
 		}
 	}

@@ -42,6 +42,10 @@ namespace UISystem
             SummonerPowerPopup,
             AfterBattlePVE,
             WidgetAlertPopup,
+            // The main menu's dialogs.
+            Tooltip,
+            DailyEvent,
+            ChatScreen,
         }
 
         /// <summary>

@@ -11,7 +11,8 @@
  * server's address and key from the authorization (it is the authorization's delegate), the
  * queue of windows waiting for a state to show in, the social networks (it is their delegate: an
  * account bound or restored there becomes the player's account, logged in anew when it must
- * reload) and the services that work over the meta connection.
+ * reload), the services that work over the meta connection (and the chat) and the store
+ * (BillingManager).
  * It also holds the game's services for the whole run: the statistics (started at once; the
  * account's registration and login go to them), the tutorial's progress (from the tutorial
  * missions the meta server sends), the push notifications, and the local pushes, scheduled each
@@ -54,6 +55,8 @@ namespace Client.CoreLoop
 			ReportManager = new ReportManager();
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
 			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
+			ChatStorage = new Core.ChatStorage.ChatStorage(PlayerData);
+			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -86,7 +89,10 @@ namespace Client.CoreLoop
 		/// </summary>
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
 
-		public IBillingManager BillingManager { get; private set; }
+		/// <summary>
+		/// The store the game's purchases for real money go through.
+		/// </summary>
+		public IBillingManager BillingManager { get; internal set; }
 
 		/// <summary>
 		/// The services over the meta connection: MetaServerConnect starts them when the server
@@ -99,6 +105,16 @@ namespace Client.CoreLoop
 		public BattleResultsStorage BattleResultsStorage { get; private set; }
 
 		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
+
+		/// <summary>
+		/// The chat (the player's language room), joined to each meta session by MetaServerConnect.
+		/// </summary>
+		public Core.ChatStorage.ChatStorage ChatStorage { get; private set; }
+
+		/// <summary>
+		/// The game's first launch on this device: it kept no account from an earlier run.
+		/// </summary>
+		public bool IsFirstLaunch { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.

@@ -48,7 +48,6 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
-			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Offer, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
@@ -68,6 +67,7 @@ namespace Client.CoreLoop
 			{
 				_context.Offers.Activate(mNetwork);
 				_context.ReportManager.Activate(mNetwork);
+				_context.ChatStorage.Activate(mNetwork);
 				_context.BattleResultsStorage.SendBattleResults(mNetwork);
 				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;
@@ -98,16 +98,6 @@ namespace Client.CoreLoop
 		{
 			mNetwork = null;
 			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
-		}
-
-		/// <summary>
-		/// A command whose pushes go only to the handlers its listeners register (the offers').
-		/// </summary>
-		private class ListenersHandler : AbstractHandler
-		{
-			public ListenersHandler(IMetaNetwork network) : base(network)
-			{
-			}
 		}
 	}
 }

@@ -161,7 +161,11 @@ namespace MetaGame
 		/// <summary>
 		/// Auth is 18, so max is 19.
 		/// </summary>
-		max
+		max,
+		// The names the special-offer window sends its requests under: accepting an offer is
+		// Offer (OfferSubCommand.Accept), the product list Purchases (GetAllProducts).
+		ACCEPT_SPECIAL_OFFER = Offer,
+		PLAYER_GET_VERY_ALL_PRODUCT = Purchases
 	}
 
 	/// <summary>

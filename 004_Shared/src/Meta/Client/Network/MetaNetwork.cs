@@ -283,6 +283,8 @@ namespace Meta.Client.Network
                 return ((MetaProtocolSubCommand)subCommand).ToString();
                 case MetaCommand.Auth:
                 return ((AuthSubCommand)subCommand).ToString();
+                case (MetaCommand)Protocol.Command.CHAT:
+                return ((Shared.Chat.ChatSubCommand)subCommand).ToString();
             }
             Log.e("Unknown command type {0}", command);
             return subCommand.ToString();
