@@ -22,7 +22,7 @@ namespace Client.Tests
 	[Collection("engine")]
 	public class ClientServicesTests : IDisposable
 	{
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = new StringWriter() });
 		private readonly StringWriter mConsole = new StringWriter();
 		private readonly TextWriter mOut = Console.Out;
 		private GameObject mDirector;
@@ -117,6 +117,39 @@ namespace Client.Tests
 			var waited = DateTime.UtcNow.AddSeconds(1);
 			Frames(() => DateTime.UtcNow > waited);
 			Assert.Null(Player.PushPlayerId);
+		}
+
+		/// <summary>A PVE mission from the main menu, played to its end and back.</summary>
+		private void PlayPveBattle()
+		{
+			int before = Printed.Split('\n').Count(l => l.Contains("-> MainMenu"));
+			foreach (var path in new[] { "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/_btnPve", "UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/missionButton", "UI/High/AfterBattlePVE(Clone)/_continueButton" })
+			{
+				Frames(() => ScreenDevice.Execute("dump").Contains(path + " ["));
+				ScreenDevice.Execute("click " + path);
+			}
+			Frames(() => Printed.Split('\n').Count(l => l.Contains("-> MainMenu")) > before);
+		}
+
+		[Fact]
+		public void AfterABattleTheSpecialOfferNotSeenYetIsShownInTheMainMenuAndOnlyOnce()
+		{
+			const string offerWindow = "UI/Blocker/GUI_special_offer_window(Clone)/closeButton";
+			PlayerPrefs.DeleteKey("AccountKey");
+			PlayerPrefs.DeleteKey("SHOWN_OFFER_1");
+			StartGame();
+			Assert.DoesNotContain(offerWindow, ScreenDevice.Execute("dump"));
+
+			PlayPveBattle();
+			Frames(() => ScreenDevice.Execute("dump").Contains(offerWindow + " ["));
+			ScreenDevice.Execute("click " + offerWindow);
+			Assert.DoesNotContain(offerWindow, ScreenDevice.Execute("dump"));
+
+			// Seen: the next battle shows it no more.
+			PlayPveBattle();
+			for (int i = 0; i < 20; i++)
+				EngineLoop.RunFrame();
+			Assert.DoesNotContain(offerWindow, ScreenDevice.Execute("dump"));
 		}
 
 		[Fact]

@@ -2,7 +2,8 @@
  * The core loop's BattleResults state: the end of a battle. The battle's HUD shows its result in
  * its place (a PVE mission's result window, else the after-battle scoreboard): won when the battle
  * server's result says the player won, lost otherwise (a surrender has no result). Its continue
- * button closes the battle (its view, the client battle) and goes back to the main menu.
+ * button closes the battle (its view, the client battle) and goes back to the main menu; a special
+ * offer the player has not seen yet is shown there then (ShowSpecialOfferTask).
  */
 using System.Linq;
 using Shared.Meta;
@@ -43,6 +44,8 @@ namespace Client.CoreLoop
 
 		private void OnContinue()
 		{
+			if (_context.CanShowSpecialOffer())
+				_context.SheduledTasks.AddTask(new ShowSpecialOfferTask(_context.PlayerData.Offers.Get().Offers.First(offer => offer.IsNew)));
 			_context.SwitchState(CoreLoopState.MainMenu);
 		}
 

@@ -9,7 +9,8 @@
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), the
- * queue of windows waiting for a state to show in, the social networks (it is their delegate: an
+ * queue of windows waiting for a state to show in and that of tasks (IShowSpecialOfferTaskHandler: a
+ * special offer the player has not seen may be shown), the social networks (it is their delegate: an
  * account bound or restored there becomes the player's account, logged in anew when it must
  * reload), the services that work over the meta connection (and the chat) and the store
  * (BillingManager).
@@ -18,6 +19,7 @@
  * missions the meta server sends), the push notifications, and the local pushes, scheduled each
  * time the meta server sends the startup data.
  */
+using System.Linq;
 using Client.Auth;
 using Client.Core;
 using Client.Social;
@@ -33,7 +35,7 @@ using UnityEngine;
 
 namespace Client.CoreLoop
 {
-	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate, IShowSpecialOfferTaskHandler
 	{
 		private const string ACCOUNT_KEY = "AccountKey";
 
@@ -43,6 +45,7 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
+			SheduledTasks = new SheduledTaskQueue();
 			StatisticProv = new StatisticProvider(PlayerData, () => SocialNetworks.GetFacebookEventsProvider());
 			SocialNetworks = new SocialNetworks(this, StatisticProv, new PlayerDataV2(PlayerData), DelayedWindowQueue);
 			StatisticProv.Start();
@@ -90,6 +93,12 @@ namespace Client.CoreLoop
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
 
 		/// <summary>
+		/// Tasks run one after another, a step each frame, whatever the state (the special offer
+		/// shown after a battle).
+		/// </summary>
+		public SheduledTaskQueue SheduledTasks { get; private set; }
+
+		/// <summary>
 		/// The store the game's purchases for real money go through.
 		/// </summary>
 		public IBillingManager BillingManager { get; internal set; }
@@ -132,11 +141,12 @@ namespace Client.CoreLoop
 		public string MetaServerKey { get; private set; }
 
 		/// <summary>
-		/// One frame: the state, then the windows waiting for it.
+		/// One frame: the state, the scheduled tasks, then the windows waiting for it.
 		/// </summary>
 		public void Update(float deltaTime)
 		{
 			Execute(deltaTime);
+			SheduledTasks.Process(this);
 			DelayedWindowQueue.Update(CurrentStateType);
 		}
 
@@ -222,6 +232,14 @@ namespace Client.CoreLoop
 				StatisticProv.CommonStatistic.RestartForNewAccount();
 			if (isNeededToReload || otherAccount)
 				SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		/// <summary>
+		/// A special offer may be shown when the player holds one not shown yet.
+		/// </summary>
+		public bool CanShowSpecialOffer()
+		{
+			return PlayerData.Offers.Get().Offers.Any(offer => offer.IsNew);
 		}
 
 		void ISocialNetworksDelegate.OnBindFailed()
