@@ -44,14 +44,22 @@ namespace Client.Tests
 			var target = UniversalTarget.FromPosition(new Vector(1.5f, -2f));
 			var dispatch = DispatchCreateMessage.Construct(ID<IEntity>.DeserializeFrom(43), Time.FromMiliseconds(1600),
 				new ResourceID(20, 300), UniversalTarget.FromEntity(ID<IEntity>.DeserializeFrom(42)), target);
-			var reader = WrittenAndReset(w => { var messages = new LogicMessage[] { dispatch }; w.Add(ref messages); });
-			LogicMessage[] read = null;
+			var messages = new LogicMessage[] { dispatch };
+			var written = Bytes(w => w.Add(ref messages));
+			// The server reads the shared message, the client (once Untrusted.ExtendProtoModels ran) its own
+			// wrapper of it: either way it is written back byte for byte.
+			var reader = ProtocolReader.ThreadInstance(ByteArray.AssumeControl(written));
+			ILogicMessage[] read = null;
 			reader.Add(ref read);
-			var back = Assert.IsType<DispatchCreateMessage>(read.Single());
-			Assert.Equal(new ResourceID(20, 300), back.EffectId);
-			Assert.Equal(ID<IEntity>.DeserializeFrom(42), back.From.TargetAsEntity);
-			Assert.Equal(new Vector(1.5f, -2f), back.To.Position(null));
-			Assert.False(back.To.HasEntity);
+			Assert.Single(read);
+			Assert.Equal(written, Bytes(w => w.Add(ref read)));
+		}
+
+		private static byte[] Bytes(System.Action<IBinarySerializer> write)
+		{
+			var writer = Writers.getWriter();
+			write(writer);
+			return writer.GetByteData().DataCopy();
 		}
 
 		private const string NavMeshXml = @"<folder name='graph'>
