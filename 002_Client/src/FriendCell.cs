@@ -1,4 +1,3 @@
-using enums;
 using I2.Loc;
 using TMPro;
 using UISystem;
@@ -105,17 +104,17 @@ public class FriendCell : UIScrollViewCell
     _playerName.SetName(TextMeshInlineHelper.PlayerNickWithStatus(incomData.Name, incomData.AccountType));
     _lblPlayerLevel.SetText(StringUtil.SafeFormat(ScriptLocalization.Get("friends_screen/friend_level_format"), incomData.Level));
     _lblPlayerRating.text = $"{incomData.Rating:0}";
-    // This is set before UpdateFullStateCell, which hides the label again for None, Confirming and
-    // Pending, so only Sended and Resent rows keep it.
+    // This is set before UpdateFullStateCell, which hides the label again for Confirmed, Incoming
+    // and Outgoing, so only Undefined rows keep it.
     _lblRecentPlayed.gameObject.SetActive(incomData.IsRecentPlayed);
     
     UpdateFullStateCell();
     // Any pending relationship overrides the online/offline background with the request color;
-    // online states share name colors, Away and Offline share the offline ones.
+    // online states share name colors, RecentlyOnline and Offline share the offline ones.
     switch (incomData.OnlineStatus)
     {
       case Shared.Protocol.FriendOnlineStatus.Online:
-        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.None ? _clrOnlineBG : _clrRequestBG;
+        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.Confirmed ? _clrOnlineBG : _clrRequestBG;
         _playerName.SetColor(_clrNameOnline);
         _lblPlayerLevel.color = _clrNameOnline;
         _lblPlayerStatus.SetText(ScriptLocalization.Get("friends_screen/online_status"));
@@ -124,7 +123,7 @@ public class FriendCell : UIScrollViewCell
         break;
       
       case Shared.Protocol.FriendOnlineStatus.InGroup:
-        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.None ? _clrOnlineBG : _clrRequestBG;
+        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.Confirmed ? _clrOnlineBG : _clrRequestBG;
         _playerName.SetColor(_clrNameOnline);
         _lblPlayerLevel.color = _clrNameOnline;
         _lblPlayerStatus.SetText(ScriptLocalization.Get("friends_screen/in_group_status"));
@@ -132,10 +131,10 @@ public class FriendCell : UIScrollViewCell
         _imgPlayerStatus.color = _clrStatusInGame;
         break;
       
-      // Battle and InQueue share the in-battle label.
-      case Shared.Protocol.FriendOnlineStatus.Battle:
-      case Shared.Protocol.FriendOnlineStatus.InQueue:
-        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.None ? _clrOnlineBG : _clrRequestBG;
+      // Sync and async battles share the in-battle label.
+      case Shared.Protocol.FriendOnlineStatus.InSyncBattle:
+      case Shared.Protocol.FriendOnlineStatus.InAsyncBattle:
+        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.Confirmed ? _clrOnlineBG : _clrRequestBG;
         _playerName.SetColor(_clrNameOnline);
         _lblPlayerLevel.color = _clrNameOnline;
         _lblPlayerStatus.SetText(ScriptLocalization.Get("friends_screen/in_battle_status"));
@@ -143,8 +142,8 @@ public class FriendCell : UIScrollViewCell
         _imgPlayerStatus.color = _clrStatusInGame;
         break;
       
-      case Shared.Protocol.FriendOnlineStatus.Away:
-        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.None ? _clrOfflineBG : _clrRequestBG;
+      case Shared.Protocol.FriendOnlineStatus.RecentlyOnline:
+        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.Confirmed ? _clrOfflineBG : _clrRequestBG;
         _playerName.SetColor(_clrNameOffline);
         _lblPlayerLevel.color = _clrNameOffline;
         _lblPlayerStatus.SetText(ScriptLocalization.Get("friends_screen/away_status"));
@@ -153,7 +152,7 @@ public class FriendCell : UIScrollViewCell
         break;
       
       case Shared.Protocol.FriendOnlineStatus.Offline:
-        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.None ? _clrOfflineBG : _clrRequestBG;
+        _imgCellBG.color = incomData.Relationship == Shared.Protocol.FriendRequestStatus.Confirmed ? _clrOfflineBG : _clrRequestBG;
         _playerName.SetColor(_clrNameOffline);
         _lblPlayerLevel.color = _clrNameOffline;
         _lblPlayerStatus.SetText(ScriptLocalization.Get("friends_screen/offline_status"));
@@ -173,24 +172,24 @@ public class FriendCell : UIScrollViewCell
       return;
 
     var status = _data.Relationship;
-    // In search mode every status except Sended is shown as Resent, which leaves the invite button
-    // as the only action.
+    // In search mode every status is shown as one not yet related (Undefined), which leaves the
+    // invite button as the only action.
     if(_isSearchOnly)
-      status = (status != Shared.Protocol.FriendRequestStatus.Sended) ? Shared.Protocol.FriendRequestStatus.Resent : status;
+      status = Shared.Protocol.FriendRequestStatus.Undefined;
     
     switch (status)
     {
-      case Shared.Protocol.FriendRequestStatus.None:
+      case Shared.Protocol.FriendRequestStatus.Confirmed:
         _lblRequestStatus.SetText(string.Empty);
         _btnAccept.gameObject.SetActive(false);
         _btnDecline.gameObject.SetActive(false);
         _btnInvite.gameObject.SetActive(false);
         _btnDelete.gameObject.SetActive(true);
-        // Sended and Resent leave the recent-played label as UpdateCellData set it.
+        // Undefined leaves the recent-played label as UpdateCellData set it.
         _lblRecentPlayed.gameObject.SetActive(false);
         break;
       
-      case Shared.Protocol.FriendRequestStatus.Confirming:
+      case Shared.Protocol.FriendRequestStatus.Incoming:
         // The status text is cut to the character limit from Client.Constants.
         _lblRequestStatus.SetText(ScriptLocalization.Get("friends_screen/confirm_friend_request_status", true, (int)Client.Constants.FRIEND_REQUEST_STATUS_CHARACTERS_COUNT));
         _btnAccept.gameObject.SetActive(true);
@@ -200,7 +199,7 @@ public class FriendCell : UIScrollViewCell
         _lblRecentPlayed.gameObject.SetActive(false);
         break;
       
-      case Shared.Protocol.FriendRequestStatus.Pending:
+      case Shared.Protocol.FriendRequestStatus.Outgoing:
         _lblRequestStatus.SetText(ScriptLocalization.Get("friends_screen/waiting_for_answer_status", true, (int)Client.Constants.FRIEND_REQUEST_STATUS_CHARACTERS_COUNT));
         _btnAccept.gameObject.SetActive(false);
         _btnDecline.gameObject.SetActive(true);
@@ -209,15 +208,8 @@ public class FriendCell : UIScrollViewCell
         _lblRecentPlayed.gameObject.SetActive(false);
         break;
       
-      case Shared.Protocol.FriendRequestStatus.Sended:
-        _lblRequestStatus.SetText(string.Empty);
-        _btnAccept.gameObject.SetActive(false);
-        _btnDecline.gameObject.SetActive(false);
-        _btnInvite.gameObject.SetActive(true);
-        _btnDelete.gameObject.SetActive(false);
-        break;
-      case Shared.Protocol.FriendRequestStatus.Resent:
-      // Unknown statuses fall back to the Resent layout.
+      case Shared.Protocol.FriendRequestStatus.Undefined:
+      // Unknown statuses fall back to the Undefined layout.
       default:
         _lblRequestStatus.SetText(string.Empty);
         _btnAccept.gameObject.SetActive(false);

@@ -42,6 +42,8 @@ namespace UISystem
             SummonerPowerPopup,
             AfterBattlePVE,
             WidgetAlertPopup,
+            // The main menu's screens.
+            FriendsScreen,
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ namespace Client.CoreLoop
 	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
+		private BaseWindowController mScreen;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -39,6 +40,7 @@ namespace Client.CoreLoop
 
 		public override void Exit()
 		{
+			HideCurrentScreen();
 			if (WindowsPool.Instance != null)
 				WindowsPool.Instance.HideWindow(mMainMenu);
 			mMainMenu = null;
@@ -47,7 +49,30 @@ namespace Client.CoreLoop
 
 		private void HandleBack()
 		{
-			_context.SwitchState(CoreLoopState.ApplicationQuit);
+			if (mScreen != null)
+				HideAllScreen();
+			else
+				_context.SwitchState(CoreLoopState.ApplicationQuit);
+		}
+
+		/// <summary>
+		/// The window of a screen, or null where this build has none.
+		/// </summary>
+		private BaseWindowController CreateScreen(ScreenType type, MainMenuScreenContext parameters)
+		{
+			switch (type)
+			{
+				case ScreenType.Friends:
+					return new GUIFriendsScreenController(Client.Network.NetworkLayer.Instance.MetaNetwork);
+			}
+			return null;
+		}
+
+		private void HideCurrentScreen()
+		{
+			if (mScreen != null && WindowsPool.Instance != null)
+				WindowsPool.Instance.HideWindow(mScreen);
+			mScreen = null;
 		}
 
 		private void HandlePlay()
@@ -74,8 +99,17 @@ namespace Client.CoreLoop
 				HideAllScreen();
 				return;
 			}
-			Log.w("Main menu: no screen {0} in this build", type);
-			HideAllScreen();
+			var screen = CreateScreen(type, parameters);
+			if (screen == null)
+			{
+				Log.w("Main menu: no screen {0} in this build", type);
+				HideAllScreen();
+				return;
+			}
+			HideCurrentScreen();
+			mScreen = screen;
+			WindowsPool.Instance.ShowWindow(mScreen, UISystem.Constants.WindowsLayer.Normal);
+			mMainMenu.SwitchToScreen(type);
 		}
 
 		public void HideScreen(ScreenType type)
@@ -85,6 +119,7 @@ namespace Client.CoreLoop
 
 		public void HideAllScreen()
 		{
+			HideCurrentScreen();
 			if (mMainMenu != null)
 				mMainMenu.SwitchToScreen(ScreenType.Home);
 		}

@@ -39,19 +39,16 @@ namespace Client.UI
 		}
 
 		/// <summary>
-		/// Takes server fields; IsRecentPlayed is left unchanged because FriendInfo does not supply
-		/// it.
+		/// Takes server fields; IsRecentPlayed, AvatarID, Rating and AccountType are left unchanged
+		/// because FriendInfo does not supply them.
 		/// </summary>
 		public void UpdateFrom(FriendInfo info)
 		{
 			Id = info.playerId;
 			Name = info.name;
-			AvatarID = info.avatarDescId;
 			Level = info.level;
-			Rating = info.rating;
 			OnlineStatus = info.onlineStatus;
 			Relationship = info.relationship;
-			AccountType = info.accountType;
 		}
 
 		/// <summary>

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Client.Core;
+using Servers;
+using Shared.Protocol;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// The main menu's friends, party and hero screens, reached as a person reaches them (clicks on the screen device),
+	/// against the stand-in servers in-process on free ports.
+	/// </summary>
+	[Collection("engine")]
+	public class HeroPartyTests : IDisposable
+	{
+		private sealed class Recorder : Log.ILogConsumer
+		{
+			public readonly List<string> Lines = new List<string>();
+			public bool IsOptional { get { return true; } }
+			public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
+			public void AddRef() { }
+			public void Release() { }
+			public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
+		}
+
+		private const string MainMenu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
+		private const string Friends = "UI/Normal/FriendsScreen(Clone)/_friendsScroll/";
+
+		private static readonly Recorder sLog = new Recorder();
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private GameObject mDirector;
+
+		static HeroPartyTests()
+		{
+			Log.AddConsumer(sLog, false);
+		}
+
+		public HeroPartyTests()
+		{
+			if (MonoSingleton<Director>.Exists)
+				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
+			if (UISystem.WindowsPool.Instance != null)
+				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			mServers.Start();
+			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			lock (sLog.Lines) sLog.Lines.Clear();
+			mDirector = new GameObject("Director");
+			mDirector.AddComponent<Director>();
+			Frames(() => sLog.Take("CoreLoop: ").Any(l => l.EndsWith("-> MainMenu")), 30);
+		}
+
+		public void Dispose()
+		{
+			// Back closes the open screen, then leaves the game from the home screen.
+			Frames(() => EngineLoop.QuitRequested || ScreenDevice.Execute("back") == null, 5);
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			mServers.Stop();
+		}
+
+		private static void Frames(Func<bool> done, double seconds)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s: " + string.Join(" | ", sLog.Lines.Skip(Math.Max(0, sLog.Lines.Count - 5))));
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		private static void Click(string path)
+		{
+			Frames(() => ScreenDevice.Execute("dump").Contains(path + " ["), 10);
+			Assert.StartsWith("click: ", ScreenDevice.Execute("click " + path));
+		}
+
+		private Account Me
+		{
+			get { return mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey")); }
+		}
+
+		/// <summary>Another player of the server, who has offered the player friendship.</summary>
+		private Account OfferingPlayer()
+		{
+			lock (mServers.State.Sync)
+			{
+				Account other = mServers.State.CreateAccount();
+				other.Name = "Offering";
+				other.Friends[Me.PlayerId] = FriendRequestStatus.Outgoing;
+				Me.Friends[other.PlayerId] = FriendRequestStatus.Incoming;
+				return other;
+			}
+		}
+
+		[Fact]
+		public void TheFriendsTabListsARequestAndItsAcceptButtonMakesAFriend()
+		{
+			Account other = OfferingPlayer();
+			Click(MainMenu + "_tabPanel/Friends");
+			Click(Friends + "friend0/_btnAccept");
+
+			Frames(() => ScreenDevice.Execute("dump").Contains(Friends + "friend0/_btnDelete ["), 10);
+			lock (mServers.State.Sync)
+				Assert.Equal(FriendRequestStatus.Confirmed, other.Friends[Me.PlayerId]);
+			Assert.DoesNotContain(Friends + "friend0/_btnAccept [", ScreenDevice.Execute("dump"));
+		}
+
+		[Fact]
+		public void ARequestWithdrawnBeforeItIsDeclinedIsRefusedAndLeavesTheList()
+		{
+			Account other = OfferingPlayer();
+			Click(MainMenu + "_tabPanel/Friends");
+			Frames(() => ScreenDevice.Execute("dump").Contains(Friends + "friend0/_btnDecline ["), 10);
+			lock (mServers.State.Sync)
+			{
+				other.Friends.Remove(Me.PlayerId);
+				Me.Friends.Remove(other.PlayerId);
+			}
+			Click(Friends + "friend0/_btnDecline");
+
+			Frames(() => sLog.Take("Friends: ").Any(l => l.Contains("refused")), 10);
+			Assert.Contains("Friends: RejectFriendship Offering refused (FriendInviteNotFound)", sLog.Take("Friends: "));
+			Frames(() => !ScreenDevice.Execute("dump").Contains(Friends + "friend0"), 10);
+		}
+	}
+}
