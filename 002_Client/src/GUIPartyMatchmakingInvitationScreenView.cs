@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using I2.Loc;
 using Shared.CommonData;
-using TMPro.LocalizationExtensions;
 using Client.UI;
 
 /// <summary>

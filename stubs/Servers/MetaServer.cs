@@ -96,6 +96,7 @@ namespace Servers
             mTransport.OperationRequestReceived += OnRequest;
             mTransport.PeerDisconnected += OnPeerDisconnected;
             PlayerHandlers.Register(this);
+            Parties.Register(this);
             ShopHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);

@@ -184,7 +184,7 @@ namespace Servers
         }
 
         /// <summary>The other player the request names; false with the answer when there is none.</summary>
-        private static bool FindOther(MetaCall call, out Account other, out Answer bad)
+        internal static bool FindOther(MetaCall call, out Account other, out Answer bad)
         {
             var request = call.Data as ObjectValueLong;
             long playerId = request != null ? request.value : 0;
@@ -212,7 +212,7 @@ namespace Servers
             return true;
         }
 
-        private static bool HasStatus(Account player, Account other, FriendRequestStatus status)
+        internal static bool HasStatus(Account player, Account other, FriendRequestStatus status)
         {
             FriendRequestStatus current;
             return player.Friends.TryGetValue(other.PlayerId, out current) && current == status;

@@ -80,6 +80,12 @@ namespace Servers
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;
 
+        /// <summary>Players who invited this one to their party, not yet answered (see Parties).</summary>
+        public readonly HashSet<long> PartyInvites = new HashSet<long>();
+
+        /// <summary>The leader of this player's party, or 0.</summary>
+        public long PartyLeader;
+
         /// <summary>The meta connection of the acknowledged session, or null.</summary>
         public ServerPeer Peer;
 

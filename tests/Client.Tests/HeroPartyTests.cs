@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.Json;
 using Client.Core;
+using Client.Network;
+using Meta.Client.Network;
+using MetaGame;
 using Servers;
 using Shared.Protocol;
 using UnityEngine;
@@ -31,7 +36,12 @@ namespace Client.Tests
 		private const string MainMenu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
 		private const string Friends = "UI/Normal/FriendsScreen(Clone)/_friendsScroll/";
 
+		private sealed class Owner : INetworkResponseListener
+		{
+		}
+
 		private static readonly Recorder sLog = new Recorder();
+		private static readonly List<IBaseNetwork> sOthers = new List<IBaseNetwork>();
 		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
 		private GameObject mDirector;
 
@@ -59,6 +69,8 @@ namespace Client.Tests
 			// Back closes the open screen, then leaves the game from the home screen.
 			Frames(() => EngineLoop.QuitRequested || ScreenDevice.Execute("back") == null, 5);
 			UnityEngine.Object.DestroyImmediate(mDirector);
+			sOthers.ForEach(n => n.Stop());
+			sOthers.Clear();
 			mServers.Stop();
 		}
 
@@ -69,6 +81,7 @@ namespace Client.Tests
 			{
 				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s: " + string.Join(" | ", sLog.Lines.Skip(Math.Max(0, sLog.Lines.Count - 5))));
 				EngineLoop.RunFrame();
+				sOthers.ForEach(n => n.Service());
 				System.Threading.Thread.Sleep(5);
 			}
 		}
@@ -126,6 +139,71 @@ namespace Client.Tests
 			Frames(() => sLog.Take("Friends: ").Any(l => l.Contains("refused")), 10);
 			Assert.Contains("Friends: RejectFriendship Offering refused (FriendInviteNotFound)", sLog.Take("Friends: "));
 			Frames(() => !ScreenDevice.Execute("dump").Contains(Friends + "friend0"), 10);
+		}
+	
+		/// <summary>Another player, a friend of the player, logged in and connected to the meta server.</summary>
+		private MetaNetwork ConnectedFriend(out Account friend)
+		{
+			var http = new System.Net.Http.HttpClient();
+			var guest = JsonDocument.Parse(http.GetStringAsync(mServers.AuthUrl + "create").Result).RootElement;
+			long playerId = guest.GetProperty("playerId").GetInt64();
+			string body = JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString(), protocol = "p", resource = "r", client = "test" });
+			var login = JsonDocument.Parse(http.PostAsync(mServers.AuthUrl + "login", new System.Net.Http.StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result).RootElement;
+			var info = new ServerInfo
+			{
+				ServerHost = login.GetProperty("host").GetString(),
+				TcpPort = (ushort)login.GetProperty("port").GetInt32(),
+				ServerName = login.GetProperty("srv").GetString(),
+				ServerKey = login.GetProperty("key").GetString(),
+			};
+			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
+			sOthers.Add(meta);
+			string error;
+			Assert.True(((IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+			Frames(() => meta.Connected, 5);
+			lock (mServers.State.Sync)
+			{
+				friend = mServers.State.FindById(playerId);
+				friend.Name = "Inviting";
+				friend.Friends[Me.PlayerId] = FriendRequestStatus.Confirmed;
+				Me.Friends[playerId] = FriendRequestStatus.Confirmed;
+			}
+			return meta;
+		}
+
+		private const string Invitation = "UI/High/PartyInvitation(Clone)/";
+
+		[Fact]
+		public void AFriendsPartyInvitationShowsInTheMainMenuAndItsAcceptButtonJoinsTheParty()
+		{
+			Account friend;
+			IMetaNetwork other = ConnectedFriend(out friend);
+			other.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.FriendGroupInvite, new ObjectValueLong(Me.PlayerId), new Owner());
+			Click(Invitation + "_btnAccept");
+
+			Frames(() => !ScreenDevice.Execute("dump").Contains(Invitation), 10);
+			lock (mServers.State.Sync)
+			{
+				Assert.Equal(friend.PlayerId, Me.PartyLeader);
+				Assert.Empty(Me.PartyInvites);
+			}
+		}
+
+		[Fact]
+		public void AnInvitationGoneBeforeItIsRejectedIsRefusedAndTheWindowCloses()
+		{
+			Account friend;
+			IMetaNetwork other = ConnectedFriend(out friend);
+			other.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.FriendGroupInvite, new ObjectValueLong(Me.PlayerId), new Owner());
+			Frames(() => ScreenDevice.Execute("dump").Contains(Invitation + "_btnReject ["), 10);
+			lock (mServers.State.Sync)
+				Me.PartyInvites.Clear();
+			Click(Invitation + "_btnReject");
+
+			Frames(() => !ScreenDevice.Execute("dump").Contains(Invitation), 10);
+			Assert.Contains("Party: FriendGroupRejectInvite from Inviting refused (FriendGroupRejectFail)", sLog.Take("Party: "));
+			lock (mServers.State.Sync)
+				Assert.Equal(0, Me.PartyLeader);
 		}
 	}
 }

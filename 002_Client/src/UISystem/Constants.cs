@@ -44,6 +44,7 @@ namespace UISystem
             WidgetAlertPopup,
             // The main menu's screens.
             FriendsScreen,
+            PartyInvitation,
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace Client.CoreLoop
 	{
 		private GUIMainMenuScreenController mMainMenu;
 		private BaseWindowController mScreen;
+		private GUIPartyMatchmakingInvitationScreenController mPartyInvitation;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -35,11 +36,14 @@ namespace Client.CoreLoop
 			mMainMenu.OnPveRequested += HandlePve;
 			SoundSystem.Instance.SwitchToUIBanksSet();
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
+			mPartyInvitation = new GUIPartyMatchmakingInvitationScreenController(Client.Network.NetworkLayer.Instance.MetaNetwork);
+			mPartyInvitation.Listen();
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			mPartyInvitation.Stop();
 			HideCurrentScreen();
 			if (WindowsPool.Instance != null)
 				WindowsPool.Instance.HideWindow(mMainMenu);

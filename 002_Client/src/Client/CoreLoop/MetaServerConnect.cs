@@ -46,6 +46,7 @@ namespace Client.CoreLoop
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
 			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Offer, new ListenersHandler(mNetwork));
+			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Player, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
