@@ -10,7 +10,7 @@
  *    CLOSE_DATA: text} and drops the connection if the client has not left within KickGrace.
  *    A second session of the same player kicks the first with CONNECTED_FROM_OTHER_PLACE.
  *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and a
- *    push of the player's common data.
+ *    push of the player's common data and of the heroes it owns.
  *  - every server→client payload is event OperationCode.RCALL {RCallKeyCode.DATA: bytes of a
  *    MetaMessageResponse}; every request is operation RCALL {DATA: bytes of a MetaMessageRequest}
  *    and is answered with the same Command, SubCommand and RequestId, a state and a data struct
@@ -166,6 +166,8 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                Send(peer, new MetaMessageResponse(ShopHandlers.Heroes(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateHeroes, Error.Success, 0));
+                mLog.Write(Name, "push to {0}: UpdateHeroes", account);
             }
         }
 

@@ -59,6 +59,10 @@ namespace Client.Tests
 			mServers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
 			lock (sLog.Lines) sLog.Lines.Clear();
+		}
+
+		private void StartGame()
+		{
 			mDirector = new GameObject("Director");
 			mDirector.AddComponent<Director>();
 			Frames(() => sLog.Take("CoreLoop: ").Any(l => l.EndsWith("-> MainMenu")), 30);
@@ -66,6 +70,8 @@ namespace Client.Tests
 
 		public void Dispose()
 		{
+			if (mDirector == null)
+				return;
 			// Back closes the open screen, then leaves the game from the home screen.
 			Frames(() => EngineLoop.QuitRequested || ScreenDevice.Execute("back") == null, 5);
 			UnityEngine.Object.DestroyImmediate(mDirector);
@@ -100,6 +106,7 @@ namespace Client.Tests
 		/// <summary>Another player of the server, who has offered the player friendship.</summary>
 		private Account OfferingPlayer()
 		{
+			StartGame();
 			lock (mServers.State.Sync)
 			{
 				Account other = mServers.State.CreateAccount();
@@ -144,6 +151,7 @@ namespace Client.Tests
 		/// <summary>Another player, a friend of the player, logged in and connected to the meta server.</summary>
 		private MetaNetwork ConnectedFriend(out Account friend)
 		{
+			StartGame();
 			var http = new System.Net.Http.HttpClient();
 			var guest = JsonDocument.Parse(http.GetStringAsync(mServers.AuthUrl + "create").Result).RootElement;
 			long playerId = guest.GetProperty("playerId").GetInt64();
@@ -204,6 +212,47 @@ namespace Client.Tests
 			Assert.Contains("Party: FriendGroupRejectInvite from Inviting refused (FriendGroupRejectFail)", sLog.Take("Party: "));
 			lock (mServers.State.Sync)
 				Assert.Equal(0, Me.PartyLeader);
+		}
+	
+		private const string Roster = "UI/Normal/HeroRosterScreen(Clone)/";
+
+		[Fact]
+		public void TheHeroesTabListsTheOwnedHeroesAndATapShowsTheHerosDescription()
+		{
+			lock (mServers.State.Sync)
+			{
+				Account player = mServers.State.CreateAccount();
+				player.Heroes.Add(2, new OwnedHero(2));
+				PlayerPrefs.SetString("AccountKey", player.AccountKey);
+			}
+			StartGame();
+			Click(MainMenu + "_tabPanel/Heroes");
+			Frames(() => ScreenDevice.Execute("dump").Contains(Roster + "_heroesScroll/hero0/_lblName [TextMeshProUGUI] \"Archer\""), 10);
+			Assert.DoesNotContain(Roster + "_heroesScroll/hero1", ScreenDevice.Execute("dump"));
+			Click(Roster + "_heroesScroll/hero0/_btnHero");
+
+			Frames(() => ScreenDevice.Execute("dump").Contains("HeroInfoPanel(Clone)/_lblDescription [TextMeshProUGUI] \"Strikes from afar with swift arrows.\""), 10);
+			Click(Roster + "_infoPanelParent/HeroInfoPanel(Clone)/_btnHideView");
+			Frames(() => !ScreenDevice.Execute("dump").Contains("HeroInfoPanel(Clone)"), 10);
+		}
+	
+		[Fact]
+		public void AHeroWithoutADescriptionIsListedByItsIdAndOpensNoPanel()
+		{
+			lock (mServers.State.Sync)
+			{
+				Account player = mServers.State.CreateAccount();
+				player.Heroes.Add(99, new OwnedHero(99));
+				PlayerPrefs.SetString("AccountKey", player.AccountKey);
+			}
+			StartGame();
+			Click(MainMenu + "_tabPanel/Heroes");
+			Frames(() => ScreenDevice.Execute("dump").Contains(Roster + "_heroesScroll/hero0/_lblName [TextMeshProUGUI] \"99\""), 10);
+			Click(Roster + "_heroesScroll/hero0/_btnHero");
+
+			Frames(() => sLog.Take("Hero roster: ").Length > 0, 10);
+			Assert.Equal(new[] { "Hero roster: no description of hero 99" }, sLog.Take("Hero roster: "));
+			Assert.DoesNotContain("HeroInfoPanel", ScreenDevice.Execute("dump"));
 		}
 	}
 }

@@ -162,7 +162,7 @@ namespace Client.Tests
 			Assert.Equal(new[] { Error.PlayerNameBusy, Error.Success, Error.PlayerNameIncorrect }, answered.ConvertAll(m => m.ResponseState));
 			Assert.Equal("TestBot" + playerId, mServers.State.FindById(playerId).Name);
 			// The push after the rename reached the global handler with the new name.
-			Pump(meta, () => pushes.Received.Exists(p => ((Shared.Protocol.PlayerContext.Common)p.Value).PlayerName == "TestBot" + playerId), 5);
+			Pump(meta, () => pushes.Received.Exists(p => p.Value is Shared.Protocol.PlayerContext.Common && ((Shared.Protocol.PlayerContext.Common)p.Value).PlayerName == "TestBot" + playerId), 5);
 		}
 
 		[Fact]
@@ -191,7 +191,7 @@ namespace Client.Tests
 			var common = (Shared.Protocol.PlayerContext.Common)pushes.Received.FindLast(p => p.Key == (byte)PlayerContextSubCommand.UpdateCommonData).Value;
 			Assert.Equal(start.SoftValue - hero.Prices[0].SoftValue, common.SoftBalance);
 			Assert.Equal(start.HardValue, common.HardBalance);
-			Assert.Equal((short)1, ((Heroes)pushes.Received.Find(p => p.Key == (byte)PlayerContextSubCommand.UpdateHeroes).Value).Items[0].Id);
+			Assert.Equal((short)1, ((Heroes)pushes.Received.FindLast(p => p.Key == (byte)PlayerContextSubCommand.UpdateHeroes).Value).Items[0].Id);
 		}
 
 		[Fact]

@@ -1,7 +1,7 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
+ * Listen has joined it to a meta connection (UpdateCommonData; UpdateHeroes: the heroes the player owns). HasCommonData turns true with the
  * first common data, which the meta server sends when it acknowledges the session. It is the
  * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
  */
@@ -20,6 +20,7 @@ namespace Client
 	{
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
+		private readonly BindType<Shared.Protocol.PlayerContext.Heroes> mHeroes = new BindType<Shared.Protocol.PlayerContext.Heroes>(new Shared.Protocol.PlayerContext.Heroes(new Shared.Protocol.PlayerContext.Hero[0]));
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
@@ -38,6 +39,11 @@ namespace Client
 		public IReadOnlyBindType<CommonData> CommonData
 		{
 			get { return mCommonData; }
+		}
+
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.Heroes> Heroes
+		{
+			get { return mHeroes; }
 		}
 
 		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactResearch> ArtefactResearch
@@ -78,6 +84,13 @@ namespace Client
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
 		}
 
+		private void OnUpdateHeroes(IDataStruct response)
+		{
+			var heroes = response as Shared.Protocol.PlayerContext.Heroes;
+			if (heroes != null)
+				mHeroes.Set(heroes);
+		}
+
 		#region IPlayerInfoProvider
 
 		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
@@ -96,6 +109,7 @@ namespace Client
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
 			}
 		}
 	}

@@ -45,6 +45,7 @@ namespace UISystem
             // The main menu's screens.
             FriendsScreen,
             PartyInvitation,
+            HeroRosterScreen,
         }
 
         /// <summary>

@@ -4,6 +4,7 @@
  * child named by the cell type key the data source gives for its index (the templates stay
  * hidden); the copies are named key and index (slot0, slot1...). Nothing is drawn here, so nothing
  * scrolls: Reset shows the scroll and makes every cell again; Clear hides and drops them.
+ * Subclasses hear of each cell as it shows and hides (OnCellWillShow, OnCellWillHide).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,6 +63,7 @@ namespace UISystem
                 {
                     _delegate.CellWillDraw(cell);
                 }
+                OnCellWillShow(cell);
                 cell.Show(transform.childCount - 1);
             }
             if (_delegate != null)
@@ -78,10 +80,19 @@ namespace UISystem
                 {
                     _delegate.CellWillHide(cell);
                 }
+                OnCellWillHide(cell);
                 cell.Hide();
                 Destroy(cell.gameObject);
             }
             _cellList.Clear();
+        }
+
+        protected virtual void OnCellWillShow(UIScrollViewCell cell)
+        {
+        }
+
+        protected virtual void OnCellWillHide(UIScrollViewCell cell)
+        {
         }
     }
 }

@@ -66,6 +66,8 @@ namespace Client.CoreLoop
 		{
 			switch (type)
 			{
+				case ScreenType.HeroRoster:
+					return new GUIHeroRosterScreenController(_context.PlayerData.Heroes);
 				case ScreenType.Friends:
 					return new GUIFriendsScreenController(Client.Network.NetworkLayer.Instance.MetaNetwork);
 			}

@@ -1,0 +1,138 @@
+/*
+ * The hero roster screen (ScreenType.HeroRoster: the main menu's Heroes tab): the heroes the
+ * player owns, as the meta server pushes them (PlayerDataLegacy.Heroes), one LobbyCell each in a
+ * LobbyHeroScrollView, named from the heroes' descriptions. A tap on a hero opens its description
+ * panel (GUIHeroInfoHeroDescriptionController) in the screen; the panel's hide button closes it.
+ */
+using System.Collections.Generic;
+using I2.Loc;
+using Shared.CommonData;
+using Shared.Protocol.PlayerContext;
+using Shared.Utils;
+using UISystem;
+using UnityEngine;
+
+namespace Client.UI
+{
+    public class GUIHeroRosterScreenController : BaseWindowController, IScrollViewDataSource, IScrollViewDelegate, IHeroScrollDelegate
+    {
+        private const string HERO_DESCRIPTIONS = "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes";
+        private const string CellKey = "hero";
+
+        private readonly IReadOnlyBindType<Heroes> _heroes;
+        private readonly List<HeroLobbyInfo> _cells = new List<HeroLobbyInfo>();
+        private GUIHeroInfoHeroDescriptionController _descriptionPanel;
+
+        public GUIHeroRosterScreenController(IReadOnlyBindType<Heroes> heroes)
+            : base(null, UISystem.Constants.WindowType.HeroRosterScreen)
+        {
+            _heroes = heroes;
+        }
+
+        private GUIHeroRosterScreenView LocalView
+        {
+            get { return View as GUIHeroRosterScreenView; }
+        }
+
+        public override void OnWindowWillShow()
+        {
+            base.OnWindowWillShow();
+            LocalView.HeroesScroll.Setup(this, this, this);
+            LocalView.HeroesScroll.HeroTapped = ShowDescription;
+            _heroes.TypedValueChanged += OnHeroesChanged;
+            OnHeroesChanged(_heroes.Get());
+        }
+
+        public override void OnWindowWillHide()
+        {
+            _heroes.TypedValueChanged -= OnHeroesChanged;
+            base.OnWindowWillHide();
+        }
+
+        private void OnHeroesChanged(Heroes heroes)
+        {
+            Descriptions descriptions = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS);
+            _cells.Clear();
+            foreach (Hero hero in heroes.Items)
+            {
+                UnitDescription description = descriptions.GetUnitDescription(hero.Id);
+                string name = description != null ? ScriptLocalization.Get(LocalicationKeyGenerationMethods.GenerateUnitDescNameKey(description.ClassType, description.Name)) : hero.Id.ToString();
+                _cells.Add(new HeroLobbyInfo { HeroID = hero.Id, Name = name });
+            }
+            LocalView.HeroesScroll.Show(LocalView.HeroesScroll.GetPriority());
+        }
+
+        private void ShowDescription(HeroLobbyInfo hero)
+        {
+            UnitDescription description = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS).GetUnitDescription(hero.HeroID);
+            if (description == null)
+            {
+                Log.w("Hero roster: no description of hero {0}", hero.HeroID);
+                return;
+            }
+            if (_descriptionPanel == null)
+            {
+                _descriptionPanel = new GUIHeroInfoHeroDescriptionController(LocalView.InfoPanelParent);
+                _descriptionPanel.OnPanelHide = () => WindowsPool.Instance.HideWindow(_descriptionPanel);
+                RegisterChildController(_descriptionPanel);
+            }
+            if (_descriptionPanel.IsActive())
+                WindowsPool.Instance.HideWindow(_descriptionPanel);
+            _descriptionPanel.SetupHeroInfo(ScriptLocalization.Get(LocalicationKeyGenerationMethods.GenerateUnitDescDescriptionKey(description.ClassType, description.Name)));
+            WindowsPool.Instance.ShowWindow(_descriptionPanel, UISystem.Constants.WindowsLayer.Normal);
+        }
+
+        #region IScrollViewDataSource
+
+        public int GetCellsCount()
+        {
+            return _cells.Count;
+        }
+
+        public void UpdateCellAtIndex(UIScrollViewCell cell, int index)
+        {
+            ((LobbyCell)cell).Setup(_cells[index]);
+        }
+
+        public string GetCellTypeKeyForIndex(int index)
+        {
+            return CellKey;
+        }
+
+        public Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize)
+        {
+            return null;
+        }
+
+        #endregion
+
+        #region IScrollViewDelegate
+
+        public void CellWillDraw(UIScrollViewCell cell)
+        {
+        }
+
+        public void CellWillHide(UIScrollViewCell cell)
+        {
+        }
+
+        public void TableReloaded()
+        {
+        }
+
+        #endregion
+
+        #region IHeroScrollDelegate
+
+        public LobbyCellState UpdateStateForCellAtIndex(int index, LobbyCellState currentState)
+        {
+            return currentState;
+        }
+
+        public void CellStatesUpdated()
+        {
+        }
+
+        #endregion
+    }
+}
