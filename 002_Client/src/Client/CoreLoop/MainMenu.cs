@@ -2,8 +2,9 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * home screen (no other screen open). The friends and hero roster screens are built as windows
+ * shown over the main menu (one at a time; back closes it); asking for another is logged and the
+ * home screen stays. While it shows, a friend's party invitation opens the invitation window. Its
  * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
  * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
  * game (ApplicationQuit).
