@@ -142,4 +142,10 @@ public class GameConfig
 	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
 	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
 	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
+
+	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).
+	public BindType<string> DailyEventUrl = new BindType<string>(string.Empty);
+	// The subscription's terms the store's subscription popup links to.
+	public string PrivacyPolicyURL = string.Empty;
+	public string TermOfUseURL = string.Empty;
 }

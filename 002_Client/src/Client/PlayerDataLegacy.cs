@@ -1,9 +1,11 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData; UpdateHeroes: the heroes the player owns). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session. It is the
- * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
+ * Listen has joined it to a meta connection (UpdateCommonData; UpdateHeroes: the heroes the player
+ * owns), and the special offers it pushes on
+ * its Offer command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the first common data,
+ * which the meta server sends when it acknowledges the session. It is the player's info the
+ * services read (IPlayerInfoProvider), from the account and the last common data.
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -22,6 +24,9 @@ namespace Client
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.Heroes> mHeroes = new BindType<Shared.Protocol.PlayerContext.Heroes>(new Shared.Protocol.PlayerContext.Heroes(new Shared.Protocol.PlayerContext.Hero[0]));
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
+		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
 		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
@@ -51,6 +56,16 @@ namespace Client
 			get { return mArtefactResearch; }
 		}
 
+		public IReadOnlyBindType<ISpecialOffersData> Offers
+		{
+			get { return mOffers; }
+		}
+
+		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
+		{
+			get { return mServerTimeDelta; }
+		}
+
 		public bool HasCommonData { get; private set; }
 
 		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
@@ -72,6 +87,17 @@ namespace Client
 			HasCommonData = false;
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+			mOffersHandler = new OffersHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.Offer, mOffersHandler);
+		}
+
+		private void OnTriggeredOffersInfo(IDataStruct response)
+		{
+			var info = response as Shared.Protocol.Offers.TriggeredOffersInfo;
+			if (info == null)
+				return;
+			mOffers.Get().Update(info.Offers);
+			mOffers.Set(mOffers.Get(), true);
 		}
 
 		private void OnUpdateCommonData(IDataStruct response)
@@ -110,6 +136,14 @@ namespace Client
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
+			}
+		}
+
+		private class OffersHandler : AbstractHandler
+		{
+			public OffersHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, owner.OnTriggeredOffersInfo);
 			}
 		}
 	}

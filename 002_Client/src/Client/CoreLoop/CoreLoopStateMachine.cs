@@ -9,8 +9,9 @@
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), the
- * queue of windows waiting for a state to show in, the social networks (it is their delegate) and
- * the services that work over the meta connection.
+ * queue of windows waiting for a state to show in, the social networks (it is their delegate),
+ * the services that work over the meta connection (and the chat), the store (BillingManager) and
+ * the statistics.
  */
 using Client.Auth;
 using Client.Core;
@@ -40,6 +41,9 @@ namespace Client.CoreLoop
 			ReportManager = new ReportManager();
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
 			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
+			StatisticProv = new Services.Statistic.StatisticProvider();
+			ChatStorage = new Core.ChatStorage.ChatStorage(PlayerData);
+			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -64,7 +68,10 @@ namespace Client.CoreLoop
 
 		public SocialNetworks SocialNetworks { get; private set; }
 
-		public IBillingManager BillingManager { get; private set; }
+		/// <summary>
+		/// The store the game's purchases for real money go through.
+		/// </summary>
+		public IBillingManager BillingManager { get; internal set; }
 
 		/// <summary>
 		/// The services over the meta connection: MetaServerConnect starts them when the server
@@ -77,6 +84,18 @@ namespace Client.CoreLoop
 		public BattleResultsStorage BattleResultsStorage { get; private set; }
 
 		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
+
+		public Services.Statistic.IStatisticProvider StatisticProv { get; private set; }
+
+		/// <summary>
+		/// The chat (the player's language room), joined to each meta session by MetaServerConnect.
+		/// </summary>
+		public Core.ChatStorage.ChatStorage ChatStorage { get; private set; }
+
+		/// <summary>
+		/// The game's first launch on this device: it kept no account from an earlier run.
+		/// </summary>
+		public bool IsFirstLaunch { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.

@@ -2,16 +2,24 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). The friends and hero roster screens are built as windows
- * shown over the main menu (one at a time; back closes it); asking for another is logged and the
- * home screen stays. While it shows, a friend's party invitation opens the invitation window. Its
+ * home screen (no other screen open). The chat (GUIChatScreenController over the core loop's chat),
+ * friends and hero roster screens are built as windows shown over the main menu (one at a time;
+ * back closes it); no other screen class is (their base, MainMenuBaseScreen, needs the
+ * IContextHolder services), so asking for one is logged and the home screen stays. While the menu
+ * shows, a friend's party invitation opens the invitation window. Its
  * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
- * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
- * game (ApplicationQuit).
+ * missions (PVEMenuState). The sound plays the menu's banks. Back closes the open screen, and from
+ * the home screen leaves the game (ApplicationQuit).
+ * The window's special-offer widget shows the first special offer the player has while there is
+ * one; the offers' in-app products are made known to the store, which sells them. The daily event
+ * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
  */
+using System.Linq;
+using Client.Network;
 using Client.Sound;
 using Client.UI;
 using Shared.Battle;
+using Shared.CommonData;
 using UISystem;
 
 namespace Client.CoreLoop
@@ -19,6 +27,8 @@ namespace Client.CoreLoop
 	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
+		private GUIMenuHomeSpecialOfferController mOfferWidget;
+		private DailyEventController mDailyEvent;
 		private BaseWindowController mScreen;
 		private GUIPartyMatchmakingInvitationScreenController mPartyInvitation;
 
@@ -37,7 +47,13 @@ namespace Client.CoreLoop
 			mMainMenu.OnPveRequested += HandlePve;
 			SoundSystem.Instance.SwitchToUIBanksSet();
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
-			mPartyInvitation = new GUIPartyMatchmakingInvitationScreenController(Client.Network.NetworkLayer.Instance.MetaNetwork);
+			var offerView = ((GUIMainMenuScreenView)mMainMenu.View).SpecialOffer;
+			offerView.Hide();
+			mOfferWidget = new GUIMenuHomeSpecialOfferController(_context.PlayerData, _context.BillingManager, _context.StatisticProv, offerView);
+			_context.PlayerData.Offers.Bind(OnOffersChanged, true);
+			NetworkLayer.Instance.InitDailyEvent(GameConfig.GetInstance().DailyEventUrl.Get());
+			NetworkLayer.Instance.CheckDailyEvent(_context.IsFirstLaunch, false, ShowDailyEvent);
+			mPartyInvitation = new GUIPartyMatchmakingInvitationScreenController(NetworkLayer.Instance.MetaNetwork);
 			mPartyInvitation.Listen();
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
@@ -45,19 +61,74 @@ namespace Client.CoreLoop
 		public override void Exit()
 		{
 			mPartyInvitation.Stop();
-			HideCurrentScreen();
+			HideAllScreen();
+			_context.PlayerData.Offers.Detach(OnOffersChanged);
+			NetworkLayer.Instance.StopCheckingDailyEvent();
 			if (WindowsPool.Instance != null)
+			{
+				if (mDailyEvent != null)
+					WindowsPool.Instance.HideWindow(mDailyEvent);
+				WindowsPool.Instance.HideWindow(mOfferWidget);
 				WindowsPool.Instance.HideWindow(mMainMenu);
+			}
+			mOfferWidget = null;
+			mDailyEvent = null;
 			mMainMenu = null;
 			base.Exit();
+		}
+
+		/// <summary>
+		/// The widget shows again for the first offer of the new list, or hides when none is left.
+		/// </summary>
+		private void OnOffersChanged(ISpecialOffersData offers)
+		{
+			var products = offers.Offers.Where(o => !string.IsNullOrEmpty(o.InAppProductId))
+				.Select(o => (IPurchaseProductData)new OfferProduct(o.InAppProductId)).ToList();
+			if (products.Count > 0)
+				_context.BillingManager.TryGetProductsInfo(products);
+			WindowsPool.Instance.HideWindow(mOfferWidget);
+			if (offers.Offers.Any())
+				WindowsPool.Instance.ShowWindow(mOfferWidget, UISystem.Constants.WindowsLayer.Normal);
+		}
+
+		private void ShowDailyEvent(DailyEvent.DailyEventData data, UnityEngine.Texture image)
+		{
+			Log.i("Main menu: daily event {0}", data.Id);
+			mDailyEvent = new DailyEventController(data, image);
+			WindowsPool.Instance.ShowWindow(mDailyEvent, UISystem.Constants.WindowsLayer.High);
+		}
+
+		/// <summary>
+		/// An offer's in-app product: bought once.
+		/// </summary>
+		private class OfferProduct : IPurchaseProductData
+		{
+			public OfferProduct(string productId)
+			{
+				ProductId = productId;
+			}
+
+			public string ProductId { get; private set; }
+
+			public PurchaseProductTypes Type
+			{
+				get { return PurchaseProductTypes.Consumable; }
+			}
+
+			public PurchaseProductGroup Group
+			{
+				get { return PurchaseProductGroup.Default; }
+			}
 		}
 
 		private void HandleBack()
 		{
 			if (mScreen != null)
+			{
 				HideAllScreen();
-			else
-				_context.SwitchState(CoreLoopState.ApplicationQuit);
+				return;
+			}
+			_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
 
 		/// <summary>
@@ -67,19 +138,14 @@ namespace Client.CoreLoop
 		{
 			switch (type)
 			{
+				case ScreenType.Chat:
+					return new GUIChatScreenController(_context.ChatStorage, _context.PlayerData.PlayerID);
 				case ScreenType.HeroRoster:
 					return new GUIHeroRosterScreenController(_context.PlayerData.Heroes);
 				case ScreenType.Friends:
-					return new GUIFriendsScreenController(Client.Network.NetworkLayer.Instance.MetaNetwork);
+					return new GUIFriendsScreenController(NetworkLayer.Instance.MetaNetwork);
 			}
 			return null;
-		}
-
-		private void HideCurrentScreen()
-		{
-			if (mScreen != null && WindowsPool.Instance != null)
-				WindowsPool.Instance.HideWindow(mScreen);
-			mScreen = null;
 		}
 
 		private void HandlePlay()
@@ -106,15 +172,13 @@ namespace Client.CoreLoop
 				HideAllScreen();
 				return;
 			}
-			var screen = CreateScreen(type, parameters);
-			if (screen == null)
+			HideAllScreen();
+			mScreen = CreateScreen(type, parameters);
+			if (mScreen == null)
 			{
 				Log.w("Main menu: no screen {0} in this build", type);
-				HideAllScreen();
 				return;
 			}
-			HideCurrentScreen();
-			mScreen = screen;
 			WindowsPool.Instance.ShowWindow(mScreen, UISystem.Constants.WindowsLayer.Normal);
 			mMainMenu.SwitchToScreen(type);
 		}
@@ -126,7 +190,9 @@ namespace Client.CoreLoop
 
 		public void HideAllScreen()
 		{
-			HideCurrentScreen();
+			if (mScreen != null && WindowsPool.Instance != null)
+				WindowsPool.Instance.HideWindow(mScreen);
+			mScreen = null;
 			if (mMainMenu != null)
 				mMainMenu.SwitchToScreen(ScreenType.Home);
 		}

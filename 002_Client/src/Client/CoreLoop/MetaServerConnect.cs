@@ -45,7 +45,6 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
-			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Offer, new ListenersHandler(mNetwork));
 			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Player, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
@@ -63,6 +62,7 @@ namespace Client.CoreLoop
 			{
 				_context.Offers.Activate(mNetwork);
 				_context.ReportManager.Activate(mNetwork);
+				_context.ChatStorage.Activate(mNetwork);
 				_context.BattleResultsStorage.SendBattleResults(mNetwork);
 				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;
@@ -90,7 +90,7 @@ namespace Client.CoreLoop
 		}
 
 		/// <summary>
-		/// A command whose pushes go only to the handlers its listeners register (the offers').
+		/// The Player command's pushes reach the listeners registered on it (the party invitation).
 		/// </summary>
 		private class ListenersHandler : AbstractHandler
 		{
