@@ -122,6 +122,8 @@ namespace Client.Tests
 		{
 			Account other = OfferingPlayer();
 			Click(MainMenu + "_tabPanel/Friends");
+			Frames(() => ScreenDevice.Execute("dump").Contains(Friends + "friend0/_btnAccept ["), 10);
+			Assert.Contains(Friends + "friend0/_playerName/_name [TextMeshProUGUI] \"Offering\"", ScreenDevice.Execute("dump"));
 			Click(Friends + "friend0/_btnAccept");
 
 			Frames(() => ScreenDevice.Execute("dump").Contains(Friends + "friend0/_btnDelete ["), 10);
@@ -187,6 +189,8 @@ namespace Client.Tests
 			Account friend;
 			IMetaNetwork other = ConnectedFriend(out friend);
 			other.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.FriendGroupInvite, new ObjectValueLong(Me.PlayerId), new Owner());
+			Frames(() => ScreenDevice.Execute("dump").Contains(Invitation + "_btnAccept ["), 10);
+			Assert.Contains(Invitation + "_playerNameContainer/_name [TextMeshProUGUI] \"Inviting\"", ScreenDevice.Execute("dump"));
 			Click(Invitation + "_btnAccept");
 
 			Frames(() => !ScreenDevice.Execute("dump").Contains(Invitation), 10);

@@ -10,17 +10,6 @@ using UnityEngine;
 
 namespace Client
 {
-    public enum LobbyCellState
-    {
-        None,
-    }
-
-    public class HeroLobbyInfo
-    {
-        public short HeroID;
-        public string Name;
-    }
-
     public class LobbyCell : UIScrollViewCell
     {
         [SerializeField]
