@@ -5,6 +5,8 @@
  * acknowledged the session and sent the player's common data; then the services start on the
  * connection (offers, reports, the upload of battle results kept offline, the device's data). A
  * connection that fails or is lost meanwhile goes back to Authorization for a new session key.
+ * The connection's start and end go to the statistics; once connected the push notifications
+ * register the device with the server and tag it with the player.
  */
 using Client.Network;
 using Meta.Client.Network;
@@ -15,6 +17,7 @@ namespace Client.CoreLoop
 	{
 		private MetaServerConnectionParameters mParameters;
 		private IMetaNetwork mNetwork;
+		private string mHost;
 
 		public MetaServerConnect(CoreLoopStateMachine context) : base(context)
 		{
@@ -49,9 +52,12 @@ namespace Client.CoreLoop
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
+			mHost = server.ServerAddress;
+			_context.StatisticProv.Meta.BeginConnectMeta(mHost);
 			if (!mNetwork.ConnectToFrontServer(server, out error))
 			{
 				Log.e("MetaServerConnect: {0}", error);
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
 			}
 		}
@@ -66,6 +72,9 @@ namespace Client.CoreLoop
 				_context.BattleResultsStorage.SendBattleResults(mNetwork);
 				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, true);
+				_context.PushNotifications.OnConnect();
+				_context.PushNotifications.SetPlayerId(_context.PlayerData.PlayerID);
 				_context.SwitchState(mParameters.NextState);
 			}
 		}
@@ -80,7 +89,10 @@ namespace Client.CoreLoop
 		{
 			Log.w("MetaServerConnect: the meta server is lost");
 			if (mNetwork != null)
+			{
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
+			}
 		}
 
 		private void Reauthorize()

@@ -157,14 +157,25 @@ namespace MetaGame
 		Rewards,
 		Artefacts,
 		MetaProtocol,
+		Auth,
 		/// <summary>
-		/// MetaProtocol is 17, so max is 18.
+		/// Auth is 18, so max is 19.
 		/// </summary>
 		max,
 		// The names the special-offer window sends its requests under: accepting an offer is
 		// Offer (OfferSubCommand.Accept), the product list Purchases (GetAllProducts).
 		ACCEPT_SPECIAL_OFFER = Offer,
 		PLAYER_GET_VERY_ALL_PRODUCT = Purchases
+	}
+
+	/// <summary>
+	/// Auth requests: the push service's id of this device for the player (ObjectValueString → ObjectValueBoolean).
+	/// </summary>
+	public enum AuthSubCommand : byte
+	{
+		Undefined = 0,
+		SetPushNotificationPlayerId,
+		max
 	}
 
 	public enum PlayerContextSubCommand : byte
