@@ -191,7 +191,7 @@ namespace Client.Tests
 			var common = (Shared.Protocol.PlayerContext.Common)pushes.Received.FindLast(p => p.Key == (byte)PlayerContextSubCommand.UpdateCommonData).Value;
 			Assert.Equal(start.SoftValue - hero.Prices[0].SoftValue, common.SoftBalance);
 			Assert.Equal(start.HardValue, common.HardBalance);
-			Assert.Equal((short)1, ((Heroes)pushes.Received.Find(p => p.Key == (byte)PlayerContextSubCommand.UpdateHeroes).Value).Items[0].Id);
+			Assert.Equal((short)1, ((Heroes)pushes.Received.FindLast(p => p.Key == (byte)PlayerContextSubCommand.UpdateHeroes).Value).Items[0].Id);
 		}
 
 		[Fact]

@@ -46,6 +46,10 @@ namespace UISystem
             Tooltip,
             DailyEvent,
             ChatScreen,
+            // The main menu's screens.
+            FriendsScreen,
+            PartyInvitation,
+            HeroRosterScreen,
         }
 
         /// <summary>

@@ -5,7 +5,8 @@
  * template; the templates stay hidden); the copies are named key and index (slot0, slot1...).
  * Nothing is drawn here, so nothing scrolls: Reset shows the scroll and makes every cell again;
  * Clear hides and drops them; a row the handler adds at the end gets its cell (and the delegate
- * hears the table reloaded).
+ * hears the table reloaded). Subclasses hear of each cell as it shows and hides (OnCellWillShow,
+ * OnCellWillHide).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -103,6 +104,7 @@ namespace UISystem
             {
                 _delegate.CellWillDraw(cell);
             }
+            OnCellWillShow(cell);
             cell.Show(transform.childCount - 1);
         }
 
@@ -132,10 +134,19 @@ namespace UISystem
                 {
                     _delegate.CellWillHide(cell);
                 }
+                OnCellWillHide(cell);
                 cell.Hide();
                 Destroy(cell.gameObject);
             }
             _cellList.Clear();
+        }
+
+        protected virtual void OnCellWillShow(UIScrollViewCell cell)
+        {
+        }
+
+        protected virtual void OnCellWillHide(UIScrollViewCell cell)
+        {
         }
     }
 }

@@ -48,6 +48,7 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
+			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Player, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
@@ -98,6 +99,16 @@ namespace Client.CoreLoop
 		{
 			mNetwork = null;
 			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		/// <summary>
+		/// The Player command's pushes reach the listeners registered on it (the party invitation).
+		/// </summary>
+		private class ListenersHandler : AbstractHandler
+		{
+			public ListenersHandler(IMetaNetwork network) : base(network)
+			{
+			}
 		}
 	}
 }
