@@ -503,7 +503,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object
+	public partial class Shader : Object
 	{
 		private static readonly Dictionary<string, int> sIds = new Dictionary<string, int>();
 

@@ -12,6 +12,7 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = 57.29578f;
 		public const float Deg2Rad = 0.017453292f;
+		public static readonly float Epsilon = float.Epsilon;
 
 		public static bool Approximately(float a, float b)
 		{

@@ -88,7 +88,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Rect
+	public partial struct Rect
 	{
 		public float x, y, width, height;
 

@@ -23,7 +23,7 @@ namespace UnityEngine
 	/// The Transform of a UI object. The rectangle values are stored; rect is computed from
 	/// sizeDelta and pivot alone (no parent layout is done).
 	/// </summary>
-	public sealed class RectTransform : Transform
+	public sealed partial class RectTransform : Transform
 	{
 		public enum Axis
 		{
@@ -97,7 +97,7 @@ namespace UnityEngine
 
 	/// <summary>Holds the drawing order of the UI below it; nothing is drawn.</summary>
 	[RequireComponent(typeof(RectTransform))]
-	public sealed class Canvas : Behaviour
+	public sealed partial class Canvas : Behaviour
 	{
 		[SerializeField] private int m_SortingOrder;
 		[SerializeField] private bool m_OverrideSorting;

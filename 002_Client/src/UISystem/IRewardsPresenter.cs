@@ -1,6 +1,5 @@
 using System;
 using Client.CoreLoop;
-using Client.Data;
 using Client.UI;
 using Shared.Protocol.Rewards;
 using UISystem;

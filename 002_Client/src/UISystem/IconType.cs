@@ -1,5 +1,3 @@
-using Client.UI.Fx;
-using DG.Tweening;
 using UnityEngine;
 
 namespace UISystem

@@ -1,4 +1,3 @@
-using Meta.Battle.GameResults;
 using Shared.CommonData;
 
 namespace Client.UI

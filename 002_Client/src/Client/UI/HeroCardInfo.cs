@@ -1,5 +1,5 @@
 using UnityEngine;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 
 namespace Client.UI {
 	public struct HeroCardInfo {

@@ -1,4 +1,4 @@
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,21 +5,13 @@
 using Shared;
 using Shared.Meta;
 using Shared.Protocol;
-using Shared.Protocol.Broadcasts;
 using Shared.Protocol.Rewards;
 using UISystem;
-using MetaServer;
 using Network;
 using Shared.BinarySerializer;
-using Log = Client.Utils.Log;
-using Shared.Rune;
-using IDataProvider = Core.GameLoop.IDataProvider;
-using Shared.Profile;
 using Client.Network;
+using PlayerContext = Shared.Protocol.PlayerContext;
 
-using Common.MetaGame;
-using SoundManagerUtils;
-using Core;
 using Client.UI;
 
 namespace Client.UI

@@ -1,5 +1,3 @@
-using Client.BattleReplay;
-using Client.Battle.Tests;
 using Shared.CommonData;
 
 namespace Client.UI

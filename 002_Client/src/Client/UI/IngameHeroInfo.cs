@@ -1,11 +1,8 @@
 using Client.Core;
-using Client.Data.Binding;
-using Client.Tables;
-using Client.UI.Stats;
 using static Log;
 using Shared;
 using Shared.CommonData;
-using Shared.Locale;
+using static Shared.Battle.Common;
 
 namespace Client.UI
 {

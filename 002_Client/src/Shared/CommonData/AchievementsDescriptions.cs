@@ -8,7 +8,7 @@ using Shared.Utils;
 
 namespace Shared.CommonData
 {
-	public class AchievementsDescriptions
+	public class AchievementsDescriptions : IAchievementsDescriptions
 	{
 		private StorageFolder mData;
 

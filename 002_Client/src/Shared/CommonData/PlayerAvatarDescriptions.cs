@@ -8,7 +8,7 @@ using Shared.Utils;
 
 namespace Shared.CommonData
 {
-	public class PlayerAvatarDescriptions
+	public class PlayerAvatarDescriptions : IPlayerAvatarDescriptions
 	{
 		private StorageFolder mData;
 

@@ -8,7 +8,7 @@ using Shared.Utils;
 
 namespace Shared.CommonData
 {
-	public class RewardQueueDescriptions
+	public class RewardQueueDescriptions : IRewardQueueDescriptions
 	{
 		private StorageFolder mData;
 
