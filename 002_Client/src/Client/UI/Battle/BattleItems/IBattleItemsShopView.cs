@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UISystem;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using Client.UI.PRITANOR.Buttons;
 
 
