@@ -2,15 +2,22 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * home screen (no other screen open). The chat screen (GUIChatScreenController over the core loop's
+ * chat) is the one screen built; no other screen class is (their base, MainMenuBaseScreen, needs
+ * the IContextHolder services), so asking for one is logged and the home screen stays. Its
  * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
- * missions (PVEMenuState). The sound plays the menu's banks. Back from the home screen leaves the
- * game (ApplicationQuit).
+ * missions (PVEMenuState). The sound plays the menu's banks. Back closes the open screen, and from
+ * the home screen leaves the game (ApplicationQuit).
+ * The window's special-offer widget shows the first special offer the player has while there is
+ * one; the offers' in-app products are made known to the store, which sells them. The daily event
+ * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
  */
+using System.Linq;
+using Client.Network;
 using Client.Sound;
 using Client.UI;
 using Shared.Battle;
+using Shared.CommonData;
 using UISystem;
 
 namespace Client.CoreLoop
@@ -18,6 +25,9 @@ namespace Client.CoreLoop
 	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
+		private GUIMenuHomeSpecialOfferController mOfferWidget;
+		private DailyEventController mDailyEvent;
+		private GUIChatScreenController mChat;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -34,19 +44,84 @@ namespace Client.CoreLoop
 			mMainMenu.OnPveRequested += HandlePve;
 			SoundSystem.Instance.SwitchToUIBanksSet();
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
+			var offerView = ((GUIMainMenuScreenView)mMainMenu.View).SpecialOffer;
+			offerView.Hide();
+			mOfferWidget = new GUIMenuHomeSpecialOfferController(_context.PlayerData, _context.BillingManager, _context.StatisticProv, offerView);
+			_context.PlayerData.Offers.Bind(OnOffersChanged, true);
+			NetworkLayer.Instance.InitDailyEvent(GameConfig.GetInstance().DailyEventUrl.Get());
+			NetworkLayer.Instance.CheckDailyEvent(_context.IsFirstLaunch, false, ShowDailyEvent);
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			HideAllScreen();
+			_context.PlayerData.Offers.Detach(OnOffersChanged);
+			NetworkLayer.Instance.StopCheckingDailyEvent();
 			if (WindowsPool.Instance != null)
+			{
+				if (mDailyEvent != null)
+					WindowsPool.Instance.HideWindow(mDailyEvent);
+				WindowsPool.Instance.HideWindow(mOfferWidget);
 				WindowsPool.Instance.HideWindow(mMainMenu);
+			}
+			mOfferWidget = null;
+			mDailyEvent = null;
 			mMainMenu = null;
 			base.Exit();
 		}
 
+		/// <summary>
+		/// The widget shows again for the first offer of the new list, or hides when none is left.
+		/// </summary>
+		private void OnOffersChanged(ISpecialOffersData offers)
+		{
+			var products = offers.Offers.Where(o => !string.IsNullOrEmpty(o.InAppProductId))
+				.Select(o => (IPurchaseProductData)new OfferProduct(o.InAppProductId)).ToList();
+			if (products.Count > 0)
+				_context.BillingManager.TryGetProductsInfo(products);
+			WindowsPool.Instance.HideWindow(mOfferWidget);
+			if (offers.Offers.Any())
+				WindowsPool.Instance.ShowWindow(mOfferWidget, UISystem.Constants.WindowsLayer.Normal);
+		}
+
+		private void ShowDailyEvent(DailyEvent.DailyEventData data, UnityEngine.Texture image)
+		{
+			Log.i("Main menu: daily event {0}", data.Id);
+			mDailyEvent = new DailyEventController(data, image);
+			WindowsPool.Instance.ShowWindow(mDailyEvent, UISystem.Constants.WindowsLayer.High);
+		}
+
+		/// <summary>
+		/// An offer's in-app product: bought once.
+		/// </summary>
+		private class OfferProduct : IPurchaseProductData
+		{
+			public OfferProduct(string productId)
+			{
+				ProductId = productId;
+			}
+
+			public string ProductId { get; private set; }
+
+			public PurchaseProductTypes Type
+			{
+				get { return PurchaseProductTypes.Consumable; }
+			}
+
+			public PurchaseProductGroup Group
+			{
+				get { return PurchaseProductGroup.Default; }
+			}
+		}
+
 		private void HandleBack()
 		{
+			if (mChat != null)
+			{
+				HideAllScreen();
+				return;
+			}
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
 
@@ -74,8 +149,15 @@ namespace Client.CoreLoop
 				HideAllScreen();
 				return;
 			}
-			Log.w("Main menu: no screen {0} in this build", type);
 			HideAllScreen();
+			if (type == ScreenType.Chat)
+			{
+				mChat = new GUIChatScreenController(_context.ChatStorage, _context.PlayerData.PlayerID);
+				WindowsPool.Instance.ShowWindow(mChat, UISystem.Constants.WindowsLayer.Normal);
+				mMainMenu.SwitchToScreen(type);
+				return;
+			}
+			Log.w("Main menu: no screen {0} in this build", type);
 		}
 
 		public void HideScreen(ScreenType type)
@@ -85,6 +167,9 @@ namespace Client.CoreLoop
 
 		public void HideAllScreen()
 		{
+			if (mChat != null && WindowsPool.Instance != null)
+				WindowsPool.Instance.HideWindow(mChat);
+			mChat = null;
 			if (mMainMenu != null)
 				mMainMenu.SwitchToScreen(ScreenType.Home);
 		}
