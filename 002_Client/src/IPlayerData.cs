@@ -1,8 +1,10 @@
 /*
  * The player's data the client keeps, each part a value that tells its listeners when the server
- * changes it: the account (PlayerInfo), the common data (name, level, balance) and the state of the
- * artefact research, the special offers made to the player and how far the server's clock is ahead
- * of this device's. The first Facebook connect request shown is remembered.
+ * changes it: the account (PlayerInfo), the common data (name, level, balance), the state of the
+ * artefact research, the reward queues, the special offers made to the player and how far the
+ * server's clock is ahead of this device's; StartupEvent tells each time the meta server has sent
+ * the player's startup data (the player's data is loaded). The first Facebook connect request
+ * shown is remembered.
  */
 using Shared.Protocol.PlayerContext;
 
@@ -12,6 +14,8 @@ public interface IPlayerData
 	IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; }
 	IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; }
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
+	IReadOnlyBindType<StartupData> StartupEvent { get; }
+	IReadOnlyBindType<RewardsQueues> RewardsQueues { get; }
 	IReadOnlyBindType<Client.CoreLoop.ISpecialOffersData> Offers { get; }
 	IReadOnlyBindType<System.TimeSpan> ServerTimeDelta { get; }
 

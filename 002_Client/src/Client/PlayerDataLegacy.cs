@@ -1,10 +1,14 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData), and the special offers it pushes on
- * its Offer command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the first common data,
- * which the meta server sends when it acknowledges the session. It is the player's info the
- * services read (IPlayerInfoProvider), from the account and the last common data.
+ * Listen has joined it to a meta connection (UpdateCommonData, UpdateTutorialMissions, StartupData), and the reward queues
+ * it sends on its RewardQueue command (CurrentItem), and the special offers it pushes on its Offer
+ * command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the
+ * first common data, which the meta server sends when it acknowledges the session. It is the
+ * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
+ * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
+ * protocol tells the server's time, so its delta stays zero) and what they keep for this device in
+ * PlayerPrefs (IPushNotificationDataHolder).
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -17,13 +21,30 @@ using Shared.CommonData;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData, Services.Statistic.IPlayerInfoProvider
+	public class PlayerDataLegacy : IPlayerData, IPlayerInfo, Services.PushNotifications.IPushNotificationDataHolder, Services.Statistic.IPlayerInfoProvider
 	{
+		private const string PUSH_REQUEST_SHOWN = "PushNotificationRequestWasShown";
+		private const string PUSH_PLAYER_ID = "PushNotificationPlayerId";
+		private readonly BindType<Shared.Protocol.PlayerContext.StartupData> mStartupEvent = new BindType<Shared.Protocol.PlayerContext.StartupData>(null);
+		private readonly BindType<RewardsQueues> mRewardsQueues = new BindType<RewardsQueues>(new RewardsQueues());
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private readonly BindType<ServerInfo> mMetaServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<ServerInfo> mBattleServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<bool> mPushRequestWasShown = new BindType<bool>(PlayerPrefs.GetInt(PUSH_REQUEST_SHOWN, 0) == 1);
+		private readonly BindType<string> mPushPlayerId = new BindType<string>(PlayerPrefs.GetString(PUSH_PLAYER_ID, string.Empty));
+		private readonly BindType<Shared.Protocol.PlayerContext.TutorialMissions> mTutorialMissions = new BindType<Shared.Protocol.PlayerContext.TutorialMissions>(null);
+		private RewardQueuesHandler mRewardQueuesHandler;
+
+		public PlayerDataLegacy()
+		{
+			mPushRequestWasShown.TypedValueChanged += value => PlayerPrefs.SetInt(PUSH_REQUEST_SHOWN, value ? 1 : 0);
+			mPushPlayerId.TypedValueChanged += value => PlayerPrefs.SetString(PUSH_PLAYER_ID, value);
+		}
+
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
-		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
 		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private PlayerContextHandler mHandler;
@@ -49,6 +70,22 @@ namespace Client
 			get { return mArtefactResearch; }
 		}
 
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.StartupData> StartupEvent
+		{
+			get { return mStartupEvent; }
+		}
+
+		public IReadOnlyBindType<RewardsQueues> RewardsQueues
+		{
+			get { return mRewardsQueues; }
+		}
+
+		/// <summary>The tutorial's missions, as the meta server last sent them.</summary>
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.TutorialMissions> TutorialMissions
+		{
+			get { return mTutorialMissions; }
+		}
+
 		public IReadOnlyBindType<ISpecialOffersData> Offers
 		{
 			get { return mOffers; }
@@ -57,6 +94,26 @@ namespace Client
 		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
 		{
 			get { return mServerTimeDelta; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> MetaServerInfo
+		{
+			get { return mMetaServerInfo; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> BattleServerInfo
+		{
+			get { return mBattleServerInfo; }
+		}
+
+		public BindType<bool> PushNotificationRequestWasShown
+		{
+			get { return mPushRequestWasShown; }
+		}
+
+		public BindType<string> PushNotificationPlayerId
+		{
+			get { return mPushPlayerId; }
 		}
 
 		public bool HasCommonData { get; private set; }
@@ -80,8 +137,33 @@ namespace Client
 			HasCommonData = false;
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+			mRewardQueuesHandler = new RewardQueuesHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.RewardQueue, mRewardQueuesHandler);
 			mOffersHandler = new OffersHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.Offer, mOffersHandler);
+		}
+
+		private void OnStartupData(IDataStruct response)
+		{
+			var startup = response as Shared.Protocol.PlayerContext.StartupData;
+			if (startup != null)
+				mStartupEvent.Set(startup);
+		}
+
+		private void OnUpdateTutorialMissions(IDataStruct response)
+		{
+			var missions = response as Shared.Protocol.PlayerContext.TutorialMissions;
+			if (missions != null)
+				mTutorialMissions.Set(missions);
+		}
+
+		private void OnUpdateRewardQueues(IDataStruct response)
+		{
+			var queues = response as Shared.Protocol.PlayerContext.RewardQueues;
+			if (queues == null)
+				return;
+			mRewardsQueues.Get().Init(queues);
+			mRewardsQueues.Set(mRewardsQueues.Get(), true);
 		}
 
 		private void OnTriggeredOffersInfo(IDataStruct response)
@@ -121,6 +203,16 @@ namespace Client
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+				RegisterHandler((byte)PlayerContextSubCommand.StartupData, owner.OnStartupData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateTutorialMissions, owner.OnUpdateTutorialMissions);
+			}
+		}
+
+		private class RewardQueuesHandler : AbstractHandler
+		{
+			public RewardQueuesHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)RewardQueueSubCommand.CurrentItem, owner.OnUpdateRewardQueues);
 			}
 		}
 

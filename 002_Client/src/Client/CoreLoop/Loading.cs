@@ -2,8 +2,9 @@
  * The core loop's Loading state: starts the resource system (anew when the parameters say
  * ReloadResourceSystem) over the caches of its downloaded files, waits until it is ready, loads every bundle, then the game data the
  * logic needs (the logic blobs) and the hash of the important resources the login
- * reports, and starts the sound system (whose banks the resource system's files hold). Then it
- * goes on to Authorization, which leads to the meta server and the main menu.
+ * reports, and starts the sound system (whose banks the resource system's files hold); the loads
+ * go to the statistics. Then it goes on to Authorization, which leads to the meta server and the
+ * main menu.
  */
 using Services.Statistic;
 
@@ -25,7 +26,7 @@ namespace Client.CoreLoop
 			mLoaded = false;
 			LoadingParameters parameters = _context.GetParameters<LoadingParameters>();
 			ResourceFilesCache.Init();
-			ResourceSystem.Initialize(null, new DummyStatisticStub(), parameters.ReloadResourceSystem);
+			ResourceSystem.Initialize(null, _context.StatisticProv.Assets, parameters.ReloadResourceSystem);
 		}
 
 		public override void Execute(float deltaTime)
