@@ -11,6 +11,7 @@
  *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
  *                  unknown key, 400 for a body that is not such JSON
  *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
+ *   POST /statistics: a statistics event (ClientServices.cs)
  *   GET /daily_event        → 200 the daily event the game shows once a day (Data/daily_event.json: "id",
  *                             "image", "url"; an image named without a scheme is served here, its URL made absolute)
  *   GET /daily_event.png    → 200 that image (Data/daily_event.png, blank)
@@ -153,6 +154,7 @@ namespace Servers
                 case "bind":
                 case "unbind":
                 case "restore":
+                case "statistics":
                     Social(context, path);
                     return;
                 case "daily_event":
@@ -231,7 +233,8 @@ namespace Servers
                 {
                     lock (mState.Sync)
                     {
-                        answer = SocialBinding.Handle(mState, path, json.RootElement, out status, out note);
+                        answer = path == "statistics" ? ClientServices.Statistics(mState, json.RootElement, out status, out note)
+                            : SocialBinding.Handle(mState, path, json.RootElement, out status, out note);
                     }
                 }
             }

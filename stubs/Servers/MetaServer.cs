@@ -10,7 +10,7 @@
  *    CLOSE_DATA: text} and drops the connection if the client has not left within KickGrace.
  *    A second session of the same player kicks the first with CONNECTED_FROM_OTHER_PLACE.
  *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and
- *    pushes of the player's common data and special offers.
+ *    pushes of the player's common data, the heroes it owns and special offers.
  *  - every server→client payload is event OperationCode.RCALL {RCallKeyCode.DATA: bytes of a
  *    MetaMessageResponse}; every request is operation RCALL {DATA: bytes of a MetaMessageRequest}
  *    and is answered with the same Command, SubCommand and RequestId, a state and a data struct
@@ -96,10 +96,12 @@ namespace Servers
             mTransport.OperationRequestReceived += OnRequest;
             mTransport.PeerDisconnected += OnPeerDisconnected;
             PlayerHandlers.Register(this);
+            Parties.Register(this);
             ShopHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
+            ClientServices.Register(this);
             SpecialOffers.Register(this);
             Chat.Register(this);
         }
@@ -167,6 +169,13 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                Send(peer, new MetaMessageResponse(ShopHandlers.Heroes(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateHeroes, Error.Success, 0));
+                mLog.Write(Name, "push to {0}: UpdateHeroes", account);
+                foreach (var push in ClientServices.StartupPushes(account))
+                {
+                    Send(peer, new MetaMessageResponse(push.Value.Value, push.Key, push.Value.Key, Error.Success, 0));
+                    mLog.Write(Name, "push to {0}: {1}", account, push.Value.Value);
+                }
                 Send(peer, new MetaMessageResponse(SpecialOffers.Info(account), MetaCommand.Offer, (byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: TRIGGERED_OFFERS_INFO", account);
             }

@@ -68,9 +68,10 @@ namespace Client.Tests
 			Environment.SetEnvironmentVariable("PLAYER_GAMECENTER_ID", null);
 			if (mDirector != null)
 				UnityEngine.Object.DestroyImmediate(mDirector);
-			// The game's store listener outlives its Director (DontDestroyOnLoad); the store stand-in answers the first one found.
-			for (GameObject listener; (listener = GameObject.Find("BillingListener")) != null;)
-				UnityEngine.Object.DestroyImmediate(listener);
+			// The game's store and local push listeners outlive its Director (DontDestroyOnLoad); the stand-ins answer the first one found.
+			foreach (string name in new[] { "BillingListener", "LocalPushListener" })
+				for (GameObject listener; (listener = GameObject.Find(name)) != null;)
+					UnityEngine.Object.DestroyImmediate(listener);
 			mServers.Stop();
 		}
 
@@ -133,7 +134,6 @@ namespace Client.Tests
 			Click(PopupButton("Facebook is connected: <sprite=facebook>" + mSocialId, "_btnAccept"));
 			Assert.Equal(mSocialId, Player().SocialIds["fb"]);
 			Frames(() => Screen().Contains(Settings + "FacebookDisconnectButton ["), 5);
-			Assert.Contains("Statistics: Facebook connect done (" + mSocialId + ")", sLog.Take("Statistics: "));
 
 			Click(Settings + "FacebookDisconnectButton");
 			Click(PopupButton("Disconnect Facebook from this player?", "_btnAccept"));
@@ -182,7 +182,7 @@ namespace Client.Tests
 
 			Click(Settings + "GameCenterConnectButton");
 			Click(PopupButton("This player has another Game Center account", "_btnAccept"));
-			Frames(() => sLog.Take("Social: ").Contains("Social: binding the account failed"), 5);
+			Frames(() => sLog.Take("Social networks: ").Contains("Social networks: bind failed"), 5);
 			Assert.Equal("earlier", Player().SocialIds["gc"]);
 			Assert.Contains(Settings + "GameCenterConnectButton [", Screen());
 			Quit();

@@ -2,9 +2,11 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). The chat screen (GUIChatScreenController over the core loop's
- * chat) is the one screen built; no other screen class is (their base, MainMenuBaseScreen, needs
- * the IContextHolder services), so asking for one is logged and the home screen stays. Its
+ * home screen (no other screen open). The chat (GUIChatScreenController over the core loop's chat),
+ * friends and hero roster screens are built as windows shown over the main menu (one at a time;
+ * back closes it); no other screen class is (their base, MainMenuBaseScreen, needs the
+ * IContextHolder services), so asking for one is logged and the home screen stays. While the menu
+ * shows, a friend's party invitation opens the invitation window. Its
  * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
  * missions (PVEMenuState). The sound plays the menu's banks. Back closes the open screen, and from
  * the home screen leaves the game (ApplicationQuit).
@@ -27,7 +29,8 @@ namespace Client.CoreLoop
 		private GUIMainMenuScreenController mMainMenu;
 		private GUIMenuHomeSpecialOfferController mOfferWidget;
 		private DailyEventController mDailyEvent;
-		private GUIChatScreenController mChat;
+		private BaseWindowController mScreen;
+		private GUIPartyMatchmakingInvitationScreenController mPartyInvitation;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
 		{
@@ -50,11 +53,14 @@ namespace Client.CoreLoop
 			_context.PlayerData.Offers.Bind(OnOffersChanged, true);
 			NetworkLayer.Instance.InitDailyEvent(GameConfig.GetInstance().DailyEventUrl.Get());
 			NetworkLayer.Instance.CheckDailyEvent(_context.IsFirstLaunch, false, ShowDailyEvent);
+			mPartyInvitation = new GUIPartyMatchmakingInvitationScreenController(NetworkLayer.Instance.MetaNetwork);
+			mPartyInvitation.Listen();
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			mPartyInvitation.Stop();
 			HideAllScreen();
 			_context.PlayerData.Offers.Detach(OnOffersChanged);
 			NetworkLayer.Instance.StopCheckingDailyEvent();
@@ -117,12 +123,29 @@ namespace Client.CoreLoop
 
 		private void HandleBack()
 		{
-			if (mChat != null)
+			if (mScreen != null)
 			{
 				HideAllScreen();
 				return;
 			}
 			_context.SwitchState(CoreLoopState.ApplicationQuit);
+		}
+
+		/// <summary>
+		/// The window of a screen, or null where this build has none.
+		/// </summary>
+		private BaseWindowController CreateScreen(ScreenType type, MainMenuScreenContext parameters)
+		{
+			switch (type)
+			{
+				case ScreenType.Chat:
+					return new GUIChatScreenController(_context.ChatStorage, _context.PlayerData.PlayerID);
+				case ScreenType.HeroRoster:
+					return new GUIHeroRosterScreenController(_context.PlayerData.Heroes);
+				case ScreenType.Friends:
+					return new GUIFriendsScreenController(NetworkLayer.Instance.MetaNetwork);
+			}
+			return null;
 		}
 
 		private void HandlePlay()
@@ -150,14 +173,14 @@ namespace Client.CoreLoop
 				return;
 			}
 			HideAllScreen();
-			if (type == ScreenType.Chat)
+			mScreen = CreateScreen(type, parameters);
+			if (mScreen == null)
 			{
-				mChat = new GUIChatScreenController(_context.ChatStorage, _context.PlayerData.PlayerID);
-				WindowsPool.Instance.ShowWindow(mChat, UISystem.Constants.WindowsLayer.Normal);
-				mMainMenu.SwitchToScreen(type);
+				Log.w("Main menu: no screen {0} in this build", type);
 				return;
 			}
-			Log.w("Main menu: no screen {0} in this build", type);
+			WindowsPool.Instance.ShowWindow(mScreen, UISystem.Constants.WindowsLayer.Normal);
+			mMainMenu.SwitchToScreen(type);
 		}
 
 		public void HideScreen(ScreenType type)
@@ -167,9 +190,9 @@ namespace Client.CoreLoop
 
 		public void HideAllScreen()
 		{
-			if (mChat != null && WindowsPool.Instance != null)
-				WindowsPool.Instance.HideWindow(mChat);
-			mChat = null;
+			if (mScreen != null && WindowsPool.Instance != null)
+				WindowsPool.Instance.HideWindow(mScreen);
+			mScreen = null;
 			if (mMainMenu != null)
 				mMainMenu.SwitchToScreen(ScreenType.Home);
 		}

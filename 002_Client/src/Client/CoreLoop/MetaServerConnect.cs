@@ -5,6 +5,8 @@
  * acknowledged the session and sent the player's common data; then the services start on the
  * connection (offers, reports, the upload of battle results kept offline, the device's data). A
  * connection that fails or is lost meanwhile goes back to Authorization for a new session key.
+ * The connection's start and end go to the statistics; once connected the push notifications
+ * register the device with the server and tag it with the player.
  */
 using Client.Network;
 using Meta.Client.Network;
@@ -15,6 +17,7 @@ namespace Client.CoreLoop
 	{
 		private MetaServerConnectionParameters mParameters;
 		private IMetaNetwork mNetwork;
+		private string mHost;
 
 		public MetaServerConnect(CoreLoopStateMachine context) : base(context)
 		{
@@ -45,12 +48,16 @@ namespace Client.CoreLoop
 
 			mNetwork = NetworkLayer.Instance.CreateMetaNetwork(_context.PlayerData.PlayerID);
 			_context.PlayerData.Listen(mNetwork);
+			mNetwork.CommandHandler.RegisterGlobalHandler(MetaGame.MetaCommand.Player, new ListenersHandler(mNetwork));
 			mNetwork.OnDisconnect = OnDisconnect;
 			string error;
 			Log.i("MetaServerConnect: {0}:{1} ({2})", server.ServerHost, server.TcpPort, server.ServerName);
+			mHost = server.ServerAddress;
+			_context.StatisticProv.Meta.BeginConnectMeta(mHost);
 			if (!mNetwork.ConnectToFrontServer(server, out error))
 			{
 				Log.e("MetaServerConnect: {0}", error);
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
 			}
 		}
@@ -65,6 +72,9 @@ namespace Client.CoreLoop
 				_context.BattleResultsStorage.SendBattleResults(mNetwork);
 				_context.DeviceInfoSender.OnConnectionAcknowledge();
 				mNetwork = null;
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, true);
+				_context.PushNotifications.OnConnect();
+				_context.PushNotifications.SetPlayerId(_context.PlayerData.PlayerID);
 				_context.SwitchState(mParameters.NextState);
 			}
 		}
@@ -79,13 +89,26 @@ namespace Client.CoreLoop
 		{
 			Log.w("MetaServerConnect: the meta server is lost");
 			if (mNetwork != null)
+			{
+				_context.StatisticProv.Meta.EndConnectMeta(mHost, false);
 				Reauthorize();
+			}
 		}
 
 		private void Reauthorize()
 		{
 			mNetwork = null;
 			_context.SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		/// <summary>
+		/// The Player command's pushes reach the listeners registered on it (the party invitation).
+		/// </summary>
+		private class ListenersHandler : AbstractHandler
+		{
+			public ListenersHandler(IMetaNetwork network) : base(network)
+			{
+			}
 		}
 	}
 }
