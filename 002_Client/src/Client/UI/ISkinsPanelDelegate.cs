@@ -1,4 +1,3 @@
-using UI;
 using System;
 using Client.UI.PRITANOR.Buttons;
 using Shared.Meta;

@@ -1,4 +1,3 @@
-using UI;
 using Client.UI.PRITANOR.Buttons;
 
 namespace Client.UI
