@@ -137,4 +137,7 @@ public class GameConfig
 	public IReadOnlyBindType<float> inGameSoundValue { get { return GameSettings.InGameSoundValue; } }
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
+
+	/// <summary>The base URL of the news (its index.json and images); empty: no news.</summary>
+	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
 }

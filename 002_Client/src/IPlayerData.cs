@@ -1,7 +1,8 @@
 /*
  * The player's data the client keeps, each part a value that tells its listeners when the server
  * changes it: the account (PlayerInfo), the common data (name, level, balance) and the state of the
- * artefact research. The first Facebook connect request shown is remembered.
+ * artefact research, the artefacts owned, the black market's slots, the shop's products and the
+ * offset of the server's clock. The first Facebook connect request shown is remembered.
  */
 using Shared.Protocol.PlayerContext;
 
@@ -11,6 +12,10 @@ public interface IPlayerData
 	IReadOnlyBindType<Client.Auth.PlayerInfo> PlayerInfo { get; }
 	IReadOnlyBindType<Client.CoreLoop.CommonData> CommonData { get; }
 	IReadOnlyBindType<IArtefactResearch> ArtefactResearch { get; }
+	IReadOnlyBindType<Client.CoreLoop.IArtefactsData> ArtefactsData { get; }
+	IReadOnlyBindType<IArtefactMarketSlots> BlackMarketData { get; }
+	IReadOnlyBindType<Shared.Meta.ItemMall.StructuredProducts> ProductsData { get; }
+	IReadOnlyBindType<System.TimeSpan> ServerTimeDelta { get; }
 
 	void HandleFirstFBRequestShow();
 }

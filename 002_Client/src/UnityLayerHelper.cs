@@ -13,7 +13,7 @@ public static class UnityLayerHelper
 	public const int UI_BLOCKER = 12;
 	public const int GET_HERO = 13;
 
-	public static void SetLayer(GameObject go, int layer, bool isRecursive = true)
+	public static void SetLayer(this GameObject go, int layer, bool isRecursive = true)
 	{
 		go.layer = layer;
 		if (!isRecursive)

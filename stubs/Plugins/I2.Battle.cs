@@ -35,6 +35,9 @@ namespace I2.Loc
 		{
 			public static string inactive_user_warn_title { get { return Get("warnings/inactive_user_warn_title"); } }
 			public static string inactive_user_warn_text { get { return Get("warnings/inactive_user_warn_text"); } }
+			public static string not_enough_resources_title { get { return Get("warnings/not_enough_resources_title"); } }
+			public static string not_enough_resources_for_upgrade_item { get { return Get("warnings/not_enough_resources_for_upgrade_item"); } }
+			public static string not_enough_resourses_for_autoplay_text { get { return Get("warnings/not_enough_resourses_for_autoplay_text"); } }
 		}
 	}
 }

@@ -15,6 +15,13 @@
  *         <folder name="Prices"> <folder name="any label"> <int name="Id">1</int> <int name="Soft">500</int> </folder> </folder>
  *       </folder>
  *     </folder>
+ *     <folder name="Artefacts"> (the black market's and the artefacts' prices)
+ *       <folder name="Reroll"> (currencies) </folder> <float name="RerollMultiplier">..</float>
+ *       <float name="SlotPurchaseMultiplier">..</float> <int name="SlotMaxCount">..</int>
+ *       <folder name="Shards"> <folder name="any label"> <int name="ItemId">..</int> (currencies) </folder> </folder>
+ *       <folder name="Upgrades"> <folder name="any label"> <int name="Level">..</int> <str name="Type">Battle</str>
+ *         <str name="Rarity">Common</str> (currencies) </folder> </folder>
+ *     </folder>
  *   </folder>
  */
 using System;
@@ -42,6 +49,20 @@ namespace Servers
 
         public Currencies StartBalance { get; private set; }
 
+        public ItemMall.ArtefactShard[] ArtefactShards { get; private set; }
+
+        public ItemMall.ArtefactMarketReroll ArtefactMarketReroll { get; private set; }
+
+        public ItemMall.ArtefactUpgrade[] ArtefactUpgrades { get; private set; }
+
+        /// <summary>The black market's restart multiplier (of the reroll price) and slot purchase multiplier (of a shard's price).</summary>
+        public float RerollMultiplier { get; private set; }
+
+        public float SlotPurchaseMultiplier { get; private set; }
+
+        /// <summary>The shards a market slot sells.</summary>
+        public int SlotMaxCount { get; private set; }
+
         public ItemMall.Product[] Products { get; private set; }
 
         public ItemMall.Product Find(long productId)
@@ -63,6 +84,9 @@ namespace Servers
                 RuneLevels = new ItemMall.RuneLevel[0],
                 EquipmentLevelUps = new ItemMall.EquipmentLevelUp[0],
                 InventoryItems = new ItemMall.InventoryItem[0],
+                ArtefactShards = ArtefactShards,
+                ArtefactMarketReroll = ArtefactMarketReroll,
+                ArtefactUpgrades = ArtefactUpgrades,
             };
         }
 
@@ -96,7 +120,20 @@ namespace Servers
                 throw new InvalidDataException(file + ": product ids repeat");
             }
 
-            return new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray());
+            var catalogue = new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray());
+            var artefacts = root.GetFolder("Artefacts") ?? new StorageFolder();
+            catalogue.ArtefactMarketReroll = new ItemMall.ArtefactMarketReroll(ReadCurrencies(artefacts.GetFolder("Reroll")), 0);
+            catalogue.RerollMultiplier = artefacts.GetItemAsFloat("RerollMultiplier");
+            catalogue.SlotPurchaseMultiplier = artefacts.GetItemAsFloat("SlotPurchaseMultiplier");
+            catalogue.SlotMaxCount = artefacts.GetItemAsInt("SlotMaxCount");
+            catalogue.ArtefactShards = (artefacts.GetFolder("Shards") ?? new StorageFolder()).Items.Cast<StorageFolder>()
+                .Select(f => new ItemMall.ArtefactShard((short)f.GetItemAsInt("ItemId"), ReadCurrencies(f), 0)).ToArray();
+            catalogue.ArtefactUpgrades = (artefacts.GetFolder("Upgrades") ?? new StorageFolder()).Items.Cast<StorageFolder>()
+                .Select(f => new ItemMall.ArtefactUpgrade((byte)f.GetItemAsInt("Level"),
+                    (Shared.CommonData.ArtefactType)Enum.Parse(typeof(Shared.CommonData.ArtefactType), f.GetItemAsString("Type")),
+                    (Shared.CommonData.ArtefactRarity)Enum.Parse(typeof(Shared.CommonData.ArtefactRarity), f.GetItemAsString("Rarity")),
+                    ReadCurrencies(f), 0)).ToArray();
+            return catalogue;
         }
 
         private static ItemMall.Product ReadProduct(StorageFolder folder, string file)

@@ -97,6 +97,7 @@ namespace Servers
             mTransport.PeerDisconnected += OnPeerDisconnected;
             PlayerHandlers.Register(this);
             ShopHandlers.Register(this);
+            ArtefactHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
@@ -165,6 +166,8 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                Send(peer, new MetaMessageResponse(ArtefactHandlers.ArtefactsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefacts, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(ArtefactHandlers.MarketOf(mState, account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefactMarket, Error.Success, 0));
             }
         }
 

@@ -77,6 +77,10 @@ namespace Servers
         /// <summary>The device's language, country, time zone offset and platform, as the client last sent them.</summary>
         public PlayerExtraData ExtraData;
 
+        /// <summary>The artefacts owned (shards and level), by description id, and the black market's slots (made when first needed).</summary>
+        public readonly SortedDictionary<short, Shared.Protocol.PlayerContext.Artefact> Artefacts = new SortedDictionary<short, Shared.Protocol.PlayerContext.Artefact>();
+        public Shared.Protocol.PlayerContext.ArtefactMarketSlots Market;
+
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;
 

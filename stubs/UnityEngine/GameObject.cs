@@ -55,6 +55,9 @@ namespace UnityEngine
 
 		public bool activeSelf { get { return mActiveSelf; } }
 
+		/// <summary>The object's layer (a number the project names in UnityLayerHelper); kept, not drawn.</summary>
+		public int layer { get; set; }
+
 		public bool activeInHierarchy
 		{
 			get

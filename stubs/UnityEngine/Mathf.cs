@@ -80,6 +80,11 @@ namespace UnityEngine
 			return a < b ? a : b;
 		}
 
+		public static float Sign(float f)
+		{
+			return f >= 0f ? 1f : -1f;
+		}
+
 		public static float Abs(float f)
 		{
 			return Math.Abs(f);

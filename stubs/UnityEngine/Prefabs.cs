@@ -18,8 +18,8 @@
  * value by name, a string, number or bool), as the editor would have set them. A line
  * "array: FIELD.FIELD... COUNT" gives an array (or List) field of engine objects COUNT elements,
  * each a blank child named as the field with its index (_buttons0, _buttons1...) filled as below:
- * the first FIELD is a serialized field of a root component, each next one a field of the object
- * the previous one holds. Anything else is an error, and so is an unknown or abstract type: the
+ * the first FIELD is a serialized field of a root component (or, written PATH/FIELD, of a component
+ * of the child at PATH), each next one a field of the object the previous one holds. Anything else is an error, and so is an unknown or abstract type: the
  * load then gives null.
  *
  * Prefabs.Load(file) makes the prefab asset: a GameObject named as the file (without extension),
@@ -27,7 +27,8 @@
  * GameObject.cs), with the components added (and those their [RequireComponent] names). Then,
  * as Unity's serializer leaves no serialized field null, each null serialized field (public, or
  * [SerializeField]; see Serialization.cs) of each component so made (the children's too) is
- * filled: with the child named as the field when a child: line made one with such a component, or
+ * filled: with the child named as the field (the first such below, at any depth) when a child: line
+ * made one with such a component, or
  *   - GameObject: a blank child object named as the field;
  *   - Transform / RectTransform: the transform of such a child (a RectTransform for the latter);
  *   - any other non-abstract Component type: such a child with that component added, whose own
@@ -179,10 +180,19 @@ namespace UnityEngine.StandIn
 			int count;
 			if (parts.Length != 2 || !int.TryParse(parts[1], out count) || count < 0)
 				return false;
-			string[] names = parts[0].Split('.');
+			GameObject start = root;
+			int slash = parts[0].LastIndexOf('/');
+			if (slash >= 0)
+			{
+				Transform at = root.transform.Find(parts[0].Substring(0, slash));
+				if (at == null)
+					return false;
+				start = at.gameObject;
+			}
+			string[] names = parts[0].Substring(slash + 1).Split('.');
 			object owner = null;
 			FieldInfo field = null;
-			foreach (Component component in root.GetComponents<Component>())
+			foreach (Component component in start.GetComponents<Component>())
 			{
 				field = Array.Find(SerializedFields.Of(component.GetType()), f => f.Name == names[0]);
 				if (field != null)
@@ -206,6 +216,15 @@ namespace UnityEngine.StandIn
 			return true;
 		}
 
+		/// <summary>The child of the name, else the first one of that name deeper down (a field's object placed in a frame of its own).</summary>
+		private static Transform FindBelow(Transform parent, string name)
+		{
+			Transform found = parent.Find(name);
+			for (int i = 0; found == null && i < parent.childCount; i++)
+				found = FindBelow(parent.GetChild(i), name);
+			return found;
+		}
+
 		/// <summary>Fills the null serialized fields of the component (see the file header).</summary>
 		private static void Fill(Component component, int depth, HashSet<Type> chain)
 		{
@@ -217,7 +236,7 @@ namespace UnityEngine.StandIn
 				{
 					if (!ReferenceEquals(value, null))
 						continue;
-					Transform given = typeof(Component).IsAssignableFrom(type) ? component.transform.Find(field.Name) : null;
+					Transform given = typeof(Component).IsAssignableFrom(type) ? FindBelow(component.transform, field.Name) : null;
 					Object child = given != null && given.GetComponent(type) != null ? given.GetComponent(type) : MakeChild(component.transform, field.Name, type, depth, chain);
 					if (!ReferenceEquals(child, null))
 						field.SetValue(component, child);

@@ -108,6 +108,12 @@ namespace Client.Tests
 			public ArtefactType Type { get; set; }
 			public ArtefactRarity Rarity { get; set; }
 			public string Tag { get; set; }
+			public short Id { get; set; }
+			public ArtefactCategories Category { get; set; }
+			public short ShardItemId { get; set; }
+			public int Levels { get { return 0; } }
+			public IArtefactLevelData GetLevelData(int level) { return null; }
+			public void GetBuffs(int level, ref System.Collections.Generic.List<IBuffData> buffs) { }
 		}
 
 		private sealed class Artefacts : IArtefactsDescriptions
@@ -115,6 +121,9 @@ namespace Client.Tests
 			public readonly System.Collections.Generic.Dictionary<short, Artefact> Items = new System.Collections.Generic.Dictionary<short, Artefact>();
 			public System.Collections.Generic.IEnumerable<IArtefactData> AllArtefacts { get { return Items.Values; } }
 			public IArtefactData GetDescription(short id) { Artefact a; return Items.TryGetValue(id, out a) ? a : null; }
+			public IArtefactData GetDescriptionByShard(short shardItemId) { return null; }
+			public System.Collections.Generic.IEnumerable<IArtefactData> GetArtefactsWithCategory(ArtefactCategories category) { return AllArtefacts; }
+			public bool IsArtefactEnabled(short id) { return Items.ContainsKey(id); }
 			public float GetConstantValue(ArtefactConstant constant)
 			{
 				switch (constant)

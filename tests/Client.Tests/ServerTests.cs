@@ -162,7 +162,7 @@ namespace Client.Tests
 			Assert.Equal(new[] { Error.PlayerNameBusy, Error.Success, Error.PlayerNameIncorrect }, answered.ConvertAll(m => m.ResponseState));
 			Assert.Equal("TestBot" + playerId, mServers.State.FindById(playerId).Name);
 			// The push after the rename reached the global handler with the new name.
-			Pump(meta, () => pushes.Received.Exists(p => ((Shared.Protocol.PlayerContext.Common)p.Value).PlayerName == "TestBot" + playerId), 5);
+			Pump(meta, () => pushes.Received.Exists(p => p.Value is Shared.Protocol.PlayerContext.Common && ((Shared.Protocol.PlayerContext.Common)p.Value).PlayerName == "TestBot" + playerId), 5);
 		}
 
 		[Fact]

@@ -2,7 +2,9 @@
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
  * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session.
+ * first common data, which the meta server sends when it acknowledges the session. The artefacts
+ * (with the artefacts' and items' descriptions the resource system holds) and the black market
+ * come from their pushes too; the shop's products from the answer to GetAllProducts (SetProducts).
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -19,6 +21,10 @@ namespace Client
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
+		private readonly BindType<IArtefactsData> mArtefactsData = new BindType<IArtefactsData>(null);
+		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> mBlackMarketData = new BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots>(null);
+		private readonly BindType<Shared.Meta.ItemMall.StructuredProducts> mProductsData = new BindType<Shared.Meta.ItemMall.StructuredProducts>(null);
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
 		private PlayerContextHandler mHandler;
 
 		public long PlayerID
@@ -41,7 +47,32 @@ namespace Client
 			get { return mArtefactResearch; }
 		}
 
+		public IReadOnlyBindType<IArtefactsData> ArtefactsData
+		{
+			get { return mArtefactsData; }
+		}
+
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> BlackMarketData
+		{
+			get { return mBlackMarketData; }
+		}
+
+		public IReadOnlyBindType<Shared.Meta.ItemMall.StructuredProducts> ProductsData
+		{
+			get { return mProductsData; }
+		}
+
+		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
+		{
+			get { return mServerTimeDelta; }
+		}
+
 		public bool HasCommonData { get; private set; }
+
+		public void SetProducts(Shared.Meta.ItemMall.StructuredProducts products)
+		{
+			mProductsData.Set(products, true);
+		}
 
 		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
 		public void HandleFirstFBRequestShow()
@@ -60,6 +91,9 @@ namespace Client
 		public void Listen(IMetaNetwork network)
 		{
 			HasCommonData = false;
+			var artefacts = Client.CoreLoop.ArtefactsData.Create(mArtefactsData);
+			if (ResourceSystem.Instance != null)
+				artefacts.SetDescriptionsData(ResourceSystem.Instance.LoadArtefactsData(), ResourceSystem.Instance.LoadInventoryData());
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
 		}
@@ -73,11 +107,27 @@ namespace Client
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
 		}
 
+		private void OnUpdateArtefacts(IDataStruct response)
+		{
+			var artefacts = response as Shared.Protocol.PlayerContext.Artefacts;
+			if (artefacts != null && mArtefactsData.Get() != null)
+				mArtefactsData.Get().Update(artefacts.Items);
+		}
+
+		private void OnUpdateArtefactMarket(IDataStruct response)
+		{
+			var market = response as Shared.Protocol.PlayerContext.ArtefactMarketSlots;
+			if (market != null)
+				mBlackMarketData.Set(market, true);
+		}
+
 		private class PlayerContextHandler : AbstractHandler
 		{
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefacts, owner.OnUpdateArtefacts);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefactMarket, owner.OnUpdateArtefactMarket);
 			}
 		}
 	}

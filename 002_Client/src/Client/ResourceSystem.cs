@@ -437,8 +437,18 @@ namespace Client
 
 		public ArtefactsDescriptions LoadArtefactsData()
 		{
-			// The project ships no artefacts table the client reads: the battle gets no artefact descriptions.
-			return new ArtefactsDescriptions();
+			// The artefacts are read from the sparks table (the sparks are the artefacts' older name).
+			ArtefactsDescriptions descriptions = new ArtefactsDescriptions();
+			IResourceFile dataFile = this.LoadResourceFile("Assets/LogicResources/Runtime/Data/Sparks.bytes");
+			if(dataFile == null)
+			{
+				Log.e("Artefacts Data is null!");
+			}
+			else
+			{
+				descriptions.Init(dataFile.ReadAllBytes());
+			}
+			return descriptions;
 		}
 
 		public IItemsDescriptions LoadItemsDescriptions()

@@ -42,6 +42,13 @@ namespace UISystem
             SummonerPowerPopup,
             AfterBattlePVE,
             WidgetAlertPopup,
+            // The main menu's popups.
+            MessageAlertPopup,
+            HelpInfoPopup,
+            ItemMallSubscription,
+            GUI_news_screen,
+            GUI_missions_screen,
+            GUI_mission_info_screen,
         }
 
         /// <summary>

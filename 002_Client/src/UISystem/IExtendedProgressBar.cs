@@ -1,7 +1,5 @@
 using Client.UI;
 using UnityEngine;
-using Client.UI.Presenters;
-using UniRx;
 
 
 namespace UISystem
@@ -10,6 +8,6 @@ namespace UISystem
     {
         void RegisterAnimationFX(EffectView fx);
         void UnregisterAnimationFX(EffectView fx);
-        void SetExtention(UIProgressBarExtension ext);
+        void SetExtention(UIProgressBarExtention ext);
     }
 }

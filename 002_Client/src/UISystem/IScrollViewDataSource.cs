@@ -11,6 +11,9 @@ namespace UISystem
         /// <summary>
         /// Returning null leaves the cell at its default size.
         /// </summary>
-        Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize);
+        /// <summary>
+        /// Null: the cell keeps the size of its prefab.
+        /// </summary>
+        Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize) { return null; }
     }
 }

@@ -18,6 +18,9 @@ namespace Client.Core
 	{
 		private CoreLoopStateMachine mCoreLoop;
 
+		/// <summary>The core loop this Director runs; null for one made on demand.</summary>
+		internal CoreLoopStateMachine CoreLoop { get { return mCoreLoop; } }
+
 		public event Action<bool> OnApplicationFocusChanged;
 
 		public GameConfig GameConfig

@@ -36,5 +36,10 @@ namespace Client.CoreLoop
         public int SoftBalance;
         public int UncomBalance;
         public int RareBalance;
+
+        public Shared.Meta.Currencies ToCurrencies()
+        {
+            return new Shared.Meta.Currencies(HardBalance, SoftBalance, UncomBalance, RareBalance);
+        }
     }
 }

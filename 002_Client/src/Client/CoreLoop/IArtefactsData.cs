@@ -14,7 +14,7 @@ namespace Client.CoreLoop
         /// <summary>
         /// The bool result reports the outcome of applying the server artefact array.
         /// </summary>
-        bool Update(Artefact[] artefactsData);
+        bool Update(Shared.Protocol.PlayerContext.Artefact[] artefactsData);
 
         int ArtefactsCount
         {

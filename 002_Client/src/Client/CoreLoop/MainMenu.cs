@@ -2,16 +2,16 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). No screen class is built yet (their base, MainMenuBaseScreen,
- * needs the IContextHolder services), so asking for one is logged and the home screen stays. Back
- * from the home screen leaves the game (ApplicationQuit).
+ * home screen (no other screen open); the screens (MainMenu.Screens.cs) reach the game through it
+ * as their IContextHolder (MainMenu.Context.cs). Back closes the top screen; from the home screen
+ * it leaves the game (ApplicationQuit).
  */
 using Client.UI;
 using UISystem;
 
 namespace Client.CoreLoop
 {
-	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
+	public partial class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
 
@@ -27,11 +27,13 @@ namespace Client.CoreLoop
 			mMainMenu.OnHomeRequested += HideAllScreen;
 			mMainMenu.OnBackRequested += HandleBack;
 			WindowsPool.Instance.ShowWindow(mMainMenu, UISystem.Constants.WindowsLayer.Normal);
+			EnterContext();
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			HideAllScreen();
 			if (WindowsPool.Instance != null)
 				WindowsPool.Instance.HideWindow(mMainMenu);
 			mMainMenu = null;
@@ -40,48 +42,10 @@ namespace Client.CoreLoop
 
 		private void HandleBack()
 		{
-			_context.SwitchState(CoreLoopState.ApplicationQuit);
+			if (mScreens.Count > 0)
+				HideScreen(mScreens[mScreens.Count - 1].Type);
+			else
+				_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
-
-		#region IScreenHolder
-
-		public void ShowScreen(ScreenType type)
-		{
-			ShowScreen(type, null);
-		}
-
-		public void ShowScreen(ScreenType type, MainMenuScreenContext parameters)
-		{
-			if (type == ScreenType.Home || type == ScreenType.None)
-			{
-				HideAllScreen();
-				return;
-			}
-			Log.w("Main menu: no screen {0} in this build", type);
-			HideAllScreen();
-		}
-
-		public void HideScreen(ScreenType type)
-		{
-			HideAllScreen();
-		}
-
-		public void HideAllScreen()
-		{
-			if (mMainMenu != null)
-				mMainMenu.SwitchToScreen(ScreenType.Home);
-		}
-
-		public void Reload(ScreenType type)
-		{
-			ShowScreen(type, null);
-		}
-
-		public void Reload(ScreenType type, MainMenuScreenContext parameters)
-		{
-			ShowScreen(type, parameters);
-		}
-
-		#endregion
 	}
 }

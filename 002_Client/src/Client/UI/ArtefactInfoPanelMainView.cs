@@ -117,15 +117,9 @@ namespace Client.UI
 
 			// Both rarity and type lookups index dictionaries, so a rarity or type with no entry
 			// throws here rather than falling back.
-			Color targetRarityColor = Constants.ARTEFACT_RARITY_TEXT_COLOR[_currentRarity];
-			string targetRarityTextKey = ScriptLocalization.Get(Constants.ARTEFACT_RARITY_TEXT_KEY[_currentRarity]);
-			artefactRarityLabel.text = StringUtil.SafeFormat(ScriptLocalization.Get("artefacts_collection_screen/info_rarity"), 
-				targetRarityColor.ToRGBHex(), targetRarityTextKey);
-			
-			Color targetTypeColor = Constants.ARTEFACT_TYPE_TEXT_COLOR[_currentType];
-			string targetTypeTextKey = ScriptLocalization.Get(Constants.ARTEFACT_TYPE_TEXT_KEY[_currentType]);
-			artefactTypeLabel.text = StringUtil.SafeFormat(ScriptLocalization.Get("artefacts_collection_screen/info_type"), 
-				targetTypeColor.ToRGBHex(), targetTypeTextKey);
+			// The client's tables know the rarities by their spark names and one artefact type.
+			artefactRarityLabel.text = Constants.GetArtefactRarityAsLocalizedString((SparkRarity)_currentRarity);
+			artefactTypeLabel.text = Constants.GetArtefactTypeAsLocalizedString();
 			
 			// A null icon keeps the previous sprite; SetNativeSize resizes the image to the new
 			// sprite's pixel size.

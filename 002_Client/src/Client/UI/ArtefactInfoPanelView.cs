@@ -1,6 +1,6 @@
 using Client.CoreLoop;
 using I2.Loc;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using Shared.Meta;
 using Shared.Utils;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Shared.CommonData;
 using Client.CoreLoop;
 using Shared.Meta;
 using TMPro;
-using Shared.Battle.Common;
+using static Shared.Battle.Common;
 using UnityEngine;
 
 namespace Client.UI
@@ -72,7 +72,7 @@ namespace Client.UI
 			if (userArtefactData == null)
 				return false;
 
-			Color rarityColor = Constants.ARTEFACT_RARITY_TEXT_COLOR[shardData.Rarity];
+			Color rarityColor = Constants.ARTEFACT_RARITY_TEXT_COLOR[(SparkRarity)shardData.Rarity];
 			targetLabel.color = rarityColor;
 			targetLabel.text = Constants.GetLevelAsLocalizedString(userArtefactData.Level);
 

@@ -1,5 +1,6 @@
 using Shared.CommonData;
-using Shared.Meta.ItemMall;
+using Shared.Meta;
+using static Shared.Meta.ItemMall;
 using Shared.Utils;
 
 using System;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Client.CoreLoop;
-using Client.Meta;
-using Client.Services.Billing;
+using Client.Core;
 using UISystem;
 using FeaturesNotification;
 using I2.Loc;
@@ -10,10 +9,11 @@ using Services.Billing;
 using Shared;
 using Shared.CommonData;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol.PlayerContext;
 using UnityEngine;
 using AccountType = Shared.CommonData.AccountType;
+using TimeSpan = System.TimeSpan;
 
 namespace Client.UI
 {
@@ -45,7 +45,7 @@ namespace Client.UI
         /// The window opens full screen, and every bind is taken from the same player data object
         /// that is also passed on to the buy and subscription windows.
         /// </summary>
-        public ArtefactsBlackMarketWindowController(IPlayerData playerData, IFeatureAvailabilityNotifier featureNotifier, IBlackMarketCommandsProvider blackMarketCommandsProvider, IBillingManager billingManager) : base(null, Constants.WindowType.GUI_2_33_black_market_screen)
+        public ArtefactsBlackMarketWindowController(IPlayerData playerData, IFeatureAvailabilityNotifier featureNotifier, IBlackMarketCommandsProvider blackMarketCommandsProvider, IBillingManager billingManager) : base(null, UISystem.Constants.WindowType.GUI_2_33_black_market_screen)
         {
             IsFullScreen = true;
 
@@ -150,7 +150,7 @@ namespace Client.UI
         private void OnBtnHelp()
         {
             BaseWindowController contr = new HelpInfoPopupController(ScriptLocalization.Get("artefacts_black_market_screen/help_title"), ScriptLocalization.Get("artefacts_black_market_screen/help_message"));
-            WindowsPool.Instance.ShowWindow(contr, Constants.WindowsLayer.High);
+            WindowsPool.Instance.ShowWindow(contr, UISystem.Constants.WindowsLayer.High);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Client.UI
                                                             () => _blackMarketCommandsProvider.RerollBlackMarketCommand(),
                                                             null
                                                             );
-            WindowsPool.Instance.ShowWindow(dialogController, Constants.WindowsLayer.Blocker);
+            WindowsPool.Instance.ShowWindow(dialogController, UISystem.Constants.WindowsLayer.Blocker);
         }
 
         /// <summary>
@@ -188,14 +188,14 @@ namespace Client.UI
                     // The buy window is registered as a child of this controller, which ties its
                     // lifetime to this window.
                     RegisterChildController(buyWindow);
-                    WindowsPool.Instance.ShowWindow(buyWindow, Constants.WindowsLayer.High);
+                    WindowsPool.Instance.ShowWindow(buyWindow, UISystem.Constants.WindowsLayer.High);
                     break;
                 case BlackMarketSlotViewState.PremiumLocked:
                     // If billing or player data is missing, a tap on a locked premium slot does
                     // nothing.
                     if (_billingManager != null && _playerData != null) {
                         var subsController = new GUIItemMallSubscriptionSectionController(null, _billingManager, _playerData);
-                        WindowsPool.Instance.ShowWindow(subsController, Constants.WindowsLayer.System);
+                        WindowsPool.Instance.ShowWindow(subsController, UISystem.Constants.WindowsLayer.System);
                     }
                     break;
                 case BlackMarketSlotViewState.PremiumSoldOut:
@@ -209,7 +209,7 @@ namespace Client.UI
                                ScriptLocalization.Get("common/buttons/close_button_text"),
                                null);
                         alertController.SwitchToSuccessLayout();
-                        WindowsPool.Instance.ShowWindow(alertController, Constants.WindowsLayer.Blocker);
+                        WindowsPool.Instance.ShowWindow(alertController, UISystem.Constants.WindowsLayer.Blocker);
                     }
                     break;
             }

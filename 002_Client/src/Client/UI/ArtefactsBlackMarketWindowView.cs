@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Shared;
-using Shared.Extensions;
 using TMPro;
 using UISystem;
 using UnityEngine;
 using Client.Core;
-using Shared.Meta.ItemMall;
-using Client.Meta;
+using static Shared.Meta.ItemMall;
+using TimeSpan = System.TimeSpan;
 
 namespace Client.UI
 {

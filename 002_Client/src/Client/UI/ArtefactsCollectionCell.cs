@@ -149,7 +149,7 @@ namespace Client.UI
             }
         }
 
-        private void OnSlotClick(UIButtonView view)
+        private void OnSlotClick(View view)
         {
             OnCellClick((this), (view as ArtefactCollectionSlotView));
         }

@@ -1,11 +1,10 @@
 using Shared.CommonData;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
-using App;
 using UnityEngine;
 using Common;
 using UISystem;
@@ -87,7 +86,7 @@ namespace Client.UI
                                                   IReadOnlyBindType<CommonData> commonData,
                                                   IReadOnlyBindType<StructuredProducts> productsData,
                                                   FeaturesNotification.IFeatureAvailabilityNotifier featureNotifier)
-            : base(null, Constants.WindowType.GUI_2_31_artefacts_collection_screen)
+            : base(null, UISystem.Constants.WindowType.GUI_2_31_artefacts_collection_screen)
         {
             IsFullScreen = true;
 
@@ -743,7 +742,7 @@ namespace Client.UI
             var helpWindowController = new HelpInfoPopupController(
                 ScriptLocalization.Get("artefacts_collection_screen/help_title"),
                 ScriptLocalization.Get("artefacts_collection_screen/help_description"));
-            WindowsPool.Instance.ShowWindow(helpWindowController, Client.UI.Constants.WindowsLayer.High);
+            WindowsPool.Instance.ShowWindow(helpWindowController, UISystem.Constants.WindowsLayer.High);
         }
     }
 }

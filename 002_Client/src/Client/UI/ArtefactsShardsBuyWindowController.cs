@@ -3,9 +3,10 @@ using Client.CoreLoop;
 using Shared;
 using Shared.CommonData;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol.PlayerContext;
 using UISystem;
+using TimeSpan = System.TimeSpan;
 
 namespace Client.UI
 {

@@ -3,6 +3,7 @@ using FeaturesNotification;
 using Shared;
 using Shared.Meta;
 using Shared.Protocol.PlayerContext;
+using TimeSpan = System.TimeSpan;
 
 namespace Client.UI
 {

@@ -7,7 +7,7 @@ using Client.UI;
 
 using Shared.CommonData;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol.PlayerContext;
 
 using UnityEngine;

@@ -26,6 +26,7 @@ namespace Client.UI
             { MainMenuButtonType.News, ScreenType.News },
             { MainMenuButtonType.Achievements, ScreenType.Achievements },
             { MainMenuButtonType.Artefacts, ScreenType.Artefacts },
+            { MainMenuButtonType.Missions, ScreenType.Missions },
         };
 
         private readonly IPlayerData _playerData;
@@ -113,6 +114,7 @@ namespace Client.UI
                 tab.State = chosen ? ButtonState.Selected : ButtonState.Unselected;
             }
             SwitchLeftPanel(screen == ScreenType.Home);
+            SwitchBottomPanel(true);
             SwitchPlayerInfoButton(screen == ScreenType.Home);
             SwitchReturnButton(screen != ScreenType.Home);
             if (screen == ScreenType.Home)
@@ -157,6 +159,24 @@ namespace Client.UI
         public void SwitchLeftPanel(bool isVisible)
         {
             LocalView.LeftPanel.SetActive(isVisible);
+        }
+
+        /// <summary>
+        /// The bottom panel is the tab panel of the state buttons.
+        /// </summary>
+        public void SwitchBottomPanel(bool isVisible)
+        {
+            LocalView.TabPanel.gameObject.SetActive(isVisible);
+        }
+
+        public void SwitchPromo(bool isVisible)
+        {
+            LocalView.Promo.SetActive(isVisible);
+        }
+
+        public void SwitchTextSlot(bool isVisible)
+        {
+            LocalView.TextSlot.SetActive(isVisible);
         }
 
         public void SwitchPlanetonBuff(bool isAvailable)

@@ -1,7 +1,7 @@
 /*
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
- * button (name, level and balances); the left panel the buff icons; the bottom the tab panel of
+ * button (name, level and balances); the left panel the buff icons, the promo and a text slot; the bottom the tab panel of
  * the state buttons (GUIMainMenuStateButtonView), each opening its screen.
  */
 using Client.CoreLoop;
@@ -43,6 +43,10 @@ namespace Client.UI
         Image _imgEnergonBuff;
         [SerializeField]
         Image _imgXPBuff;
+        [SerializeField]
+        GameObject _promo;
+        [SerializeField]
+        GameObject _textSlot;
 
         [SerializeField, Header("Tabs")]
         GUIMainMenuTabPanelView _tabPanel;
@@ -58,6 +62,8 @@ namespace Client.UI
         public Image ImgEnergonBuff { get { return _imgEnergonBuff; } }
         public Image ImgXPBuff { get { return _imgXPBuff; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
+        public GameObject Promo { get { return _promo; } }
+        public GameObject TextSlot { get { return _textSlot; } }
 
         public void SetPlayerInfo(CommonData commonData)
         {

@@ -1,19 +1,21 @@
 using Client.Core;
+#if CONTEXT_HOLDER_SUBSYSTEMS
 using Client.Core.ChatStorage;
-using Client.CoreLoop;
 using Client.PartyService;
 using Client.PartyService.Plugin;
+using Meta.MetaContext;
+#endif
+using Client.CoreLoop;
 using Client.Social;
 using FeaturesNotification;
 using Meta.Client.Network;
-using Meta.MetaContext;
 using Protocol = Shared.Protocol;
 using Services.Billing;
 using Services.Statistic;
 using Services.Support;
 using Shared.CommonData;
 using Shared.Meta;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Protocol;
 using Shared.Protocol.Rewards;
 using Tutorial;
@@ -29,20 +31,23 @@ namespace Client.UI
     {
         SocialNetworks SocialNetworks { get; }
 
+#if CONTEXT_HOLDER_SUBSYSTEMS
+        // The descriptions of subsystems no built screen reads (heroes, avatars, rewards queues,
+        // battle items, quests, achievements, missions): their types are not in the build.
         IHeroDescriptionProvider HeroInfoProvider { get; }
         IAvatarDescriptionProvider AvatarDescriptionProvider { get; }
-
-        IMissionsDescriptionProvider MissionsInfoProvider { get; }
         IRewardsQueueDescriptionsProvider RewardsQueueInfoProvider { get; }
-        IInventoryDescriptionsProvider InventoryDescriptionsProvider { get; }
         IBattleItemsDescriptionsProvider BattleItemsDescriptionsProvider { get; }
+        IQuestsDescriptionProvider QuestsInfoProvider { get; }
+        IAchievementsDescriptionsProvider Achievements { get; }
+        IMissionsDescriptionProvider MissionsInfoProvider { get; }
+#endif
+
+        IInventoryDescriptionsProvider InventoryDescriptionsProvider { get; }
 
         ISparksDescriptionsProvider SparksDescriptionsProvider { get; }
 
-        IQuestsDescriptionProvider QuestsInfoProvider { get; }
-
         IStatisticProvider Statistics { get; }
-        IAchievementsDescriptionsProvider Achievements { get; }
 
         /// <summary>
         /// This has the same type as SparksDescriptionsProvider, so artefacts and sparks are read
@@ -68,8 +73,12 @@ namespace Client.UI
         ITutorialManager Tutorial { get; }
         ISupportService Support { get; }
         IBillingManager Billing { get; }
-        IUsersStorage UsersStorage { get; }
         INewsManager News { get; }
+
+#if CONTEXT_HOLDER_SUBSYSTEMS
+        // Users, game search, party, chat, the meta context and leagues: subsystems no built
+        // screen reads, whose types are not in the build.
+        IUsersStorage UsersStorage { get; }
 
         IGameSearchSubstate GameSearch { get; }
         IPartySubstate Party { get; }
@@ -83,6 +92,7 @@ namespace Client.UI
         IReadOnlyBindType<MetaGame.Leagues> Leagues { get; }
 
         IServerTimeProvider ServerTimeProvider { get; }
+#endif
         /// <summary>
         /// A plain DateTime snapshot; code that has to follow time as it passes goes through
         /// ServerTimeProvider.

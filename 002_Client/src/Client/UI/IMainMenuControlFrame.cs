@@ -21,6 +21,9 @@ namespace Client.UI
 		
 		void SwitchBackground(bool isVisible);
 		void SwitchLeftPanel(bool isVisible);
+		void SwitchBottomPanel(bool isVisible);
+		void SwitchPromo(bool isVisible);
+		void SwitchTextSlot(bool isVisible);
 		
 		void SwitchPlanetonBuff(bool isAvailable);
 		void SwitchEnergonBuff(bool isAvailable);

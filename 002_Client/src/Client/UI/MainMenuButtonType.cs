@@ -17,6 +17,7 @@ namespace Client.UI
 		RewardsQueue = 8,
 		News = 9,
 		Achievements = 10,
-		Artefacts = 11
+		Artefacts = 11,
+		Missions = 12
 	}
 }

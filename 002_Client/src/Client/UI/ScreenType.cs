@@ -64,6 +64,10 @@ namespace Client.UI
 
         Ranked,
         RankedRewards,
-        Post
+        Post,
+
+        ArtefactsCollection,
+        ArtefactsBlackMarket,
+        ItemMall
     }
 }

@@ -1,14 +1,13 @@
 using System;
 using System.Text;
 using Meta;
-using Meta.UI;
 using Meta.Client.Network;
 using static Log;
 using MetaGame;
 using Shared;
 using Shared.BinarySerializer;
 using Shared.Protocol;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using UISystem;
 using Shared.CommonData;
 
@@ -37,9 +36,9 @@ namespace Client.UI
 
 		void IArtefactInfoPanelViewDelegate.ShowSubscriptionWindow()
 		{
-			if (_contextHolder.billing != null && _contextHolder.playerData != null)
+			if (_contextHolder.Billing != null && _contextHolder.PlayerData != null)
 			{
-				var subscriptionController = new GUIItemMallSubscriptionSectionController(null, _contextHolder.billing, _contextHolder.playerData);
+				var subscriptionController = new GUIItemMallSubscriptionSectionController(null, _contextHolder.Billing, _contextHolder.PlayerData);
 				WindowsPool.Instance.ShowWindow(subscriptionController, UISystem.Constants.WindowsLayer.System);
 			}
 		}
@@ -52,17 +51,17 @@ namespace Client.UI
 				return;
 			_inUpgradeProcess = true;
 			PurchaseArtefactUpgradeRequest request = new PurchaseArtefactUpgradeRequest(artefactId);
-			ClientMessage msg = _contextHolder.network.SendQuery(MetaCommand.InGamePurchase,	InGameMessageCode.MsgIdPurchaseArtefactItemUpgradeRequest, request, this);
+			ClientMessage msg = _contextHolder.Network.SendQuery(MetaCommand.InGamePurchase,	InGameMessageCode.MsgIdPurchaseArtefactItemUpgradeRequest, request, this);
 			msg.ResponseHandler(response =>
 			{
 				switch (response.ResponseState)
 				{
-				case Error.Ok:
+				case Error.Success:
 					_screenController.ShowUpgradeEffect();
 					break;
 				// On a low balance, offers to open the item mall at the Packs section instead of
 				// only showing an error.
-				case Error.NotEnoughResource:
+				case Error.NotEnoughResources:
 				{
 					System.Action buyCrystalsCallback = () =>
 					{
@@ -90,7 +89,7 @@ namespace Client.UI
 		public override void Init()
 		{
 			base.Init();
-			_screenController = new ArtefactsCollectionWindowController(_contextHolder.playerData.ArtefactsData, _contextHolder.playerData.CommonData, _contextHolder.playerData.ProductsData, _contextHolder.featureNotifier);
+			_screenController = new ArtefactsCollectionWindowController(_contextHolder.PlayerData.ArtefactsData, _contextHolder.PlayerData.CommonData, _contextHolder.PlayerData.ProductsData, _contextHolder.FeatureNotifier);
 			_screenController.OnContentChanged = HandleContentChanged;
 		}
 
@@ -104,12 +103,12 @@ namespace Client.UI
 		{
 			base.Activate();
 
-			_contextHolder.controlFrame.SwitchPromo(false);
-			_contextHolder.controlFrame.SwitchPlayerInfoButton(false);
-			_contextHolder.controlFrame.SwitchTextSlot(false);
-			_contextHolder.controlFrame.SwitchBottomPanel(false);
-			_contextHolder.controlFrame.SwitchToBackButton();
-			_contextHolder.controlFrame.BackButtonHandler += HandleBtnBackClick;
+			_contextHolder.ControlFrame.SwitchPromo(false);
+			_contextHolder.ControlFrame.SwitchPlayerInfoButton(false);
+			_contextHolder.ControlFrame.SwitchTextSlot(false);
+			_contextHolder.ControlFrame.SwitchBottomPanel(false);
+			_contextHolder.ControlFrame.SwitchToBackButton();
+			_contextHolder.ControlFrame.BackButtonHandler += HandleBtnBackClick;
 			// Resets the flag on reactivation so a response that was lost earlier cannot block
 			// upgrades for good.
 			_inUpgradeProcess = false;
@@ -119,7 +118,7 @@ namespace Client.UI
 		{
 			base.Deactivate();
 			// Unsubscribes the back button so a hidden screen does not react to it.
-			_contextHolder.controlFrame.BackButtonHandler -= HandleBtnBackClick;
+			_contextHolder.ControlFrame.BackButtonHandler -= HandleBtnBackClick;
 		}
 
 		void HandleBtnBackClick()
@@ -133,7 +132,7 @@ namespace Client.UI
 			// title.
 			_builder.Remove(0, _builder.Length);
 			_builder.AppendFormat("<color=#2F9DE1>{0}</color> {1}", I2.Loc.ScriptLocalization.Get("artefacts_collection_screen/header_title"), title);
-			_contextHolder.controlFrame.SetTitle(_builder.ToString());
+			_contextHolder.ControlFrame.SetTitle(_builder.ToString());
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Client.UI
 		public override void Init()
 		{
 			base.Init();			
-			_screenController = new ArtefactsWindowController(_contextHolder.featureNotifier, _contextHolder.playerData.ArtefactResearch, _contextHolder.playerData.ServerTimeDelta);
+			_screenController = new ArtefactsWindowController(_contextHolder.FeatureNotifier, _contextHolder.PlayerData.ArtefactResearch, _contextHolder.PlayerData.ServerTimeDelta);
 			_screenController.OnBlackMarketClick = HandleBlackMarketClick;
 			_screenController.OnCollectionClick = HandleColectionClick;
 			_screenController.OnLaboratoryClick = HandleLaboratoryClick;
@@ -31,19 +31,19 @@ namespace Client.UI
 		{
 			base.Activate();
 
-			_contextHolder.controlFrame.SwitchPromo(false);
-			_contextHolder.controlFrame.SwitchPlayerInfoButton(false);
-			_contextHolder.controlFrame.SwitchTextSlot(false);
-			_contextHolder.controlFrame.SwitchBottomPanel(true);
-			_contextHolder.controlFrame.SwitchToHomeButton();
-			_contextHolder.controlFrame.SetTitle(I2.Loc.ScriptLocalization.Get("artefacts_screen/header_title"));
-			_contextHolder.controlFrame.BackButtonHandler += HandleBtnBackClick;
+			_contextHolder.ControlFrame.SwitchPromo(false);
+			_contextHolder.ControlFrame.SwitchPlayerInfoButton(false);
+			_contextHolder.ControlFrame.SwitchTextSlot(false);
+			_contextHolder.ControlFrame.SwitchBottomPanel(true);
+			_contextHolder.ControlFrame.SwitchToHomeButton();
+			_contextHolder.ControlFrame.SetTitle(I2.Loc.ScriptLocalization.Get("artefacts_screen/header_title"));
+			_contextHolder.ControlFrame.BackButtonHandler += HandleBtnBackClick;
 		}
 
 		public override void Deactivate()
 		{
 			// Unsubscribes before the base deactivation, in the reverse order of Activate.
-			_contextHolder.controlFrame.BackButtonHandler -= HandleBtnBackClick;
+			_contextHolder.ControlFrame.BackButtonHandler -= HandleBtnBackClick;
 			base.Deactivate();
 		}
 

@@ -1,6 +1,6 @@
 using System;
 using Meta;
-using Meta.UI;
+using Client.CoreLoop;
 using Meta.Client.Network;
 using static Log;
 using MetaGame;
@@ -8,7 +8,7 @@ using Shared;
 using Shared.BinarySerializer;
 using Shared.Protocol;
 using Shared.Protocol.PlayerContext;
-using Shared.Meta.ItemMall;
+using static Shared.Meta.ItemMall;
 using Shared.Meta;
 using UISystem;
 
@@ -39,14 +39,14 @@ namespace Client.UI
 			// A refresh is dropped if any other market request is still pending.
 			if (!TryStartCommand())
 				return;
-			ClientMessage msg = _contextHolder.network.SendQuery(MetaCommand.ArtefactMarket, InGameMessageCode.MsgIdArtefactMarketRefreshRequest, null, this);
+			ClientMessage msg = _contextHolder.Network.SendQuery(MetaCommand.ArtefactMarket, InGameMessageCode.MsgIdArtefactMarketRefreshRequest, null, this);
 			msg.ResponseHandler(response =>
 				{
 					if (!response.IsOk)
 					{
 						switch (response.ResponseState)
 						{
-							case Error.Ok:
+							case Error.Success:
 								break;
 							default:
 								ShowErrorAlert(I2.Loc.ScriptLocalization.Get("errors/generic_error_title"), I2.Loc.ScriptLocalization.Get("errors/generic_error_text"), null);
@@ -70,18 +70,18 @@ namespace Client.UI
 				return;
 			PurchaseArtefactMarketRerollRequest callRequest = new PurchaseArtefactMarketRerollRequest();
 			callRequest.Price = rerollPrice;
-			ClientMessage msg = _contextHolder.network.SendQuery(MetaCommand.InGamePurchase, InGameMessageCode.MsgIdPurchaseArtefactMarketRerollRequest, callRequest, this);
+			ClientMessage msg = _contextHolder.Network.SendQuery(MetaCommand.InGamePurchase, InGameMessageCode.MsgIdPurchaseArtefactMarketRerollRequest, callRequest, this);
 			msg.ResponseHandler(response =>
 				{
 					if (!response.IsOk)
 					{
 						switch (response.ResponseState)
 						{
-							case Error.Ok:
+							case Error.Success:
 								break;
 							// The low-balance prompt quotes the reroll price and offers to open
 							// the crystal store.
-							case Error.NotEnoughResource:
+							case Error.NotEnoughResources:
 							{
 								GUIMessageAlertController alert = GUIMessageAlertController.CreateDialogPopup(I2.Loc.ScriptLocalization.Get("warnings/not_enough_resources_title"), StringUtil.SafeFormat(I2.Loc.ScriptLocalization.Get("artefacts_black_market_screen/reroll_not_resources"), rerollPrice.GetPriceLabel()), I2.Loc.ScriptLocalization.Get("common/buttons/yes_button_text"), I2.Loc.ScriptLocalization.Get("common/buttons/close_button_text"), () => _screenHolder.ShowScreen(ScreenType.CrystalStore), null);
 								alert.SwitchToWarningLayout();
@@ -114,18 +114,18 @@ namespace Client.UI
 			callRequest.SlotDescId = slotId;
 			callRequest.Count = count;
 			callRequest.Price = price;
-			ClientMessage msg = _contextHolder.network.SendQuery(MetaCommand.InGamePurchase, InGameMessageCode.MsgIdPurchaseArtefactMarketSlotRequest, callRequest, this);
+			ClientMessage msg = _contextHolder.Network.SendQuery(MetaCommand.InGamePurchase, InGameMessageCode.MsgIdPurchaseArtefactMarketSlotRequest, callRequest, this);
 			msg.ResponseHandler(response =>
 				{
 					if (!response.IsOk)
 					{
 						switch (response.ResponseState)
 						{
-							case Error.Ok:
+							case Error.Success:
 								break;
 							// On a low balance, offers to open the item mall at the Packs section,
 							// as the collection screen does.
-							case Error.NotEnoughResource:
+							case Error.NotEnoughResources:
 							{
 								System.Action buyCrystalsCallback = () =>
 								{
@@ -155,9 +155,9 @@ namespace Client.UI
 		public override void Init()
 		{
 			base.Init();
-			StructuredProducts structuredProducts = _contextHolder.playerData.ProductsData.Get();
+			StructuredProducts structuredProducts = _contextHolder.PlayerData.ProductsData.Get();
 			ArtefactMarketReroll reroll = (structuredProducts != null) ? structuredProducts.ArtefactMarketReroll : null;
-			_screenController = new ArtefactsBlackMarketWindowController(_contextHolder.playerData, _contextHolder.featureNotifier, this, _contextHolder.billing);
+			_screenController = new ArtefactsBlackMarketWindowController(_contextHolder.PlayerData, _contextHolder.FeatureNotifier, this, _contextHolder.Billing);
 		}
 
 		public override void Activate()
@@ -166,19 +166,19 @@ namespace Client.UI
 			// Clears the guard on reactivation so a response lost while the screen was away cannot
 			// block commands.
 			_isNetworkCallInProcess = false;
-			_contextHolder.controlFrame.SwitchPromo(false);
-			_contextHolder.controlFrame.SwitchPlayerInfoButton(false);
-			_contextHolder.controlFrame.SwitchTextSlot(false);
-			_contextHolder.controlFrame.SwitchBottomPanel(false);
-			_contextHolder.controlFrame.SwitchToBackButton();
-			_contextHolder.controlFrame.SetTitle(StringUtil.SafeFormat("<color=#2F9DE1>{0}</color> {1}", I2.Loc.ScriptLocalization.Get("artefacts_screen/header_title"), I2.Loc.ScriptLocalization.Get("artefacts_black_market_screen/header_title")));
-			_contextHolder.controlFrame.BackButtonHandler += HandleBtnBackClick;
+			_contextHolder.ControlFrame.SwitchPromo(false);
+			_contextHolder.ControlFrame.SwitchPlayerInfoButton(false);
+			_contextHolder.ControlFrame.SwitchTextSlot(false);
+			_contextHolder.ControlFrame.SwitchBottomPanel(false);
+			_contextHolder.ControlFrame.SwitchToBackButton();
+			_contextHolder.ControlFrame.SetTitle(StringUtil.SafeFormat("<color=#2F9DE1>{0}</color> {1}", I2.Loc.ScriptLocalization.Get("artefacts_screen/header_title"), I2.Loc.ScriptLocalization.Get("artefacts_black_market_screen/header_title")));
+			_contextHolder.ControlFrame.BackButtonHandler += HandleBtnBackClick;
 		}
 
 		public override void Deactivate()
 		{
 			base.Deactivate();
-			_contextHolder.controlFrame.BackButtonHandler -= HandleBtnBackClick;
+			_contextHolder.ControlFrame.BackButtonHandler -= HandleBtnBackClick;
 		}
 
 		void HandleBtnBackClick()
@@ -204,10 +204,10 @@ namespace Client.UI
 		/// </summary>
 		bool IsRerollPossible(out Currencies rerollPrice)
 		{
-			CommonData commonData = _contextHolder.playerData.CommonData.Get();
+			CommonData commonData = _contextHolder.PlayerData.CommonData.Get();
 			Currencies playerCurrencies = commonData.Balance.ToCurrencies();
-			StructuredProducts structuredProducts = _contextHolder.playerData.ProductsData.Get();
-			IArtefactMarketSlots artefactMarketSlots = _contextHolder.playerData.BlackMarketData.Get();
+			StructuredProducts structuredProducts = _contextHolder.PlayerData.ProductsData.Get();
+			IArtefactMarketSlots artefactMarketSlots = _contextHolder.PlayerData.BlackMarketData.Get();
 			if (structuredProducts != null && artefactMarketSlots != null)
 			{
 				int countOfRerolls = artefactMarketSlots.CountOfRerolls;
@@ -224,10 +224,10 @@ namespace Client.UI
 
 		bool IsBuyShardsPossible(short slotId, int count, out Currencies buyPrice)
 		{
-			CommonData commonData = _contextHolder.playerData.CommonData.Get();
+			CommonData commonData = _contextHolder.PlayerData.CommonData.Get();
 			Currencies playerCurrencies = commonData.Balance.ToCurrencies();
-			StructuredProducts structuredProducts = _contextHolder.playerData.ProductsData.Get();
-			IArtefactMarketSlots artefactMarketSlots = _contextHolder.playerData.BlackMarketData.Get();
+			StructuredProducts structuredProducts = _contextHolder.PlayerData.ProductsData.Get();
+			IArtefactMarketSlots artefactMarketSlots = _contextHolder.PlayerData.BlackMarketData.Get();
 			if (structuredProducts != null && artefactMarketSlots != null)
 			{
 				IArtefactMarketSlot artefactMarketSlot = artefactMarketSlots.GetArtefactMarketSlotBySlotId(slotId);

@@ -1,4 +1,3 @@
-using Client.UI.Subscription;
 using IO.Swagger.Model;
 using Meta.Client.Network;
 using Services.Statistic;

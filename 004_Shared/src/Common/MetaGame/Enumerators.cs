@@ -157,8 +157,10 @@ namespace MetaGame
 		Rewards,
 		Artefacts,
 		MetaProtocol,
+		InGamePurchase,
+		ArtefactMarket,
 		/// <summary>
-		/// MetaProtocol is 17, so max is 18.
+		/// ArtefactMarket is 19, so max is 20.
 		/// </summary>
 		max
 	}
@@ -177,6 +179,8 @@ namespace MetaGame
 		UpdatePveMissions,
 		UpdateInventory,
 		UpdateTutorialMissions,
+		UpdateArtefacts,
+		UpdateArtefactMarket,
 		max
 	}
 

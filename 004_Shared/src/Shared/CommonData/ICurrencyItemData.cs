@@ -3,7 +3,8 @@
  */
 namespace Shared.CommonData
 {
-	public interface ICurrencyItemData
+	public interface ICurrencyItemData : IItemData
 	{
+		CurrencyItemType CurrencyType { get; }
 	}
 }

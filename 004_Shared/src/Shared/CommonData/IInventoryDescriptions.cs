@@ -1,5 +1,6 @@
 /*
- * The design data of inventory items: the item that stands for each currency.
+ * The design data of inventory items: each item by its id, and the item that stands for each
+ * currency.
  */
 namespace Shared.CommonData
 {
@@ -9,5 +10,10 @@ namespace Shared.CommonData
 		/// The item for the currency, or null when the design data has none.
 		/// </summary>
 		ICurrencyItemData GetCurrencyItemData(CurrencyItemType type);
+
+		/// <summary>
+		/// Null when no item has the id.
+		/// </summary>
+		IItemData GetItemData(short id);
 	}
 }

@@ -7,6 +7,7 @@ namespace Shared.Meta
 	{
 		NotActive,
 		Active,
+		Started = Active,
 		Completed
 	}
 }

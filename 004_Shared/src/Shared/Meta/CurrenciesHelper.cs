@@ -19,7 +19,7 @@ namespace Shared.Meta
 		/// Returns the first positive amount in priority order, so a bundle with 10 hard and 50
 		/// soft gives 10. It returns 0 when no amount is positive.
 		/// </summary>
-		public static int GetValue(ICurrencies currencies)
+		public static int GetValue(this ICurrencies currencies)
 		{
 			if (currencies.HardValue > 0)
 				return currencies.HardValue;
@@ -30,6 +30,20 @@ namespace Shared.Meta
 			if (currencies.RareValue > 0)
 				return currencies.RareValue;
 			return 0;
+		}
+
+		/// <summary>
+		/// The price as the shop writes it: the value of GetValue and the currency's icon tag
+		/// (TextMesh Pro's sprite tag), the icon before the value, or after it with iconAfter; the
+		/// value coloured when colorHex ("FFFFFF") is given.
+		/// </summary>
+		public static string GetPriceLabel(this ICurrencies currencies, bool iconAfter = false, string colorHex = null)
+		{
+			string value = GetValue(currencies).ToString();
+			if (!string.IsNullOrEmpty(colorHex))
+				value = "<color=#" + colorHex + ">" + value + "</color>";
+			string icon = "<sprite name=\"" + GetIconTextTag(currencies) + "\">";
+			return iconAfter ? value + " " + icon : icon + " " + value;
 		}
 
 		/// <summary>

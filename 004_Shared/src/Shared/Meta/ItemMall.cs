@@ -533,6 +533,79 @@ namespace Shared.Meta {
 		}
 
 		/// <summary>
+		/// The shards of one artefact as the black market sells them (ItemId: the shard item). Price
+		/// is the first shard's; each shard the slot has sold already, and each one bought with it,
+		/// costs SlotPurchaseMultiplier times the one before.
+		/// </summary>
+		public class ArtefactShard: WithPrice {
+			public short ItemId;
+
+			public ArtefactShard() { }
+			public ArtefactShard(short itemId, Currencies price, long productId) : base(price, productId) {
+				ItemId = itemId;
+			}
+
+			/// <summary>
+			/// The price of count shards from a slot that has sold soldCount: e.g. price 10,
+			/// multiplier 1.5, none sold, two shards: 10 + 15 = 25.
+			/// </summary>
+			public Currencies ComputePrice(int soldCount, float multiplier, int count) {
+				Currencies total = Currencies.Zero;
+				for (int i = 0; i < count; i++) {
+					total = total.Add(Price.Multiply((float)System.Math.Pow(multiplier, soldCount + i)));
+				}
+				return total;
+			}
+
+			public override bool Serialize(IBinarySerializer dst) {
+				if (!base.Serialize(dst)) { return false; }
+				dst.Add(ref ItemId);
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// A new set of black-market slots: Price the first reroll's, each reroll since the market
+		/// restarted costing the restart multiplier times the one before.
+		/// </summary>
+		public class ArtefactMarketReroll: WithPrice {
+			public ArtefactMarketReroll() { }
+			public ArtefactMarketReroll(Currencies price, long productId) : base(price, productId) { }
+
+			public Currencies ComputePrice(int countOfRerolls, float multiplier) {
+				return Price.Multiply((float)System.Math.Pow(multiplier, countOfRerolls));
+			}
+		}
+
+		/// <summary>
+		/// The price of raising an artefact of a type and rarity to Level.
+		/// </summary>
+		public class ArtefactUpgrade: WithPrice {
+			public byte Level;
+			public Shared.CommonData.ArtefactType Type;
+			public Shared.CommonData.ArtefactRarity Rarity;
+
+			public ArtefactUpgrade() { }
+			public ArtefactUpgrade(byte level, Shared.CommonData.ArtefactType type, Shared.CommonData.ArtefactRarity rarity, Currencies price, long productId) : base(price, productId) {
+				Level = level;
+				Type = type;
+				Rarity = rarity;
+			}
+
+			public override bool Serialize(IBinarySerializer dst) {
+				if (!base.Serialize(dst)) { return false; }
+				dst.Add(ref Level);
+				byte type = (byte)Type;
+				byte rarity = (byte)Rarity;
+				dst.Add(ref type);
+				dst.Add(ref rarity);
+				Type = (Shared.CommonData.ArtefactType)type;
+				Rarity = (Shared.CommonData.ArtefactRarity)rarity;
+				return true;
+			}
+		}
+
+		/// <summary>
 		/// Catalogue grouped by kind for lookup, separate from the flat product list in
 		/// AllProducts.
 		/// </summary>
@@ -541,8 +614,23 @@ namespace Shared.Meta {
 			public RuneLevel[] RuneLevels;
 			public EquipmentLevelUp[] EquipmentLevelUps;
 			public InventoryItem[] InventoryItems;
+			public ArtefactShard[] ArtefactShards;
+			public ArtefactMarketReroll ArtefactMarketReroll;
+			public ArtefactUpgrade[] ArtefactUpgrades;
 
 			public StructuredProducts() { }
+
+			/// <summary>
+			/// The black market's offer of the shard item, or null.
+			/// </summary>
+			public ArtefactShard FindArtefactShard(short itemId) {
+				if (ArtefactShards != null) {
+					foreach (ArtefactShard shard in ArtefactShards) {
+						if (shard.ItemId == itemId) { return shard; }
+					}
+				}
+				return null;
+			}
 
             /// <summary>
             /// Linear scan that returns the first hero with the given HeroId, or null if none
@@ -577,6 +665,9 @@ namespace Shared.Meta {
 				dst.Add(ref RuneLevels);
 				dst.Add(ref EquipmentLevelUps);
 				dst.Add(ref InventoryItems);
+				dst.Add(ref ArtefactShards);
+				dst.Add(ref ArtefactMarketReroll);
+				dst.Add(ref ArtefactUpgrades);
 				return true;
 			}
 		}

@@ -270,7 +270,10 @@ namespace Meta.Client.Network
                 case MetaCommand.PromoCodes:
                 return ((PromoCodesSubCommand)subCommand).ToString();
                 case MetaCommand.Purchases:
+                case MetaCommand.InGamePurchase:
                 return ((PurchasesSubCommand)subCommand).ToString();
+                case MetaCommand.ArtefactMarket:
+                return subCommand.ToString();
                 case MetaCommand.RewardQueue:
                 return ((RewardQueueSubCommand)subCommand).ToString();
                 case MetaCommand.Offer:

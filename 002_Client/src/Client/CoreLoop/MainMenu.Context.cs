@@ -1,0 +1,192 @@
+/*
+ * The main menu as its screens' context holder (IContextHolder): the player's data (the core
+ * loop's), the meta connection, the main-menu window as the control frame, the badges of the
+ * features (FeatureAvailabilityNotifier over the player's data), the store (BillingManager, made
+ * once), the news (from GameConfig.NewsUrl) and the descriptions the resource system holds. On
+ * entering, the shop's products are asked for (UpdateProducts). Services no built part makes
+ * (social networks, statistics, tutorial, support) are null; a battle or the party lobby cannot
+ * be started from here yet (logged).
+ */
+using System;
+using Client.Core;
+using Client.Social;
+using Client.UI;
+using FeaturesNotification;
+using Meta.Client.Network;
+using MetaGame;
+using Services.Billing;
+using Services.Statistic;
+using Services.Support;
+using Shared.CommonData;
+using Shared.Protocol;
+using Tutorial;
+using UISystem;
+
+namespace Client.CoreLoop
+{
+	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, INetworkResponseListener
+	{
+		private static IBillingManager sBilling;
+		private FeatureAvailabilityNotifier mFeatureNotifier;
+		private PlayerDataV2 mPlayerDataV2;
+		private INewsManager mNews;
+		private IInventoryDescriptions mInventoryDescriptions;
+		private ISparksDescriptions mSparksDescriptions;
+
+		private void EnterContext()
+		{
+			if (mFeatureNotifier == null)
+			{
+				mFeatureNotifier = new FeatureAvailabilityNotifier(_context.PlayerData);
+				mPlayerDataV2 = new PlayerDataV2(_context.PlayerData);
+				string newsUrl = Director.Instance.GameConfig.NewsUrl.Get();
+				mNews = string.IsNullOrEmpty(newsUrl) ? null : new News(newsUrl);
+			}
+			if (sBilling == null)
+				sBilling = new BillingManager();
+			UpdateProducts();
+		}
+
+		public SocialNetworks SocialNetworks
+		{
+			get { return null; }
+		}
+
+		public IInventoryDescriptionsProvider InventoryDescriptionsProvider
+		{
+			get { return this; }
+		}
+
+		public ISparksDescriptionsProvider SparksDescriptionsProvider
+		{
+			get { return this; }
+		}
+
+		public ISparksDescriptionsProvider Artefacts
+		{
+			get { return this; }
+		}
+
+		IInventoryDescriptions IInventoryDescriptionsProvider.InventoryDescriptions
+		{
+			get
+			{
+				if (mInventoryDescriptions == null)
+					mInventoryDescriptions = ResourceSystem.Instance.LoadInventoryData();
+				return mInventoryDescriptions;
+			}
+		}
+
+		ISparksDescriptions ISparksDescriptionsProvider.SparksDescriptions
+		{
+			get
+			{
+				if (mSparksDescriptions == null)
+					mSparksDescriptions = ResourceSystem.Instance.LoadSparksData();
+				return mSparksDescriptions;
+			}
+		}
+
+		public IStatisticProvider Statistics
+		{
+			get { return null; }
+		}
+
+		public IMainMenuControlFrame ControlFrame
+		{
+			get { return mMainMenu; }
+		}
+
+		public IFeatureAvailabilityNotifier FeatureNotifier
+		{
+			get { return mFeatureNotifier; }
+		}
+
+		public IMetaNetwork Network
+		{
+			get { return Client.Network.NetworkLayer.Instance.MetaNetwork; }
+		}
+
+		public PlayerDataV2 PlayerDataV2
+		{
+			get { return mPlayerDataV2; }
+		}
+
+		public IPlayerData PlayerData
+		{
+			get { return _context.PlayerData; }
+		}
+
+		public ITutorialManager Tutorial
+		{
+			get { return null; }
+		}
+
+		public ISupportService Support
+		{
+			get { return null; }
+		}
+
+		public IBillingManager Billing
+		{
+			get { return sBilling; }
+		}
+
+		public INewsManager News
+		{
+			get { return mNews; }
+		}
+
+		public DateTime ServerTime
+		{
+			get { return Shared.UnixTime.UnixTimeNowServer(_context.PlayerData.ServerTimeDelta.Get()); }
+		}
+
+		public void SwitchToAsyncBattle(Shared.Meta.BattleType type, string missionID, AsyncBattleContextFlags flags = AsyncBattleContextFlags.Nothing)
+		{
+			Log.w("Main menu: no battle state to start the {0} battle of {1} in", type, missionID);
+		}
+
+		public void GoToPartyLobby(JoinBattleState battleState)
+		{
+			Log.w("Main menu: no party lobby for {0}", battleState);
+		}
+
+		/// <summary>
+		/// The rewards as a message; callback runs when it is closed.
+		/// </summary>
+		public void ShowRewardWindow(Shared.Protocol.Rewards.RewardsResponse reward, Action callback = null, bool showPremiumSection = false, bool shoudPlayChestFx = false)
+		{
+			GUIMessageAlertController alert = GUIMessageAlertController.CreateAlert(I2.Loc.ScriptLocalization.Get("rewards/title"), reward.ToString(), I2.Loc.ScriptLocalization.Get("common/ok"), callback);
+			alert.SwitchToSuccessLayout();
+			WindowsPool.Instance.ShowWindow(alert, UISystem.Constants.WindowsLayer.Blocker);
+		}
+
+		/// <summary>
+		/// Asks the meta server for the shop's products; the player's data takes them from the
+		/// answer (the products are asked for once, unless force).
+		/// </summary>
+		public void UpdateProducts(bool force = false)
+		{
+			if (!force && _context.PlayerData.ProductsData.Get() != null)
+				return;
+			IMetaNetwork network = Network;
+			ClientMessage message = network != null ? network.SendQuery(MetaCommand.Purchases, (byte)PurchasesSubCommand.GetAllProducts, null, this) : null;
+			if (message == null)
+				return;
+			message.ResponseHandler(response =>
+			{
+				var products = response.ResponseData as AllItemMallProductsResponse;
+				if (response.IsOk && products != null)
+					_context.PlayerData.SetProducts(products.StructuredProducts);
+				else
+					Log.e("Main menu: no products: {0}", response.ResponseState);
+			});
+		}
+
+		public void ExecuteLinkOrURL(string url, FromPage fromPage, string fromKey)
+		{
+			UnityEngine.Application.OpenURL(url);
+		}
+	}
+}

@@ -1,0 +1,131 @@
+/*
+ * The main menu's screens (IScreenHolder): the screens open, from the bottom to the top one (the
+ * active one). A screen asked for is made (its type's MainMenuBaseScreen), Init, shown, handed its
+ * context and activated; a modal one opens over the screens open (the top one is deactivated), any
+ * other replaces them all. Hiding the top screen activates the one under it, or the home screen
+ * (the window's own, no screen open). Asking for the screen on top again reloads it with the new
+ * context. A type no screen class stands for is logged and changes nothing.
+ */
+using System.Collections.Generic;
+using Client.UI;
+
+namespace Client.CoreLoop
+{
+	public partial class MainMenu
+	{
+		private readonly List<MainMenuBaseScreen> mScreens = new List<MainMenuBaseScreen>();
+
+		/// <summary>
+		/// The screen on top (the active one), or null on the home screen.
+		/// </summary>
+		public MainMenuBaseScreen TopScreen
+		{
+			get { return mScreens.Count > 0 ? mScreens[mScreens.Count - 1] : null; }
+		}
+
+		private MainMenuBaseScreen CreateScreen(ScreenType type)
+		{
+			switch (type)
+			{
+				case ScreenType.Artefacts:
+					return new MainMenuArtefactsScreen(this, this);
+				case ScreenType.ArtefactsCollection:
+					return new MainMenuArtefactsCollectionScreen(this, this);
+				case ScreenType.ArtefactsBlackMarket:
+					return new MainMenuBlackMarketScreen(this, this);
+				default:
+					return null;
+			}
+		}
+
+		public void ShowScreen(ScreenType type)
+		{
+			ShowScreen(type, null);
+		}
+
+		public void ShowScreen(ScreenType type, MainMenuScreenContext parameters)
+		{
+			if (type == ScreenType.Home || type == ScreenType.None)
+			{
+				HideAllScreen();
+				return;
+			}
+			MainMenuBaseScreen top = TopScreen;
+			if (top != null && top.Type == type)
+			{
+				Reload(type, parameters);
+				return;
+			}
+			MainMenuBaseScreen screen = CreateScreen(type);
+			if (screen == null)
+			{
+				Log.w("Main menu: no screen {0} in this build", type);
+				return;
+			}
+			if (!screen.IsModal)
+				HideAllScreen();
+			else if (top != null)
+				top.Deactivate();
+			mScreens.Add(screen);
+			screen.Init();
+			screen.Show();
+			screen.SetupParameters(parameters);
+			screen.Activate();
+			Log.i("Main menu: screen {0}", type);
+		}
+
+		public void HideScreen(ScreenType type)
+		{
+			int index = mScreens.FindLastIndex(s => s.Type == type);
+			if (index < 0)
+				return;
+			MainMenuBaseScreen screen = mScreens[index];
+			mScreens.RemoveAt(index);
+			if (screen.IsActive)
+				screen.Deactivate();
+			screen.Hide();
+			MainMenuBaseScreen top = TopScreen;
+			if (top == null)
+			{
+				if (mMainMenu != null)
+					mMainMenu.SwitchToScreen(ScreenType.Home);
+			}
+			else if (!top.IsActive)
+			{
+				top.Activate();
+			}
+		}
+
+		public void HideAllScreen()
+		{
+			while (mScreens.Count > 0)
+			{
+				MainMenuBaseScreen screen = mScreens[mScreens.Count - 1];
+				mScreens.RemoveAt(mScreens.Count - 1);
+				if (screen.IsActive)
+					screen.Deactivate();
+				screen.Hide();
+			}
+			if (mMainMenu != null)
+				mMainMenu.SwitchToScreen(ScreenType.Home);
+		}
+
+		public void Reload(ScreenType type)
+		{
+			Reload(type, null);
+		}
+
+		public void Reload(ScreenType type, MainMenuScreenContext parameters)
+		{
+			MainMenuBaseScreen top = TopScreen;
+			if (top == null || top.Type != type)
+			{
+				ShowScreen(type, parameters);
+				return;
+			}
+			top.Deactivate();
+			top.SetupParameters(parameters);
+			top.Activate();
+		}
+	}
+}

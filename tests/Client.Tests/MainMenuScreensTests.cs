@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Client.Core;
+using Servers;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// The main menu's screens as a player reaches them: the game against the stand-in servers, clicks on the
+	/// stand-in's screen device, what the meta server then holds and what the screen shows.
+	/// </summary>
+	[Collection("engine")]
+	public class MainMenuScreensTests : IDisposable
+	{
+		private const string Menu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private GameObject mDirector;
+
+		public MainMenuScreensTests()
+		{
+			if (MonoSingleton<Director>.Exists)
+				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
+			if (UISystem.WindowsPool.Instance != null)
+				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			mServers.Start();
+			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			PlayerPrefs.DeleteKey("AccountKey");
+			mDirector = new GameObject("Director");
+			mDirector.AddComponent<Director>();
+			// In the main menu with the artefacts, the market and the shop's products from the meta server.
+			Frames(() => Director.Instance.CoreLoop != null && Director.Instance.CoreLoop.CurrentStateType == CoreLoop.CoreLoopState.MainMenu && PlayerData().BlackMarketData.Get() != null
+				&& PlayerData().ArtefactsData.Get() != null && PlayerData().ProductsData.Get() != null, 30);
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			mServers.Stop();
+		}
+
+		private PlayerDataLegacy PlayerData()
+		{
+			return Director.Instance.CoreLoop.PlayerData;
+		}
+
+		private Account Player()
+		{
+			return mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey"));
+		}
+
+		private static string Screen()
+		{
+			return ScreenDevice.Execute("dump");
+		}
+
+		private static void Frames(Func<bool> done, double seconds)
+		{
+			var deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				Assert.True(DateTime.UtcNow < deadline, "not done within " + seconds + " s");
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		private static void Click(string path)
+		{
+			string answer = ScreenDevice.Execute("click " + path);
+			Assert.DoesNotContain("no object", answer);
+			EngineLoop.RunFrame();
+		}
+
+		private const string Hub = "UI/Normal/GUI_2_30_artefacts_screen(Clone)/";
+		private const string Market = "UI/Normal/GUI_2_33_black_market_screen(Clone)/";
+		private const string Collection = "UI/Normal/GUI_2_31_artefacts_collection_screen(Clone)/";
+		private const string BuyWindow = "UI/High/GUI_2_34_artefact_shard_buy_window(Clone)/";
+		private const string Popup = "UI/Blocker/GUI_BasePopup(Clone)/";
+
+		private static void Open(string button, string window)
+		{
+			Click(button);
+			Frames(() => Screen().Contains(window), 5);
+		}
+
+		private void OpenMarket()
+		{
+			Open(Menu + "_tabPanel/Artefacts", Hub);
+			Open(Hub + "blackMarketBtn", Market + "_slotsContainer/_slotCardSample(Clone)/_slotNameLabel [TextMeshProUGUI] \"Blade\"");
+		}
+
+		/// <summary>Buys all the Blade shards the market sells up to its next level, through the shard buy dialog.</summary>
+		private void BuyBladeShards()
+		{
+			Open(Market + "_slotsContainer/_slotCardSample(Clone)/_cardButton", BuyWindow);
+			Click(BuyWindow + "_buyAllBtn");
+			Frames(() => Player().Artefacts.ContainsKey(1) && Screen().Contains("_slotCardSample(Clone)/_purchasedLabelContainer"), 5);
+		}
+
+		[Fact]
+		public void TheBlackMarketSellsAnArtefactsShardsFromTheBuyDialog()
+		{
+			OpenMarket();
+			int soft = Player().Balance.SoftValue;
+
+			BuyBladeShards();
+
+			// Five shards at 100, each 1.1 times the one before.
+			Assert.Equal(5, Player().Artefacts[1].Count);
+			Assert.Equal(soft - 610, Player().Balance.SoftValue);
+			Assert.Equal(5, Player().Market.GetArtefactMarketSlotBySlotId(1).Count);
+			Assert.Contains("_lblSoftBalance [TextMeshProUGUI] \"" + (soft - 610) + "\"", Screen());
+		}
+
+		[Fact]
+		public void ARerollConfirmedReplacesTheOffersAndOneBeyondTheBalanceIsRefused()
+		{
+			OpenMarket();
+
+			Open(Market + "_rerollBtn", Popup + "_btnAccept");
+			Click(Popup + "_btnAccept");
+			Frames(() => Player().Market.CountOfRerolls == 1 && Screen().Contains("_slotCardSample(Clone)/_slotNameLabel [TextMeshProUGUI] \"Aegis\""), 5);
+			Assert.Equal(70, Player().Balance.HardValue);
+			Assert.Contains(Market + "_priceLabel [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 60\"", Screen());
+
+			Open(Market + "_rerollBtn", Popup + "_btnAccept");
+			Click(Popup + "_btnAccept");
+			// The screen takes one market command at a time: the next waits for this one's answer.
+			Frames(() => Screen().Contains(Market + "_priceLabel [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 120\""), 5);
+
+			// 120 for the third: the balance holds 10.
+			Open(Market + "_rerollBtn", Popup + "_btnAccept");
+			Click(Popup + "_btnAccept");
+			Frames(() => Screen().Contains("\"Not enough resources\""), 5);
+			Assert.Equal(2, Player().Market.CountOfRerolls);
+			Assert.Equal(10, Player().Balance.HardValue);
+		}
+
+		[Fact]
+		public void TheCollectionUpgradesAnArtefactWithItsShardsAndRefusesItBeyondTheBalance()
+		{
+			OpenMarket();
+			BuyBladeShards();
+			ScreenDevice.Execute("back");
+			Frames(() => !Screen().Contains(Market), 5);
+			Open(Hub + "collectionBtn", Collection + "_scroll/row0");
+			Assert.Contains("\"Upgrade!\"", Screen());
+
+			var player = Player();
+			int soft = player.Balance.SoftValue;
+			player.Balance = new Shared.Meta.Currencies(player.Balance.HardValue, 100, 0, 0);
+			Click(Collection + "_infoPanel/_upgradeButton");
+			Frames(() => Screen().Contains("\"Not enough resources\""), 5);
+			Assert.Equal(1, player.Artefacts[1].Level);
+			Click(Popup + "_btnCancel");
+
+			player.Balance = new Shared.Meta.Currencies(player.Balance.HardValue, soft, 0, 0);
+			Click(Collection + "_infoPanel/_upgradeButton");
+			Frames(() => player.Artefacts[1].Level == 2, 5);
+			Assert.Equal(0, player.Artefacts[1].Count);
+			Assert.Equal(soft - 500, player.Balance.SoftValue);
+		}
+	}
+}
