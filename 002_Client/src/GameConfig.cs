@@ -140,4 +140,9 @@ public class GameConfig
 
 	/// <summary>The base URL of the news (its index.json and images); empty: no news.</summary>
 	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
+
+	// The units' animation sounds: log each sound event an animation change posts.
+	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
+	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
 }

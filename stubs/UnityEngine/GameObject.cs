@@ -19,7 +19,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public sealed class GameObject : Object
+	public sealed partial class GameObject : Object
 	{
 		/// <summary>The GameObject a component being constructed belongs to.</summary>
 		[ThreadStatic] internal static GameObject sConstructingOwner;
@@ -54,9 +54,6 @@ namespace UnityEngine
 		public Transform transform { get { return mTransform; } }
 
 		public bool activeSelf { get { return mActiveSelf; } }
-
-		/// <summary>The object's layer (a number the project names in UnityLayerHelper); kept, not drawn.</summary>
-		public int layer { get; set; }
 
 		public bool activeInHierarchy
 		{
@@ -398,7 +395,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Component : Object
+	public partial class Component : Object
 	{
 		internal GameObject mGameObject;
 
@@ -522,7 +519,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public partial class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> mChildren = new List<Transform>();
 		internal Transform mParent;

@@ -7,7 +7,7 @@ using System;
 
 namespace UnityEngine
 {
-	public static class Mathf
+	public static partial class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = 57.29578f;
@@ -78,11 +78,6 @@ namespace UnityEngine
 		public static int Min(int a, int b)
 		{
 			return a < b ? a : b;
-		}
-
-		public static float Sign(float f)
-		{
-			return f >= 0f ? 1f : -1f;
 		}
 
 		public static float Abs(float f)

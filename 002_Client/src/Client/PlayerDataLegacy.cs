@@ -5,17 +5,21 @@
  * first common data, which the meta server sends when it acknowledges the session. The artefacts
  * (with the artefacts' and items' descriptions the resource system holds) and the black market
  * come from their pushes too; the shop's products from the answer to GetAllProducts (SetProducts).
+ * It is the player's info the services read (IPlayerInfoProvider), from the account and the last
+ * common data.
  */
 using Client.Auth;
 using Client.CoreLoop;
 using UnityEngine;
 using Meta.Client.Network;
 using MetaGame;
+using Shared;
 using Shared.BinarySerializer;
+using Shared.CommonData;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData
+	public class PlayerDataLegacy : IPlayerData, Services.Statistic.IPlayerInfoProvider
 	{
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
@@ -26,6 +30,7 @@ namespace Client
 		private readonly BindType<Shared.Meta.ItemMall.StructuredProducts> mProductsData = new BindType<Shared.Meta.ItemMall.StructuredProducts>(null);
 		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
 		private PlayerContextHandler mHandler;
+		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
 		public long PlayerID
 		{
@@ -104,6 +109,7 @@ namespace Client
 			if (common == null)
 				return;
 			HasCommonData = true;
+			mCommon = common;
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
 		}
 
@@ -120,6 +126,18 @@ namespace Client
 			if (market != null)
 				mBlackMarketData.Set(market, true);
 		}
+		#region IPlayerInfoProvider
+
+		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
+		public string FacebookId { get { return mPlayerInfo.Get().FacebookID; } }
+		public int SyncPvPBattles { get { return mCommon.SyncPvpWins + mCommon.SyncPvpDefeats + mCommon.SyncPvpLeaves; } }
+		public int AsyncPvPBattles { get { return mCommon.AsyncPvpWins + mCommon.AsyncPvpDefeats; } }
+		public short PlayerLevel { get { return (short)mCommonData.Get().PlayerLevel; } }
+		public IDLong<IClient> PlayerIDLong { get { return IDLong<IClient>.DeserializeFrom(PlayerID); } }
+		public int SessionOrderId { get { return mCommon.SessionOrderId; } }
+		public AccountType AccountType { get { return mCommonData.Get().AccountType; } }
+
+		#endregion
 
 		private class PlayerContextHandler : AbstractHandler
 		{

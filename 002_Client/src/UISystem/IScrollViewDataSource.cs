@@ -9,10 +9,7 @@ namespace UISystem
         string GetCellTypeKeyForIndex(int index);
 
         /// <summary>
-        /// Returning null leaves the cell at its default size.
-        /// </summary>
-        /// <summary>
-        /// Null: the cell keeps the size of its prefab.
+        /// Returning null (the default) leaves the cell at its default size.
         /// </summary>
         Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize) { return null; }
     }

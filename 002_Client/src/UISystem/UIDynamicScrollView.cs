@@ -1,9 +1,11 @@
 /*
- * A scroll view of cells made from templates: its children with a UIScrollViewCell are the
- * templates (hidden), one per type key. ReloadData asks the data source for the count, and for
- * each index the type key, copies that template under the scroll, lets the delegate know it will
- * draw and has the data source fill it; the cells of the previous load are told to hide and
- * dropped. Nothing is drawn here, so every cell is made (ScrollToIndex only remembers the index).
+ * A scroll view of cells (UIScrollViewCell) that a data source (IScrollViewDataSource) counts and
+ * fills and a delegate (IScrollViewDelegate) hears of. A cell is a copy of the scroll's template
+ * child named by the cell type key the data source gives for its index (the templates stay
+ * hidden); the copies are named key and index (slot0, slot1...). Nothing is drawn here, so nothing
+ * scrolls: Reset shows the scroll and makes every cell again (ScrollToIndex only remembers the
+ * index); Clear hides and drops them, as does hiding the scroll. A cell made can be filled again
+ * (UpdateCellAtIndex) or looked up by its index (GetCellForIndex).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,25 +14,34 @@ namespace UISystem
 {
     public class UIDynamicScrollView : View
     {
+        protected readonly List<UIScrollViewCell> _cellList = new List<UIScrollViewCell>();
+
         private IScrollViewDelegate _delegate;
         private IScrollViewDataSource _dataSource;
-        private readonly Dictionary<string, UIScrollViewCell> _templates = new Dictionary<string, UIScrollViewCell>();
-        private readonly List<UIScrollViewCell> _cells = new List<UIScrollViewCell>();
 
-        public int ScrolledIndex { get; private set; }
-
-        public void Setup(IScrollViewDelegate scrollDelegate, IScrollViewDataSource dataSource)
+        /// <summary>
+        /// The handler, when given, asks for the cells again when its data changes.
+        /// </summary>
+        public void Setup(IScrollViewDelegate scrollDelegate, IScrollViewDataSource dataSource, IScrollViewHandler handler = null)
         {
             _delegate = scrollDelegate;
             _dataSource = dataSource;
-            if (_templates.Count == 0)
+            if (handler != null)
             {
-                foreach (UIScrollViewCell template in GetComponentsInChildren<UIScrollViewCell>(true))
-                {
-                    _templates[template.TypeKey ?? string.Empty] = template;
-                    template.gameObject.SetActive(false);
-                }
+                handler.OnDataChanged += changed => ReloadData();
             }
+        }
+
+        /// <summary>
+        /// The index last scrolled to (nothing scrolls here).
+        /// </summary>
+        public int ScrolledIndex { get; private set; }
+
+        public void Reset()
+        {
+            ScrolledIndex = 0;
+            Show(GetPriority());
+            ReloadData();
         }
 
         public void ReloadData()
@@ -42,22 +53,24 @@ namespace UISystem
             }
             for (int i = 0, count = _dataSource.GetCellsCount(); i < count; i++)
             {
-                UIScrollViewCell template;
-                if (!_templates.TryGetValue(_dataSource.GetCellTypeKeyForIndex(i) ?? string.Empty, out template))
+                string key = _dataSource.GetCellTypeKeyForIndex(i);
+                Transform template = transform.Find(key);
+                UIScrollViewCell prototype = template != null ? template.GetComponent<UIScrollViewCell>() : null;
+                if (prototype == null)
                 {
-                    Log.e("{0}: no cell for the type {1}", name, _dataSource.GetCellTypeKeyForIndex(i));
+                    Log.e("{0}: no cell template {1}", name, key);
                     continue;
                 }
-                UIScrollViewCell cell = Object.Instantiate(template, transform);
-                cell.name = template.name + i;
-                cell.Index = i;
-                cell.gameObject.SetActive(true);
-                _cells.Add(cell);
+                template.gameObject.SetActive(false);
+                UIScrollViewCell cell = Instantiate(prototype, transform);
+                cell.name = key + i;
+                _cellList.Add(cell);
+                _dataSource.UpdateCellAtIndex(cell, i);
                 if (_delegate != null)
                 {
                     _delegate.CellWillDraw(cell);
                 }
-                _dataSource.UpdateCellAtIndex(cell, i);
+                cell.Show(transform.childCount - 1);
             }
             if (_delegate != null)
             {
@@ -65,23 +78,18 @@ namespace UISystem
             }
         }
 
-        public void Reset()
-        {
-            ScrolledIndex = 0;
-            ReloadData();
-        }
-
         public void Clear()
         {
-            foreach (UIScrollViewCell cell in _cells)
+            foreach (UIScrollViewCell cell in _cellList)
             {
                 if (_delegate != null)
                 {
                     _delegate.CellWillHide(cell);
                 }
-                Object.Destroy(cell.gameObject);
+                cell.Hide();
+                Destroy(cell.gameObject);
             }
-            _cells.Clear();
+            _cellList.Clear();
         }
 
         public override void Hide()
@@ -95,6 +103,9 @@ namespace UISystem
             ScrolledIndex = index;
         }
 
+        /// <summary>
+        /// Has the data source fill the cell made for index again.
+        /// </summary>
         public void UpdateCellAtIndex(int index)
         {
             UIScrollViewCell cell = GetCellForIndex(index);
@@ -106,7 +117,8 @@ namespace UISystem
 
         public UIScrollViewCell GetCellForIndex(int index)
         {
-            return index >= 0 && index < _cells.Count ? _cells[index] : null;
+            string name = _dataSource != null && index >= 0 ? _dataSource.GetCellTypeKeyForIndex(index) + index : null;
+            return name != null ? _cellList.Find(cell => cell != null && cell.name == name) : null;
         }
     }
 }

@@ -1,8 +1,9 @@
 /*
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
- * button (name, level and balances); the left panel the buff icons, the promo and a text slot; the bottom the tab panel of
- * the state buttons (GUIMainMenuStateButtonView), each opening its screen.
+ * button (name, level and balances); the left panel the buff icons, the promo, a text slot and the
+ * battle buttons (play: a battle against other players; PVE: the PVE missions); the bottom the tab
+ * panel of the state buttons (GUIMainMenuStateButtonView), each opening its screen.
  */
 using Client.CoreLoop;
 using TMPro;
@@ -47,6 +48,10 @@ namespace Client.UI
         GameObject _promo;
         [SerializeField]
         GameObject _textSlot;
+        [SerializeField]
+        UIButtonView _btnPlay;
+        [SerializeField]
+        UIButtonView _btnPve;
 
         [SerializeField, Header("Tabs")]
         GUIMainMenuTabPanelView _tabPanel;
@@ -61,6 +66,8 @@ namespace Client.UI
         public Image ImgPlanetonBuff { get { return _imgPlanetonBuff; } }
         public Image ImgEnergonBuff { get { return _imgEnergonBuff; } }
         public Image ImgXPBuff { get { return _imgXPBuff; } }
+        public UIButtonView BtnPlay { get { return _btnPlay; } }
+        public UIButtonView BtnPve { get { return _btnPve; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
         public GameObject Promo { get { return _promo; } }
         public GameObject TextSlot { get { return _textSlot; } }
