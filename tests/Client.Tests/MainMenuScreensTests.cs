@@ -165,5 +165,29 @@ namespace Client.Tests
 			Assert.Equal(0, player.Artefacts[1].Count);
 			Assert.Equal(soft - 500, player.Balance.SoftValue);
 		}
+
+		private const string Powers = "UI/Normal/GUI_2_20_summonerspower_screen(Clone)/";
+
+		[Fact]
+		public void ThePowersTabShowsThePowersAndAChosenOneLockedBelowItsLevel()
+		{
+			// The enabled powers by their unlock level (Rally is disabled); the first one chosen.
+			Open(Menu + "_tabPanel/Powers", Powers + "_lblPowerName [TextMeshProUGUI] \"Heal\"");
+			string screen = Screen();
+			Assert.Contains(Powers + "_lblCooldownTime [TextMeshProUGUI] \"Cooldown: 90 s\"", screen);
+			Assert.Contains(Powers + "_buttonsGrid/_buttons3/_lblUnlockLvl [TextMeshProUGUI] \"Unlocks at level 8\"", screen);
+			Assert.DoesNotContain(Powers + "_buttonsGrid/_buttons4 ", screen);
+
+			// A power above the player's level: its details say from which level it can be taken.
+			Click(Powers + "_buttonsGrid/_buttons2");
+			screen = Screen();
+			Assert.Contains(Powers + "_lblPowerName [TextMeshProUGUI] \"Ignite\"", screen);
+			Assert.Contains(Powers + "_lblCastType [TextMeshProUGUI] \"Enemy\"", screen);
+			Assert.Contains(Powers + "_lblUnlockCondition [TextMeshProUGUI] \"Reach account level 4 to unlock this power.\"", screen);
+
+			Click(Powers + "_buttonsGrid/_buttons1");
+			Assert.Contains(Powers + "_lblUnlockCondition [TextMeshProUGUI(disabled)]", Screen());
+			Assert.Contains(Powers + "_lblPowerName [TextMeshProUGUI] \"Blink\"", Screen());
+		}
 	}
 }

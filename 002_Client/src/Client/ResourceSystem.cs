@@ -405,6 +405,21 @@ namespace Client
 			return descriptions;
 		}
 
+		public SummonersPowerDescriptions LoadSummonersPowersData()
+		{
+			SummonersPowerDescriptions descriptions = new SummonersPowerDescriptions();
+			IResourceFile dataFile = this.LoadResourceFile("Assets/LogicResources/Runtime/Data/SummonersPowers.bytes");
+			if(dataFile == null)
+			{
+				Log.e("Summoners Powers Data is null!");
+			}
+			else
+			{
+				descriptions.Init(dataFile.ReadAllBytes());
+			}
+			return descriptions;
+		}
+
 		public ISparksDescriptions LoadSparksData()
 		{
 			SparksDescriptions descriptions = new SparksDescriptions();

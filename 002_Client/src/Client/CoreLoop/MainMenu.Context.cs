@@ -2,7 +2,8 @@
  * The main menu as its screens' context holder (IContextHolder): the player's data (the core
  * loop's), the meta connection, the main-menu window as the control frame, the badges of the
  * features (FeatureAvailabilityNotifier over the player's data), the store (BillingManager, made
- * once), the news (from GameConfig.NewsUrl) and the descriptions the resource system holds. On
+ * once), the news (from GameConfig.NewsUrl) and the descriptions the resource system holds (the
+ * summoner's powers' among them, ISummonerPowerDescriptionProvider). On
  * entering, the shop's products are asked for (UpdateProducts). Services no built part makes
  * (social networks, statistics, tutorial, support) are null; a battle or the party lobby cannot
  * be started from here yet (logged).
@@ -24,7 +25,7 @@ using UISystem;
 
 namespace Client.CoreLoop
 {
-	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, INetworkResponseListener
+	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, ISummonerPowerDescriptionProvider, INetworkResponseListener
 	{
 		private static IBillingManager sBilling;
 		private FeatureAvailabilityNotifier mFeatureNotifier;
@@ -32,6 +33,7 @@ namespace Client.CoreLoop
 		private INewsManager mNews;
 		private IInventoryDescriptions mInventoryDescriptions;
 		private ISparksDescriptions mSparksDescriptions;
+		private ISummonersPowerDescriptions mSummonersPowers;
 
 		private void EnterContext()
 		{
@@ -84,6 +86,16 @@ namespace Client.CoreLoop
 				if (mSparksDescriptions == null)
 					mSparksDescriptions = ResourceSystem.Instance.LoadSparksData();
 				return mSparksDescriptions;
+			}
+		}
+
+		public ISummonersPowerDescriptions SummonerPowerDescription
+		{
+			get
+			{
+				if (mSummonersPowers == null)
+					mSummonersPowers = ResourceSystem.Instance.LoadSummonersPowersData();
+				return mSummonersPowers;
 			}
 		}
 

@@ -33,6 +33,8 @@ namespace Client.CoreLoop
 					return new MainMenuArtefactsCollectionScreen(this, this);
 				case ScreenType.ArtefactsBlackMarket:
 					return new MainMenuBlackMarketScreen(this, this);
+				case ScreenType.SummonerPowers:
+					return new MainMenuSummonerPowerScreen(this, this, this);
 				default:
 					return null;
 			}

@@ -18,6 +18,7 @@ namespace Client.UI
         private static readonly Dictionary<MainMenuButtonType, ScreenType> ButtonScreens = new Dictionary<MainMenuButtonType, ScreenType>
         {
             { MainMenuButtonType.Heroes, ScreenType.HeroRoster },
+            { MainMenuButtonType.Powers, ScreenType.SummonerPowers },
             { MainMenuButtonType.Quests, ScreenType.Quests },
             { MainMenuButtonType.Friends, ScreenType.Friends },
             { MainMenuButtonType.InviteFBFriends, ScreenType.InviteFBFriends },

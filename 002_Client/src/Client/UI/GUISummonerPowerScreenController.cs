@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using UISystem;
 using I2.Loc;
-using Shared.Common;
+using Shared.CommonData;
 using Client.Utils;
 
 namespace Client.UI

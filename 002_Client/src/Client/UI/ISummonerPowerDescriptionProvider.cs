@@ -1,7 +1,7 @@
 /*
  * Exposes the summoner power descriptions source to whoever needs it.
  */
-using Shared.Common;
+using Shared.CommonData;
 
 namespace Client.UI
 {

@@ -68,6 +68,8 @@ namespace Client.UI
 
         ArtefactsCollection,
         ArtefactsBlackMarket,
-        ItemMall
+        ItemMall,
+
+        SummonerPowers
     }
 }
