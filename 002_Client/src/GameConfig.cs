@@ -140,6 +140,8 @@ public class GameConfig
 
 	/// <summary>The base URL of the news (its index.json and images); empty: no news.</summary>
 	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
+	/// <summary>Playing without the meta server: the main menu's missions are all open while it is not connected.</summary>
+	public BindType<bool> offlineMode = new BindType<bool>(false);
 
 	// The units' animation sounds: log each sound event an animation change posts.
 	public BindType<bool> debugSoundEvents = new BindType<bool>(false);

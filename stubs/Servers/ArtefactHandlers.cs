@@ -7,7 +7,7 @@
  * taken in turn from the artefacts from the reroll count on, until the next reroll an hour on.
  *  - ArtefactMarket/refresh: answers Ok and pushes the market (a new one once its time has passed).
  *  - InGamePurchase/PurchaseArtefactMarketReroll: the price must be the catalogue's for the reroll
- *    count (else PriceNotFound) and the balance must hold it (else NotEnoughResource); debits it,
+ *    count (else PriceNotFound) and the balance must hold it (else NotEnoughResources); debits it,
  *    counts the reroll, makes new slots, pushes the common data and the market.
  *  - InGamePurchase/PurchaseArtefactMarketSlot: Count shards of a slot (no more than it has left,
  *    a special slot only for a premium account, which no account is here: AccessDenied) at the price the slot's product
@@ -216,7 +216,7 @@ namespace Servers
             return null;
         }
 
-        private static string DataFile(string name)
+        internal static string DataFile(string name)
         {
             string relative = Path.Combine("Assets", "LogicResources", "Runtime", "Data", name);
             foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })

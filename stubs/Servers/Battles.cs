@@ -3,7 +3,9 @@
  * Matchmaking.cs): the SaveAsyncBattleResultRequest is validated as its own Validate()
  * says and stored with the player; the player's result (the entry with its id, else the first)
  * counts toward its async PvP wins and defeats and its quest slots; the answer is a
- * SaveAsyncBattleResultResponse with a new battle id, and UpdateCommonData is pushed.
+ * SaveAsyncBattleResultResponse with a new battle id, and UpdateCommonData is pushed. The result
+ * of a mission of the PVE campaign (a SaveAsyncPveBattleResultRequest naming one) is the
+ * campaign's (MissionHandlers.cs); one naming another mission is stored as any other.
  */
 using System.Linq;
 
@@ -30,6 +32,11 @@ namespace Servers
 
             var player = call.Player;
             var mine = request.Results.FirstOrDefault(r => r.PlayerId == player.PlayerId) ?? request.Results[0];
+            var pve = request as SaveAsyncPveBattleResultRequest;
+            if (pve != null && MissionHandlers.IsCampaignMission(pve.MissionId))
+            {
+                return MissionHandlers.SavePveResult(call, pve, mine);
+            }
             player.BattleResults.Add(request);
             if (request.BattleType == BattleType.AsyncPVP && mine.ResultType == BattleResultType.Win)
             {

@@ -1,7 +1,8 @@
 /*
  * Stand-in game servers: the meta server, on the Photon stand-in's wire (Transport/). It holds the
  * sessions (which connection plays which account) and the table of request handlers; the handlers
- * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs and Battles.cs.
+ * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs, Battles.cs, ArtefactHandlers.cs
+ * and MissionHandlers.cs.
  *
  * Wire contract, as the game's Meta.Client.Network.MetaNetwork speaks it:
  *  - connect: custom data {LoginKeyCodes.PLAYER_ID: long, TOKEN: string, CLIENT_VERSION: string};
@@ -9,8 +10,8 @@
  *    server sends event OperationCode.CLOSE_CONNECTION {CLOSE_REASON: (byte)AUTHORIZATION_FAILED,
  *    CLOSE_DATA: text} and drops the connection if the client has not left within KickGrace.
  *    A second session of the same player kicks the first with CONNECTED_FROM_OTHER_PLACE.
- *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and a
- *    push of the player's common data.
+ *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and
+ *    pushes of the player's common data, artefacts, black market, PVE missions and acts and inventory.
  *  - every server→client payload is event OperationCode.RCALL {RCallKeyCode.DATA: bytes of a
  *    MetaMessageResponse}; every request is operation RCALL {DATA: bytes of a MetaMessageRequest}
  *    and is answered with the same Command, SubCommand and RequestId, a state and a data struct
@@ -98,6 +99,7 @@ namespace Servers
             PlayerHandlers.Register(this);
             ShopHandlers.Register(this);
             ArtefactHandlers.Register(this);
+            MissionHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
@@ -168,6 +170,9 @@ namespace Servers
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
                 Send(peer, new MetaMessageResponse(ArtefactHandlers.ArtefactsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefacts, Error.Success, 0));
                 Send(peer, new MetaMessageResponse(ArtefactHandlers.MarketOf(mState, account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefactMarket, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.MissionsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdatePveMissions, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.ActsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdatePveActs, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.InventoryOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateInventory, Error.Success, 0));
             }
         }
 

@@ -81,6 +81,11 @@ namespace Servers
         public readonly SortedDictionary<short, Shared.Protocol.PlayerContext.Artefact> Artefacts = new SortedDictionary<short, Shared.Protocol.PlayerContext.Artefact>();
         public Shared.Protocol.PlayerContext.ArtefactMarketSlots Market;
 
+        /// <summary>The PVE missions played (by uid), the acts whose reward is taken and the inventory's items (description id → count; see MissionHandlers).</summary>
+        public readonly SortedDictionary<string, Shared.Protocol.PlayerContext.PveMission> PveMissions = new SortedDictionary<string, Shared.Protocol.PlayerContext.PveMission>(System.StringComparer.Ordinal);
+        public readonly SortedSet<string> PveActsRewarded = new SortedSet<string>(System.StringComparer.Ordinal);
+        public readonly SortedDictionary<short, int> Inventory = new SortedDictionary<short, int>();
+
         public int AsyncPvpWins;
         public int AsyncPvpDefeats;
 

@@ -72,7 +72,8 @@ namespace Client.Tests
 		private static void Click(string path)
 		{
 			string answer = ScreenDevice.Execute("click " + path);
-			Assert.DoesNotContain("no object", answer);
+			Assert.DoesNotContain("no active object", answer);
+			Assert.DoesNotContain("failed:", answer);
 			EngineLoop.RunFrame();
 		}
 
@@ -164,6 +165,8 @@ namespace Client.Tests
 			Frames(() => player.Artefacts[1].Level == 2, 5);
 			Assert.Equal(0, player.Artefacts[1].Count);
 			Assert.Equal(soft - 500, player.Balance.SoftValue);
+			// The client takes the new balance and level too.
+			Frames(() => Screen().Contains("_lblSoftBalance [TextMeshProUGUI] \"" + (soft - 500) + "\""), 5);
 		}
 
 		private const string Powers = "UI/Normal/GUI_2_20_summonerspower_screen(Clone)/";
@@ -188,6 +191,104 @@ namespace Client.Tests
 			Click(Powers + "_buttonsGrid/_buttons1");
 			Assert.Contains(Powers + "_lblUnlockCondition [TextMeshProUGUI(disabled)]", Screen());
 			Assert.Contains(Powers + "_lblPowerName [TextMeshProUGUI] \"Blink\"", Screen());
+		}
+
+		private const string Missions = "UI/Normal/GUI_missions_screen(Clone)/";
+		private const string MissionInfo = "UI/Normal/GUI_mission_info_screen(Clone)/";
+
+		private void OpenMission(string slot)
+		{
+			Frames(() => PlayerData().PveMissions.Get() != null && PlayerData().InventoryData.Get().ItemsCount > 0, 5);
+			if (!Screen().Contains(Missions))
+				Open(Menu + "_tabPanel/Missions", Missions + "_missionsScroll/slot0");
+			Open(Missions + "_missionsScroll/" + slot + "/missionButton", MissionInfo);
+		}
+
+		private static void AutoComplete(string status)
+		{
+			Click(MissionInfo + "_btnAutoFight");
+			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
+			Click(Popup + "_btnAccept");
+			Frames(() => Screen().Contains(MissionInfo + "_lblStatus [TextMeshProUGUI] \"" + status + "\""), 5);
+		}
+
+		[Fact]
+		public void AMissionOpensAfterTheOneBeforeItAndIsCompletedAutomaticallyForTokens()
+		{
+			Frames(() => PlayerData().PveMissions.Get() != null, 5);
+			Open(Menu + "_tabPanel/Missions", Missions + "_missionsScroll/slot0");
+			string screen = Screen();
+			Assert.Contains(Missions + "_chaptersScroll/chapter0/ChapterName [TextMeshProUGUI] \"The Outskirts\"", screen);
+			Assert.Contains(Missions + "_missionsScroll/slot1/LockedSection", screen);
+
+			// The second mission waits for the first.
+			Click(Missions + "_missionsScroll/slot1/missionButton");
+			Assert.Contains(Popup + "_lblMessage [TextMeshProUGUI] \"Complete the mission before Second Mission in The Outskirts to open it.\"", Screen());
+			Assert.DoesNotContain(MissionInfo, Screen());
+			Click(Popup + "_btnAccept");
+
+			OpenMission("slot0");
+			Assert.Contains(MissionInfo + "_lblTokens [TextMeshProUGUI] \"5\"", Screen());
+			int soft = Player().Balance.SoftValue;
+
+			// Two tokens for the automatic completion: three stars, the loot, the next mission open.
+			AutoComplete("Completed with 3 stars");
+			Assert.True(Player().PveMissions["pve_mission_1"].Completed);
+			Assert.Equal(3, Player().Inventory[MissionHandlers.TokensItem]);
+			Assert.Equal(soft + 100, Player().Balance.SoftValue);
+			Frames(() => Screen().Contains(MissionInfo + "_lblTokens [TextMeshProUGUI] \"3\""), 5);
+			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Second Mission\"");
+
+			// Back on the list the second mission is open.
+			ScreenDevice.Execute("back");
+			Frames(() => !Screen().Contains(MissionInfo), 5);
+			Assert.Contains(Missions + "_missionsScroll/slot1/AvalibleSection", Screen());
+		}
+
+		[Fact]
+		public void TheAutomaticCompletionBeyondTheTokensAndAFightWithoutHeroesAreRefused()
+		{
+			OpenMission("slot0");
+			Player().Inventory[MissionHandlers.TokensItem] = 1;
+
+			Click(MissionInfo + "_btnAutoFight");
+			Frames(() => Screen().Contains("\"Not enough mission tokens for the automatic completion.\""), 5);
+			Assert.False(Player().PveMissions.ContainsKey("pve_mission_1"));
+			Assert.Equal(1, Player().Inventory[MissionHandlers.TokensItem]);
+			Click(Popup + "_btnAccept");
+			Assert.Contains(MissionInfo + "_lblStatus [TextMeshProUGUI] \"Not completed yet\"", Screen());
+
+			// A new player owns no hero: a mission's fight asks for three.
+			Click(MissionInfo + "_btnFight");
+			Assert.Contains("\"You need at least three heroes to fight this mission.\"", Screen());
+			Assert.Equal(CoreLoop.CoreLoopState.MainMenu, Director.Instance.CoreLoop.CurrentStateType);
+		}
+
+		[Fact]
+		public void AnActMasteredGivesItsRewardOnce()
+		{
+			Player().Inventory[MissionHandlers.TokensItem] = 20;
+			OpenMission("slot0");
+			AutoComplete("Completed with 3 stars");
+			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Second Mission\"");
+			AutoComplete("Completed with 3 stars");
+			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Third Mission\"");
+			AutoComplete("Completed with 3 stars");
+			ScreenDevice.Execute("back");
+			Frames(() => Screen().Contains(Missions + "_chaptersScroll/chapter0/ChapterStars [TextMeshProUGUI] \"9/9\""), 5);
+			int hard = Player().Balance.HardValue;
+
+			// The act chosen, mastered: touching it again takes its reward.
+			Click(Missions + "_chaptersScroll/chapter0/cellButton");
+			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
+			Assert.Equal(hard + MissionHandlers.ActRewardHard, Player().Balance.HardValue);
+			Click(Popup + "_btnAccept");
+			Frames(() => Screen().Contains(Missions + "_chaptersScroll/chapter0/RewardClaimedGO"), 5);
+			Assert.Contains("act_1", Player().PveActsRewarded);
+
+			// Taken: touching it again asks for nothing.
+			Click(Missions + "_chaptersScroll/chapter0/cellButton");
+			Assert.DoesNotContain(Popup, Screen());
 		}
 	}
 }

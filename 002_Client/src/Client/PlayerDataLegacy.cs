@@ -4,7 +4,8 @@
  * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
  * first common data, which the meta server sends when it acknowledges the session. The artefacts
  * (with the artefacts' and items' descriptions the resource system holds) and the black market
- * come from their pushes too; the shop's products from the answer to GetAllProducts (SetProducts).
+ * come from their pushes too, as do the PVE missions and acts, the inventory and the heroes owned
+ * (counted); the shop's products from the answer to GetAllProducts (SetProducts).
  * It is the player's info the services read (IPlayerInfoProvider), from the account and the last
  * common data.
  */
@@ -29,6 +30,10 @@ namespace Client
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> mBlackMarketData = new BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots>(null);
 		private readonly BindType<Shared.Meta.ItemMall.StructuredProducts> mProductsData = new BindType<Shared.Meta.ItemMall.StructuredProducts>(null);
 		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private readonly BindType<global::PveMissions> mPveMissions = new BindType<global::PveMissions>(null);
+		private readonly BindType<global::PveActs> mPveActs = new BindType<global::PveActs>(null);
+		private readonly BindType<IInventoryData> mInventoryData = new BindType<IInventoryData>(null);
+		private readonly BindType<int> mOwnedHeroCount = new BindType<int>(0);
 		private PlayerContextHandler mHandler;
 		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
@@ -72,6 +77,26 @@ namespace Client
 			get { return mServerTimeDelta; }
 		}
 
+		public IReadOnlyBindType<global::PveMissions> PveMissions
+		{
+			get { return mPveMissions; }
+		}
+
+		public IReadOnlyBindType<global::PveActs> PveActs
+		{
+			get { return mPveActs; }
+		}
+
+		public IReadOnlyBindType<IInventoryData> InventoryData
+		{
+			get { return mInventoryData; }
+		}
+
+		public IReadOnlyBindType<int> OwnedHeroCount
+		{
+			get { return mOwnedHeroCount; }
+		}
+
 		public bool HasCommonData { get; private set; }
 
 		public void SetProducts(Shared.Meta.ItemMall.StructuredProducts products)
@@ -99,6 +124,12 @@ namespace Client
 			var artefacts = Client.CoreLoop.ArtefactsData.Create(mArtefactsData);
 			if (ResourceSystem.Instance != null)
 				artefacts.SetDescriptionsData(ResourceSystem.Instance.LoadArtefactsData(), ResourceSystem.Instance.LoadInventoryData());
+			var inventory = new InventoryData();
+			if (ResourceSystem.Instance != null)
+				inventory.SetDescriptionsData(ResourceSystem.Instance.LoadInventoryData());
+			mInventoryData.Set(inventory);
+			mPveMissions.Set(null);
+			mPveActs.Set(null);
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
 		}
@@ -126,6 +157,45 @@ namespace Client
 			if (market != null)
 				mBlackMarketData.Set(market, true);
 		}
+		/// <summary>The missions' records merge into those the player has (a push names those changed).</summary>
+		private void OnUpdatePveMissions(IDataStruct response)
+		{
+			var missions = response as Shared.Protocol.PlayerContext.PveMissions;
+			if (missions == null)
+				return;
+			var held = mPveMissions.Get() ?? new global::PveMissions();
+			held.Init(missions);
+			mPveMissions.Set(held, true);
+		}
+
+		private void OnUpdatePveActs(IDataStruct response)
+		{
+			var acts = response as Shared.Protocol.PlayerContext.PveActs;
+			if (acts == null)
+				return;
+			var held = mPveActs.Get() ?? new global::PveActs();
+			held.Init(acts);
+			mPveActs.Set(held, true);
+		}
+
+		private void OnUpdateInventory(IDataStruct response)
+		{
+			var inventory = response as Shared.Protocol.PlayerContext.Inventory;
+			if (inventory != null && mInventoryData.Get() != null)
+			{
+				mInventoryData.Get().Update(inventory.Items);
+				mInventoryData.Set(mInventoryData.Get(), true);
+			}
+		}
+
+		/// <summary>The server's hero list names the heroes owned.</summary>
+		private void OnUpdateHeroes(IDataStruct response)
+		{
+			var heroes = response as Shared.Protocol.PlayerContext.Heroes;
+			if (heroes != null)
+				mOwnedHeroCount.Set(heroes.Items != null ? heroes.Items.Length : 0);
+		}
+
 		#region IPlayerInfoProvider
 
 		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
@@ -146,6 +216,10 @@ namespace Client
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefacts, owner.OnUpdateArtefacts);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefactMarket, owner.OnUpdateArtefactMarket);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveMissions, owner.OnUpdatePveMissions);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveActs, owner.OnUpdatePveActs);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateInventory, owner.OnUpdateInventory);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
 			}
 		}
 	}

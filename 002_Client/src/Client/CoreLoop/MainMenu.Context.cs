@@ -5,8 +5,8 @@
  * once), the news (from GameConfig.NewsUrl) and the descriptions the resource system holds (the
  * summoner's powers' among them, ISummonerPowerDescriptionProvider). On
  * entering, the shop's products are asked for (UpdateProducts). Services no built part makes
- * (social networks, statistics, tutorial, support) are null; a battle or the party lobby cannot
- * be started from here yet (logged).
+ * (social networks, statistics, tutorial, support) are null; a PVE mission's battle goes to
+ * matchmaking's lobby, other battles and the party lobby cannot be started from here yet (logged).
  */
 using System;
 using Client.Core;
@@ -25,7 +25,7 @@ using UISystem;
 
 namespace Client.CoreLoop
 {
-	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, ISummonerPowerDescriptionProvider, INetworkResponseListener
+	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, ISummonerPowerDescriptionProvider, IMissionsDescriptionProvider, INetworkResponseListener
 	{
 		private static IBillingManager sBilling;
 		private FeatureAvailabilityNotifier mFeatureNotifier;
@@ -34,6 +34,7 @@ namespace Client.CoreLoop
 		private IInventoryDescriptions mInventoryDescriptions;
 		private ISparksDescriptions mSparksDescriptions;
 		private ISummonersPowerDescriptions mSummonersPowers;
+		private IMissionsData mMissions;
 
 		private void EnterContext()
 		{
@@ -99,6 +100,21 @@ namespace Client.CoreLoop
 			}
 		}
 
+		public IMissionsDescriptionProvider MissionsInfoProvider
+		{
+			get { return this; }
+		}
+
+		IMissionsData IMissionsDescriptionProvider.MissionsDescription
+		{
+			get
+			{
+				if (mMissions == null)
+					mMissions = ResourceSystem.Instance.LoadMissionData();
+				return mMissions;
+			}
+		}
+
 		public IStatisticProvider Statistics
 		{
 			get { return null; }
@@ -154,9 +170,19 @@ namespace Client.CoreLoop
 			get { return Shared.UnixTime.UnixTimeNowServer(_context.PlayerData.ServerTimeDelta.Get()); }
 		}
 
+		/// <summary>
+		/// A PVE mission's battle goes through matchmaking's lobby to the battle server's PVE mission
+		/// (as the PVE menu's do: a join request names no mission); other battle types are logged.
+		/// </summary>
 		public void SwitchToAsyncBattle(Shared.Meta.BattleType type, string missionID, AsyncBattleContextFlags flags = AsyncBattleContextFlags.Nothing)
 		{
-			Log.w("Main menu: no battle state to start the {0} battle of {1} in", type, missionID);
+			if (type != Shared.Meta.BattleType.AsyncPVE)
+			{
+				Log.w("Main menu: no battle state to start the {0} battle of {1} in", type, missionID);
+				return;
+			}
+			Log.i("Main menu: mission {0}", missionID);
+			_context.SwitchState(CoreLoopState.SyncLobby, new SyncLobbyParameters { Location = Shared.Battle.BattleScriptType.Pve });
 		}
 
 		public void GoToPartyLobby(JoinBattleState battleState)

@@ -35,6 +35,10 @@ namespace Client.CoreLoop
 					return new MainMenuBlackMarketScreen(this, this);
 				case ScreenType.SummonerPowers:
 					return new MainMenuSummonerPowerScreen(this, this, this);
+				case ScreenType.Missions:
+					return new MainMenuMissionsScreen(this, this);
+				case ScreenType.MissionInfo:
+					return new MainMenuMissionInfoScreen(this, this);
 				default:
 					return null;
 			}

@@ -33,15 +33,16 @@ namespace Client.UI
 
 #if CONTEXT_HOLDER_SUBSYSTEMS
         // The descriptions of subsystems no built screen reads (heroes, avatars, rewards queues,
-        // battle items, quests, achievements, missions): their types are not in the build.
+        // battle items, quests, achievements): their types are not in the build.
         IHeroDescriptionProvider HeroInfoProvider { get; }
         IAvatarDescriptionProvider AvatarDescriptionProvider { get; }
         IRewardsQueueDescriptionsProvider RewardsQueueInfoProvider { get; }
         IBattleItemsDescriptionsProvider BattleItemsDescriptionsProvider { get; }
         IQuestsDescriptionProvider QuestsInfoProvider { get; }
         IAchievementsDescriptionsProvider Achievements { get; }
-        IMissionsDescriptionProvider MissionsInfoProvider { get; }
 #endif
+
+        IMissionsDescriptionProvider MissionsInfoProvider { get; }
 
         IInventoryDescriptionsProvider InventoryDescriptionsProvider { get; }
 

@@ -20,9 +20,9 @@ namespace Client.UI
 
         bool IsMissionEnabled(string missionUid);
         /// <summary>
-        /// Returns a nested PVEPlayerData type.
+        /// The player's record of the mission (PveMissions.cs); null when never played.
         /// </summary>
-        PVEPlayerData.MissionData GetMissionData(string missionUid);
+        MissionData GetMissionData(string missionUid);
         string GetLockedMessageForMission(string missionUid);
     }
 }

@@ -11,6 +11,10 @@ namespace Client.UI
         public bool IsLastAvalible;
 		public int StarsAchieved;
         public string MissionUid;
+        /// <summary>
+        /// The mission's shown name.
+        /// </summary>
+        public string MissionName;
         public string MissionIconPath;
         /// <summary>
         /// The hero power a player needs for this mission.

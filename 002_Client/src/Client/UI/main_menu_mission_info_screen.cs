@@ -7,10 +7,8 @@ using MetaGame;
 using Shared.CommonData;
 using Shared.Meta;
 using Shared.Battle;
-using Shared.Battle.Common;
 using Shared.Protocol;
 using UISystem;
-using Log = Client.Core.Log;
 
 namespace Client.UI
 {
@@ -219,7 +217,7 @@ namespace Client.UI
 
         private void HandleBtnFightClick()
         {
-            if (_contextHolder.PlayerData.HeroCollection.Get().OwnedHeroCount < MIN_OWNED_HEROES_FOR_START_MISSION)
+            if (_contextHolder.PlayerData.OwnedHeroCount.Get() < MIN_OWNED_HEROES_FOR_START_MISSION)
             {
                 string message = I2.Loc.ScriptLocalization.Get("main_menu/campaign_locked_not_enough_heroes_text");
                 string caption = I2.Loc.ScriptLocalization.Get("main_menu/campaign_locked_title");
@@ -234,22 +232,16 @@ namespace Client.UI
         }
 
         /// <summary>
-        /// Auto-complete sends a zero-length PVE result with three stars and autoPlay set, and the
+        /// Auto-complete sends a zero-length PVE result with three stars and automatic set, and the
         /// server decides whether the player has enough tokens.
         /// </summary>
         private void HandleBtnAutoFightClick()
         {
             var playerResult = new BattlePlayerResult();
             playerResult.PlayerId = _contextHolder.PlayerData.PlayerID;
-            var battleResult = new BattleResult()
-            {
-                BattleType = BattleType.PVE,
-                Duration = 0,
-                StartTime = DateTime.UtcNow,
-                PlayerResults = new[] {playerResult}
-            };
-            var requestData = new SaveAsyncPveBattleResultRequest(battleResult, null, _missionInfo.ParentChapter.Uid,
-                _missionInfo.Uid, playMusic: true, star: 3, autoPlay: true);
+            playerResult.ResultType = BattleResultType.Win;
+            var requestData = new SaveAsyncPveBattleResultRequest(BattleType.AsyncPVE, new[] { playerResult }, 0,
+                _missionInfo.ParentChapter.Uid, _missionInfo.Uid, completed: true, stars: 3, automatic: true);
             SendCompletePveMission(requestData);
         }
 
@@ -279,7 +271,7 @@ namespace Client.UI
             }
         }
 
-        private void OnPveMissionsDataChanged(PVEPlayerData.MissionDataCollection data)
+        private void OnPveMissionsDataChanged(PveMissions data)
         {
             var mission = data.GetMissionData(_missionInfo);
             _screenController.UpdateMission(mission, GetUserTokensForMissions(), IsMissionEnabled(_nextMissionUid));
@@ -388,14 +380,14 @@ namespace Client.UI
                 _screenController.SetNetworkButtonsActive(true);
                 _processingMessage = null;                
             };
-            _processingMessage = _contextHolder.Network.enqueueToSend(
-                MetaCommand.AsyncBattle,
-                (byte)AsyncBattleCommand.SaveAsyncBattleResult,
+            _processingMessage = _contextHolder.Network.SendQuery(
+                MetaCommand.Battle,
+                (byte)BattleSubCommand.SaveBattleResult,
                 requestData,
                 this);
             _processingMessage.ResponseHandler(msg =>
                 {
-                    if (msg.ResponseState != Error.None)
+                    if (msg.ResponseState != Error.Success)
                     {
                         Log.e("Can't complete pve mission '{0}'", msg.ResponseState);
                         var alert = WidgetAlertPopupController.CreateWarningAlert(
@@ -446,22 +438,15 @@ namespace Client.UI
                 return;
             }
 
+            // A win the developer forces: the protocol here has no result type of its own for it.
             var playerResult = new BattlePlayerResult()
             {
-                ResultType = BattleResultType.GM_FORCE_WIN,
+                ResultType = BattleResultType.Win,
                 PlayerId = _contextHolder.PlayerData.PlayerID,
             };
 
-            var battleResult = new BattleResult()
-            {
-                BattleType = BattleType.PVE,
-                Duration = 0,
-                StartTime = DateTime.UtcNow,
-                PlayerResults = new[] { playerResult }
-            };
-
-            var requestData = new SaveAsyncPveBattleResultRequest(battleResult, null, _missionInfo.ParentChapter.Uid,
-                _missionInfo.Uid, playMusic: true, star: stars, autoPlay: false);
+            var requestData = new SaveAsyncPveBattleResultRequest(BattleType.AsyncPVE, new[] { playerResult }, 0,
+                _missionInfo.ParentChapter.Uid, _missionInfo.Uid, completed: true, stars: stars, automatic: false);
             SendCompletePveMission(requestData);
         }
 
@@ -576,12 +561,12 @@ namespace Client.UI
 
         #region IUserMissionsDataProvider
 
-        private void OnPveMissionsDataChanged(PVEPlayerData.MissionDataCollection data)
+        private void OnPveMissionsDataChanged(PveMissions data)
         {
             _screenController.RefreshMissions();
         }
 
-        private void OnPveActDataChanged(PVEPlayerData.ActDataCollection data)
+        private void OnPveActDataChanged(PveActs data)
         {
             _screenController.RefreshActs();
         }
@@ -601,10 +586,10 @@ namespace Client.UI
             }
 
             var requestData = new PveActRewarRequest(chapterUid, true);
-            _claimRewardProcessingMessage = _contextHolder.Network.enqueueToSend(MetaCommand.PVE_MISSIONS, (byte)MissionsCommand.CLAIM_ACT_REWARD, requestData, this);
+            _claimRewardProcessingMessage = _contextHolder.Network.SendQuery(MetaCommand.PVE_MISSIONS, (byte)MissionsCommand.CLAIM_ACT_REWARD, requestData, this);
             _claimRewardProcessingMessage.ResponseHandler(msg =>
                 {
-                    if (msg.ResponseState != Error.None)
+                    if (msg.ResponseState != Error.Success)
                     {
                         Log.e("Can't get mastering reward for chapter(uid:'{1}') with error message '{0}'", msg.ResponseState, chapterUid);
                     }
@@ -795,7 +780,7 @@ namespace Client.UI
             return true;
         }
 
-        PVEPlayerData.MissionData IUserMissionsDataProvider.GetMissionData(string missionUid)
+        MissionData IUserMissionsDataProvider.GetMissionData(string missionUid)
         {
             var missionsData = _contextHolder.PlayerData.PveMissions.Get();
             if (missionsData == null)

@@ -160,8 +160,22 @@ namespace MetaGame
 		InGamePurchase,
 		ArtefactMarket,
 		/// <summary>
-		/// ArtefactMarket is 19, so max is 20.
+		/// The PVE campaign (MissionsCommand).
 		/// </summary>
+		PVE_MISSIONS,
+		/// <summary>
+		/// PVE_MISSIONS is 20, so max is 21.
+		/// </summary>
+		max
+	}
+
+	public enum MissionsCommand : byte
+	{
+		Undefined = 0,
+		/// <summary>
+		/// Takes the reward of an act with three stars (PveActRewarRequest).
+		/// </summary>
+		CLAIM_ACT_REWARD,
 		max
 	}
 
@@ -181,6 +195,7 @@ namespace MetaGame
 		UpdateTutorialMissions,
 		UpdateArtefacts,
 		UpdateArtefactMarket,
+		UpdatePveActs,
 		max
 	}
 

@@ -274,6 +274,8 @@ namespace Meta.Client.Network
                 return ((PurchasesSubCommand)subCommand).ToString();
                 case MetaCommand.ArtefactMarket:
                 return subCommand.ToString();
+                case MetaCommand.PVE_MISSIONS:
+                return ((MissionsCommand)subCommand).ToString();
                 case MetaCommand.RewardQueue:
                 return ((RewardQueueSubCommand)subCommand).ToString();
                 case MetaCommand.Offer:
