@@ -138,7 +138,7 @@ public class GameConfig
 	public IReadOnlyBindType<float> voiceValue { get { return GameSettings.VoiceValue; } }
 	public IReadOnlyBindType<float> interfaceSoundValue { get { return GameSettings.InterfaceSoundValue; } }
 
-	/// <summary>The base URL of the news (its index.json and images); empty: no news.</summary>
+	/// <summary>The base URL of the news (its index.json and images); empty: the auth server's (its news/).</summary>
 	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
 	/// <summary>Playing without the meta server: the main menu's missions are all open while it is not connected.</summary>
 	public BindType<bool> offlineMode = new BindType<bool>(false);

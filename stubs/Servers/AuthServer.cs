@@ -11,6 +11,8 @@
  *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
  *                  unknown key, 400 for a body that is not such JSON
  *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
+ *   GET /news/index.json, /news/Images/NAME: the news feed (the game's News reads it), the files of
+ *                Data/news beside the program; 404 for a file not there
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -153,10 +155,34 @@ namespace Servers
                     Social(context, path);
                     return;
                 default:
+                    if (path.StartsWith("news/", StringComparison.Ordinal))
+                    {
+                        News(context, path);
+                        return;
+                    }
                     mLog.Write(Name, "{0} /{1}: no such endpoint", request.HttpMethod, path);
                     Reply(context, 404, new { error = "no such endpoint: /" + path });
                     return;
             }
+        }
+
+        private void News(HttpListenerContext context, string path)
+        {
+            string file = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "Data", path));
+            string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "Data", "news")) + Path.DirectorySeparatorChar;
+            if (!file.StartsWith(root, StringComparison.Ordinal) || !File.Exists(file))
+            {
+                mLog.Write(Name, "GET /{0}: no such news file", path);
+                Reply(context, 404, new { error = "no such news file: /" + path });
+                return;
+            }
+            byte[] body = File.ReadAllBytes(file);
+            context.Response.StatusCode = 200;
+            context.Response.ContentType = file.EndsWith(".json", StringComparison.Ordinal) ? "application/json" : "image/png";
+            context.Response.ContentLength64 = body.Length;
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+            mLog.Write(Name, "GET /{0}: {1} bytes", path, body.Length);
         }
 
         private void Login(HttpListenerContext context)

@@ -23,13 +23,22 @@ namespace Client.Tests
 
 		public MainMenuScreensTests()
 		{
+			mServers.Start();
+			StartGame();
+		}
+
+		/// <summary>A new game (a new guest) against the servers, in the main menu with its data; the news read nowhere yet.</summary>
+		private void StartGame()
+		{
 			if (MonoSingleton<Director>.Exists)
 				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
 			if (UISystem.WindowsPool.Instance != null)
 				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
 			PlayerPrefs.DeleteKey("AccountKey");
+			string newsStorage = Path.Combine(PersistentDataPath.persistentDataPath, "News");
+			if (Directory.Exists(newsStorage))
+				Directory.Delete(newsStorage, true);
 			mDirector = new GameObject("Director");
 			mDirector.AddComponent<Director>();
 			// In the main menu with the artefacts, the market and the shop's products from the meta server.
@@ -39,6 +48,7 @@ namespace Client.Tests
 
 		public void Dispose()
 		{
+			GameConfig.GetInstance().NewsUrl.Set(string.Empty);
 			UnityEngine.Object.DestroyImmediate(mDirector);
 			mServers.Stop();
 		}
@@ -289,6 +299,55 @@ namespace Client.Tests
 			// Taken: touching it again asks for nothing.
 			Click(Missions + "_chaptersScroll/chapter0/cellButton");
 			Assert.DoesNotContain(Popup, Screen());
+		}
+
+		private const string News = "UI/Normal/GUI_news_screen(Clone)/";
+
+		[Fact]
+		public void TheNewsAreShownTheOneShownMarkedReadAndItsLinkOpened()
+		{
+			// The feed (the auth server's) has two unread items: the News tab shows its badge.
+			Frames(() => Screen().Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image]"), 5);
+			Open(Menu + "_tabPanel/News", News + "_newsScroll/news1");
+			string screen = Screen();
+			Assert.Contains(News + "_content/_lblTitle [TextMeshProUGUI] \"Season of the Forest\"", screen);
+			Assert.Contains(News + "_content/_lblText [TextMeshProUGUI] \"The Old Forest is open to every summoner who has taken the Outskirts.\"", screen);
+			Assert.Contains(News + "_content/_imgNews [Image]", screen);
+			Assert.Contains(News + "_newsScroll/news1/_unreadBadge", screen);
+			Assert.DoesNotContain(News + "_newsScroll/news0/_unreadBadge", screen);
+
+			// The second one: shown, read; no link, no link button. Nothing unread is left.
+			Click(News + "_newsScroll/news1/_button");
+			screen = Screen();
+			Assert.Contains(News + "_content/_lblTitle [TextMeshProUGUI] \"The black market\"", screen);
+			Assert.DoesNotContain(News + "_content/_btnLink", screen);
+			Assert.DoesNotContain(News + "_newsScroll/news1/_unreadBadge", screen);
+			Assert.Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image(disabled)]", screen);
+
+			Click(News + "_newsScroll/news0/_button");
+			var output = new StringWriter();
+			var console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				Click(News + "_content/_btnLink");
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", output.ToString());
+		}
+
+		[Fact]
+		public void WithoutAFeedTheNewsScreenSaysThereIsNoNews()
+		{
+			GameConfig.GetInstance().NewsUrl.Set("http://127.0.0.1:1/news");
+			StartGame();
+			Open(Menu + "_tabPanel/News", News);
+			Frames(() => Screen().Contains(News + "_lblNoNews [TextMeshProUGUI] \"No news yet.\""), 5);
+			Assert.DoesNotContain(News + "_content", Screen());
+			Assert.DoesNotContain(News + "_newsScroll/news0", Screen());
 		}
 	}
 }

@@ -2,9 +2,9 @@
  * The main menu as its screens' context holder (IContextHolder): the player's data (the core
  * loop's), the meta connection, the main-menu window as the control frame, the badges of the
  * features (FeatureAvailabilityNotifier over the player's data), the store (BillingManager, made
- * once), the news (from GameConfig.NewsUrl) and the descriptions the resource system holds (the
- * summoner's powers' among them, ISummonerPowerDescriptionProvider). On
- * entering, the shop's products are asked for (UpdateProducts). Services no built part makes
+ * once), the news (from GameConfig.NewsUrl, else the auth server's: checked on entering, the News tab's badge shown while
+ * an item is unread) and the descriptions the resource system holds (the summoner's powers', the
+ * missions'). On entering, the shop's products are asked for (UpdateProducts). Services no built part makes
  * (social networks, statistics, tutorial, support) are null; a PVE mission's battle goes to
  * matchmaking's lobby, other battles and the party lobby cannot be started from here yet (logged).
  */
@@ -43,11 +43,34 @@ namespace Client.CoreLoop
 				mFeatureNotifier = new FeatureAvailabilityNotifier(_context.PlayerData);
 				mPlayerDataV2 = new PlayerDataV2(_context.PlayerData);
 				string newsUrl = Director.Instance.GameConfig.NewsUrl.Get();
-				mNews = string.IsNullOrEmpty(newsUrl) ? null : new News(newsUrl);
+				if (string.IsNullOrEmpty(newsUrl))
+					newsUrl = Director.Instance.GameConfig.AuthServerAddress.Get().TrimEnd('/') + "/news";
+				mNews = new News(newsUrl);
+				mNews.Init();
+				mNews.LoadNewsData();
 			}
 			if (sBilling == null)
 				sBilling = new BillingManager();
 			UpdateProducts();
+			if (mNews != null)
+			{
+				// The News tab shows a badge while an item is unread.
+				mNews.HasUnreadNews.TypedValueChanged += HandleUnreadNews;
+				HandleUnreadNews(mNews.HasUnreadNews.Get());
+				mNews.CheckNews();
+			}
+		}
+
+		private void ExitContext()
+		{
+			if (mNews != null)
+				mNews.HasUnreadNews.TypedValueChanged -= HandleUnreadNews;
+		}
+
+		private void HandleUnreadNews(bool hasUnread)
+		{
+			if (mMainMenu != null)
+				mMainMenu.SwitchNotificationBadge(MainMenuButtonType.News, hasUnread);
 		}
 
 		public SocialNetworks SocialNetworks

@@ -39,6 +39,8 @@ namespace Client.CoreLoop
 					return new MainMenuMissionsScreen(this, this);
 				case ScreenType.MissionInfo:
 					return new MainMenuMissionInfoScreen(this, this);
+				case ScreenType.News:
+					return new MainMenuNewsScreen(this, this);
 				default:
 					return null;
 			}

@@ -39,6 +39,7 @@ namespace Client.CoreLoop
 
 		public override void Exit()
 		{
+			ExitContext();
 			HideAllScreen();
 			if (WindowsPool.Instance != null)
 				WindowsPool.Instance.HideWindow(mMainMenu);

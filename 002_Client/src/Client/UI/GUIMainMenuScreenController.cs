@@ -213,6 +213,19 @@ namespace Client.UI
         }
 
         /// <summary>
+        /// The badge of the state buttons of the type (the News tab's while news is unread).
+        /// </summary>
+        public void SwitchNotificationBadge(MainMenuButtonType type, bool shouldShow)
+        {
+            foreach (UIButtonView tab in LocalView.TabPanel.TabButtons)
+            {
+                var button = tab as GUIMainMenuStateButtonView;
+                if (button != null && button.Type == type)
+                    button.SwitchNotificationBadge(shouldShow);
+            }
+        }
+
+        /// <summary>
         /// The left panel (the buffs) belongs to the home screen.
         /// </summary>
         public void UpdateLeftPanelForScreen(ScreenType type)

@@ -1,7 +1,4 @@
 using Client.Core;
-using Client.UI.Native;
-using Meta.Client.Core;
-using Meta.Client.News;
 using UISystem;
 
 namespace Client.UI
