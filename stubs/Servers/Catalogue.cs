@@ -1,9 +1,10 @@
 /*
  * Stand-in game servers: the shop catalogue and the starting balance, read from a data file in the
  * project's storage XML form (CStorageSerializer/StorageFolder; Data/products.xml is the one
- * shipped). Each product grants one item of kind Hero, Rune or RuneSet, with the item parameters
- * ItemMall's descriptions name (HeroID, RuneID), and has one or more prices (ItemMall.Price: an id
- * and hard/soft/uncom/rare amounts). Layout:
+ * shipped). Each product grants one item of kind Hero, Rune, RuneSet or InventoryItem (Count of the
+ * inventory item, 1 when not given: the item mall's resource packs), with the item parameters
+ * ItemMall's descriptions name (HeroID, RuneID, ItemID), and has one or more prices (ItemMall.Price:
+ * an id and hard/soft/uncom/rare amounts). Layout:
  *
  *   <folder>
  *     <folder name="StartBalance"> <int name="Hard">..</int> <int name="Soft">..</int> (Uncom, Rare) </folder>
@@ -11,7 +12,7 @@
  *       <folder name="any label">
  *         <int name="Id">101</int> <str name="Type">Hero</str>
  *         <str name="Name">..</str> <str name="Description">..</str> <str name="Icon">..</str>
- *         <folder name="Params"> <int name="HeroID">1</int> </folder>
+ *         <folder name="Params"> <int name="HeroID">1</int> </folder>   (an InventoryItem: ItemID, and <int name="Count">)
  *         <folder name="Prices"> <folder name="any label"> <int name="Id">1</int> <int name="Soft">500</int> </folder> </folder>
  *       </folder>
  *     </folder>
@@ -65,13 +66,22 @@ namespace Servers
 
         public ItemMall.Product[] Products { get; private set; }
 
+        private static readonly Dictionary<long, int> sCounts = new Dictionary<long, int>();
+
+        /// <summary>How many of its inventory item an InventoryItem product grants.</summary>
+        public int CountOf(ItemMall.Product product)
+        {
+            int count;
+            return sCounts.TryGetValue(product.Id, out count) ? count : 1;
+        }
+
         public ItemMall.Product Find(long productId)
         {
             ItemMall.Product product;
             return mById.TryGetValue(productId, out product) ? product : null;
         }
 
-        /// <summary>The catalogue grouped by kind, as AllItemMallProductsResponse carries it: the heroes with their prices.</summary>
+        /// <summary>The catalogue grouped by kind, as AllItemMallProductsResponse carries it: the heroes and the inventory items with their prices.</summary>
         public ItemMall.StructuredProducts Structured()
         {
             return new ItemMall.StructuredProducts
@@ -83,7 +93,11 @@ namespace Servers
                     .ToArray(),
                 RuneLevels = new ItemMall.RuneLevel[0],
                 EquipmentLevelUps = new ItemMall.EquipmentLevelUp[0],
-                InventoryItems = new ItemMall.InventoryItem[0],
+                InventoryItems = Products
+                    .Where(p => p.Item.ItemType == ItemMall.Item.Type.InventoryItem)
+                    .Select(p => new ItemMall.InventoryItem(p.Item.ParamAs<short>(ItemMall.InventoryItemItemDescription.ITEM_ID),
+                        p.Prices.Select(price => new Currencies(price)).ToArray(), p.Id))
+                    .ToArray(),
                 ArtefactShards = ArtefactShards,
                 ArtefactMarketReroll = ArtefactMarketReroll,
                 ArtefactUpgrades = ArtefactUpgrades,
@@ -141,13 +155,14 @@ namespace Servers
             long id = folder.GetItemAsInt("Id");
             ItemMall.Item.Type type;
             if (id <= 0 || !Enum.TryParse(folder.GetItemAsString("Type"), out type)
-                || (type != ItemMall.Item.Type.Hero && type != ItemMall.Item.Type.Rune && type != ItemMall.Item.Type.RuneSet))
+                || (type != ItemMall.Item.Type.Hero && type != ItemMall.Item.Type.Rune && type != ItemMall.Item.Type.RuneSet && type != ItemMall.Item.Type.InventoryItem))
             {
-                throw new InvalidDataException(file + ": product '" + folder.Name + "' needs a positive Id and a Type of Hero, Rune or RuneSet");
+                throw new InvalidDataException(file + ": product '" + folder.Name + "' needs a positive Id and a Type of Hero, Rune, RuneSet or InventoryItem");
             }
 
             // The parameters the game's item description names for the kind, all of them.
-            var description = ItemMall.ItemDescriptions.First(d => d.Type == type);
+            // (The game's list of descriptions leaves the inventory item's out.)
+            var description = type == ItemMall.Item.Type.InventoryItem ? new ItemMall.InventoryItemItemDescription() : ItemMall.ItemDescriptions.First(d => d.Type == type);
             var paramsFolder = folder.GetFolder("Params") ?? new StorageFolder();
             var itemParams = description.Params.Select(p =>
             {
@@ -174,6 +189,11 @@ namespace Servers
             if (prices.Count == 0 || prices.Any(p => p.Id <= 0 || p.IsNegative()))
             {
                 throw new InvalidDataException(file + ": product " + id + " needs prices with positive ids and no negative amount");
+            }
+
+            if (type == ItemMall.Item.Type.InventoryItem)
+            {
+                sCounts[id] = folder.GetItemAsString("Count") != null ? folder.GetItemAsInt("Count") : 1;
             }
 
             return new ItemMall.Product(id, folder.GetItemAsString("Name"), folder.GetItemAsString("Description"), folder.GetItemAsString("Icon"),

@@ -1,10 +1,12 @@
 /*
  * Stand-in game servers: the meta server's shop and rune requests and the player context it
  * pushes. Purchases/GetAllProducts lists the catalogue (Catalogue.cs); Purchases/PurchaseProduct
- * checks the chosen ItemMall.Price against the balance with the game's Currencies methods, debits
- * it, gives the item (a hero with one default rune set, a rune of an owned hero, or one more rune
- * set of an owned hero) and pushes the player context: UpdateCommonData (the balance),
- * UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets. Runes/UpdateRuneSet sets or
+ * checks the chosen ItemMall.Price (price id 0: the product's first) against the balance with the
+ * game's Currencies methods, debits it, gives the item (a hero with one default rune set, a rune of
+ * an owned hero, or one more rune set of an owned hero) and pushes the player context:
+ * UpdateCommonData (the balance), UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets;
+ * an inventory item (a resource pack: its Count of the item) goes to the inventory, and
+ * UpdateCommonData and UpdateInventory are pushed. Runes/UpdateRuneSet sets or
  * updates a rune set of an owned hero (a set id the hero lacks makes a new set, 0 the next free
  * id) and pushes UpdateRuneSets; its runes must not repeat (the game's bot sets runes 1..N right
  * after buying a hero, so owning them is not required).
@@ -57,7 +59,8 @@ namespace Servers
                 return Answer.Fail(Error.PurchaseNotFound, "product " + request.productId);
             }
 
-            var price = product.Prices.FirstOrDefault(p => p.Id == request.priceId);
+            // Price 0: the product's first (the item mall's sections know a product's prices, not their ids).
+            var price = request.priceId == 0 ? product.Prices.FirstOrDefault() : product.Prices.FirstOrDefault(p => p.Id == request.priceId);
             if (price == null)
             {
                 return Answer.Fail(Error.PriceNotFound, "product " + product.Id + ", price " + request.priceId);
@@ -126,6 +129,16 @@ namespace Servers
                     short setId = (short)(hero.RuneSets.Max(s => s.Id) + 1);
                     hero.RuneSets.Add(new HeroRuneSet(heroId, setId, "Set " + setId, false, new Runes(new Rune[0])));
                     break;
+                case ItemMall.Item.Type.InventoryItem:
+                    short itemId = item.ParamAs<short>(ItemMall.InventoryItemItemDescription.ITEM_ID);
+                    MissionHandlers.InventoryOf(player);
+                    int held;
+                    player.Inventory.TryGetValue(itemId, out held);
+                    player.Inventory[itemId] = held + call.State.Catalogue.CountOf(product);
+                    call.Push(player, PlayerContextSubCommand.UpdateCommonData, CommonData(player));
+                    call.Push(player, PlayerContextSubCommand.UpdateInventory, MissionHandlers.InventoryOf(player));
+                    return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + call.State.Catalogue.CountOf(product) + " of item " + itemId
+                        + ") for " + Text(price) + ": balance " + Text(before) + " -> " + Text(player.Balance));
             }
 
             PushContext(call, hero);

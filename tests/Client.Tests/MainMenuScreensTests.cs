@@ -349,5 +349,63 @@ namespace Client.Tests
 			Assert.DoesNotContain(News + "_content", Screen());
 			Assert.DoesNotContain(News + "_newsScroll/news0", Screen());
 		}
+
+		private const string ItemMall = "UI/Normal/GUI_item_mall_screen(Clone)/";
+
+		[Fact]
+		public void TheItemMallSellsResourcePacksAndRefusesOneBeyondTheBalance()
+		{
+			Frames(() => PlayerData().InventoryData.Get().ItemsCount > 0, 5);
+			Open(Menu + "_tabPanel/ItemMall", ItemMall + "_resourcesSection/_slots0/_lblName [TextMeshProUGUI] \"Mission tokens\"");
+			Assert.Contains(ItemMall + "_resourcesSection/_slots0/_lblPrice [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 20\"", Screen());
+			Assert.DoesNotContain(ItemMall + "_resourcesSection/_slots1 ", Screen());
+			int hard = Player().Balance.HardValue;
+
+			// Five mission tokens for 20 hard.
+			Click(ItemMall + "_resourcesSection/_slots0");
+			Frames(() => PlayerData().InventoryData.Get().GetItemCount(MissionHandlers.TokensItem) == MissionHandlers.StartTokens + 5, 5);
+			Assert.Equal(hard - 20, Player().Balance.HardValue);
+			Assert.Contains("_lblHardBalance [TextMeshProUGUI] \"" + (hard - 20) + "\"", Screen());
+
+			// Not more than the balance holds.
+			var player = Player();
+			player.Balance = new Shared.Meta.Currencies(10, player.Balance.SoftValue, 0, 0);
+			Click(ItemMall + "_resourcesSection/_slots0");
+			Frames(() => Screen().Contains("\"Your balance does not hold the price of this pack.\""), 5);
+			Assert.Equal(MissionHandlers.StartTokens + 5, Player().Inventory[MissionHandlers.TokensItem]);
+			Assert.Equal(10, Player().Balance.HardValue);
+		}
+
+		[Fact]
+		public void TheItemMallsSubscriptionButtonOpensTheOfferWhichSaysWhenTheStoreHasNone()
+		{
+			Open(Menu + "_tabPanel/ItemMall", ItemMall + "_btnSubscription");
+			Click(ItemMall + "_btnSubscription");
+			// The store stand-in sells no subscription: the offer says so and only closes.
+			const string Offer = "UI/System/GUI_BasePopup(Clone)/";
+			string screen = Screen();
+			Assert.Contains(Offer + "_lblTitle [TextMeshProUGUI] \"Premium\"", screen);
+			Assert.Contains(Offer + "_lblMessage [TextMeshProUGUI] \"The premium account cannot be bought here.\"", screen);
+			Assert.Contains(Offer + "_lblAcceptButton [TextMeshProUGUI] \"Close\"", screen);
+			Click(Offer + "_btnAccept");
+			Assert.DoesNotContain(Offer, Screen());
+			Assert.Contains(ItemMall + "_btnSubscription", Screen());
+		}
+
+		[Fact]
+		public void TheAlertPopupsNoButtonClosesItWithoutItsAction()
+		{
+			OpenMarket();
+			int hard = Player().Balance.HardValue;
+
+			// The reroll's confirmation (GUIMessageAlertController's dialog): its no button only closes it.
+			Open(Market + "_rerollBtn", Popup + "_btnCancel");
+			Click(Popup + "_btnCancel");
+			Assert.DoesNotContain(Popup, Screen());
+			for (int i = 0; i < 10; i++)
+				EngineLoop.RunFrame();
+			Assert.Equal(0, Player().Market.CountOfRerolls);
+			Assert.Equal(hard, Player().Balance.HardValue);
+		}
 	}
 }

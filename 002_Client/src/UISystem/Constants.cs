@@ -49,6 +49,7 @@ namespace UISystem
             GUI_news_screen,
             GUI_missions_screen,
             GUI_mission_info_screen,
+            GUI_item_mall_screen,
         }
 
         /// <summary>

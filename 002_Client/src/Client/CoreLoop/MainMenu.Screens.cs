@@ -41,6 +41,8 @@ namespace Client.CoreLoop
 					return new MainMenuMissionInfoScreen(this, this);
 				case ScreenType.News:
 					return new MainMenuNewsScreen(this, this);
+				case ScreenType.ItemMall:
+					return new MainMenuItemMallScreen(this, this);
 				default:
 					return null;
 			}

@@ -22,7 +22,7 @@ namespace Client.UI
             { MainMenuButtonType.Quests, ScreenType.Quests },
             { MainMenuButtonType.Friends, ScreenType.Friends },
             { MainMenuButtonType.InviteFBFriends, ScreenType.InviteFBFriends },
-            { MainMenuButtonType.ItemMall, ScreenType.Store },
+            { MainMenuButtonType.ItemMall, ScreenType.ItemMall },
             { MainMenuButtonType.Inventory, ScreenType.Inventory },
             { MainMenuButtonType.RewardsQueue, ScreenType.RewardsQueue },
             { MainMenuButtonType.News, ScreenType.News },
