@@ -142,9 +142,20 @@ public class GameConfig
 	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
 	/// <summary>Playing without the meta server: the main menu's missions are all open while it is not connected.</summary>
 	public BindType<bool> offlineMode = new BindType<bool>(false);
-
+	// Pushes and statistics (issue 11): the push service's application and sender ids and the seconds
+	// between its keep-alive tags; the game server that takes the statistics events.
+	public BindType<string> OneSignalApplicationId = new BindType<string>(string.Empty);
+	public BindType<string> GoogleProjectNumber = new BindType<string>(string.Empty);
+	public BindType<int> OneSignalKeepAliveMessageSendSec = new BindType<int>(3600);
+	public BindType<string> StatisticsServerAddress = new BindType<string>("http://localhost:9000/");
 	// The units' animation sounds: log each sound event an animation change posts.
 	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
 	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
 	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
+
+	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).
+	public BindType<string> DailyEventUrl = new BindType<string>(string.Empty);
+	// The subscription's terms the store's subscription popup links to.
+	public string PrivacyPolicyURL = string.Empty;
+	public string TermOfUseURL = string.Empty;
 }

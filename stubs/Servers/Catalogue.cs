@@ -23,6 +23,12 @@
  *       <folder name="Upgrades"> <folder name="any label"> <int name="Level">..</int> <str name="Type">Battle</str>
  *         <str name="Rarity">Common</str> (currencies) </folder> </folder>
  *     </folder>
+ *     <folder name="SpecialOffers">   (optional: the special offers each new player is made)
+ *       <folder name="any label">
+ *         <int name="Id">1</int> <str name="InAppProductId">..</str> <int name="ProductId">103</int>
+ *         <int name="Hours">72</int>   (how long it lasts from the account's making)
+ *       </folder>
+ *     </folder>
  *   </folder>
  */
 using System;
@@ -38,10 +44,11 @@ namespace Servers
     {
         private readonly Dictionary<long, ItemMall.Product> mById = new Dictionary<long, ItemMall.Product>();
 
-        private Catalogue(Currencies startBalance, ItemMall.Product[] products)
+        private Catalogue(Currencies startBalance, ItemMall.Product[] products, SpecialOfferTemplate[] specialOffers)
         {
             StartBalance = startBalance;
             Products = products;
+            SpecialOffers = specialOffers;
             foreach (var product in products)
             {
                 mById.Add(product.Id, product);
@@ -74,6 +81,17 @@ namespace Servers
             int count;
             return sCounts.TryGetValue(product.Id, out count) ? count : 1;
         }
+
+        /// <summary>A special offer each new player is made: its product from the catalogue, sold by the store as InAppProductId.</summary>
+        public sealed class SpecialOfferTemplate
+        {
+            public long Id;
+            public string InAppProductId;
+            public ItemMall.Product Product;
+            public int Hours;
+        }
+
+        public SpecialOfferTemplate[] SpecialOffers { get; private set; }
 
         public ItemMall.Product Find(long productId)
         {
@@ -134,7 +152,7 @@ namespace Servers
                 throw new InvalidDataException(file + ": product ids repeat");
             }
 
-            var catalogue = new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray());
+            var catalogue = new Catalogue(ReadCurrencies(root.GetFolder("StartBalance")), products.ToArray(), new SpecialOfferTemplate[0]);
             var artefacts = root.GetFolder("Artefacts") ?? new StorageFolder();
             catalogue.ArtefactMarketReroll = new ItemMall.ArtefactMarketReroll(ReadCurrencies(artefacts.GetFolder("Reroll")), 0);
             catalogue.RerollMultiplier = artefacts.GetItemAsFloat("RerollMultiplier");
@@ -147,6 +165,29 @@ namespace Servers
                     (Shared.CommonData.ArtefactType)Enum.Parse(typeof(Shared.CommonData.ArtefactType), f.GetItemAsString("Type")),
                     (Shared.CommonData.ArtefactRarity)Enum.Parse(typeof(Shared.CommonData.ArtefactRarity), f.GetItemAsString("Rarity")),
                     ReadCurrencies(f), 0)).ToArray();
+            var offers = new List<SpecialOfferTemplate>();
+            folder = root.GetFolder("SpecialOffers");
+            if (folder != null)
+            {
+                foreach (StorageFolder item in folder.Items)
+                {
+                    var offer = new SpecialOfferTemplate
+                    {
+                        Id = item.GetItemAsInt("Id"),
+                        InAppProductId = item.GetItemAsString("InAppProductId"),
+                        Product = catalogue.Find(item.GetItemAsInt("ProductId")),
+                        Hours = item.GetItemAsInt("Hours"),
+                    };
+                    if (offer.Id <= 0 || offer.Product == null || offer.Hours <= 0 || offers.Any(o => o.Id == offer.Id))
+                    {
+                        throw new InvalidDataException(file + ": special offer '" + item.Name + "' needs a new positive Id, a ProductId of the catalogue and positive Hours");
+                    }
+
+                    offers.Add(offer);
+                }
+            }
+
+            catalogue.SpecialOffers = offers.ToArray();
             return catalogue;
         }
 

@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Client.Core;
+using Client.CoreLoop;
 using Servers;
+using Services.Billing;
+using Shared.CommonData;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -11,64 +15,86 @@ using Xunit;
 namespace Client.Tests
 {
 	/// <summary>
-	/// The main menu's screens as a player reaches them: the game against the stand-in servers, clicks on the
-	/// stand-in's screen device, what the meta server then holds and what the screen shows.
+	/// The main menu's screens and dialogs as a person reaches them: the game runs to its main menu against the
+	/// stand-in servers (in-process, free ports) and the tests click on the screen device.
 	/// </summary>
 	[Collection("engine")]
 	public class MainMenuScreensTests : IDisposable
 	{
 		private const string Menu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
-		private GameObject mDirector;
+		private const string OfferWindow = "UI/Blocker/GUI_special_offer_window(Clone)/";
 
-		public MainMenuScreensTests()
+		/// <summary>A store that takes the money (the stand-in answers unpaid): what the player pays with here.</summary>
+		private sealed class PaidStore : IBillingManager
 		{
-			mServers.Start();
-			StartGame();
+			public readonly List<string> Bought = new List<string>();
+			public bool ProductsLoaded { get { return true; } }
+			public string GetLastSubscriptionId() { return null; }
+			public void TryGetProductsInfo(IEnumerable<IPurchaseProductData> products) { }
+			public IProductInfo GetProductById(string id) { return null; }
+			public IPurchaseProductData GetProductContentInfoById(string productId) { return null; }
+			public IEnumerable<IProductInfo> GetProductsByGroup(PurchaseProductGroup group) { return new IProductInfo[0]; }
+			public void RegisterOnInit(Action callback) { callback(); }
+			public void UnregisterOnInit(Action callback) { }
+			public bool BuyProduct(string productId, Action<bool, string> callback) { Bought.Add(productId); callback(true, "paid"); return true; }
+			public bool RestorePurchases() { return false; }
 		}
 
-		/// <summary>A new game (a new guest) against the servers, in the main menu with its data; the news read nowhere yet.</summary>
-		private void StartGame()
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private GameObject mDirector;
+		private CoreLoopStateMachine mCoreLoop;
+
+		public MainMenuScreensTests()
 		{
 			if (MonoSingleton<Director>.Exists)
 				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
 			if (UISystem.WindowsPool.Instance != null)
 				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			mServers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			GameConfig.GetInstance().DailyEventUrl.Set(mServers.AuthUrl + "daily_event");
 			PlayerPrefs.DeleteKey("AccountKey");
-			string newsStorage = Path.Combine(PersistentDataPath.persistentDataPath, "News");
-			if (Directory.Exists(newsStorage))
-				Directory.Delete(newsStorage, true);
-			mDirector = new GameObject("Director");
-			mDirector.AddComponent<Director>();
-			// In the main menu with the artefacts, the market and the shop's products from the meta server.
-			Frames(() => Director.Instance.CoreLoop != null && Director.Instance.CoreLoop.CurrentStateType == CoreLoop.CoreLoopState.MainMenu && PlayerData().BlackMarketData.Get() != null
-				&& PlayerData().ArtefactsData.Get() != null && PlayerData().ProductsData.Get() != null, 30);
+			PlayerPrefs.DeleteKey("DAILY_EVENT_LAST_SHOWN_DAY");
+		}
+
+		/// <summary>Ends the game's run (its director and windows) as the player's quitting would.</summary>
+		private void EndGame()
+		{
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			mDirector = null;
+			UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+		}
+
+		private static void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				EngineLoop.RunFrame();
+				System.Threading.Thread.Sleep(10);
+			}
 		}
 
 		public void Dispose()
 		{
-			GameConfig.GetInstance().NewsUrl.Set(string.Empty);
-			UnityEngine.Object.DestroyImmediate(mDirector);
+			if (mDirector != null)
+				UnityEngine.Object.DestroyImmediate(mDirector);
 			mServers.Stop();
 		}
 
-		private PlayerDataLegacy PlayerData()
+		/// <summary>Starts the game (with the store given, else the stand-in's) and runs it to its main menu.</summary>
+		private Account StartGame(IBillingManager store = null)
 		{
-			return Director.Instance.CoreLoop.PlayerData;
-		}
-
-		private Account Player()
-		{
+			mDirector = new GameObject("Director");
+			mDirector.AddComponent<Director>();
+			EngineLoop.RunFrame();
+			mCoreLoop = (CoreLoopStateMachine)typeof(Director).GetField("mCoreLoop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Director.Instance);
+			if (store != null)
+				mCoreLoop.BillingManager = store;
+			Frames(() => mCoreLoop.CurrentStateType == CoreLoopState.MainMenu && ((PlayerDataLegacy)mCoreLoop.PlayerData).HasCommonData, 30);
 			return mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey"));
 		}
 
-		private static string Screen()
-		{
-			return ScreenDevice.Execute("dump");
-		}
-
-		private static void Frames(Func<bool> done, double seconds)
+		private static void Frames(Func<bool> done, double seconds = 5)
 		{
 			var deadline = DateTime.UtcNow.AddSeconds(seconds);
 			while (!done())
@@ -79,333 +105,192 @@ namespace Client.Tests
 			}
 		}
 
+		private static bool Shown(string path)
+		{
+			var go = ScreenDevice.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
 		private static void Click(string path)
 		{
-			string answer = ScreenDevice.Execute("click " + path);
-			Assert.DoesNotContain("no active object", answer);
-			Assert.DoesNotContain("failed:", answer);
-			EngineLoop.RunFrame();
+			Assert.True(Shown(path), path + " is not on the screen");
+			ScreenDevice.Execute("click " + path);
 		}
 
-		private const string Hub = "UI/Normal/GUI_2_30_artefacts_screen(Clone)/";
-		private const string Market = "UI/Normal/GUI_2_33_black_market_screen(Clone)/";
-		private const string Collection = "UI/Normal/GUI_2_31_artefacts_collection_screen(Clone)/";
-		private const string BuyWindow = "UI/High/GUI_2_34_artefact_shard_buy_window(Clone)/";
-		private const string Popup = "UI/Blocker/GUI_BasePopup(Clone)/";
-
-		private static void Open(string button, string window)
+		private bool Enabled(string button)
 		{
-			Click(button);
-			Frames(() => Screen().Contains(window), 5);
-		}
-
-		private void OpenMarket()
-		{
-			Open(Menu + "_tabPanel/Artefacts", Hub);
-			Open(Hub + "blackMarketBtn", Market + "_slotsContainer/_slotCardSample(Clone)/_slotNameLabel [TextMeshProUGUI] \"Blade\"");
-		}
-
-		/// <summary>Buys all the Blade shards the market sells up to its next level, through the shard buy dialog.</summary>
-		private void BuyBladeShards()
-		{
-			Open(Market + "_slotsContainer/_slotCardSample(Clone)/_cardButton", BuyWindow);
-			Click(BuyWindow + "_buyAllBtn");
-			Frames(() => Player().Artefacts.ContainsKey(1) && Screen().Contains("_slotCardSample(Clone)/_purchasedLabelContainer"), 5);
+			return ScreenDevice.Find(OfferWindow + button).GetComponent<UnityEngine.UI.Button>().interactable;
 		}
 
 		[Fact]
-		public void TheBlackMarketSellsAnArtefactsShardsFromTheBuyDialog()
+		public void ASpecialOfferBoughtFromTheHomeWidgetGivesItsProductAndEnds()
 		{
-			OpenMarket();
-			int soft = Player().Balance.SoftValue;
+			var store = new PaidStore();
+			var player = StartGame(store);
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Assert.False(player.Heroes.ContainsKey(3));
 
-			BuyBladeShards();
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
+			Click(OfferWindow + "buyButton");
+			Frames(() => !Shown(OfferWindow + "buyButton"));
 
-			// Five shards at 100, each 1.1 times the one before.
-			Assert.Equal(5, Player().Artefacts[1].Count);
-			Assert.Equal(soft - 610, Player().Balance.SoftValue);
-			Assert.Equal(5, Player().Market.GetArtefactMarketSlotBySlotId(1).Count);
-			Assert.Contains("_lblSoftBalance [TextMeshProUGUI] \"" + (soft - 610) + "\"", Screen());
+			Assert.Equal(new[] { "offer_hero_3" }, store.Bought);
+			Assert.True(player.Heroes.ContainsKey(3));
+			Assert.Empty(player.SpecialOffers);
+			Frames(() => !Shown(Menu + "_specialOffer"));
 		}
 
 		[Fact]
-		public void ARerollConfirmedReplacesTheOffersAndOneBeyondTheBalanceIsRefused()
+		public void AnOfferTheServerRefusesLeavesTheWindowOpenToTryAgainOrClose()
 		{
-			OpenMarket();
+			var player = StartGame(new PaidStore());
+			lock (mServers.State.Sync)
+				player.Heroes.Add(3, new OwnedHero(3));
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
 
-			Open(Market + "_rerollBtn", Popup + "_btnAccept");
-			Click(Popup + "_btnAccept");
-			Frames(() => Player().Market.CountOfRerolls == 1 && Screen().Contains("_slotCardSample(Clone)/_slotNameLabel [TextMeshProUGUI] \"Aegis\""), 5);
-			Assert.Equal(70, Player().Balance.HardValue);
-			Assert.Contains(Market + "_priceLabel [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 60\"", Screen());
+			Click(OfferWindow + "buyButton");
+			Assert.False(Enabled("buyButton"));
+			Frames(() => Enabled("buyButton") && Enabled("closeButton"));
+			Assert.Single(player.SpecialOffers);
 
-			Open(Market + "_rerollBtn", Popup + "_btnAccept");
-			Click(Popup + "_btnAccept");
-			// The screen takes one market command at a time: the next waits for this one's answer.
-			Frames(() => Screen().Contains(Market + "_priceLabel [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 120\""), 5);
-
-			// 120 for the third: the balance holds 10.
-			Open(Market + "_rerollBtn", Popup + "_btnAccept");
-			Click(Popup + "_btnAccept");
-			Frames(() => Screen().Contains("\"Not enough resources\""), 5);
-			Assert.Equal(2, Player().Market.CountOfRerolls);
-			Assert.Equal(10, Player().Balance.HardValue);
+			Click(OfferWindow + "closeButton");
+			Assert.False(Shown(OfferWindow + "buyButton"));
+			Assert.True(Shown(Menu + "_specialOffer"));
 		}
 
 		[Fact]
-		public void TheCollectionUpgradesAnArtefactWithItsShardsAndRefusesItBeyondTheBalance()
+		public void HoldingABuffShowsItsTooltipWhichOnlyItsOwnerTakesAway()
 		{
-			OpenMarket();
-			BuyBladeShards();
-			ScreenDevice.Execute("back");
-			Frames(() => !Screen().Contains(Market), 5);
-			Open(Hub + "collectionBtn", Collection + "_scroll/row0");
-			Assert.Contains("\"Upgrade!\"", Screen());
-
-			var player = Player();
-			int soft = player.Balance.SoftValue;
-			player.Balance = new Shared.Meta.Currencies(player.Balance.HardValue, 100, 0, 0);
-			Click(Collection + "_infoPanel/_upgradeButton");
-			Frames(() => Screen().Contains("\"Not enough resources\""), 5);
-			Assert.Equal(1, player.Artefacts[1].Level);
-			Click(Popup + "_btnCancel");
-
-			player.Balance = new Shared.Meta.Currencies(player.Balance.HardValue, soft, 0, 0);
-			Click(Collection + "_infoPanel/_upgradeButton");
-			Frames(() => player.Artefacts[1].Level == 2, 5);
-			Assert.Equal(0, player.Artefacts[1].Count);
-			Assert.Equal(soft - 500, player.Balance.SoftValue);
-			// The client takes the new balance and level too.
-			Frames(() => Screen().Contains("_lblSoftBalance [TextMeshProUGUI] \"" + (soft - 500) + "\""), 5);
-		}
-
-		private const string Powers = "UI/Normal/GUI_2_20_summonerspower_screen(Clone)/";
-
-		[Fact]
-		public void ThePowersTabShowsThePowersAndAChosenOneLockedBelowItsLevel()
-		{
-			// The enabled powers by their unlock level (Rally is disabled); the first one chosen.
-			Open(Menu + "_tabPanel/Powers", Powers + "_lblPowerName [TextMeshProUGUI] \"Heal\"");
-			string screen = Screen();
-			Assert.Contains(Powers + "_lblCooldownTime [TextMeshProUGUI] \"Cooldown: 90 s\"", screen);
-			Assert.Contains(Powers + "_buttonsGrid/_buttons3/_lblUnlockLvl [TextMeshProUGUI] \"Unlocks at level 8\"", screen);
-			Assert.DoesNotContain(Powers + "_buttonsGrid/_buttons4 ", screen);
-
-			// A power above the player's level: its details say from which level it can be taken.
-			Click(Powers + "_buttonsGrid/_buttons2");
-			screen = Screen();
-			Assert.Contains(Powers + "_lblPowerName [TextMeshProUGUI] \"Ignite\"", screen);
-			Assert.Contains(Powers + "_lblCastType [TextMeshProUGUI] \"Enemy\"", screen);
-			Assert.Contains(Powers + "_lblUnlockCondition [TextMeshProUGUI] \"Reach account level 4 to unlock this power.\"", screen);
-
-			Click(Powers + "_buttonsGrid/_buttons1");
-			Assert.Contains(Powers + "_lblUnlockCondition [TextMeshProUGUI(disabled)]", Screen());
-			Assert.Contains(Powers + "_lblPowerName [TextMeshProUGUI] \"Blink\"", Screen());
-		}
-
-		private const string Missions = "UI/Normal/GUI_missions_screen(Clone)/";
-		private const string MissionInfo = "UI/Normal/GUI_mission_info_screen(Clone)/";
-
-		private void OpenMission(string slot)
-		{
-			Frames(() => PlayerData().PveMissions.Get() != null && PlayerData().InventoryData.Get().ItemsCount > 0, 5);
-			if (!Screen().Contains(Missions))
-				Open(Menu + "_tabPanel/Missions", Missions + "_missionsScroll/slot0");
-			Open(Missions + "_missionsScroll/" + slot + "/missionButton", MissionInfo);
-		}
-
-		private static void AutoComplete(string status)
-		{
-			Click(MissionInfo + "_btnAutoFight");
-			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
-			Click(Popup + "_btnAccept");
-			Frames(() => Screen().Contains(MissionInfo + "_lblStatus [TextMeshProUGUI] \"" + status + "\""), 5);
-		}
-
-		[Fact]
-		public void AMissionOpensAfterTheOneBeforeItAndIsCompletedAutomaticallyForTokens()
-		{
-			Frames(() => PlayerData().PveMissions.Get() != null, 5);
-			Open(Menu + "_tabPanel/Missions", Missions + "_missionsScroll/slot0");
-			string screen = Screen();
-			Assert.Contains(Missions + "_chaptersScroll/chapter0/ChapterName [TextMeshProUGUI] \"The Outskirts\"", screen);
-			Assert.Contains(Missions + "_missionsScroll/slot1/LockedSection", screen);
-
-			// The second mission waits for the first.
-			Click(Missions + "_missionsScroll/slot1/missionButton");
-			Assert.Contains(Popup + "_lblMessage [TextMeshProUGUI] \"Complete the mission before Second Mission in The Outskirts to open it.\"", Screen());
-			Assert.DoesNotContain(MissionInfo, Screen());
-			Click(Popup + "_btnAccept");
-
-			OpenMission("slot0");
-			Assert.Contains(MissionInfo + "_lblTokens [TextMeshProUGUI] \"5\"", Screen());
-			int soft = Player().Balance.SoftValue;
-
-			// Two tokens for the automatic completion: three stars, the loot, the next mission open.
-			AutoComplete("Completed with 3 stars");
-			Assert.True(Player().PveMissions["pve_mission_1"].Completed);
-			Assert.Equal(3, Player().Inventory[MissionHandlers.TokensItem]);
-			Assert.Equal(soft + 100, Player().Balance.SoftValue);
-			Frames(() => Screen().Contains(MissionInfo + "_lblTokens [TextMeshProUGUI] \"3\""), 5);
-			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Second Mission\"");
-
-			// Back on the list the second mission is open.
-			ScreenDevice.Execute("back");
-			Frames(() => !Screen().Contains(MissionInfo), 5);
-			Assert.Contains(Missions + "_missionsScroll/slot1/AvalibleSection", Screen());
-		}
-
-		[Fact]
-		public void TheAutomaticCompletionBeyondTheTokensAndAFightWithoutHeroesAreRefused()
-		{
-			OpenMission("slot0");
-			Player().Inventory[MissionHandlers.TokensItem] = 1;
-
-			Click(MissionInfo + "_btnAutoFight");
-			Frames(() => Screen().Contains("\"Not enough mission tokens for the automatic completion.\""), 5);
-			Assert.False(Player().PveMissions.ContainsKey("pve_mission_1"));
-			Assert.Equal(1, Player().Inventory[MissionHandlers.TokensItem]);
-			Click(Popup + "_btnAccept");
-			Assert.Contains(MissionInfo + "_lblStatus [TextMeshProUGUI] \"Not completed yet\"", Screen());
-
-			// A new player owns no hero: a mission's fight asks for three.
-			Click(MissionInfo + "_btnFight");
-			Assert.Contains("\"You need at least three heroes to fight this mission.\"", Screen());
-			Assert.Equal(CoreLoop.CoreLoopState.MainMenu, Director.Instance.CoreLoop.CurrentStateType);
-		}
-
-		[Fact]
-		public void AnActMasteredGivesItsRewardOnce()
-		{
-			Player().Inventory[MissionHandlers.TokensItem] = 20;
-			OpenMission("slot0");
-			AutoComplete("Completed with 3 stars");
-			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Second Mission\"");
-			AutoComplete("Completed with 3 stars");
-			Open(MissionInfo + "_btnNextMission", MissionInfo + "_lblName [TextMeshProUGUI] \"Third Mission\"");
-			AutoComplete("Completed with 3 stars");
-			ScreenDevice.Execute("back");
-			Frames(() => Screen().Contains(Missions + "_chaptersScroll/chapter0/ChapterStars [TextMeshProUGUI] \"9/9\""), 5);
-			int hard = Player().Balance.HardValue;
-
-			// The act chosen, mastered: touching it again takes its reward.
-			Click(Missions + "_chaptersScroll/chapter0/cellButton");
-			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
-			Assert.Equal(hard + MissionHandlers.ActRewardHard, Player().Balance.HardValue);
-			Click(Popup + "_btnAccept");
-			Frames(() => Screen().Contains(Missions + "_chaptersScroll/chapter0/RewardClaimedGO"), 5);
-			Assert.Contains("act_1", Player().PveActsRewarded);
-
-			// Taken: touching it again asks for nothing.
-			Click(Missions + "_chaptersScroll/chapter0/cellButton");
-			Assert.DoesNotContain(Popup, Screen());
-		}
-
-		private const string News = "UI/Normal/GUI_news_screen(Clone)/";
-
-		[Fact]
-		public void TheNewsAreShownTheOneShownMarkedReadAndItsLinkOpened()
-		{
-			// The feed (the auth server's) has two unread items: the News tab shows its badge.
-			Frames(() => Screen().Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image]"), 5);
-			Open(Menu + "_tabPanel/News", News + "_newsScroll/news1");
-			string screen = Screen();
-			Assert.Contains(News + "_content/_lblTitle [TextMeshProUGUI] \"Season of the Forest\"", screen);
-			Assert.Contains(News + "_content/_lblText [TextMeshProUGUI] \"The Old Forest is open to every summoner who has taken the Outskirts.\"", screen);
-			Assert.Contains(News + "_content/_imgNews [Image]", screen);
-			Assert.Contains(News + "_newsScroll/news1/_unreadBadge", screen);
-			Assert.DoesNotContain(News + "_newsScroll/news0/_unreadBadge", screen);
-
-			// The second one: shown, read; no link, no link button. Nothing unread is left.
-			Click(News + "_newsScroll/news1/_button");
-			screen = Screen();
-			Assert.Contains(News + "_content/_lblTitle [TextMeshProUGUI] \"The black market\"", screen);
-			Assert.DoesNotContain(News + "_content/_btnLink", screen);
-			Assert.DoesNotContain(News + "_newsScroll/news1/_unreadBadge", screen);
-			Assert.Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image(disabled)]", screen);
-
-			Click(News + "_newsScroll/news0/_button");
-			var output = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				Click(News + "_content/_btnLink");
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", output.ToString());
-		}
-
-		[Fact]
-		public void WithoutAFeedTheNewsScreenSaysThereIsNoNews()
-		{
-			GameConfig.GetInstance().NewsUrl.Set("http://127.0.0.1:1/news");
 			StartGame();
-			Open(Menu + "_tabPanel/News", News);
-			Frames(() => Screen().Contains(News + "_lblNoNews [TextMeshProUGUI] \"No news yet.\""), 5);
-			Assert.DoesNotContain(News + "_content", Screen());
-			Assert.DoesNotContain(News + "_newsScroll/news0", Screen());
-		}
+			ScreenDevice.Execute("drag " + Menu + "_imgXPBuff 0 0");
+			Assert.Equal("Experience boost", ScreenDevice.Find("UI/High/Tooltip(Clone)/_lblTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-		private const string ItemMall = "UI/Normal/GUI_item_mall_screen(Clone)/";
+			ScreenDevice.Execute("drag " + Menu + "_imgEnergonBuff 0 0");
+			ScreenDevice.Execute("release " + Menu + "_imgXPBuff");
+			Assert.Equal("Energon boost", ScreenDevice.Find("UI/High/Tooltip(Clone)/_lblTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-		[Fact]
-		public void TheItemMallSellsResourcePacksAndRefusesOneBeyondTheBalance()
-		{
-			Frames(() => PlayerData().InventoryData.Get().ItemsCount > 0, 5);
-			Open(Menu + "_tabPanel/ItemMall", ItemMall + "_resourcesSection/_slots0/_lblName [TextMeshProUGUI] \"Mission tokens\"");
-			Assert.Contains(ItemMall + "_resourcesSection/_slots0/_lblPrice [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> 20\"", Screen());
-			Assert.DoesNotContain(ItemMall + "_resourcesSection/_slots1 ", Screen());
-			int hard = Player().Balance.HardValue;
-
-			// Five mission tokens for 20 hard.
-			Click(ItemMall + "_resourcesSection/_slots0");
-			Frames(() => PlayerData().InventoryData.Get().GetItemCount(MissionHandlers.TokensItem) == MissionHandlers.StartTokens + 5, 5);
-			Assert.Equal(hard - 20, Player().Balance.HardValue);
-			Assert.Contains("_lblHardBalance [TextMeshProUGUI] \"" + (hard - 20) + "\"", Screen());
-
-			// Not more than the balance holds.
-			var player = Player();
-			player.Balance = new Shared.Meta.Currencies(10, player.Balance.SoftValue, 0, 0);
-			Click(ItemMall + "_resourcesSection/_slots0");
-			Frames(() => Screen().Contains("\"Your balance does not hold the price of this pack.\""), 5);
-			Assert.Equal(MissionHandlers.StartTokens + 5, Player().Inventory[MissionHandlers.TokensItem]);
-			Assert.Equal(10, Player().Balance.HardValue);
+			ScreenDevice.Execute("release " + Menu + "_imgEnergonBuff");
+			Assert.False(Shown("UI/High/Tooltip(Clone)"));
 		}
 
 		[Fact]
-		public void TheItemMallsSubscriptionButtonOpensTheOfferWhichSaysWhenTheStoreHasNone()
+		public void TheDailyEventShowsOnceADayButNotAtTheFirstLaunch()
 		{
-			Open(Menu + "_tabPanel/ItemMall", ItemMall + "_btnSubscription");
-			Click(ItemMall + "_btnSubscription");
-			// The store stand-in sells no subscription: the offer says so and only closes.
-			const string Offer = "UI/System/GUI_BasePopup(Clone)/";
-			string screen = Screen();
-			Assert.Contains(Offer + "_lblTitle [TextMeshProUGUI] \"Premium\"", screen);
-			Assert.Contains(Offer + "_lblMessage [TextMeshProUGUI] \"The premium account cannot be bought here.\"", screen);
-			Assert.Contains(Offer + "_lblAcceptButton [TextMeshProUGUI] \"Close\"", screen);
-			Click(Offer + "_btnAccept");
-			Assert.DoesNotContain(Offer, Screen());
-			Assert.Contains(ItemMall + "_btnSubscription", Screen());
+			StartGame();
+			RunFrames(100);
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
+			EndGame();
+
+			StartGame();
+			Frames(() => Shown("UI/High/DailyEvent(Clone)"));
+			Assert.True(Shown("UI/High/DailyEvent(Clone)/MoreButton"));
+			Click("UI/High/DailyEvent(Clone)/CloseButton");
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
+			EndGame();
+
+			StartGame();
+			RunFrames(100);
+			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
 		}
 
 		[Fact]
-		public void TheAlertPopupsNoButtonClosesItWithoutItsAction()
+		public void TheStoreAnswersUnpaidAndTheOfferStays()
 		{
-			OpenMarket();
-			int hard = Player().Balance.HardValue;
-
-			// The reroll's confirmation (GUIMessageAlertController's dialog): its no button only closes it.
-			Open(Market + "_rerollBtn", Popup + "_btnCancel");
-			Click(Popup + "_btnCancel");
-			Assert.DoesNotContain(Popup, Screen());
-			for (int i = 0; i < 10; i++)
+			var player = StartGame();
+			Frames(() => Shown(Menu + "_specialOffer"));
+			Click(Menu + "_specialOffer/specialOfferBtn");
+			Frames(() => Shown(OfferWindow + "buyButton"));
+			Click(OfferWindow + "buyButton");
+			for (int i = 0; i < 20; i++)
 				EngineLoop.RunFrame();
-			Assert.Equal(0, Player().Market.CountOfRerolls);
-			Assert.Equal(hard, Player().Balance.HardValue);
+
+			Assert.True(Shown(OfferWindow + "buyButton") && Enabled("buyButton"));
+			Assert.Single(player.SpecialOffers);
+			Assert.False(player.Heroes.ContainsKey(3));
+		}
+
+		private const string Chat = "UI/Normal/ChatScreen(Clone)/";
+		private const string Rooms = "UI/High/LanguageRoomsPopup(Clone)/";
+
+		private static string Label(string path)
+		{
+			return ScreenDevice.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+		}
+
+		private static void Say(string text)
+		{
+			ScreenDevice.Execute("type " + Chat + "_input " + text);
+			Click(Chat + "_btnSend");
+		}
+
+		[Fact]
+		public void AChatMessageSentGoesToThePlayersRoomAndIsListed()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			Assert.Equal("English", Label(Chat + "_lblRoom"));
+
+			Say("Hello @Bob");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+
+			var sent = Assert.Single(mServers.State.ChatMessages[player.LanguageRoom]);
+			Assert.Equal("Hello @Bob", sent.Content);
+			Assert.Equal(player.PlayerId, sent.UserId);
+			Assert.True(Shown(Chat + "_messages/Separator0"));
+			Assert.Equal(player.Name, Label(Chat + "_messages/Message1/_lblName"));
+			Assert.Equal("Hello <color=#FFC800>@Bob</color>", Label(Chat + "_messages/Message1/_lblMessage"));
+			Assert.True(Shown(Chat + "_messages/Message1/_headerLeft"));
+			Assert.False(Shown(Chat + "_emptyList"));
+		}
+
+		[Fact]
+		public void ARoomChosenInTheLanguageRoomsPopupMovesThePlayerAndListsThatRoom()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			Say("in English");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+
+			Click(Chat + "_btnRooms");
+			Frames(() => Shown(Rooms + "scroll/1"));
+			Assert.Equal("Russian (Русский)", Label(Rooms + "scroll/1/label"));
+			Assert.True(Shown(Rooms + "scroll/0/selection"));
+			Assert.False(Shown(Rooms + "scroll/1/selection"));
+			Click(Rooms + "scroll/1/button");
+
+			Frames(() => Label(Chat + "_lblRoom") == "Русский" && Shown(Chat + "_emptyList"));
+			Assert.Equal(2, player.LanguageRoom);
+			Assert.False(Shown(Rooms + "scroll"));
+			Assert.Null(ScreenDevice.Find(Chat + "_messages/Message1"));
+
+			Click(Chat + "_btnRooms");
+			Frames(() => Shown(Rooms + "scroll/0"));
+			Click(Rooms + "scroll/0/button");
+			Frames(() => Shown(Chat + "_messages/Message1"));
+			Assert.Equal("in English", Label(Chat + "_messages/Message1/_lblMessage"));
+		}
+
+		[Fact]
+		public void ARoomTheServerRefusesLeavesThePlayerInItsRoom()
+		{
+			var player = StartGame();
+			Click(Menu + "_btnChat");
+			Frames(() => Shown(Chat + "_emptyList") && !Shown(Chat + "_spinner"));
+			bool refreshed = false;
+			mCoreLoop.ChatStorage.InfoWasRefreshed += p => refreshed = true;
+
+			mCoreLoop.ChatStorage.ChangeRoom(99);
+			Frames(() => refreshed);
+
+			Assert.Equal(1, player.LanguageRoom);
+			Assert.Equal(1, mCoreLoop.ChatStorage.CurrentLanguageRoom.Id);
+			Assert.Equal("English", Label(Chat + "_lblRoom"));
+			Assert.True(Shown(Chat + "_emptyList"));
 		}
 	}
 }

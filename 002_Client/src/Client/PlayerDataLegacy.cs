@@ -1,13 +1,18 @@
 /*
  * The player's data (IPlayerData) of the first generation, which PlayerDataV2 wraps, filled from
  * the game's servers: the account from the auth server (SetPlayerInfo), then what the meta server pushes on its PlayerContext command once
- * Listen has joined it to a meta connection (UpdateCommonData). HasCommonData turns true with the
+ * Listen has joined it to a meta connection (UpdateCommonData, UpdateHeroes: the heroes the player owns,
+ * UpdateTutorialMissions, StartupData), and the reward queues
+ * it sends on its RewardQueue command (CurrentItem), and the special offers it pushes on its Offer
+ * command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the
  * first common data, which the meta server sends when it acknowledges the session. The artefacts
- * (with the artefacts' and items' descriptions the resource system holds) and the black market
- * come from their pushes too, as do the PVE missions and acts, the inventory and the heroes owned
- * (counted); the shop's products from the answer to GetAllProducts (SetProducts).
- * It is the player's info the services read (IPlayerInfoProvider), from the account and the last
- * common data.
+ * (with the artefacts' and items' descriptions the resource system holds), the black market, the
+ * PVE missions and acts and the inventory come from their pushes too; the shop's products from the
+ * answer to GetAllProducts (SetProducts). It is the
+ * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
+ * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
+ * protocol tells the server's time, so its delta stays zero) and what they keep for this device in
+ * PlayerPrefs (IPushNotificationDataHolder).
  */
 using Client.Auth;
 using Client.CoreLoop;
@@ -20,20 +25,39 @@ using Shared.CommonData;
 
 namespace Client
 {
-	public class PlayerDataLegacy : IPlayerData, Services.Statistic.IPlayerInfoProvider
+	public class PlayerDataLegacy : IPlayerData, IPlayerInfo, Services.PushNotifications.IPushNotificationDataHolder, Services.Statistic.IPlayerInfoProvider
 	{
+		private const string PUSH_REQUEST_SHOWN = "PushNotificationRequestWasShown";
+		private const string PUSH_PLAYER_ID = "PushNotificationPlayerId";
+		private readonly BindType<Shared.Protocol.PlayerContext.StartupData> mStartupEvent = new BindType<Shared.Protocol.PlayerContext.StartupData>(null);
+		private readonly BindType<RewardsQueues> mRewardsQueues = new BindType<RewardsQueues>(new RewardsQueues());
+		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
+		private readonly BindType<ServerInfo> mMetaServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<ServerInfo> mBattleServerInfo = new BindType<ServerInfo>();
+		private readonly BindType<bool> mPushRequestWasShown = new BindType<bool>(PlayerPrefs.GetInt(PUSH_REQUEST_SHOWN, 0) == 1);
+		private readonly BindType<string> mPushPlayerId = new BindType<string>(PlayerPrefs.GetString(PUSH_PLAYER_ID, string.Empty));
+		private readonly BindType<Shared.Protocol.PlayerContext.TutorialMissions> mTutorialMissions = new BindType<Shared.Protocol.PlayerContext.TutorialMissions>(null);
+		private RewardQueuesHandler mRewardQueuesHandler;
+
+		public PlayerDataLegacy()
+		{
+			mPushRequestWasShown.TypedValueChanged += value => PlayerPrefs.SetInt(PUSH_REQUEST_SHOWN, value ? 1 : 0);
+			mPushPlayerId.TypedValueChanged += value => PlayerPrefs.SetString(PUSH_PLAYER_ID, value);
+		}
+
 		private readonly BindType<PlayerInfo> mPlayerInfo = new BindType<PlayerInfo>(new PlayerInfo());
 		private readonly BindType<CommonData> mCommonData = new BindType<CommonData>(new CommonData());
+		private readonly BindType<Shared.Protocol.PlayerContext.Heroes> mHeroes = new BindType<Shared.Protocol.PlayerContext.Heroes>(new Shared.Protocol.PlayerContext.Heroes(new Shared.Protocol.PlayerContext.Hero[0]));
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactResearch> mArtefactResearch = new BindType<Shared.Protocol.PlayerContext.IArtefactResearch>(null);
+		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
+		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
 		private readonly BindType<IArtefactsData> mArtefactsData = new BindType<IArtefactsData>(null);
 		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> mBlackMarketData = new BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots>(null);
 		private readonly BindType<Shared.Meta.ItemMall.StructuredProducts> mProductsData = new BindType<Shared.Meta.ItemMall.StructuredProducts>(null);
-		private readonly BindType<System.TimeSpan> mServerTimeDelta = new BindType<System.TimeSpan>(System.TimeSpan.Zero);
 		private readonly BindType<global::PveMissions> mPveMissions = new BindType<global::PveMissions>(null);
 		private readonly BindType<global::PveActs> mPveActs = new BindType<global::PveActs>(null);
 		private readonly BindType<IInventoryData> mInventoryData = new BindType<IInventoryData>(null);
-		private readonly BindType<int> mOwnedHeroCount = new BindType<int>(0);
 		private PlayerContextHandler mHandler;
 		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
@@ -50,6 +74,11 @@ namespace Client
 		public IReadOnlyBindType<CommonData> CommonData
 		{
 			get { return mCommonData; }
+		}
+
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.Heroes> Heroes
+		{
+			get { return mHeroes; }
 		}
 
 		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactResearch> ArtefactResearch
@@ -72,11 +101,6 @@ namespace Client
 			get { return mProductsData; }
 		}
 
-		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
-		{
-			get { return mServerTimeDelta; }
-		}
-
 		public IReadOnlyBindType<global::PveMissions> PveMissions
 		{
 			get { return mPveMissions; }
@@ -92,9 +116,50 @@ namespace Client
 			get { return mInventoryData; }
 		}
 
-		public IReadOnlyBindType<int> OwnedHeroCount
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.StartupData> StartupEvent
 		{
-			get { return mOwnedHeroCount; }
+			get { return mStartupEvent; }
+		}
+
+		public IReadOnlyBindType<RewardsQueues> RewardsQueues
+		{
+			get { return mRewardsQueues; }
+		}
+
+		/// <summary>The tutorial's missions, as the meta server last sent them.</summary>
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.TutorialMissions> TutorialMissions
+		{
+			get { return mTutorialMissions; }
+		}
+
+		public IReadOnlyBindType<ISpecialOffersData> Offers
+		{
+			get { return mOffers; }
+		}
+
+		public IReadOnlyBindType<System.TimeSpan> ServerTimeDelta
+		{
+			get { return mServerTimeDelta; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> MetaServerInfo
+		{
+			get { return mMetaServerInfo; }
+		}
+
+		public IReadOnlyBindType<ServerInfo> BattleServerInfo
+		{
+			get { return mBattleServerInfo; }
+		}
+
+		public BindType<bool> PushNotificationRequestWasShown
+		{
+			get { return mPushRequestWasShown; }
+		}
+
+		public BindType<string> PushNotificationPlayerId
+		{
+			get { return mPushPlayerId; }
 		}
 
 		public bool HasCommonData { get; private set; }
@@ -122,16 +187,53 @@ namespace Client
 		{
 			HasCommonData = false;
 			var artefacts = Client.CoreLoop.ArtefactsData.Create(mArtefactsData);
-			if (ResourceSystem.Instance != null)
-				artefacts.SetDescriptionsData(ResourceSystem.Instance.LoadArtefactsData(), ResourceSystem.Instance.LoadInventoryData());
 			var inventory = new InventoryData();
 			if (ResourceSystem.Instance != null)
+			{
+				artefacts.SetDescriptionsData(ResourceSystem.Instance.LoadArtefactsData(), ResourceSystem.Instance.LoadInventoryData());
 				inventory.SetDescriptionsData(ResourceSystem.Instance.LoadInventoryData());
+			}
 			mInventoryData.Set(inventory);
 			mPveMissions.Set(null);
 			mPveActs.Set(null);
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
+			mRewardQueuesHandler = new RewardQueuesHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.RewardQueue, mRewardQueuesHandler);
+			mOffersHandler = new OffersHandler(network, this);
+			network.CommandHandler.RegisterGlobalHandler(MetaCommand.Offer, mOffersHandler);
+		}
+
+		private void OnStartupData(IDataStruct response)
+		{
+			var startup = response as Shared.Protocol.PlayerContext.StartupData;
+			if (startup != null)
+				mStartupEvent.Set(startup);
+		}
+
+		private void OnUpdateTutorialMissions(IDataStruct response)
+		{
+			var missions = response as Shared.Protocol.PlayerContext.TutorialMissions;
+			if (missions != null)
+				mTutorialMissions.Set(missions);
+		}
+
+		private void OnUpdateRewardQueues(IDataStruct response)
+		{
+			var queues = response as Shared.Protocol.PlayerContext.RewardQueues;
+			if (queues == null)
+				return;
+			mRewardsQueues.Get().Init(queues);
+			mRewardsQueues.Set(mRewardsQueues.Get(), true);
+		}
+
+		private void OnTriggeredOffersInfo(IDataStruct response)
+		{
+			var info = response as Shared.Protocol.Offers.TriggeredOffersInfo;
+			if (info == null)
+				return;
+			mOffers.Get().Update(info.Offers);
+			mOffers.Set(mOffers.Get(), true);
 		}
 
 		private void OnUpdateCommonData(IDataStruct response)
@@ -142,6 +244,13 @@ namespace Client
 			HasCommonData = true;
 			mCommon = common;
 			mCommonData.Set(Client.CoreLoop.CommonData.From(common));
+		}
+
+		private void OnUpdateHeroes(IDataStruct response)
+		{
+			var heroes = response as Shared.Protocol.PlayerContext.Heroes;
+			if (heroes != null)
+				mHeroes.Set(heroes);
 		}
 
 		private void OnUpdateArtefacts(IDataStruct response)
@@ -157,6 +266,7 @@ namespace Client
 			if (market != null)
 				mBlackMarketData.Set(market, true);
 		}
+
 		/// <summary>The missions' records merge into those the player has (a push names those changed).</summary>
 		private void OnUpdatePveMissions(IDataStruct response)
 		{
@@ -188,14 +298,6 @@ namespace Client
 			}
 		}
 
-		/// <summary>The server's hero list names the heroes owned.</summary>
-		private void OnUpdateHeroes(IDataStruct response)
-		{
-			var heroes = response as Shared.Protocol.PlayerContext.Heroes;
-			if (heroes != null)
-				mOwnedHeroCount.Set(heroes.Items != null ? heroes.Items.Length : 0);
-		}
-
 		#region IPlayerInfoProvider
 
 		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
@@ -214,12 +316,30 @@ namespace Client
 			public PlayerContextHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
 			{
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateCommonData, owner.OnUpdateCommonData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
+				RegisterHandler((byte)PlayerContextSubCommand.StartupData, owner.OnStartupData);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateTutorialMissions, owner.OnUpdateTutorialMissions);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefacts, owner.OnUpdateArtefacts);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefactMarket, owner.OnUpdateArtefactMarket);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveMissions, owner.OnUpdatePveMissions);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveActs, owner.OnUpdatePveActs);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateInventory, owner.OnUpdateInventory);
-				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
+			}
+		}
+
+		private class RewardQueuesHandler : AbstractHandler
+		{
+			public RewardQueuesHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)RewardQueueSubCommand.CurrentItem, owner.OnUpdateRewardQueues);
+			}
+		}
+
+		private class OffersHandler : AbstractHandler
+		{
+			public OffersHandler(IMetaNetwork network, PlayerDataLegacy owner) : base(network)
+			{
+				RegisterHandler((byte)Protocol.dToC.TRIGGERED_OFFERS_INFO, owner.OnTriggeredOffersInfo);
 			}
 		}
 	}

@@ -42,7 +42,7 @@ namespace UISystem
             SummonerPowerPopup,
             AfterBattlePVE,
             WidgetAlertPopup,
-            // The main menu's popups.
+            // The main menu's dialogs.
             MessageAlertPopup,
             HelpInfoPopup,
             ItemMallSubscription,
@@ -50,6 +50,13 @@ namespace UISystem
             GUI_missions_screen,
             GUI_mission_info_screen,
             GUI_item_mall_screen,
+            Tooltip,
+            DailyEvent,
+            ChatScreen,
+            // The main menu's screens.
+            FriendsScreen,
+            PartyInvitation,
+            HeroRosterScreen,
         }
 
         /// <summary>

@@ -9,9 +9,17 @@
  * A state that needs parameters gets them through SwitchState(state, parameters) and reads them
  * with GetParameters. It keeps what the states hand on to each other: the player's data, the meta
  * server's address and key from the authorization (it is the authorization's delegate), the
- * queue of windows waiting for a state to show in, the social networks (it is their delegate) and
- * the services that work over the meta connection.
+ * queue of windows waiting for a state to show in and that of tasks (IShowSpecialOfferTaskHandler: a
+ * special offer the player has not seen may be shown), the social networks (it is their delegate: an
+ * account bound or restored there becomes the player's account, logged in anew when it must
+ * reload), the services that work over the meta connection (and the chat) and the store
+ * (BillingManager).
+ * It also holds the game's services for the whole run: the statistics (started at once; the
+ * account's registration and login go to them), the tutorial's progress (from the tutorial
+ * missions the meta server sends), the push notifications, and the local pushes, scheduled each
+ * time the meta server sends the startup data.
  */
+using System.Linq;
 using Client.Auth;
 using Client.Core;
 using Client.Social;
@@ -19,12 +27,15 @@ using Meta.Offers;
 using Reports;
 using Services.Billing;
 using Services.PushNotifications;
+using Services.PushNotifications.Local;
+using Services.Statistic;
+using Tutorial;
 using UISystem;
 using UnityEngine;
 
 namespace Client.CoreLoop
 {
-	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate
+	public class CoreLoopStateMachine : FiniteStateMachine<CoreLoopState>, IAuthorizationStateDelegate, ISocialNetworksDelegate, IShowSpecialOfferTaskHandler
 	{
 		private const string ACCOUNT_KEY = "AccountKey";
 
@@ -34,12 +45,21 @@ namespace Client.CoreLoop
 		{
 			PlayerData = new PlayerDataLegacy();
 			DelayedWindowQueue = new DelayedWindowQueueController();
-			SocialNetworks = new SocialNetworks(this, null, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			SheduledTasks = new SheduledTaskQueue();
+			StatisticProv = new StatisticProvider(PlayerData, () => SocialNetworks.GetFacebookEventsProvider());
+			SocialNetworks = new SocialNetworks(this, StatisticProv, new PlayerDataV2(PlayerData), DelayedWindowQueue);
+			StatisticProv.Start();
+			Tutorial = new TutorialManager();
+			PlayerData.TutorialMissions.TypedValueChanged += missions => Tutorial.Activate(missions.Items, null);
+			PushNotifications = new PushNotificationManager(new OneSignalWrapper(), GameConfig.GetInstance(), PlayerData, PlayerData);
+			LocalPushes = new LocalPushNotificationScheduler(new Services.PushNotifications.Local.MrgsImpl.LocalPushService(null), Tutorial, PlayerData);
 			BillingManager = new BillingManager();
 			Offers = new OffersManager();
 			ReportManager = new ReportManager();
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
 			DeviceInfoSender = new Services.DeviceInfoSender.DeviceInfoSender(new OneSignalWrapper());
+			ChatStorage = new Core.ChatStorage.ChatStorage(PlayerData);
+			IsFirstLaunch = !PlayerPrefs.HasKey(ACCOUNT_KEY);
 			AddState(CoreLoopState.LoadExtraData, new LoadExternalConfig(this));
 			AddState(CoreLoopState.Init, new Init(this));
 			AddState(CoreLoopState.Loading, new Loading(this));
@@ -56,15 +76,32 @@ namespace Client.CoreLoop
 
 		public PlayerDataLegacy PlayerData { get; private set; }
 
+		public IStatisticProvider StatisticProv { get; private set; }
+
+		public SocialNetworks SocialNetworks { get; private set; }
+
+		public ITutorialManager Tutorial { get; private set; }
+
+		internal IPushNotificationManager PushNotifications { get; private set; }
+
+		internal LocalPushNotificationScheduler LocalPushes { get; private set; }
+
 		/// <summary>
 		/// Windows waiting for a state (and a condition) to be shown in; Init starts it once the
 		/// window pool is there.
 		/// </summary>
 		public DelayedWindowQueueController DelayedWindowQueue { get; private set; }
 
-		public SocialNetworks SocialNetworks { get; private set; }
+		/// <summary>
+		/// Tasks run one after another, a step each frame, whatever the state (the special offer
+		/// shown after a battle).
+		/// </summary>
+		public SheduledTaskQueue SheduledTasks { get; private set; }
 
-		public IBillingManager BillingManager { get; private set; }
+		/// <summary>
+		/// The store the game's purchases for real money go through.
+		/// </summary>
+		public IBillingManager BillingManager { get; internal set; }
 
 		/// <summary>
 		/// The services over the meta connection: MetaServerConnect starts them when the server
@@ -77,6 +114,16 @@ namespace Client.CoreLoop
 		public BattleResultsStorage BattleResultsStorage { get; private set; }
 
 		public Services.DeviceInfoSender.DeviceInfoSender DeviceInfoSender { get; private set; }
+
+		/// <summary>
+		/// The chat (the player's language room), joined to each meta session by MetaServerConnect.
+		/// </summary>
+		public Core.ChatStorage.ChatStorage ChatStorage { get; private set; }
+
+		/// <summary>
+		/// The game's first launch on this device: it kept no account from an earlier run.
+		/// </summary>
+		public bool IsFirstLaunch { get; private set; }
 
 		/// <summary>
 		/// The account key the game logs in with, kept between runs; empty before the first account.
@@ -94,11 +141,12 @@ namespace Client.CoreLoop
 		public string MetaServerKey { get; private set; }
 
 		/// <summary>
-		/// One frame: the state, then the windows waiting for it.
+		/// One frame: the state, the scheduled tasks, then the windows waiting for it.
 		/// </summary>
 		public void Update(float deltaTime)
 		{
 			Execute(deltaTime);
+			SheduledTasks.Process(this);
 			DelayedWindowQueue.Update(CurrentStateType);
 		}
 
@@ -144,6 +192,7 @@ namespace Client.CoreLoop
 			MetaServerAddress = address;
 			MetaServerKey = key;
 			PlayerData.SetPlayerInfo(playerInfo);
+			StatisticProv.CommonStatistic.LoginAccountCompleted(playerInfo.PlayerId);
 			Log.i("Logged in: {0}, meta server {1}", playerInfo, address);
 		}
 
@@ -151,11 +200,14 @@ namespace Client.CoreLoop
 		{
 			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
 			PlayerPrefs.Save();
+			PlayerData.SetPlayerInfo(playerInfo);
+			StatisticProv.CommonStatistic.RegisterAccountCompleted(playerInfo.PlayerId);
 			Log.i("Account made: {0}", playerInfo);
 		}
 
 		void IAuthorizationStateDelegate.RegisterAccountFailed()
 		{
+			StatisticProv.CommonStatistic.RegisterAccountFailed();
 			Log.e("No account could be made");
 		}
 
@@ -171,23 +223,33 @@ namespace Client.CoreLoop
 
 		void ISocialNetworksDelegate.OnPlayerInfoChanged(PlayerInfo playerInfo, bool isNeededToReload)
 		{
-			PlayerData.SetPlayerInfo(playerInfo);
-			if (!isNeededToReload)
-				return;
-			// Another account: the game logs in with it.
+			bool otherAccount = playerInfo.AccountKey != AccountKey;
 			PlayerPrefs.SetString(ACCOUNT_KEY, playerInfo.AccountKey);
 			PlayerPrefs.Save();
-			SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+			PlayerData.SetPlayerInfo(playerInfo);
+			Log.i("Social networks: the account is {0}", playerInfo);
+			if (otherAccount)
+				StatisticProv.CommonStatistic.RestartForNewAccount();
+			if (isNeededToReload || otherAccount)
+				SwitchState(CoreLoopState.Authorization, new AuthorizationParameters { NextState = CoreLoopState.MetaServerConnect, BlockUI = true });
+		}
+
+		/// <summary>
+		/// A special offer may be shown when the player holds one not shown yet.
+		/// </summary>
+		public bool CanShowSpecialOffer()
+		{
+			return PlayerData.Offers.Get().Offers.Any(offer => offer.IsNew);
 		}
 
 		void ISocialNetworksDelegate.OnBindFailed()
 		{
-			Log.w("Social: binding the account failed");
+			Log.w("Social networks: bind failed");
 		}
 
 		void ISocialNetworksDelegate.OnRestoreFailed(RestoreFailureReason reason)
 		{
-			Log.w("Social: restoring the account failed ({0})", reason);
+			Log.w("Social networks: restore failed, {0}", reason);
 		}
 	}
 }

@@ -4,10 +4,13 @@
  * context and activated; a modal one opens over the screens open (the top one is deactivated), any
  * other replaces them all. Hiding the top screen activates the one under it, or the home screen
  * (the window's own, no screen open). Asking for the screen on top again reloads it with the new
- * context. A type no screen class stands for is logged and changes nothing.
+ * context. A screen built as a window only (chat, friends, hero roster: CreateWindowScreen) is held
+ * as a non-modal screen over its window (WindowScreen). A type no screen stands for is logged and
+ * changes nothing.
  */
 using System.Collections.Generic;
 using Client.UI;
+using UISystem;
 
 namespace Client.CoreLoop
 {
@@ -44,7 +47,35 @@ namespace Client.CoreLoop
 				case ScreenType.ItemMall:
 					return new MainMenuItemMallScreen(this, this);
 				default:
-					return null;
+					BaseWindowController window = CreateWindowScreen(type);
+					return window != null ? new WindowScreen(this, this, type, window) : null;
+			}
+		}
+
+		/// <summary>
+		/// A screen that is its window (made beforehand), shown on the normal layer; not modal.
+		/// </summary>
+		private sealed class WindowScreen : MainMenuBaseScreen
+		{
+			private BaseWindowController mWindow;
+
+			public WindowScreen(IScreenHolder screenHolder, IContextHolder contextHolder, ScreenType type, BaseWindowController window)
+				: base(screenHolder, contextHolder)
+			{
+				_type = type;
+				_isModal = false;
+				mWindow = window;
+			}
+
+			protected override BaseWindowController screenController
+			{
+				get { return mWindow; }
+			}
+
+			public override void Hide()
+			{
+				base.Hide();
+				mWindow = null;
 			}
 		}
 

@@ -217,7 +217,7 @@ namespace Client.UI
 
         private void HandleBtnFightClick()
         {
-            if (_contextHolder.PlayerData.OwnedHeroCount.Get() < MIN_OWNED_HEROES_FOR_START_MISSION)
+            if (_contextHolder.PlayerData.Heroes.Get().Items.Length < MIN_OWNED_HEROES_FOR_START_MISSION)
             {
                 string message = I2.Loc.ScriptLocalization.Get("main_menu/campaign_locked_not_enough_heroes_text");
                 string caption = I2.Loc.ScriptLocalization.Get("main_menu/campaign_locked_title");

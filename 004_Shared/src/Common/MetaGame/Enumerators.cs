@@ -157,6 +157,7 @@ namespace MetaGame
 		Rewards,
 		Artefacts,
 		MetaProtocol,
+		Auth,
 		InGamePurchase,
 		ArtefactMarket,
 		/// <summary>
@@ -164,8 +165,22 @@ namespace MetaGame
 		/// </summary>
 		PVE_MISSIONS,
 		/// <summary>
-		/// PVE_MISSIONS is 20, so max is 21.
+		/// PVE_MISSIONS is 21, so max is 22.
 		/// </summary>
+		max,
+		// The names the special-offer window sends its requests under: accepting an offer is
+		// Offer (OfferSubCommand.Accept), the product list Purchases (GetAllProducts).
+		ACCEPT_SPECIAL_OFFER = Offer,
+		PLAYER_GET_VERY_ALL_PRODUCT = Purchases
+	}
+
+	/// <summary>
+	/// Auth requests: the push service's id of this device for the player (ObjectValueString → ObjectValueBoolean).
+	/// </summary>
+	public enum AuthSubCommand : byte
+	{
+		Undefined = 0,
+		SetPushNotificationPlayerId,
 		max
 	}
 
