@@ -1,7 +1,8 @@
 /*
  * Stand-in game servers: the meta server, on the Photon stand-in's wire (Transport/). It holds the
  * sessions (which connection plays which account) and the table of request handlers; the handlers
- * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs, Battles.cs and SpecialOffers.cs.
+ * themselves are in PlayerHandlers.cs, ShopHandlers.cs, QuestSlots.cs, Battles.cs, SpecialOffers.cs,
+ * ArtefactHandlers.cs and MissionHandlers.cs.
  *
  * Wire contract, as the game's Meta.Client.Network.MetaNetwork speaks it:
  *  - connect: custom data {LoginKeyCodes.PLAYER_ID: long, TOKEN: string, CLIENT_VERSION: string};
@@ -10,7 +11,8 @@
  *    CLOSE_DATA: text} and drops the connection if the client has not left within KickGrace.
  *    A second session of the same player kicks the first with CONNECTED_FROM_OTHER_PLACE.
  *  - then the session acknowledge: MetaMessageResponse(null, MetaProtocol, 0, Success, 0), and
- *    pushes of the player's common data, the heroes it owns and special offers.
+ *    pushes of the player's common data, artefacts, black market, PVE missions and acts, inventory,
+ *    the heroes it owns, the startup data and special offers.
  *  - every server→client payload is event OperationCode.RCALL {RCallKeyCode.DATA: bytes of a
  *    MetaMessageResponse}; every request is operation RCALL {DATA: bytes of a MetaMessageRequest}
  *    and is answered with the same Command, SubCommand and RequestId, a state and a data struct
@@ -98,6 +100,8 @@ namespace Servers
             PlayerHandlers.Register(this);
             Parties.Register(this);
             ShopHandlers.Register(this);
+            ArtefactHandlers.Register(this);
+            MissionHandlers.Register(this);
             QuestSlots.Register(this);
             Battles.Register(this);
             ServiceHandlers.Register(this);
@@ -169,6 +173,11 @@ namespace Servers
                 mLog.Write(Name, "{0}: session acknowledged for {1} (client {2})", peer, account, version);
                 Send(peer, new MetaMessageResponse(ShopHandlers.CommonData(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateCommonData, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateCommonData", account);
+                Send(peer, new MetaMessageResponse(ArtefactHandlers.ArtefactsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefacts, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(ArtefactHandlers.MarketOf(mState, account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateArtefactMarket, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.MissionsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdatePveMissions, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.ActsOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdatePveActs, Error.Success, 0));
+                Send(peer, new MetaMessageResponse(MissionHandlers.InventoryOf(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateInventory, Error.Success, 0));
                 Send(peer, new MetaMessageResponse(ShopHandlers.Heroes(account), MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdateHeroes, Error.Success, 0));
                 mLog.Write(Name, "push to {0}: UpdateHeroes", account);
                 foreach (var push in ClientServices.StartupPushes(account))

@@ -1,10 +1,12 @@
 /*
  * Stand-in game servers: the meta server's shop and rune requests and the player context it
  * pushes. Purchases/GetAllProducts lists the catalogue (Catalogue.cs); Purchases/PurchaseProduct
- * checks the chosen ItemMall.Price against the balance with the game's Currencies methods, debits
- * it, gives the item (a hero with one default rune set, a rune of an owned hero, or one more rune
- * set of an owned hero) and pushes the player context: UpdateCommonData (the balance),
- * UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets. Runes/UpdateRuneSet sets or
+ * checks the chosen ItemMall.Price (price id 0: the product's first) against the balance with the
+ * game's Currencies methods, debits it, gives the item (a hero with one default rune set, a rune of
+ * an owned hero, or one more rune set of an owned hero) and pushes the player context:
+ * UpdateCommonData (the balance), UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets;
+ * an inventory item (a resource pack: its Count of the item) goes to the inventory, and
+ * UpdateCommonData and UpdateInventory are pushed. Runes/UpdateRuneSet sets or
  * updates a rune set of an owned hero (a set id the hero lacks makes a new set, 0 the next free
  * id) and pushes UpdateRuneSets; its runes must not repeat (the game's bot sets runes 1..N right
  * after buying a hero, so owning them is not required).
@@ -57,7 +59,8 @@ namespace Servers
                 return Answer.Fail(Error.PurchaseNotFound, "product " + request.productId);
             }
 
-            var price = product.Prices.FirstOrDefault(p => p.Id == request.priceId);
+            // Price 0: the product's first (the item mall's sections know a product's prices, not their ids).
+            var price = request.priceId == 0 ? product.Prices.FirstOrDefault() : product.Prices.FirstOrDefault(p => p.Id == request.priceId);
             if (price == null)
             {
                 return Answer.Fail(Error.PriceNotFound, "product " + product.Id + ", price " + request.priceId);
@@ -78,6 +81,20 @@ namespace Servers
 
             var before = player.Balance;
             player.Balance = player.Balance.Sub(price);
+            if (product.Item.ItemType == ItemMall.Item.Type.InventoryItem)
+            {
+                short itemId = product.Item.ParamAs<short>(ItemMall.InventoryItemItemDescription.ITEM_ID);
+                int count = call.State.Catalogue.CountOf(product);
+                MissionHandlers.InventoryOf(player);
+                int held;
+                player.Inventory.TryGetValue(itemId, out held);
+                player.Inventory[itemId] = held + count;
+                call.Push(player, PlayerContextSubCommand.UpdateCommonData, CommonData(player));
+                call.Push(player, PlayerContextSubCommand.UpdateInventory, MissionHandlers.InventoryOf(player));
+                return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + count + " of item " + itemId
+                    + ") for " + Text(price) + ": balance " + Text(before) + " -> " + Text(player.Balance));
+            }
+
             hero = GiveItem(player, product.Item, hero);
             PushContext(call, hero);
             return Answer.Ok(new Currencies(player.Balance), "product " + product.Id + " (" + what + ") for " + Text(price)

@@ -356,6 +356,16 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Adds a key with flat tangents at its time; returns its index among the keys.</summary>
+		public int AddKey(float time, float value)
+		{
+			var keys = new Keyframe[m_Keys.Length + 1];
+			Array.Copy(m_Keys, keys, m_Keys.Length);
+			keys[m_Keys.Length] = new Keyframe(time, value, 0f, 0f);
+			this.keys = keys;
+			return Array.FindIndex(m_Keys, k => k.time == time && k.value == value);
+		}
+
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);

@@ -5,7 +5,10 @@
  * UpdateTutorialMissions, StartupData), and the reward queues
  * it sends on its RewardQueue command (CurrentItem), and the special offers it pushes on its Offer
  * command (TRIGGERED_OFFERS_INFO). HasCommonData turns true with the
- * first common data, which the meta server sends when it acknowledges the session. It is the
+ * first common data, which the meta server sends when it acknowledges the session. The artefacts
+ * (with the artefacts' and items' descriptions the resource system holds), the black market, the
+ * PVE missions and acts and the inventory come from their pushes too; the shop's products from the
+ * answer to GetAllProducts (SetProducts). It is the
  * player's info the services read (IPlayerInfoProvider), from the account and the last common data.
  * It also holds the connection data the push notifications read (IPlayerInfo: no message of this
  * protocol tells the server's time, so its delta stays zero) and what they keep for this device in
@@ -49,6 +52,12 @@ namespace Client
 		private readonly BindType<ISpecialOffersData> mOffers = new BindType<ISpecialOffersData>(new SpecialOffersData());
 		private OffersHandler mOffersHandler;
 		private const string FIRST_FB_REQUEST_SHOWN = "FirstFBRequestShown";
+		private readonly BindType<IArtefactsData> mArtefactsData = new BindType<IArtefactsData>(null);
+		private readonly BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> mBlackMarketData = new BindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots>(null);
+		private readonly BindType<Shared.Meta.ItemMall.StructuredProducts> mProductsData = new BindType<Shared.Meta.ItemMall.StructuredProducts>(null);
+		private readonly BindType<global::PveMissions> mPveMissions = new BindType<global::PveMissions>(null);
+		private readonly BindType<global::PveActs> mPveActs = new BindType<global::PveActs>(null);
+		private readonly BindType<IInventoryData> mInventoryData = new BindType<IInventoryData>(null);
 		private PlayerContextHandler mHandler;
 		private Shared.Protocol.PlayerContext.Common mCommon = new Shared.Protocol.PlayerContext.Common();
 
@@ -75,6 +84,36 @@ namespace Client
 		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactResearch> ArtefactResearch
 		{
 			get { return mArtefactResearch; }
+		}
+
+		public IReadOnlyBindType<IArtefactsData> ArtefactsData
+		{
+			get { return mArtefactsData; }
+		}
+
+		public IReadOnlyBindType<Shared.Protocol.PlayerContext.IArtefactMarketSlots> BlackMarketData
+		{
+			get { return mBlackMarketData; }
+		}
+
+		public IReadOnlyBindType<Shared.Meta.ItemMall.StructuredProducts> ProductsData
+		{
+			get { return mProductsData; }
+		}
+
+		public IReadOnlyBindType<global::PveMissions> PveMissions
+		{
+			get { return mPveMissions; }
+		}
+
+		public IReadOnlyBindType<global::PveActs> PveActs
+		{
+			get { return mPveActs; }
+		}
+
+		public IReadOnlyBindType<IInventoryData> InventoryData
+		{
+			get { return mInventoryData; }
 		}
 
 		public IReadOnlyBindType<Shared.Protocol.PlayerContext.StartupData> StartupEvent
@@ -125,6 +164,11 @@ namespace Client
 
 		public bool HasCommonData { get; private set; }
 
+		public void SetProducts(Shared.Meta.ItemMall.StructuredProducts products)
+		{
+			mProductsData.Set(products, true);
+		}
+
 		/// <summary>Remembers (in PlayerPrefs) that the first Facebook connect request was shown.</summary>
 		public void HandleFirstFBRequestShow()
 		{
@@ -143,6 +187,16 @@ namespace Client
 		public void Listen(IMetaNetwork network)
 		{
 			HasCommonData = false;
+			var artefacts = Client.CoreLoop.ArtefactsData.Create(mArtefactsData);
+			var inventory = new InventoryData();
+			if (ResourceSystem.Instance != null)
+			{
+				artefacts.SetDescriptionsData(ResourceSystem.Instance.LoadArtefactsData(), ResourceSystem.Instance.LoadInventoryData());
+				inventory.SetDescriptionsData(ResourceSystem.Instance.LoadInventoryData());
+			}
+			mInventoryData.Set(inventory);
+			mPveMissions.Set(null);
+			mPveActs.Set(null);
 			mHandler = new PlayerContextHandler(network, this);
 			network.CommandHandler.RegisterGlobalHandler(MetaCommand.PlayerContext, mHandler);
 			mRewardQueuesHandler = new RewardQueuesHandler(network, this);
@@ -200,6 +254,51 @@ namespace Client
 				mHeroes.Set(heroes);
 		}
 
+		private void OnUpdateArtefacts(IDataStruct response)
+		{
+			var artefacts = response as Shared.Protocol.PlayerContext.Artefacts;
+			if (artefacts != null && mArtefactsData.Get() != null)
+				mArtefactsData.Get().Update(artefacts.Items);
+		}
+
+		private void OnUpdateArtefactMarket(IDataStruct response)
+		{
+			var market = response as Shared.Protocol.PlayerContext.ArtefactMarketSlots;
+			if (market != null)
+				mBlackMarketData.Set(market, true);
+		}
+
+		/// <summary>The missions' records merge into those the player has (a push names those changed).</summary>
+		private void OnUpdatePveMissions(IDataStruct response)
+		{
+			var missions = response as Shared.Protocol.PlayerContext.PveMissions;
+			if (missions == null)
+				return;
+			var held = mPveMissions.Get() ?? new global::PveMissions();
+			held.Init(missions);
+			mPveMissions.Set(held, true);
+		}
+
+		private void OnUpdatePveActs(IDataStruct response)
+		{
+			var acts = response as Shared.Protocol.PlayerContext.PveActs;
+			if (acts == null)
+				return;
+			var held = mPveActs.Get() ?? new global::PveActs();
+			held.Init(acts);
+			mPveActs.Set(held, true);
+		}
+
+		private void OnUpdateInventory(IDataStruct response)
+		{
+			var inventory = response as Shared.Protocol.PlayerContext.Inventory;
+			if (inventory != null && mInventoryData.Get() != null)
+			{
+				mInventoryData.Get().Update(inventory.Items);
+				mInventoryData.Set(mInventoryData.Get(), true);
+			}
+		}
+
 		#region IPlayerInfoProvider
 
 		public string PlayerName { get { return mCommonData.Get().PlayerName; } }
@@ -221,6 +320,11 @@ namespace Client
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateHeroes, owner.OnUpdateHeroes);
 				RegisterHandler((byte)PlayerContextSubCommand.StartupData, owner.OnStartupData);
 				RegisterHandler((byte)PlayerContextSubCommand.UpdateTutorialMissions, owner.OnUpdateTutorialMissions);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefacts, owner.OnUpdateArtefacts);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateArtefactMarket, owner.OnUpdateArtefactMarket);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveMissions, owner.OnUpdatePveMissions);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdatePveActs, owner.OnUpdatePveActs);
+				RegisterHandler((byte)PlayerContextSubCommand.UpdateInventory, owner.OnUpdateInventory);
 			}
 		}
 

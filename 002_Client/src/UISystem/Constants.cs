@@ -43,6 +43,13 @@ namespace UISystem
             AfterBattlePVE,
             WidgetAlertPopup,
             // The main menu's dialogs.
+            MessageAlertPopup,
+            HelpInfoPopup,
+            ItemMallSubscription,
+            GUI_news_screen,
+            GUI_missions_screen,
+            GUI_mission_info_screen,
+            GUI_item_mall_screen,
             Tooltip,
             DailyEvent,
             ChatScreen,

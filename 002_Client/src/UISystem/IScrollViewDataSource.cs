@@ -9,8 +9,8 @@ namespace UISystem
         string GetCellTypeKeyForIndex(int index);
 
         /// <summary>
-        /// Returning null leaves the cell at its default size.
+        /// Returning null (the default) leaves the cell at its default size.
         /// </summary>
-        Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize);
+        Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize) { return null; }
     }
 }

@@ -3,10 +3,11 @@
  * fills and a delegate (IScrollViewDelegate) hears of. A cell is a copy of the scroll's template
  * child named by the cell type key the data source gives for its index (an empty key: the first
  * template; the templates stay hidden); the copies are named key and index (slot0, slot1...).
- * Nothing is drawn here, so nothing scrolls: Reset shows the scroll and makes every cell again;
- * Clear hides and drops them; a row the handler adds at the end gets its cell (and the delegate
- * hears the table reloaded). Subclasses hear of each cell as it shows and hides (OnCellWillShow,
- * OnCellWillHide).
+ * Nothing is drawn here, so nothing scrolls: Reset shows the scroll and makes every cell again
+ * (ScrollToIndex only remembers the index); Clear hides and drops them, as does hiding the scroll;
+ * a row the handler adds at the end gets its cell (and the delegate hears the table reloaded). A
+ * cell made can be filled again (UpdateCellAtIndex) or looked up by its index (GetCellForIndex).
+ * Subclasses hear of each cell as it shows and hides (OnCellWillShow, OnCellWillHide).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,8 +43,14 @@ namespace UISystem
             }
         }
 
+        /// <summary>
+        /// The index last scrolled to (nothing scrolls here).
+        /// </summary>
+        public int ScrolledIndex { get; private set; }
+
         public void Reset()
         {
+            ScrolledIndex = 0;
             Show(GetPriority());
             ReloadData();
         }
@@ -139,6 +146,35 @@ namespace UISystem
                 Destroy(cell.gameObject);
             }
             _cellList.Clear();
+        }
+
+        public override void Hide()
+        {
+            Clear();
+            base.Hide();
+        }
+
+        public void ScrollToIndex(int index)
+        {
+            ScrolledIndex = index;
+        }
+
+        /// <summary>
+        /// Has the data source fill the cell made for index again.
+        /// </summary>
+        public void UpdateCellAtIndex(int index)
+        {
+            UIScrollViewCell cell = GetCellForIndex(index);
+            if (cell != null && _dataSource != null)
+            {
+                _dataSource.UpdateCellAtIndex(cell, index);
+            }
+        }
+
+        public UIScrollViewCell GetCellForIndex(int index)
+        {
+            string name = _dataSource != null && index >= 0 ? _dataSource.GetCellTypeKeyForIndex(index) + index : null;
+            return name != null ? _cellList.Find(cell => cell != null && cell.name == name) : null;
         }
 
         protected virtual void OnCellWillShow(UIScrollViewCell cell)

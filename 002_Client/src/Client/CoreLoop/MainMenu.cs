@@ -2,14 +2,12 @@
  * The core loop's MainMenu state: shows the main-menu window (the frame of the main-menu screens,
  * GUIMainMenuScreenController) for as long as the game is in the main menu, and holds its screens
  * (IScreenHolder): the window's state buttons ask it for their screens, its home button for the
- * home screen (no other screen open). The chat (GUIChatScreenController over the core loop's chat),
- * friends and hero roster screens are built as windows shown over the main menu (one at a time;
- * back closes it); no other screen class is (their base, MainMenuBaseScreen, needs the
- * IContextHolder services), so asking for one is logged and the home screen stays. While the menu
- * shows, a friend's party invitation opens the invitation window. Its
- * play button goes to a battle against other players (SyncLobby), its PVE button to the PVE
- * missions (PVEMenuState). The sound plays the menu's banks. Back closes the open screen, and from
- * the home screen leaves the game (ApplicationQuit).
+ * home screen (no other screen open); the screens (MainMenu.Screens.cs: MainMenuBaseScreen ones,
+ * and the chat, friends and hero roster windows) reach the game through it as their
+ * IContextHolder (MainMenu.Context.cs). While the menu shows, a friend's party invitation opens
+ * the invitation window. Its play button goes to a battle against other players (SyncLobby), its
+ * PVE button to the PVE missions (PVEMenuState). The sound plays the menu's banks. Back closes the
+ * top screen, and from the home screen leaves the game (ApplicationQuit).
  * The window's special-offer widget shows the first special offer the player has while there is
  * one; the offers' in-app products are made known to the store, which sells them. The daily event
  * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
@@ -24,12 +22,11 @@ using UISystem;
 
 namespace Client.CoreLoop
 {
-	public class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
+	public partial class MainMenu : BaseState<CoreLoopStateMachine, CoreLoopState>, IScreenHolder
 	{
 		private GUIMainMenuScreenController mMainMenu;
 		private GUIMenuHomeSpecialOfferController mOfferWidget;
 		private DailyEventController mDailyEvent;
-		private BaseWindowController mScreen;
 		private GUIPartyMatchmakingInvitationScreenController mPartyInvitation;
 
 		public MainMenu(CoreLoopStateMachine context) : base(context)
@@ -55,11 +52,13 @@ namespace Client.CoreLoop
 			NetworkLayer.Instance.CheckDailyEvent(_context.IsFirstLaunch, false, ShowDailyEvent);
 			mPartyInvitation = new GUIPartyMatchmakingInvitationScreenController(NetworkLayer.Instance.MetaNetwork);
 			mPartyInvitation.Listen();
+			EnterContext();
 			Log.i("Main menu: {0}", _context.PlayerData.CommonData.Get().PlayerName);
 		}
 
 		public override void Exit()
 		{
+			ExitContext();
 			mPartyInvitation.Stop();
 			HideAllScreen();
 			_context.PlayerData.Offers.Detach(OnOffersChanged);
@@ -123,18 +122,16 @@ namespace Client.CoreLoop
 
 		private void HandleBack()
 		{
-			if (mScreen != null)
-			{
-				HideAllScreen();
-				return;
-			}
-			_context.SwitchState(CoreLoopState.ApplicationQuit);
+			if (mScreens.Count > 0)
+				HideScreen(mScreens[mScreens.Count - 1].Type);
+			else
+				_context.SwitchState(CoreLoopState.ApplicationQuit);
 		}
 
 		/// <summary>
-		/// The window of a screen, or null where this build has none.
+		/// The window of a screen built as a window only (no MainMenuBaseScreen of its own), or null.
 		/// </summary>
-		private BaseWindowController CreateScreen(ScreenType type, MainMenuScreenContext parameters)
+		private BaseWindowController CreateWindowScreen(ScreenType type)
 		{
 			switch (type)
 			{
@@ -157,56 +154,5 @@ namespace Client.CoreLoop
 		{
 			_context.SwitchState(CoreLoopState.PVEMenuState);
 		}
-
-		#region IScreenHolder
-
-		public void ShowScreen(ScreenType type)
-		{
-			ShowScreen(type, null);
-		}
-
-		public void ShowScreen(ScreenType type, MainMenuScreenContext parameters)
-		{
-			if (type == ScreenType.Home || type == ScreenType.None)
-			{
-				HideAllScreen();
-				return;
-			}
-			HideAllScreen();
-			mScreen = CreateScreen(type, parameters);
-			if (mScreen == null)
-			{
-				Log.w("Main menu: no screen {0} in this build", type);
-				return;
-			}
-			WindowsPool.Instance.ShowWindow(mScreen, UISystem.Constants.WindowsLayer.Normal);
-			mMainMenu.SwitchToScreen(type);
-		}
-
-		public void HideScreen(ScreenType type)
-		{
-			HideAllScreen();
-		}
-
-		public void HideAllScreen()
-		{
-			if (mScreen != null && WindowsPool.Instance != null)
-				WindowsPool.Instance.HideWindow(mScreen);
-			mScreen = null;
-			if (mMainMenu != null)
-				mMainMenu.SwitchToScreen(ScreenType.Home);
-		}
-
-		public void Reload(ScreenType type)
-		{
-			ShowScreen(type, null);
-		}
-
-		public void Reload(ScreenType type, MainMenuScreenContext parameters)
-		{
-			ShowScreen(type, parameters);
-		}
-
-		#endregion
 	}
 }

@@ -69,7 +69,8 @@ namespace Client.UI
         public void SetTranslocatorTimer(DateTime date, TimeSpan serverDelta)
         {
             _translocatorActiveTimer.transform.parent.gameObject.SetActive(true);
-            _translocatorActiveTimer.SetDate(date, serverDelta);
+            // The label follows a bound offset; this one is the offset as the controller read it.
+            _translocatorActiveTimer.SetDate(date, new BindType<TimeSpan>(serverDelta));
         }
 
         /// <summary>

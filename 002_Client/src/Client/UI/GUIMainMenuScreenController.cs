@@ -19,15 +19,17 @@ namespace Client.UI
         private static readonly Dictionary<MainMenuButtonType, ScreenType> ButtonScreens = new Dictionary<MainMenuButtonType, ScreenType>
         {
             { MainMenuButtonType.Heroes, ScreenType.HeroRoster },
+            { MainMenuButtonType.Powers, ScreenType.SummonerPowers },
             { MainMenuButtonType.Quests, ScreenType.Quests },
             { MainMenuButtonType.Friends, ScreenType.Friends },
             { MainMenuButtonType.InviteFBFriends, ScreenType.InviteFBFriends },
-            { MainMenuButtonType.ItemMall, ScreenType.Store },
+            { MainMenuButtonType.ItemMall, ScreenType.ItemMall },
             { MainMenuButtonType.Inventory, ScreenType.Inventory },
             { MainMenuButtonType.RewardsQueue, ScreenType.RewardsQueue },
             { MainMenuButtonType.News, ScreenType.News },
             { MainMenuButtonType.Achievements, ScreenType.Achievements },
             { MainMenuButtonType.Artefacts, ScreenType.Artefacts },
+            { MainMenuButtonType.Missions, ScreenType.Missions },
         };
 
         private readonly IPlayerData _playerData;
@@ -138,6 +140,7 @@ namespace Client.UI
                 tab.State = chosen ? ButtonState.Selected : ButtonState.Unselected;
             }
             SwitchLeftPanel(screen == ScreenType.Home);
+            SwitchBottomPanel(true);
             SwitchPlayerInfoButton(screen == ScreenType.Home);
             SwitchReturnButton(screen != ScreenType.Home);
             if (screen == ScreenType.Home)
@@ -184,6 +187,24 @@ namespace Client.UI
             LocalView.LeftPanel.SetActive(isVisible);
         }
 
+        /// <summary>
+        /// The bottom panel is the tab panel of the state buttons.
+        /// </summary>
+        public void SwitchBottomPanel(bool isVisible)
+        {
+            LocalView.TabPanel.gameObject.SetActive(isVisible);
+        }
+
+        public void SwitchPromo(bool isVisible)
+        {
+            LocalView.Promo.SetActive(isVisible);
+        }
+
+        public void SwitchTextSlot(bool isVisible)
+        {
+            LocalView.TextSlot.SetActive(isVisible);
+        }
+
         public void SwitchPlanetonBuff(bool isAvailable)
         {
             LocalView.ImgPlanetonBuff.enabled = isAvailable;
@@ -197,6 +218,19 @@ namespace Client.UI
         public void SwitchXPBuff(bool isAvailable)
         {
             LocalView.ImgXPBuff.enabled = isAvailable;
+        }
+
+        /// <summary>
+        /// The badge of the state buttons of the type (the News tab's while news is unread).
+        /// </summary>
+        public void SwitchNotificationBadge(MainMenuButtonType type, bool shouldShow)
+        {
+            foreach (UIButtonView tab in LocalView.TabPanel.TabButtons)
+            {
+                var button = tab as GUIMainMenuStateButtonView;
+                if (button != null && button.Type == type)
+                    button.SwitchNotificationBadge(shouldShow);
+            }
         }
 
         /// <summary>

@@ -1,10 +1,10 @@
 /*
  * The view of the main-menu window (GUIMainMenuScreenController): the frame around the main-menu
  * screens. The top bar holds the title, the back, home and return buttons and the player info
- * button (name, level and balances); the left panel the buff icons and the battle buttons (play:
- * a battle against other players; PVE: the PVE missions) and the chat button; the bottom the tab
- * panel of the state buttons (GUIMainMenuStateButtonView), each opening its screen; the home
- * screen the special-offer widget.
+ * button (name, level and balances); the left panel the buff icons, the promo, a text slot, the
+ * battle buttons (play: a battle against other players; PVE: the PVE missions) and the chat
+ * button; the bottom the tab panel of the state buttons (GUIMainMenuStateButtonView), each opening
+ * its screen; the home screen the special-offer widget.
  */
 using Client.CoreLoop;
 using TMPro;
@@ -46,6 +46,10 @@ namespace Client.UI
         [SerializeField]
         Image _imgXPBuff;
         [SerializeField]
+        GameObject _promo;
+        [SerializeField]
+        GameObject _textSlot;
+        [SerializeField]
         UIButtonView _btnPlay;
         [SerializeField]
         UIButtonView _btnPve;
@@ -72,6 +76,8 @@ namespace Client.UI
         public UIButtonView BtnPve { get { return _btnPve; } }
         public UIButtonView BtnChat { get { return _btnChat; } }
         public GUIMainMenuTabPanelView TabPanel { get { return _tabPanel; } }
+        public GameObject Promo { get { return _promo; } }
+        public GameObject TextSlot { get { return _textSlot; } }
         public GUIMenuHomeSpecialOfferView SpecialOffer { get { return _specialOffer; } }
 
         public void SetPlayerInfo(CommonData commonData)

@@ -64,6 +64,12 @@ namespace Client.UI
 
         Ranked,
         RankedRewards,
-        Post
+        Post,
+
+        ArtefactsCollection,
+        ArtefactsBlackMarket,
+        ItemMall,
+
+        SummonerPowers
     }
 }

@@ -158,8 +158,14 @@ namespace MetaGame
 		Artefacts,
 		MetaProtocol,
 		Auth,
+		InGamePurchase,
+		ArtefactMarket,
 		/// <summary>
-		/// Auth is 18, so max is 19.
+		/// The PVE campaign (MissionsCommand).
+		/// </summary>
+		PVE_MISSIONS,
+		/// <summary>
+		/// PVE_MISSIONS is 21, so max is 22.
 		/// </summary>
 		max,
 		// The names the special-offer window sends its requests under: accepting an offer is
@@ -178,6 +184,16 @@ namespace MetaGame
 		max
 	}
 
+	public enum MissionsCommand : byte
+	{
+		Undefined = 0,
+		/// <summary>
+		/// Takes the reward of an act with three stars (PveActRewarRequest).
+		/// </summary>
+		CLAIM_ACT_REWARD,
+		max
+	}
+
 	public enum PlayerContextSubCommand : byte
 	{
 		Undefined = 0,
@@ -192,6 +208,9 @@ namespace MetaGame
 		UpdatePveMissions,
 		UpdateInventory,
 		UpdateTutorialMissions,
+		UpdateArtefacts,
+		UpdateArtefactMarket,
+		UpdatePveActs,
 		max
 	}
 
