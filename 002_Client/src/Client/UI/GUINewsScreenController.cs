@@ -1,9 +1,8 @@
 /*
  * The news screen (MainMenuNewsScreen's window): the news feed's items (INewsManager) in a list,
  * the first one shown at first; the item shown is marked read, and its link button opens its link
- * (IContextHolder.ExecuteLinkOrURL, from the news page). On showing it asks the feed to check for
- * news again and draws the list again when the feed tells of unread news; with no feed or no item
- * it says there is no news.
+ * (IContextHolder.ExecuteLinkOrURL, from the news page). It draws the list again when the feed (checked
+ * as the main menu opens) tells of unread news; with no feed or no item it says there is no news.
  */
 using System.Linq;
 using UISystem;
@@ -45,8 +44,6 @@ namespace Client.UI
         {
             base.OnWindowDidShow();
             Refresh();
-            if (_news != null)
-                _news.CheckNews();
         }
 
         public override void OnWindowWillHide()
