@@ -108,6 +108,7 @@ namespace Servers
             ClientServices.Register(this);
             SpecialOffers.Register(this);
             Chat.Register(this);
+            Profiles.Register(this);
         }
 
         public int TcpPort

@@ -407,5 +407,55 @@ namespace Client.Tests
 			Assert.Equal(0, Player().Market.CountOfRerolls);
 			Assert.Equal(hard, Player().Balance.HardValue);
 		}
+
+		private const string Friends = "UI/Normal/FriendsScreen(Clone)/_friendsScroll/friend0/";
+		private const string Rates = "UI/Normal/PlayerProfileScreen(Clone)/_ratesSection/_mainContent/";
+
+		/// <summary>A friend of the player on the server whose saved battles are won, won, lost, then won three times.</summary>
+		private Account FriendWithBattles()
+		{
+			lock (mServers.State.Sync)
+			{
+				Account friend = mServers.State.CreateAccount();
+				friend.Name = "Rated";
+				friend.Friends[Player().PlayerId] = Shared.Protocol.FriendRequestStatus.Confirmed;
+				Player().Friends[friend.PlayerId] = Shared.Protocol.FriendRequestStatus.Confirmed;
+				foreach (var result in new[] { Shared.Meta.BattleResultType.Win, Shared.Meta.BattleResultType.Win, Shared.Meta.BattleResultType.Defeat,
+					Shared.Meta.BattleResultType.Win, Shared.Meta.BattleResultType.Win, Shared.Meta.BattleResultType.Win })
+					friend.BattleResults.Add(new Shared.Protocol.SaveAsyncBattleResultRequest(Shared.Meta.BattleType.AsyncPVP,
+						new[] { new Shared.Meta.BattlePlayerResult { PlayerId = friend.PlayerId, ResultType = result } }, 0));
+				return friend;
+			}
+		}
+
+		[Fact]
+		public void AFriendsProfileButtonOpensTheProfileWithTheFriendsRates()
+		{
+			FriendWithBattles();
+			Open(Menu + "_tabPanel/Friends", Friends + "_playerName/_name [TextMeshProUGUI] \"Rated\"");
+
+			Click(Friends + "_btnProfile");
+
+			Frames(() => Screen().Contains(Rates + "_lblWinStreak [TextMeshProUGUI] \"3\""), 5);
+			Assert.Contains(Rates + "_lblKillCount [TextMeshProUGUI] \"0\"", Screen());
+			// The profile opens over the friends screen: back goes back to it.
+			ScreenDevice.Execute("back");
+			EngineLoop.RunFrame();
+			Assert.DoesNotContain("PlayerProfileScreen(Clone)/_ratesSection [", Screen());
+			Assert.Contains(Friends + "_btnProfile", Screen());
+		}
+
+		[Fact]
+		public void AProfileTheMetaServerRefusesShowsNoRates()
+		{
+			FriendWithBattles();
+			Open(Menu + "_tabPanel/Friends", Friends + "_playerName/_name [TextMeshProUGUI] \"Rated\"");
+
+			// A player the server does not know, through the cell's profile event.
+			ScreenDevice.Find(Friends.TrimEnd('/')).GetComponent<FriendCell>().OnButtonProfileClicked(new Client.UI.FriendData { Id = 999999 });
+
+			Frames(() => Screen().Contains(Rates + "_lblWinStreak [TextMeshProUGUI] \"--\""), 5);
+			Assert.Contains(Rates + "_lblWinLoseMVP [TextMeshProUGUI] \"--/--\"", Screen());
+		}
 	}
 }

@@ -1,5 +1,5 @@
 /*
- * Command codes of the meta services (offers, reports, chat): the meta command, the requests the client
+ * Command codes of the meta services (offers, reports, chat, profiles): the meta command, the requests the client
  * sends (cToD) and the messages the server sends on its own (dToC). A command the MetaCommand table
  * has keeps its number there; the sub-commands follow those the table's own sub-command enums use.
  */
@@ -13,7 +13,9 @@ namespace MetaGame
             SPECIAL_OFFER = MetaCommand.Offer,
             GACHA = MetaCommand.max,
             // The chat: its sub-commands are Shared.Chat.ChatSubCommand.
-            CHAT = MetaCommand.max + 1
+            CHAT = MetaCommand.max + 1,
+            // A player's profile: its sub-commands are ProfileSubCommand (ProfileRequest).
+            PROFILE = MetaCommand.max + 2
         }
 
         public enum cToD : byte

@@ -57,6 +57,7 @@ namespace UISystem
             FriendsScreen,
             PartyInvitation,
             HeroRosterScreen,
+            PlayerProfileScreen,
         }
 
         /// <summary>

@@ -46,6 +46,8 @@ namespace Client.CoreLoop
 					return new MainMenuNewsScreen(this, this);
 				case ScreenType.ItemMall:
 					return new MainMenuItemMallScreen(this, this);
+				case ScreenType.PlayerProfile:
+					return new MainMenuPlayerProfileScreen(this, this);
 				default:
 					BaseWindowController window = CreateWindowScreen(type);
 					return window != null ? new WindowScreen(this, this, type, window) : null;

@@ -140,7 +140,7 @@ namespace Client.CoreLoop
 				case ScreenType.HeroRoster:
 					return new GUIHeroRosterScreenController(_context.PlayerData.Heroes);
 				case ScreenType.Friends:
-					return new GUIFriendsScreenController(NetworkLayer.Instance.MetaNetwork);
+					return new GUIFriendsScreenController(NetworkLayer.Instance.MetaNetwork, this);
 			}
 			return null;
 		}

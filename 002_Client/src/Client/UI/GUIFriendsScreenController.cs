@@ -3,7 +3,8 @@
  * friend requests as the meta server lists them, one FriendCell each in a FriendScrollView. A
  * cell's accept button confirms an incoming request, decline rejects it, delete breaks a
  * friendship, invite offers one; each answer lists the friends again. A refused request is logged
- * and the list is asked for again, so it shows what the server holds.
+ * and the list is asked for again, so it shows what the server holds. A cell's profile button opens
+ * that player's profile (ScreenType.PlayerProfile) over the screen.
  */
 using System.Collections.Generic;
 using Meta.Client.Network;
@@ -19,12 +20,14 @@ namespace Client.UI
         private const string CellKey = "friend";
 
         private readonly IMetaNetwork _network;
+        private readonly IScreenHolder _screenHolder;
         private readonly List<FriendData> _friends = new List<FriendData>();
 
-        public GUIFriendsScreenController(IMetaNetwork network)
+        public GUIFriendsScreenController(IMetaNetwork network, IScreenHolder screenHolder)
             : base(null, UISystem.Constants.WindowType.FriendsScreen)
         {
             _network = network;
+            _screenHolder = screenHolder;
         }
 
         private GUIFriendsScreenView LocalView
@@ -110,6 +113,7 @@ namespace Client.UI
             friendCell.OnButtonDeclineClicked = friend => Send(PlayerSubCommand.RejectFriendship, friend);
             friendCell.OnButtonDeleteClicked = friend => Send(PlayerSubCommand.BreakFriendships, friend);
             friendCell.OnButtonInviteClicked = friend => Send(PlayerSubCommand.OfferFriendship, friend);
+            friendCell.OnButtonProfileClicked = friend => _screenHolder.ShowScreen(ScreenType.PlayerProfile, new PlayerProfileContext { playerId = friend.Id });
         }
 
         public void CellWillHide(UIScrollViewCell cell)

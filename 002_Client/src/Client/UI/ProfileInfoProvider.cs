@@ -7,8 +7,10 @@ namespace Client.UI
 	using Shared.Protocol;
 	using MetaGame;
 	using Meta.Client.Network;
+#if PROFILE_OTHER_SECTIONS
 	using Meta.Client.StaticSettings;
-	using Serializer.BinarySerializer;
+#endif
+	using Shared.BinarySerializer;
 	using Client.Network;
 
 	/// <summary>
@@ -39,6 +41,10 @@ namespace Client.UI
 		#endregion
 		//--------------------------------------------------------------------------------
 		#region Network responses wait methods
+#if PROFILE_OTHER_SECTIONS
+		// The heroes, account, achievements and karma sections are not in this build: the account and karma
+		// responses (over ranked leagues), the client's Achievement and the context's hero descriptions
+		// (IContextHolder.HeroInfoProvider) no file holds. RequestInfo asks for the rates (Stats) alone.
 		//--------------------------------
 		//  HEROES
 		//--------------------------------
@@ -123,6 +129,7 @@ namespace Client.UI
 			Log.i("Protocol.ProfileRates: {0}", res);
 		}
 
+#endif
 		//--------------------------------
 		//  STATS
 		//--------------------------------
@@ -151,7 +158,7 @@ namespace Client.UI
 					{
 						res.ExperienceSiege,
 						res.Kda,
-						res.ExperienceBoss,
+						res.ExperienceRoshan,
 						res.ExperienceDefense,
 						res.ExperienceJungle,
 					},
@@ -163,6 +170,7 @@ namespace Client.UI
 			Log.i("Protocol.ProfileRates: {0}", res);
 		}
 
+#if PROFILE_OTHER_SECTIONS
 		//--------------------------------
 		//  ACHIEVEMENTS
 		//--------------------------------
@@ -275,6 +283,7 @@ namespace Client.UI
 			}
 		}
 
+#endif
 		#region Support methods
 
 		/// <summary>

@@ -36,6 +36,10 @@ namespace Shared.Protocol
         public int DoubleKillCount;
         public int TripleKillCount;
         public int MaxKillingSpree;
+        public int SpiderKillCount;
+        public int MaxBattleKills;
+        public int MaxWinStreakCount;
+        public int TowersKillCount;
 
         public float ExperienceSiege;
         public float ExperienceDefense;
@@ -95,6 +99,11 @@ namespace Shared.Protocol
 
             dst.Add(ref MvpWinCount);
             dst.Add(ref MvpDefeatCount);
+
+            dst.Add(ref SpiderKillCount);
+            dst.Add(ref MaxBattleKills);
+            dst.Add(ref MaxWinStreakCount);
+            dst.Add(ref TowersKillCount);
 
             // Both enums are sent as single bytes after all the numbers.
             var accountType = (byte)AccountType;

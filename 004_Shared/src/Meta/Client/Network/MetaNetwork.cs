@@ -290,6 +290,8 @@ namespace Meta.Client.Network
                 return ((AuthSubCommand)subCommand).ToString();
                 case (MetaCommand)Protocol.Command.CHAT:
                 return ((Shared.Chat.ChatSubCommand)subCommand).ToString();
+                case (MetaCommand)Protocol.Command.PROFILE:
+                return ((ProfileSubCommand)subCommand).ToString();
             }
             Log.e("Unknown command type {0}", command);
             return subCommand.ToString();
