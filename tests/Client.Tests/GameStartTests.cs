@@ -42,7 +42,8 @@ namespace Client.Tests
 		}
 
 		private static readonly Recorder sLog = new Recorder();
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = new StringWriter() });
+		private readonly StringWriter mServerLog = new StringWriter();
+		private readonly GameServers mServers;
 		private GameObject mDirector;
 
 		static GameStartTests()
@@ -52,6 +53,7 @@ namespace Client.Tests
 
 		public GameStartTests()
 		{
+			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = mServerLog });
 			// A Director another test made (through Director.Instance) is not this game's start,
 			// and its windows go with it.
 			if (MonoSingleton<Director>.Exists)
@@ -88,10 +90,11 @@ namespace Client.Tests
 			}
 		}
 
+		/// <summary>Back until the game quits: a window shown over the main menu (the special offer after a battle) takes the first.</summary>
 		private static void Quit()
 		{
-			ScreenDevice.Execute("back");
-			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> ApplicationQuit"), 5);
+			int frames = 0;
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> ApplicationQuit") || (frames++ % 10 == 0 && ScreenDevice.Execute("back") == null), 5);
 			Assert.True(EngineLoop.QuitRequested);
 		}
 
@@ -163,6 +166,33 @@ namespace Client.Tests
 			string screen = ScreenDevice.Execute("dump");
 			Assert.Contains(MainMenu + "_btnPlay [", screen);
 			Assert.DoesNotContain("scoreboard", screen);
+			// The player owns no hero: no pick (no click), the first hero described is played.
+			Assert.Matches(@"opened on arena \d+ for pid \d+ hero 1\b", mServerLog.ToString());
+			Quit();
+		}
+
+		[Fact]
+		public void TheHeroTappedInTheBeforeBattleWindowIsTheHeroTheBattleIsOpenedWith()
+		{
+			lock (mServers.State.Sync)
+			{
+				Account player = mServers.State.CreateAccount();
+				player.Heroes.Add(1, new OwnedHero(1));
+				player.Heroes.Add(2, new OwnedHero(2));
+				PlayerPrefs.SetString("AccountKey", player.AccountKey);
+			}
+			const string Pick = "UI/Normal/GUI_3_4_beforebattle_screen(Clone)/_heroesScroll/";
+			StartGame();
+			Click(MainMenu + "_btnPlay");
+			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
+			Frames(() => ScreenDevice.Execute("dump").Contains(Pick + "hero1/_lblName [TextMeshProUGUI] \"Archer\""), 10);
+			Assert.DoesNotContain("opened on arena", mServerLog.ToString());
+			Click(Pick + "hero1/_btnHero");
+			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
+
+			Assert.Matches(@"opened on arena \d+ for pid \d+ hero 2\b", mServerLog.ToString());
+			Assert.DoesNotContain("beforebattle", ScreenDevice.Execute("dump"));
 			Quit();
 		}
 

@@ -57,6 +57,8 @@ namespace UISystem
             FriendsScreen,
             PartyInvitation,
             HeroRosterScreen,
+            // The before-battle hero pick (SyncLobby's WaitAcceptHeroes).
+            GUI_3_4_beforebattle_screen,
         }
 
         /// <summary>

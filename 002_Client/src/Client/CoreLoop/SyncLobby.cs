@@ -8,8 +8,10 @@
  *                     the time left (whether bots play too goes on to the battle's view); its
  *                     accept button sends AcceptTeam. A PVE mission's team is
  *                     accepted at once: the player chose the mission.
- *   WaitAcceptHeroes  the window shows who accepted, and the player's hero is looked at (ViewHero):
- *                     the first hero described, as no hero-pick (Lobby) screen is built.
+ *   WaitAcceptHeroes  the window shows who accepted, and the hero pick: the before-battle window
+ *                     (GUIBeforeBattleScreenController) lists the heroes the player owns; the one
+ *                     tapped is looked at (ViewHero), the hero the battle is played with. A player
+ *                     owning no hero looks at the first hero described, as the bot does.
  *   ProcessBattle     GetBattleNode: its AcceptBattleResponse names the battle server and the
  *                     player's token, which BattleLoading connects with.
  * A refused request (or none sent: the meta connection is gone), a StartBattle push or the Break state (the team fell apart; StartBattle true:
@@ -37,6 +39,7 @@ namespace Client.CoreLoop
 		private IMetaNetwork mMeta;
 		private IMetaNetwork mHandlerMeta;
 		private GUIAcceptBattleController mAcceptWindow;
+		private GUIBeforeBattleScreenController mHeroPick;
 		private JoinBattleState.State mState;
 		private bool mWithBots;
 		private bool mActive;
@@ -69,7 +72,9 @@ namespace Client.CoreLoop
 			mActive = false;
 			WindowsPool.Instance.OnBackAction -= Leave;
 			WindowsPool.Instance.HideWindow(mAcceptWindow);
+			WindowsPool.Instance.HideWindow(mHeroPick);
 			mAcceptWindow = null;
+			mHeroPick = null;
 			base.Exit();
 		}
 
@@ -141,8 +146,17 @@ namespace Client.CoreLoop
 				case JoinBattleState.State.WaitAcceptHeroes:
 					if (mAcceptWindow.IsActive())
 						mAcceptWindow.FinalUpdate(state.playerAcceptTeam.Length);
-					short heroId = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS).UnitDescriptions.Keys.DefaultIfEmpty((short)1).Min();
-					Query(BattleSubCommand.ViewHero, new ViewHeroRequest(heroId), null);
+					Shared.Protocol.PlayerContext.Heroes owned = _context.PlayerData.Heroes.Get();
+					if (owned.Items.Length > 0)
+					{
+						mHeroPick = new GUIBeforeBattleScreenController(owned);
+						mHeroPick.HeroPicked = ViewHero;
+						WindowsPool.Instance.ShowWindow(mHeroPick, UISystem.Constants.WindowsLayer.Normal);
+					}
+					else
+					{
+						ViewHero(ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS).UnitDescriptions.Keys.DefaultIfEmpty((short)1).Min());
+					}
 					break;
 				case JoinBattleState.State.ProcessBattle:
 					Query(BattleSubCommand.GetBattleNode, null, OnBattleNode);
@@ -152,6 +166,16 @@ namespace Client.CoreLoop
 					_context.SwitchState(CoreLoopState.MainMenu);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// The hero the player plays; the pick's window closes with the first tap.
+		/// </summary>
+		private void ViewHero(short heroId)
+		{
+			Log.i("SyncLobby: hero {0}", heroId);
+			WindowsPool.Instance.HideWindow(mHeroPick);
+			Query(BattleSubCommand.ViewHero, new ViewHeroRequest(heroId), null);
 		}
 
 		private void OnBattleNode(IDataStruct data)

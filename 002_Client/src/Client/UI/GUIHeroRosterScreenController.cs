@@ -51,15 +51,25 @@ namespace Client.UI
 
         private void OnHeroesChanged(Heroes heroes)
         {
-            Descriptions descriptions = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS);
             _cells.Clear();
+            _cells.AddRange(LobbyInfos(heroes));
+            LocalView.HeroesScroll.Show(LocalView.HeroesScroll.GetPriority());
+        }
+
+        /// <summary>
+        /// The heroes as hero scroll cells show them: named from their descriptions, else by id.
+        /// </summary>
+        public static List<HeroLobbyInfo> LobbyInfos(Heroes heroes)
+        {
+            Descriptions descriptions = ResourceSystem.Instance.LoadUnitsDescriptions(HERO_DESCRIPTIONS);
+            var infos = new List<HeroLobbyInfo>();
             foreach (Hero hero in heroes.Items)
             {
                 UnitDescription description = descriptions.GetUnitDescription(hero.Id);
                 string name = description != null ? ScriptLocalization.Get(LocalicationKeyGenerationMethods.GenerateUnitDescNameKey(description.ClassType, description.Name)) : hero.Id.ToString();
-                _cells.Add(new HeroLobbyInfo { HeroID = hero.Id, Name = name });
+                infos.Add(new HeroLobbyInfo { HeroID = hero.Id, Name = name });
             }
-            LocalView.HeroesScroll.Show(LocalView.HeroesScroll.GetPriority());
+            return infos;
         }
 
         private void ShowDescription(HeroLobbyInfo hero)
