@@ -58,6 +58,8 @@ namespace UISystem
             PartyInvitation,
             HeroRosterScreen,
             PlayerProfileScreen,
+            // The before-battle hero pick (SyncLobby's WaitAcceptHeroes).
+            GUI_3_4_beforebattle_screen,
         }
 
         /// <summary>
