@@ -1,8 +1,4 @@
 using Client;
-using Shared.Common;
-using Shared.ParameterSerializeUtils;
-using Shared.Runes;
-using Shared.Meta.Items;
 using UnityEngine;
 
 /// <summary>

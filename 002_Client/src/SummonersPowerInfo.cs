@@ -1,4 +1,3 @@
-using Shared.BattleLogic.PowerupsLogic;
 using Shared.CommonData;
 using Shared.Meta;
 using Shared.Protocol.PlayerContext;

@@ -1,6 +1,6 @@
 using System;
-using Shared.Meta.ItemMall;
-using Shared.Common;
+using Shared.CommonData;
+using static Shared.Meta.ItemMall;
 
 namespace Client.UI {
     public class HeroPanelData {

@@ -7,6 +7,6 @@ namespace Client.UI
     /// </summary>
     public interface IHeroDescriptionProvider
     {
-        IUnitDescriptions HeroDescription { get; }
+        Descriptions HeroDescription { get; }
     }
 }
