@@ -1,17 +1,9 @@
 /*
- * What the item mall screen is opened with: the section to show first.
+ * What the item mall screen is opened with: the section to show first (ItemMallSectionType, in
+ * ItemMallHeroSlotInfo.cs).
  */
 namespace Client.UI
 {
-    public enum ItemMallSectionType
-    {
-        Heroes,
-        Skins,
-        Packs,
-        Consumables,
-        Subscription,
-    }
-
     public class ItemMallContext : MainMenuScreenContext
     {
         public ItemMallSectionType targetSection;
