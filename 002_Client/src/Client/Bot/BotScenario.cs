@@ -269,7 +269,10 @@ namespace Client.Bot
 					Debug.LogFormat("Account created: {0}", playerId);
 					mHttpTests.Remove(createSender);
 
-					var meta = NetworkLayer.Instance.CreateMetaNetwork(playerId);
+					// A connection of its own: the network layer's CreateMetaNetwork stops the one it
+					// made before, which may be another bot's, already logging in.
+					var config = GameConfig.GetInstance();
+					var meta = new MetaNetwork(playerId, config.MetaDisconnectTimeout, config.socketConnectTimeout.Data, new global::Network.ResponseWaiter());
 					// The lambda captures this playerId and meta, so a disconnect removes exactly
 					// this connection.
 					meta.OnDisconnect = (msg) => OnMetagameDisconnect(msg, playerId, meta);
