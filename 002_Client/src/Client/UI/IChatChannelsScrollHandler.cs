@@ -1,5 +1,4 @@
 using Client.Core.ChatStorage;
-using UI;
 using UISystem;
 
 namespace Client.UI

@@ -1,4 +1,3 @@
-using Shared.Meta.ItemMall;
 
 namespace Client.UI
 {
