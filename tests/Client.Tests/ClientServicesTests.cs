@@ -29,12 +29,7 @@ namespace Client.Tests
 
 		public ClientServicesTests()
 		{
-			if (MonoSingleton<Director>.Exists)
-				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
-			if (UISystem.WindowsPool.Instance != null)
-				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
-			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			GameTestSetup.Prepare(mServers);
 			GameConfig.GetInstance().StatisticsServerAddress.Set(mServers.AuthUrl);
 			Console.SetOut(TextWriter.Synchronized(mConsole));
 		}

@@ -28,41 +28,55 @@ namespace Client.Tests
 		}
 	}
 
-	[Collection("engine")]
-	public class GameStartTests : IDisposable
+	/// <summary>The game's log as the game tests read it.</summary>
+	internal sealed class LogRecorder : Log.ILogConsumer
 	{
-		private sealed class Recorder : Log.ILogConsumer
+		public readonly List<string> Lines = new List<string>();
+		public bool IsOptional { get { return true; } }
+		public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
+		public void AddRef() { }
+		public void Release() { }
+		public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
+	}
+
+	/// <summary>What each game test does before it starts the game.</summary>
+	internal static class GameTestSetup
+	{
+		public static readonly LogRecorder Recorded = new LogRecorder();
+
+		static GameTestSetup()
 		{
-			public readonly List<string> Lines = new List<string>();
-			public bool IsOptional { get { return true; } }
-			public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
-			public void AddRef() { }
-			public void Release() { }
-			public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
+			Log.AddConsumer(Recorded, false);
 		}
 
-		private static readonly Recorder sLog = new Recorder();
-		private readonly StringWriter mServerLog = new StringWriter();
-		private readonly GameServers mServers;
-		private GameObject mDirector;
-
-		static GameStartTests()
+		/// <summary>
+		/// A Director another test made (through Director.Instance) is not this game's start, and its
+		/// windows go with it; the servers start, the game is pointed at them, the log is cleared.
+		/// </summary>
+		public static void Prepare(GameServers servers)
 		{
-			Log.AddConsumer(sLog, false);
-		}
-
-		public GameStartTests()
-		{
-			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = mServerLog });
-			// A Director another test made (through Director.Instance) is not this game's start,
-			// and its windows go with it.
 			if (MonoSingleton<Director>.Exists)
 				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
 			if (UISystem.WindowsPool.Instance != null)
 				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
-			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
-			lock (sLog.Lines) sLog.Lines.Clear();
+			servers.Start();
+			GameConfig.GetInstance().AuthServerAddress.Set(servers.AuthUrl);
+			lock (Recorded.Lines) Recorded.Lines.Clear();
+		}
+	}
+
+	[Collection("engine")]
+	public class GameStartTests : IDisposable
+	{
+		private static readonly LogRecorder sLog = GameTestSetup.Recorded;
+		private readonly StringWriter mServerLog = new StringWriter();
+		private readonly GameServers mServers;
+		private GameObject mDirector;
+
+		public GameStartTests()
+		{
+			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = mServerLog });
+			GameTestSetup.Prepare(mServers);
 		}
 
 		public void Dispose()

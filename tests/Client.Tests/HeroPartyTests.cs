@@ -23,16 +23,6 @@ namespace Client.Tests
 	[Collection("engine")]
 	public class HeroPartyTests : IDisposable
 	{
-		private sealed class Recorder : Log.ILogConsumer
-		{
-			public readonly List<string> Lines = new List<string>();
-			public bool IsOptional { get { return true; } }
-			public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
-			public void AddRef() { }
-			public void Release() { }
-			public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
-		}
-
 		private const string MainMenu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
 		private const string Friends = "UI/Normal/FriendsScreen(Clone)/_friendsScroll/";
 
@@ -40,25 +30,14 @@ namespace Client.Tests
 		{
 		}
 
-		private static readonly Recorder sLog = new Recorder();
+		private static readonly LogRecorder sLog = GameTestSetup.Recorded;
 		private static readonly List<IBaseNetwork> sOthers = new List<IBaseNetwork>();
 		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
 		private GameObject mDirector;
 
-		static HeroPartyTests()
-		{
-			Log.AddConsumer(sLog, false);
-		}
-
 		public HeroPartyTests()
 		{
-			if (MonoSingleton<Director>.Exists)
-				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
-			if (UISystem.WindowsPool.Instance != null)
-				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
-			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
-			lock (sLog.Lines) sLog.Lines.Clear();
+			GameTestSetup.Prepare(mServers);
 		}
 
 		private void StartGame()

@@ -46,12 +46,7 @@ namespace Client.Tests
 
 		public MainMenuScreensTests()
 		{
-			if (MonoSingleton<Director>.Exists)
-				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
-			if (UISystem.WindowsPool.Instance != null)
-				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
-			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
+			GameTestSetup.Prepare(mServers);
 			GameConfig.GetInstance().DailyEventUrl.Set(mServers.AuthUrl + "daily_event");
 			PlayerPrefs.DeleteKey("AccountKey");
 			PlayerPrefs.DeleteKey("DAILY_EVENT_LAST_SHOWN_DAY");

@@ -18,36 +18,15 @@ namespace Client.Tests
 	[Collection("engine")]
 	public class SocialAccountTests : IDisposable
 	{
-		private sealed class Recorder : Log.ILogConsumer
-		{
-			public readonly List<string> Lines = new List<string>();
-			public bool IsOptional { get { return true; } }
-			public void Message(string text, Log.Severity severity, string[] stack) { lock (Lines) Lines.Add(text); }
-			public void AddRef() { }
-			public void Release() { }
-			public string[] Take(string prefix) { lock (Lines) return Lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).ToArray(); }
-		}
-
 		private const string Settings = "UI/High/GUI_4_2_ingamesettings_screen(Clone)/";
-		private static readonly Recorder sLog = new Recorder();
+		private static readonly LogRecorder sLog = GameTestSetup.Recorded;
 		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 60, Log = new StringWriter() });
 		private readonly string mSocialId = "device-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		private GameObject mDirector;
 
-		static SocialAccountTests()
-		{
-			Log.AddConsumer(sLog, false);
-		}
-
 		public SocialAccountTests()
 		{
-			if (MonoSingleton<Director>.Exists)
-				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
-			if (UISystem.WindowsPool.Instance != null)
-				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
-			mServers.Start();
-			GameConfig.GetInstance().AuthServerAddress.Set(mServers.AuthUrl);
-			lock (sLog.Lines) sLog.Lines.Clear();
+			GameTestSetup.Prepare(mServers);
 		}
 
 		/// <summary>Out of the battle (its server gone) to the main menu, and out of the game, as a player leaves.</summary>

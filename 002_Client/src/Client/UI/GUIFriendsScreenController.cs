@@ -6,25 +6,20 @@
  * and the list is asked for again, so it shows what the server holds. A cell's profile button opens
  * that player's profile (ScreenType.PlayerProfile) over the screen.
  */
-using System.Collections.Generic;
 using Meta.Client.Network;
 using MetaGame;
 using Shared.Protocol;
 using UISystem;
-using UnityEngine;
 
 namespace Client.UI
 {
-    public class GUIFriendsScreenController : BaseWindowController, IScrollViewDataSource, IScrollViewDelegate, INetworkResponseListener
+    public class GUIFriendsScreenController : ScrollListWindowController<FriendData>, INetworkResponseListener
     {
-        private const string CellKey = "friend";
-
         private readonly IMetaNetwork _network;
         private readonly IScreenHolder _screenHolder;
-        private readonly List<FriendData> _friends = new List<FriendData>();
 
         public GUIFriendsScreenController(IMetaNetwork network, IScreenHolder screenHolder)
-            : base(null, UISystem.Constants.WindowType.FriendsScreen)
+            : base(UISystem.Constants.WindowType.FriendsScreen, "friend")
         {
             _network = network;
             _screenHolder = screenHolder;
@@ -57,9 +52,9 @@ namespace Client.UI
                     Log.w("Friends: the list refused ({0})", message.ResponseState);
                     return;
                 }
-                _friends.Clear();
+                _items.Clear();
                 foreach (FriendInfo info in ((FriendListPartResponce)message.ResponseData).friends)
-                    _friends.Add(FriendData.CreateFrom(info));
+                    _items.Add(FriendData.CreateFrom(info));
                 LocalView.FriendsScroll.Reset();
             });
         }
@@ -80,33 +75,12 @@ namespace Client.UI
             });
         }
 
-        #region IScrollViewDataSource
-
-        public int GetCellsCount()
+        public override void UpdateCellAtIndex(UIScrollViewCell cell, int index)
         {
-            return _friends.Count;
+            ((FriendCell)cell).UpdateCellData(_items[index]);
         }
 
-        public void UpdateCellAtIndex(UIScrollViewCell cell, int index)
-        {
-            ((FriendCell)cell).UpdateCellData(_friends[index]);
-        }
-
-        public string GetCellTypeKeyForIndex(int index)
-        {
-            return CellKey;
-        }
-
-        public Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize)
-        {
-            return null;
-        }
-
-        #endregion
-
-        #region IScrollViewDelegate
-
-        public void CellWillDraw(UIScrollViewCell cell)
+        public override void CellWillDraw(UIScrollViewCell cell)
         {
             var friendCell = (FriendCell)cell;
             friendCell.OnButtonAcceptClicked = friend => Send(PlayerSubCommand.ConfirmFriendship, friend);
@@ -115,15 +89,5 @@ namespace Client.UI
             friendCell.OnButtonInviteClicked = friend => Send(PlayerSubCommand.OfferFriendship, friend);
             friendCell.OnButtonProfileClicked = friend => _screenHolder.ShowScreen(ScreenType.PlayerProfile, new PlayerProfileContext { playerId = friend.Id });
         }
-
-        public void CellWillHide(UIScrollViewCell cell)
-        {
-        }
-
-        public void TableReloaded()
-        {
-        }
-
-        #endregion
     }
 }

@@ -10,21 +10,18 @@ using Shared.CommonData;
 using Shared.Protocol.PlayerContext;
 using Shared.Utils;
 using UISystem;
-using UnityEngine;
 
 namespace Client.UI
 {
-    public class GUIHeroRosterScreenController : BaseWindowController, IScrollViewDataSource, IScrollViewDelegate, IHeroScrollDelegate
+    public class GUIHeroRosterScreenController : HeroScrollWindowController
     {
         private const string HERO_DESCRIPTIONS = "Assets/LogicResources/Runtime/Logic/Blobs/Descriptions/Units/HeroDescriptions.bytes";
-        private const string CellKey = "hero";
 
         private readonly IReadOnlyBindType<Heroes> _heroes;
-        private readonly List<HeroLobbyInfo> _cells = new List<HeroLobbyInfo>();
         private GUIHeroInfoHeroDescriptionController _descriptionPanel;
 
         public GUIHeroRosterScreenController(IReadOnlyBindType<Heroes> heroes)
-            : base(null, UISystem.Constants.WindowType.HeroRosterScreen)
+            : base(UISystem.Constants.WindowType.HeroRosterScreen)
         {
             _heroes = heroes;
         }
@@ -51,8 +48,8 @@ namespace Client.UI
 
         private void OnHeroesChanged(Heroes heroes)
         {
-            _cells.Clear();
-            _cells.AddRange(LobbyInfos(heroes));
+            _items.Clear();
+            _items.AddRange(LobbyInfos(heroes));
             LocalView.HeroesScroll.Show(LocalView.HeroesScroll.GetPriority());
         }
 
@@ -91,58 +88,5 @@ namespace Client.UI
             _descriptionPanel.SetupHeroInfo(ScriptLocalization.Get(LocalicationKeyGenerationMethods.GenerateUnitDescDescriptionKey(description.ClassType, description.Name)));
             WindowsPool.Instance.ShowWindow(_descriptionPanel, UISystem.Constants.WindowsLayer.Normal);
         }
-
-        #region IScrollViewDataSource
-
-        public int GetCellsCount()
-        {
-            return _cells.Count;
-        }
-
-        public void UpdateCellAtIndex(UIScrollViewCell cell, int index)
-        {
-            ((LobbyCell)cell).Setup(_cells[index]);
-        }
-
-        public string GetCellTypeKeyForIndex(int index)
-        {
-            return CellKey;
-        }
-
-        public Vector2? GetCellSizeForIndex(UIScrollViewCell cell, int index, Vector2 parentSize)
-        {
-            return null;
-        }
-
-        #endregion
-
-        #region IScrollViewDelegate
-
-        public void CellWillDraw(UIScrollViewCell cell)
-        {
-        }
-
-        public void CellWillHide(UIScrollViewCell cell)
-        {
-        }
-
-        public void TableReloaded()
-        {
-        }
-
-        #endregion
-
-        #region IHeroScrollDelegate
-
-        public LobbyCellState UpdateStateForCellAtIndex(int index, LobbyCellState currentState)
-        {
-            return currentState;
-        }
-
-        public void CellStatesUpdated()
-        {
-        }
-
-        #endregion
     }
 }
