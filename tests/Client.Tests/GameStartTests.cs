@@ -10,10 +10,6 @@ using Xunit;
 
 namespace Client.Tests
 {
-	/// <summary>
-	/// The game from its start (the Director, as the player adds it) to the main menu and out, against the stand-in
-	/// servers in-process on free ports. One engine for the class: each test starts a Director and ends the run.
-	/// </summary>
 	/// <summary>Every test runs the engine stand-in as the player does: from the repository root (Assets/).</summary>
 	internal static class PlayerDirectories
 	{
@@ -65,6 +61,10 @@ namespace Client.Tests
 		}
 	}
 
+	/// <summary>
+	/// The game from its start (the Director, as the player adds it) to the main menu and out, against the stand-in
+	/// servers in-process on free ports. One engine for the class: each test starts a Director and ends the run.
+	/// </summary>
 	[Collection("engine")]
 	public class GameStartTests : IDisposable
 	{
