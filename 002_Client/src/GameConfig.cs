@@ -84,13 +84,13 @@ public class GameConfig
 		}
 	}
 
-	// Services and sound (issue 11): support's mail address; the auth server's address under the
+	// Services and sound: support's mail address; the auth server's address under the
 	// name the social networks read it by; the player's settings (kept in PlayerPrefs, loaded when
 	// first asked for), whose sound switch and volumes (0..1) the sound system follows under the
 	// names it reads them by.
 	public BindType<string> SupportEmail = new BindType<string>(string.Empty);
 
-	// The battle HUD (issue 10): the kind of move stick, and the idle seconds after which the player
+	// The battle HUD: the kind of move stick, and the idle seconds after which the player
 	// of an automatic battle is warned and then flagged AFK.
 	public BindType<bool> UseJoystickWithTap = new BindType<bool>(false);
 	public BindType<bool> UseSlimeJoystick = new BindType<bool>(false);
@@ -142,7 +142,7 @@ public class GameConfig
 	public BindType<string> NewsUrl = new BindType<string>(string.Empty);
 	/// <summary>Playing without the meta server: the main menu's missions are all open while it is not connected.</summary>
 	public BindType<bool> offlineMode = new BindType<bool>(false);
-	// Pushes and statistics (issue 11): the push service's application and sender ids and the seconds
+	// Pushes and statistics: the push service's application and sender ids and the seconds
 	// between its keep-alive tags; the game server that takes the statistics events.
 	public BindType<string> OneSignalApplicationId = new BindType<string>(string.Empty);
 	public BindType<string> GoogleProjectNumber = new BindType<string>(string.Empty);
@@ -150,7 +150,7 @@ public class GameConfig
 	public BindType<string> StatisticsServerAddress = new BindType<string>("http://localhost:9000/");
 	// The units' animation sounds: log each sound event an animation change posts.
 	public BindType<bool> debugSoundEvents = new BindType<bool>(false);
-	// From the main menu into a battle (issue 8): whether the device vibrates when a battle is found.
+	// From the main menu into a battle: whether the device vibrates when a battle is found.
 	public BindType<bool> matchmakingVibrate = new BindType<bool>(true);
 
 	// The main menu's dialogs: where the daily event's description is (DailyEvent; none when empty).

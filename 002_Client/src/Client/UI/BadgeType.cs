@@ -1,6 +1,6 @@
 /*
- * The badge a hero's card on the map shows (HeroMapInfo.badge); no file of the first commit holds it
- * or names its kinds, and nothing sets one yet.
+ * The badge a hero's card on the map shows (HeroMapInfo.badge); nothing names its kinds or sets
+ * one, so it has no values.
  */
 namespace Client.UI
 {

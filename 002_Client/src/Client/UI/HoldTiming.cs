@@ -1,5 +1,5 @@
 /*
- * How a held plus or minus button repeats (PRITANORPlusMinusButtonGroup); no file of the first commit holds it:
+ * How a held plus or minus button repeats (PRITANORPlusMinusButtonGroup):
  * the repeat interval in seconds and the steps by the number of repeats held.
  */
 using System;

@@ -1,6 +1,6 @@
 /*
- * The design data that PlayerAvatarDescriptions holds, as the client's interfaces name it (no file of the first commit holds
- * it); nothing reads it through the interface yet, so it has no members.
+ * The design data that PlayerAvatarDescriptions holds, as the client's interfaces name it;
+ * nothing reads it through the interface, so it has no members.
  */
 namespace Shared.CommonData
 {

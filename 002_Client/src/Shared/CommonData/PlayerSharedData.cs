@@ -1,6 +1,6 @@
 /*
- * The player's data shared with the meta server (IPlayerSharedData.SharedData); no file of the first commit
- * holds it and nothing reads one yet, so it has no members.
+ * The player's data shared with the meta server (IPlayerSharedData.SharedData);
+ * nothing reads one, so it has no members.
  */
 namespace Shared.CommonData
 {

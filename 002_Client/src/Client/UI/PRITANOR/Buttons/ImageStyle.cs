@@ -1,6 +1,6 @@
 /*
- * How one of a button's images looks in each state (IMYMButtonInternal.Images); no file of the first commit holds
- * it. Written after TextStyle: a state's sprite, whether the image shows, and its scale.
+ * How one of a button's images looks in each state (IMYMButtonInternal.Images), as TextStyle does
+ * for its text: a state's sprite, whether the image shows, and its scale.
  */
 using System;
 using UnityEngine;

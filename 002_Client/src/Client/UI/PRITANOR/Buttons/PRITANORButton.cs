@@ -1,8 +1,7 @@
 /*
- * The project's own button control (no file of the first commit holds it), written from its callers: the hold,
- * toggle and group buttons, the plus-minus group, the panels' delegates and the tutorial lookups. A touch presses
- * it, a click raises OnClick; a group or toggle selects it; its images and texts take the look of its state
- * (IMYMButtonInternal).
+ * The project's own button control, as its callers use it: the hold, toggle and group buttons, the plus-minus
+ * group, the panels' delegates and the tutorial lookups. A touch presses it, a click raises OnClick; a group or
+ * toggle selects it; its images and texts take the look of its state (IMYMButtonInternal).
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
