@@ -195,12 +195,14 @@ namespace Client.Tests
 		[Fact]
 		public void TheCameraFollowsTheControlledHero()
 		{
-			Assert.True(BattleFixture.Pump(() =>
-			{
-				IUnit hero = mBattle.Viewer.HUD.World.FindUnit(ID<IEntity>.DeserializeFrom(101));
-				var camera = CameraControl2.Default;
-				return hero != null && camera != null && Math.Abs(camera.Position.x - hero.Position.x) < 0.5f && Math.Abs(camera.Position.z - hero.Position.y) < 0.5f;
-			}, 5), "the camera looks at the hero");
+			Assert.True(BattleFixture.Pump(CameraAtTheHero, 5), "the camera looks at the hero");
+		}
+
+		private bool CameraAtTheHero()
+		{
+			IUnit hero = mBattle.Viewer.HUD.World.FindUnit(ID<IEntity>.DeserializeFrom(101));
+			var camera = CameraControl2.Default;
+			return hero != null && camera != null && Math.Abs(camera.Position.x - hero.Position.x) < 0.5f && Math.Abs(camera.Position.z - hero.Position.y) < 0.5f;
 		}
 
 		[Fact]
@@ -420,7 +422,7 @@ namespace Client.Tests
 		{
 			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.MoveCameraToPoint.Construct(new Vector(50f, 60f), 20f, 0.2f, true, 0.5f, 0.2f));
 			Assert.True(BattleFixture.Pump(() => Math.Abs(CameraControl2.Default.Position.x - 50f) < 0.1f && Math.Abs(CameraControl2.Default.Position.z - 60f) < 0.1f, 5), "the camera looks at the point");
-			Assert.True(BattleFixture.Pump(() => Math.Abs(CameraControl2.Default.Position.x - 50f) > 5f, 5), "the camera went back to the hero");
+			Assert.True(BattleFixture.Pump(CameraAtTheHero, 5), "the camera went back to the hero");
 		}
 
 		[Fact]
