@@ -195,6 +195,28 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void AMetaNetworkStoppedAndConnectedAgainIsAcknowledgedAndAnsweredAgain()
+		{
+			long playerId;
+			var info = Login(out playerId);
+			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
+			mNetworks.Add(meta);
+			IMetaNetwork network = meta;
+			for (int session = 0; session < 2; session++)
+			{
+				string error;
+				Assert.True(((IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
+				Pump(meta, () => meta.Connected, 5);
+				// Held until the session is acknowledged, then sent.
+				ClientMessage answer = null;
+				network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.GetFriendStatistic, null, new Owner()).ResponseHandler(m => answer = m);
+				Pump(meta, () => answer != null, 5);
+				Assert.Equal(Error.Success, answer.ResponseState);
+				meta.Stop();
+			}
+		}
+
+		[Fact]
 		public void AWrongTokenIsKickedWithItsReason()
 		{
 			long playerId;

@@ -206,9 +206,7 @@ namespace Meta.Client.Network
                     {
                         if (owner == null || j.owner == owner)
                         {
-                            // Uses > 0 while register uses >= 0; after a dispatch the marker is
-                            // reset to 0, not -1.
-                            if (mHandlingSubCommand > 0 && i.Key == mHandlingSubCommand)
+                            if (mHandlingSubCommand >= 0 && i.Key == mHandlingSubCommand)
                             {
                                 DeferredUnregisterLocal(owner, i.Key);
                                 break;
@@ -251,7 +249,7 @@ namespace Meta.Client.Network
 
             // Removals are applied before additions, so an owner that removes then re-adds during
             // dispatch ends up registered.
-            mHandlingSubCommand = 0;
+            mHandlingSubCommand = -1;
             ProcessDeferredUnregisterLocal();
             ProcessDeferredRegisterLocal();
 

@@ -349,8 +349,8 @@ namespace Meta.Client.Network
         }
 
         /// <summary>
-        /// The handler is stopped and dropped before base.Stop, because base.Stop calls
-        /// OnCloseConnection, which clears the dispatcher.
+        /// The handler is stopped before base.Stop, because base.Stop calls OnCloseConnection,
+        /// which clears the dispatcher.
         /// </summary>
         public override void Stop()
         {
@@ -360,7 +360,6 @@ namespace Meta.Client.Network
                 mHandler.Stop();
             }
             mRequestTimeout = null;
-            mHandler = null;
             base.Stop();
             // Reset after base.Stop, so a later connection has to be acknowledged again before
             // anything is sent.
@@ -373,10 +372,13 @@ namespace Meta.Client.Network
         /// </summary>
         protected override void OnConnected()
         {
-            // The handler is created fresh on each connect; a second connect without Stop would
-            // fail to register globally, because the dispatcher rejects duplicate commands.
-            mHandler = new MetaProtocolHandler(this, OnMetaAcknowledged);
-            CommandHandler.RegisterGlobalHandler(MetaCommand.MetaProtocol, mHandler);
+            // The handler is made and registered on the first connect, as the dispatcher keeps one
+            // handler per command; each connect starts it anew.
+            if (mHandler == null)
+            {
+                mHandler = new MetaProtocolHandler(this, OnMetaAcknowledged);
+                CommandHandler.RegisterGlobalHandler(MetaCommand.MetaProtocol, mHandler);
+            }
             mHandler.Start();
             if (OnConnect != null)
             {
