@@ -113,6 +113,8 @@ namespace Client.Tests
 
 	public class BotProgramTests : IClassFixture<MetaBotRun>
 	{
+		/// <summary>3 bots x 2 cycles x 2 meta sessions: the login and the one after the reconnect.</summary>
+		private const int Sessions = 12;
 		private readonly MetaBotRun mRun;
 
 		public BotProgramTests(MetaBotRun run)
@@ -157,13 +159,13 @@ namespace Client.Tests
 		[Fact]
 		public void EachBotRenamesItself()
 		{
-			Assert.True(mRun.Count(@"PlayerRename; response = Success") >= 6);
+			Assert.Equal(Sessions, mRun.Count(@"PlayerRename; response = Success"));
 		}
 
 		[Fact]
 		public void PurchasesArePaidFromTheBalance()
 		{
-			Assert.True(mRun.Count(@"\d+ purchase boxes for pid \d+") >= 6);
+			Assert.Equal(Sessions, mRun.Count(@"\d+ purchase boxes for pid \d+"));
 			Assert.True(mRun.Count(@"HeroID: \d+; Response: Success") >= 6);
 			Assert.True(mRun.Count(@"RuneID: \d+; Response: Success") >= 6);
 			Assert.Matches(@"Purchases\.PurchaseProduct #\d+: Success \(product \d+ .*: balance .* -> ", mRun.Output);
@@ -172,17 +174,19 @@ namespace Client.Tests
 		[Fact]
 		public void FriendsAreListedOfferedAndConfirmed()
 		{
-			Assert.True(mRun.Count(@"FriendListPartRequest status=Success") >= 6);
-			Assert.True(mRun.Count(@"FriendStat for pid=\d+") >= 6);
-			Assert.True(mRun.Count(@"Received \d+ friendships for pid=\d+") >= 6);
+			Assert.True(mRun.Count(@"FriendListPartRequest status=Success") >= Sessions);
+			Assert.True(mRun.Count(@"FriendStat for pid=\d+") >= Sessions);
+			Assert.True(mRun.Count(@"Received \d+ friendships for pid=\d+") >= Sessions);
 		}
 
 		[Fact]
 		public void RuneSetsBattleResultsAndQuestSlots()
 		{
-			Assert.True(mRun.Count(@"UpdateRuneSet status=Success") >= 6);
-			Assert.True(mRun.Count(@"SaveBattleResult.*Success") >= 6);
-			Assert.True(mRun.Count(@"\[(DAILY )?SLOT INFO\]") >= 6);
+			// Each session sets a rune set on both heroes the bot owns, the first session's purchases.
+			Assert.True(mRun.Count(@"UpdateRuneSet status=Success") >= 2 * Sessions);
+			Assert.True(mRun.Count(@"SaveBattleResult.*Success") >= Sessions);
+			Assert.Equal(Sessions, mRun.Count(@"Quests\.GetSlotsInfo #\d+: Success"));
+			Assert.True(mRun.Count(@"\[(DAILY )?SLOT INFO\]") >= Sessions);
 		}
 
 		[Fact]

@@ -225,8 +225,9 @@ namespace Client.Bot
 
 		void CheckFinishBattleScenario()
 		{
-			// Ends only when no battles remain and metagame checks are off.
-			if (mBattles.Count == 0 && !mStartupData.EnabledMeta)
+			// Ends only when no battles remain, metagame checks are off and the login loop is off or
+			// over.
+			if (mBattles.Count == 0 && !mStartupData.EnabledMeta && !MetaLoopRunning)
 			{
 				mFinished = true;
 			}
@@ -234,9 +235,9 @@ namespace Client.Bot
 
 		void CheckFinishMetaScenario()
 		{
-			// Ends only when no metagame connection remains, battles are off and the login loop is
-			// off or over.
-			if (mMetaService.Count == 0 && !mStartupData.EnabledBattle && !MetaLoopRunning)
+			// Ends only when no metagame connection remains, battles are off or none is left, and the
+			// login loop is off or over.
+			if (mMetaService.Count == 0 && (!mStartupData.EnabledBattle || mBattleService.Count == 0) && !MetaLoopRunning)
 			{
 				mFinished = true;
 			}
@@ -244,8 +245,9 @@ namespace Client.Bot
 
 		void CheckFinishBattleNetworkScenario()
 		{
-			// Any moment with no battle network left ends the run, regardless of settings.
-			if (this.mBattleService.Count == 0)
+			// Any moment with no battle network left ends the run, unless the login loop runs: its
+			// next login joins a battle again.
+			if (this.mBattleService.Count == 0 && !MetaLoopRunning)
 			{
 				mFinished = true;
 			}

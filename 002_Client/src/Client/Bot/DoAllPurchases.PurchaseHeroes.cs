@@ -83,6 +83,7 @@ namespace Client.Bot
         switch (response.ResponseState)
         {
           case Error.Success:
+          case Error.AlreadyPurchased:
           case Error.OverPurchaseDenied:
           {
             ProcessInternal(heroId, true);

@@ -22,7 +22,15 @@ namespace Client.Bot
 
         public override void ProcessCommand()
         {
-            var cmd = new JoinBattle(mContext, mCallback);
+            // The network holds one Battle handler: the bot's first, made at its first join.
+            if (mContext.JoinBattle == null)
+            {
+                mContext.JoinBattle = new JoinBattle(mContext, mCallback);
+            }
+            else
+            {
+                mContext.JoinBattle.Rejoin(mCallback);
+            }
         }
     }
 }
