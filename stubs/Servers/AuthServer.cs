@@ -7,7 +7,7 @@
  *   GET|POST /create_guest  → the same (its caller reads "sessionId" and "playerId")
  *   POST /login  {"accountKey" (or "sessionId"), "protocol", "resource", "client"}
  *                → 200 {"host": "127.0.0.1", "port": meta TCP port, "srv": meta server name, "key": session key,
- *                       "playerId": the account's player}
+ *                       and the account's player info: "playerId", "name", the social ids (SocialBinding.cs)}
  *                → 401 {"error": ..., "code": -2 (the game's AuthorizationErrorSubCode PlayerNotFound)} for an
  *                  unknown key, 400 for a body that is not such JSON
  *   POST /bind, /unbind, /restore: social accounts (SocialBinding.cs)
@@ -17,6 +17,7 @@
  *   GET /daily_event        → 200 the daily event the game shows once a day (Data/daily_event.json: "id",
  *                             "image", "url"; an image named without a scheme is served here, its URL made absolute)
  *   GET /daily_event.png    → 200 that image (Data/daily_event.png, blank)
+ *   GET /special_offer.png  → 200 the banner of the special offers (Data/special_offer.png, blank)
  *   anything else → 404 {"error": ...}
  */
 using System;
@@ -163,7 +164,9 @@ namespace Servers
                     DailyEvent(context);
                     return;
                 case "daily_event.png":
+                case "special_offer.png":
                     ReplyFile(context, "image/png", Path.Combine(AppContext.BaseDirectory, "Data", path));
+                    mLog.Write(Name, "GET /{0}", path);
                     return;
                 default:
                     if (path.StartsWith("news/", StringComparison.Ordinal))
@@ -225,6 +228,7 @@ namespace Servers
 
             string sessionKey;
             Account account;
+            System.Collections.Generic.Dictionary<string, object> answer = null;
             lock (mState.Sync)
             {
                 account = mState.FindByKey(key);
@@ -232,6 +236,7 @@ namespace Servers
                 if (account != null)
                 {
                     account.SessionKey = sessionKey;
+                    answer = SocialBinding.Info(account);
                 }
             }
 
@@ -244,7 +249,11 @@ namespace Servers
 
             mLog.Write(Name, "/login: {0} (protocol {1}, resource {2}, client {3}) -> {4} {5}:{6}, session key {7}",
                 account, protocol, resource, client, mMetaName, mMetaHost, mMetaPort, sessionKey);
-            Reply(context, 200, new { host = mMetaHost, port = mMetaPort, srv = mMetaName, key = sessionKey, playerId = account.PlayerId });
+            answer["host"] = mMetaHost;
+            answer["port"] = mMetaPort;
+            answer["srv"] = mMetaName;
+            answer["key"] = sessionKey;
+            Reply(context, 200, answer);
         }
 
         private void Social(HttpListenerContext context, string path)

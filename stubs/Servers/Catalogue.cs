@@ -27,6 +27,7 @@
  *       <folder name="any label">
  *         <int name="Id">1</int> <str name="InAppProductId">..</str> <int name="ProductId">103</int>
  *         <int name="Hours">72</int>   (how long it lasts from the account's making)
+ *         <str name="Banner">special_offer.png</str>   (optional: its banner, a file the auth server serves)
  *       </folder>
  *     </folder>
  *   </folder>
@@ -89,6 +90,7 @@ namespace Servers
             public string InAppProductId;
             public ItemMall.Product Product;
             public int Hours;
+            public string Banner;
         }
 
         public SpecialOfferTemplate[] SpecialOffers { get; private set; }
@@ -177,6 +179,7 @@ namespace Servers
                         InAppProductId = item.GetItemAsString("InAppProductId"),
                         Product = catalogue.Find(item.GetItemAsInt("ProductId")),
                         Hours = item.GetItemAsInt("Hours"),
+                        Banner = item.GetItemAsString("Banner"),
                     };
                     if (offer.Id <= 0 || offer.Product == null || offer.Hours <= 0 || offers.Any(o => o.Id == offer.Id))
                     {

@@ -125,6 +125,7 @@ namespace Servers
                 mAuth = new AuthServer(State, mLog, mOptions.AuthPort, "127.0.0.1", MetaTcpPort, mOptions.MetaName);
                 mAuth.Start();
                 AuthPort = mAuth.Port;
+                State.AuthUrl = AuthUrl;
             }
             catch
             {

@@ -15,7 +15,8 @@
  *   /restore {"data": {...}, "snPrefix"} → 200 the player info of the account it is bound to;
  *            → 404 {"code": PlayerNotFound -2} when none is.
  *   An unknown accountKey → 401 {"code": -2}; a body that is not such JSON → 400 {"code": IncorrectData -3}.
- *   Player info: {"accountKey", "playerId", "facebookId", "gameCenterId", "googlePlayId"} (ids null when unbound).
+ *   Player info: {"accountKey", "playerId", "name", "facebookId", "gameCenterId", "googlePlayId"} (ids null when
+ *   unbound); the auth server's /login answer carries it too.
  */
 using System.Collections.Generic;
 using System.Text.Json;
@@ -116,7 +117,8 @@ namespace Servers
             return colon > 0 ? state.FindBySocialId(text.Substring(0, colon), text.Substring(colon + 1)) : null;
         }
 
-        private static Dictionary<string, object> Info(Account account)
+        /// <summary>The account's player info. Call under Sync.</summary>
+        public static Dictionary<string, object> Info(Account account)
         {
             string fb, gc, gp;
             account.SocialIds.TryGetValue("fb", out fb);
@@ -126,6 +128,7 @@ namespace Servers
             {
                 { "accountKey", account.AccountKey },
                 { "playerId", account.PlayerId },
+                { "name", account.Name },
                 { "facebookId", fb },
                 { "gameCenterId", gc },
                 { "googlePlayId", gp },

@@ -142,6 +142,9 @@ namespace Servers
 
         public Catalogue Catalogue { get; private set; }
 
+        /// <summary>The auth server's address, which serves the special offers' banners.</summary>
+        public string AuthUrl;
+
         public Shared.Meta.Quests.Server.Descriptions QuestData { get; private set; }
 
         public ServerLog Log { get; private set; }
@@ -169,6 +172,7 @@ namespace Servers
                     ExpireDate = (int)(Shared.UnixTime.UnixTimeNow() + offer.Hours * 3600L),
                     InAppProductId = offer.InAppProductId,
                     Product = offer.Product,
+                    Banner = offer.Banner != null ? AuthUrl + offer.Banner : null,
                 });
             }
 

@@ -39,6 +39,10 @@
  * Other engine object fields (Sprite, Material, abstract component types such as Graphic) stay
  * null. The asset is loaded once per file (later loads give the same object until it is
  * destroyed); Object.Instantiate copies it into the scene. A missing file loads as null.
+ *
+ * The game reaches them as Unity's AssetBundle: a bundle is a folder right under Assets
+ * (AssetBundle.LoadFromFile of the folder), its assets the files below it by their "Assets/..."
+ * path; LoadAsset gives a prefab of the bundle as above, any other file as null.
  */
 using System;
 using System.Collections.Generic;
@@ -339,6 +343,36 @@ namespace UnityEngine.StandIn
 			if (found != null)
 				sTypes[name] = found;
 			return found;
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public class AssetBundle : Object
+	{
+		private readonly string mFolder;
+
+		private AssetBundle(string folder)
+		{
+			mFolder = folder;
+			name = Path.GetFileName(folder);
+		}
+
+		/// <summary>The bundle of the folder at that path, or null when there is no such folder.</summary>
+		public static AssetBundle LoadFromFile(string path)
+		{
+			string full = Path.GetFullPath(path);
+			return Directory.Exists(full) ? new AssetBundle(full) : null;
+		}
+
+		/// <summary>The prefab of this bundle at its "Assets/..." path, or null.</summary>
+		public T LoadAsset<T>(string name) where T : Object
+		{
+			string file = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.dataPath), name));
+			if (!file.StartsWith(mFolder + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !file.EndsWith(StandIn.Prefabs.Extension, StringComparison.Ordinal))
+				return null;
+			return StandIn.Prefabs.Load(file) as T;
 		}
 	}
 }

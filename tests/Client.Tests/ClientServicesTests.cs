@@ -16,8 +16,8 @@ namespace Client.Tests
 {
 	/// <summary>
 	/// The pushes, local pushes and statistics as the game joins them (the Director's core loop against the stand-in
-	/// servers on free ports), and the social networks' restore, invite and rate-us. What the game logs is read from
-	/// its console.
+	/// servers on free ports), the social networks' restore, invite and rate-us, and the resource system's bundles.
+	/// What the game logs is read from its console.
 	/// </summary>
 	[Collection("engine")]
 	public class ClientServicesTests : IDisposable
@@ -247,6 +247,19 @@ namespace Client.Tests
 				GameCenter4U.Player.PlayerID = string.Empty;
 			}
 			Assert.Equal(new object[] { RestoreFailureReason.UnknownError, RestoreFailureReason.AccountDoesntExist, bound.AccountKey, RestoreFailureReason.Timeout }, owner.Results);
+		}
+
+		[Fact]
+		public void AWindowsPrefabLoadsFromItsBundleOnceTheBundleIsLoaded()
+		{
+			const string Window = "Assets/_DATA/GUI/windows/Popup/SpecialOffer/GUI_special_offer_window.prefab";
+			ResourceSystem.Initialize(null, new DummyStatisticStub(), true);
+			Frames(() => ResourceSystem.Instance.IsReady);
+			Assert.Null(ResourceSystem.Instance.LoadAsset<GameObject>(Window));
+			bool loaded = false;
+			ResourceSystem.Instance.LoadAllBundles(() => loaded = true);
+			Frames(() => loaded);
+			Assert.NotNull(ResourceSystem.Instance.LoadAsset<GameObject>(Window).GetComponent<Client.UI.GUISpecialOfferView>());
 		}
 
 		[Fact]

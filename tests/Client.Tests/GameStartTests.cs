@@ -46,8 +46,19 @@ namespace Client.Tests
 		}
 
 		/// <summary>
+		/// The SDK listeners an earlier game left go: they outlive its Director (DontDestroyOnLoad), and the
+		/// stand-ins answer the first one found.
+		/// </summary>
+		public static void DropListeners()
+		{
+			foreach (string name in new[] { "BillingListener", "LocalPushListener", "ZendeskListener" })
+				for (GameObject listener; (listener = GameObject.Find(name)) != null;)
+					UnityEngine.Object.DestroyImmediate(listener);
+		}
+
+		/// <summary>
 		/// A Director another test made (through Director.Instance) is not this game's start, and its
-		/// windows go with it; the servers start, the game is pointed at them, the log is cleared.
+		/// windows and listeners go with it; the servers start, the game is pointed at them, the log is cleared.
 		/// </summary>
 		public static void Prepare(GameServers servers)
 		{
@@ -55,6 +66,7 @@ namespace Client.Tests
 				UnityEngine.Object.DestroyImmediate(Director.Instance.gameObject);
 			if (UISystem.WindowsPool.Instance != null)
 				UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			DropListeners();
 			servers.Start();
 			GameConfig.GetInstance().AuthServerAddress.Set(servers.AuthUrl);
 			lock (Recorded.Lines) Recorded.Lines.Clear();

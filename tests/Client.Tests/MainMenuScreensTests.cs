@@ -24,28 +24,38 @@ namespace Client.Tests
 		private const string Menu = "UI/Normal/GUI_2_0_mainmenu_screen(Clone)/";
 		private const string OfferWindow = "UI/Blocker/GUI_special_offer_window(Clone)/";
 
-		/// <summary>A store that takes the money (the stand-in answers unpaid): what the player pays with here.</summary>
-		private sealed class PaidStore : IBillingManager
+		/// <summary>A store that takes the money (the stand-in answers unpaid) and sells a subscription: what the player pays with here.</summary>
+		private sealed class PaidStore : IBillingManager, IPurchaseProductData
 		{
 			public readonly List<string> Bought = new List<string>();
+			public string ProductId { get { return "premium_month"; } }
+			public PurchaseProductTypes Type { get { return PurchaseProductTypes.Subscription; } }
+			public PurchaseProductGroup Group { get { return PurchaseProductGroup.Default; } }
 			public bool ProductsLoaded { get { return true; } }
 			public string GetLastSubscriptionId() { return null; }
 			public void TryGetProductsInfo(IEnumerable<IPurchaseProductData> products) { }
 			public IProductInfo GetProductById(string id) { return null; }
-			public IPurchaseProductData GetProductContentInfoById(string productId) { return null; }
-			public IEnumerable<IProductInfo> GetProductsByGroup(PurchaseProductGroup group) { return new IProductInfo[0]; }
+			public IPurchaseProductData GetProductContentInfoById(string productId) { return productId == ProductId ? this : null; }
+			public IEnumerable<IProductInfo> GetProductsByGroup(PurchaseProductGroup group)
+			{
+				var subscription = new ProductInfo();
+				subscription.Deserialize(new Dictionary<string, object> { { "productId", ProductId }, { "title", "Premium month" } });
+				return new IProductInfo[] { subscription };
+			}
 			public void RegisterOnInit(Action callback) { callback(); }
 			public void UnregisterOnInit(Action callback) { }
 			public bool BuyProduct(string productId, Action<bool, string> callback) { Bought.Add(productId); callback(true, "paid"); return true; }
 			public bool RestorePurchases() { return false; }
 		}
 
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		private readonly StringWriter mServerLog = new StringWriter();
+		private readonly GameServers mServers;
 		private GameObject mDirector;
 		private CoreLoopStateMachine mCoreLoop;
 
 		public MainMenuScreensTests()
 		{
+			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = mServerLog });
 			GameTestSetup.Prepare(mServers);
 			GameConfig.GetInstance().DailyEventUrl.Set(mServers.AuthUrl + "daily_event");
 			PlayerPrefs.DeleteKey("AccountKey");
@@ -191,20 +201,81 @@ namespace Client.Tests
 			Assert.False(Shown("UI/High/DailyEvent(Clone)"));
 		}
 
+		/// <summary>The store's answers to the purchases.</summary>
+		private sealed class StoreAnswers : IBillingObserver
+		{
+			public readonly List<string> Answers = new List<string>();
+			public void OnLoadProductsDidFinished(List<IProductInfo> products) { }
+			public void OnPaymentAnswer(IPaymentTransaction transaction, string answer, bool isSuccess) { Answers.Add(transaction.ProductId + ": " + answer); }
+		}
+
 		[Fact]
 		public void TheStoreAnswersUnpaidAndTheOfferStays()
 		{
 			var player = StartGame();
+			var store = new StoreAnswers();
+			((IBillingObservable)mCoreLoop.BillingManager).RegisterObserver(store);
 			Frames(() => Shown(Menu + "_specialOffer"));
 			Click(Menu + "_specialOffer/specialOfferBtn");
 			Frames(() => Shown(OfferWindow + "buyButton"));
 			Click(OfferWindow + "buyButton");
-			for (int i = 0; i < 20; i++)
-				EngineLoop.RunFrame();
+			Frames(() => store.Answers.Count > 0);
 
+			Assert.Equal(new[] { "offer_hero_3: unpaid" }, store.Answers);
 			Assert.True(Shown(OfferWindow + "buyButton") && Enabled("buyButton"));
 			Assert.Single(player.SpecialOffers);
 			Assert.False(player.Heroes.ContainsKey(3));
+		}
+
+		[Fact]
+		public void TheOfferWindowShowsItsBannerDownloadedOnceThenFromTheCache()
+		{
+			StartGame();
+			Frames(() => Shown(Menu + "_specialOffer"));
+			for (int shown = 0; shown < 2; shown++)
+			{
+				Click(Menu + "_specialOffer/specialOfferBtn");
+				Frames(() => Shown(OfferWindow + "offerBanner"));
+				Assert.False(Shown(OfferWindow + "spinner"));
+				Assert.Equal(128, ScreenDevice.Find(OfferWindow + "offerBanner").GetComponent<UnityEngine.UI.Image>().sprite.texture.width);
+				Click(OfferWindow + "closeButton");
+			}
+			Assert.Single(mServerLog.ToString().Split('\n'), l => l.Contains("GET /special_offer.png"));
+		}
+
+		private const string ItemMall = "UI/Normal/GUI_item_mall_screen(Clone)/";
+		private const string Popup = "UI/System/GUI_BasePopup(Clone)/";
+
+		[Fact]
+		public void TheItemMallsSubscriptionIsSoldByTheCoreLoopsStore()
+		{
+			var store = new PaidStore();
+			StartGame(store);
+			Click(Menu + "_tabPanel/ItemMall");
+			Frames(() => Shown(ItemMall + "_btnSubscription"));
+			Click(ItemMall + "_btnSubscription");
+			Assert.Equal("Premium month", Label(Popup + "_lblTitle"));
+
+			Click(Popup + "_btnAccept");
+			Assert.Equal(new[] { "premium_month" }, store.Bought);
+			Assert.False(Shown(Popup + "_btnAccept"));
+		}
+
+		[Fact]
+		public void TheScreensGetTheCoreLoopsServicesAndTheSupportChatReportsItsUnreadMessages()
+		{
+			StartGame();
+			var context = (Client.UI.IContextHolder)typeof(FiniteStateMachine<CoreLoopState>).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCoreLoop);
+			Assert.Same(mCoreLoop.SocialNetworks, context.SocialNetworks);
+			Assert.Same(mCoreLoop.StatisticProv, context.Statistics);
+			Assert.Same(mCoreLoop.Tutorial, context.Tutorial);
+
+			var counts = new List<int>();
+			context.Support.MessageReceived += counts.Add;
+			context.Support.Open();
+			Frames(() => counts.Count == 1);
+			context.Support.CheckTickets();
+			Assert.Equal(new[] { 0, 0 }, counts);
 		}
 
 		private const string Chat = "UI/Normal/ChatScreen(Clone)/";

@@ -18,7 +18,6 @@ using Services.Billing;
 using Services.DeviceInfoSender;
 using Services.PushNotifications;
 using Services.PushNotifications.Local;
-using Services.Support;
 using Shared;
 using Shared.CommonData;
 using Shared.Meta;
@@ -30,7 +29,7 @@ using Xunit;
 
 namespace Client.Tests
 {
-	/// <summary>The game's services (issue 11) through their own code, against the stand-in servers and SDK stand-ins.</summary>
+	/// <summary>The game's services through their own code, against the stand-in servers and SDK stand-ins.</summary>
 	[Collection("engine")]
 	public class ServicesTests : IDisposable
 	{
@@ -40,6 +39,7 @@ namespace Client.Tests
 
 		public ServicesTests()
 		{
+			GameTestSetup.DropListeners();
 			mServers.Start();
 		}
 
@@ -425,22 +425,6 @@ namespace Client.Tests
 			next.Setup(u => ended.Add("next"), null, null);
 			next.Activate();
 			Assert.Equal("next", ended.Last());
-		}
-
-		[Fact]
-		public void TheSupportChatOpensAndReportsItsUnreadMessages()
-		{
-			using (ISupportService support = new Zendesk())
-			{
-				var counts = new List<int>();
-				support.MessageReceived += counts.Add;
-				support.Init();
-				support.SetVisitorsInfo("Guest1", "guest@example.org", null);
-				support.Open();
-				Pump(() => counts.Count == 1);
-				support.CheckTickets();
-				Assert.Equal(new[] { 0, 0 }, counts);
-			}
 		}
 
 		[Fact]

@@ -47,10 +47,6 @@ namespace Client.Tests
 			Environment.SetEnvironmentVariable("PLAYER_GAMECENTER_ID", null);
 			if (mDirector != null)
 				UnityEngine.Object.DestroyImmediate(mDirector);
-			// The game's store and local push listeners outlive its Director (DontDestroyOnLoad); the stand-ins answer the first one found.
-			foreach (string name in new[] { "BillingListener", "LocalPushListener" })
-				for (GameObject listener; (listener = GameObject.Find(name)) != null;)
-					UnityEngine.Object.DestroyImmediate(listener);
 			mServers.Stop();
 		}
 
@@ -91,20 +87,21 @@ namespace Client.Tests
 				return mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey"));
 		}
 
-		/// <summary>The game from its start into a battle, its settings open.</summary>
+		/// <summary>The game from its start into a battle (a PVE mission's), its settings open.</summary>
 		private void OpenSettingsInABattle()
 		{
+			lock (sLog.Lines) sLog.Lines.Clear();
 			mDirector = new GameObject("Director");
 			mDirector.AddComponent<Director>();
 			Frames(() => sLog.Take("CoreLoop: ").Any(l => l.EndsWith("-> MainMenu")), 30);
-			Click("UI/Normal/GUI_2_0_mainmenu_screen(Clone)/_btnPlay");
-			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
+			Click("UI/Normal/GUI_2_0_mainmenu_screen(Clone)/_btnPve");
+			Click("UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/missionButton");
 			Frames(() => sLog.Take("Battle: ").Contains("Battle: started"), 10);
 			Click("UI/Normal/SettingsButton(Clone)");
 		}
 
 		[Fact]
-		public void FacebookConnectedFromTheSettingsIsBoundAtTheAuthServerAndDisconnectedUnbound()
+		public void FacebookConnectedFromTheSettingsIsBoundAtTheAuthServerStillAfterARestartAndDisconnectedUnbound()
 		{
 			Environment.SetEnvironmentVariable("PLAYER_FACEBOOK_ID", mSocialId);
 			OpenSettingsInABattle();
@@ -114,6 +111,12 @@ namespace Client.Tests
 			Assert.Equal(mSocialId, Player().SocialIds["fb"]);
 			Frames(() => Screen().Contains(Settings + "FacebookDisconnectButton ["), 5);
 
+			// Out of the battle, and the game started anew: it logs in with the account's bound user.
+			Click(Settings + "BtnSurrenderButton");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("Battle -> BattleResults"), 5);
+			UnityEngine.Object.DestroyImmediate(mDirector);
+			UnityEngine.Object.DestroyImmediate(UISystem.WindowsPool.Instance.gameObject);
+			OpenSettingsInABattle();
 			Click(Settings + "FacebookDisconnectButton");
 			Click(PopupButton("Disconnect Facebook from this player?", "_btnAccept"));
 			Frames(() => Screen().Contains(Settings + "FacebookConnectButton ["), 5);

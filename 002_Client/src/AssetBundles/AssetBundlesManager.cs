@@ -9,10 +9,10 @@
  * bundles are loaded. Nothing is downloaded: IsLocal is always true, and the URL given is kept for
  * RemoteItemURL only.
  * An asset or resource file is a file of a bundle by its "Assets/..." path. Assets load from a
- * loaded bundle only: those under Assets/Resources through Resources.Load, a prefab (.prefab) as
- * the stand-in's prefab placeholder (UnityEngine.StandIn.Prefabs), any other as null (the
- * stand-in loads no other kind of asset file yet). The operations run in a queue the director's
- * global scheduler updates every frame.
+ * loaded bundle only: those under Assets/Resources through Resources.Load, a prefab (.prefab)
+ * from the bundle's AssetBundle (AssetBundle.LoadFromFile of its folder, once it is loaded), any
+ * other as null. The operations run in a queue the director's global scheduler updates every
+ * frame.
  */
 using System;
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ namespace AssetBundles
         private const string PREFAB_EXTENSION = ".prefab";
 
         private readonly OperationQueue<Operation> operationQueue = new OperationQueue<Operation>("AssetBundlesManager");
-        private readonly HashSet<string> loadedBundles = new HashSet<string>();
+        private readonly Dictionary<string, AssetBundle> loadedBundles = new Dictionary<string, AssetBundle>();
         private readonly Dictionary<string, Operation> bundleLoads = new Dictionary<string, Operation>();
         private readonly Dictionary<string, ulong> itemsLoadedSize = new Dictionary<string, ulong>();
         private readonly BundlesLoadingProgress loadingProgress = new BundlesLoadingProgress();
@@ -111,7 +111,7 @@ namespace AssetBundles
 
             foreach (string bundle in bundles)
             {
-                if (loadedBundles.Contains(bundle))
+                if (loadedBundles.ContainsKey(bundle))
                 {
                     continue;
                 }
@@ -140,7 +140,7 @@ namespace AssetBundles
             }
             foreach (string bundle in bundles)
             {
-                if (!loadedBundles.Contains(bundle))
+                if (!loadedBundles.ContainsKey(bundle))
                 {
                     return false;
                 }
@@ -183,7 +183,7 @@ namespace AssetBundles
                 Log.e("AssetBundlesManager: no asset {0}", assetName);
                 return null;
             }
-            if (!loadedBundles.Contains(mapping.BundleName))
+            if (!loadedBundles.ContainsKey(mapping.BundleName))
             {
                 Log.e("AssetBundlesManager: asset {0} is in bundle {1}, which is not loaded", assetName, mapping.BundleName);
                 return null;
@@ -202,7 +202,7 @@ namespace AssetBundles
             }
             if (assetName.EndsWith(PREFAB_EXTENSION, StringComparison.Ordinal))
             {
-                return UnityEngine.StandIn.Prefabs.Load(ResourceFilePath(assetName)) as T;
+                return loadedBundles[mapping.BundleName].LoadAsset<T>(assetName);
             }
             return null;
         }
@@ -304,7 +304,7 @@ namespace AssetBundles
             Log.d("AssetBundlesManager: {0} {1} of ball {2} loaded", type, name, bundleBallName);
             if (type == ResourceFileType.AssetBundle)
             {
-                loadedBundles.Add(name);
+                loadedBundles[name] = AssetBundle.LoadFromFile(Path.Combine(Application.dataPath, name));
                 bundleLoads.Remove(name);
             }
             if (statistics != null)

@@ -16,8 +16,8 @@
  * (BillingManager).
  * It also holds the game's services for the whole run: the statistics (started at once; the
  * account's registration and login go to them), the tutorial's progress (from the tutorial
- * missions the meta server sends), the push notifications, and the local pushes, scheduled each
- * time the meta server sends the startup data.
+ * missions the meta server sends), the push notifications, the local pushes, scheduled each
+ * time the meta server sends the startup data, and the support chat (Zendesk, started in Init).
  */
 using System.Linq;
 using Client.Auth;
@@ -29,6 +29,7 @@ using Services.Billing;
 using Services.PushNotifications;
 using Services.PushNotifications.Local;
 using Services.Statistic;
+using Services.Support;
 using Tutorial;
 using UISystem;
 using UnityEngine;
@@ -54,6 +55,7 @@ namespace Client.CoreLoop
 			PushNotifications = new PushNotificationManager(new OneSignalWrapper(), GameConfig.GetInstance(), PlayerData, PlayerData);
 			LocalPushes = new LocalPushNotificationScheduler(new Services.PushNotifications.Local.MrgsImpl.LocalPushService(null), Tutorial, PlayerData);
 			BillingManager = new BillingManager();
+			Support = new Zendesk();
 			Offers = new OffersManager();
 			ReportManager = new ReportManager();
 			BattleResultsStorage = new BattleResultsStorage(PlayerData);
@@ -102,6 +104,11 @@ namespace Client.CoreLoop
 		/// The store the game's purchases for real money go through.
 		/// </summary>
 		public IBillingManager BillingManager { get; internal set; }
+
+		/// <summary>
+		/// The support chat with the game's agents.
+		/// </summary>
+		public ISupportService Support { get; private set; }
 
 		/// <summary>
 		/// The services over the meta connection: MetaServerConnect starts them when the server

@@ -1,12 +1,13 @@
 /*
  * The main menu as its screens' context holder (IContextHolder): the player's data (the core
  * loop's), the meta connection, the main-menu window as the control frame, the badges of the
- * features (FeatureAvailabilityNotifier over the player's data), the store (BillingManager, made
- * once), the news (from GameConfig.NewsUrl, else the auth server's: checked on entering, the News tab's badge shown while
+ * features (FeatureAvailabilityNotifier over the player's data), the core loop's services (the
+ * store, the social networks, the statistics, the tutorial, the support chat), the news (from
+ * GameConfig.NewsUrl, else the auth server's: checked on entering, the News tab's badge shown while
  * an item is unread) and the descriptions the resource system holds (the summoner's powers', the
- * missions'). On entering, the shop's products are asked for (UpdateProducts). Services no built part makes
- * (social networks, statistics, tutorial, support) are null; a PVE mission's battle goes to
- * matchmaking's lobby, other battles and the party lobby cannot be started from here yet (logged).
+ * missions'). On entering, the shop's products are asked for (UpdateProducts). A PVE mission's
+ * battle goes to matchmaking's lobby, other battles and the party lobby cannot be started from
+ * here yet (logged).
  */
 using System;
 using Client.Core;
@@ -27,7 +28,6 @@ namespace Client.CoreLoop
 {
 	public partial class MainMenu : IContextHolder, IInventoryDescriptionsProvider, ISparksDescriptionsProvider, ISummonerPowerDescriptionProvider, IMissionsDescriptionProvider, INetworkResponseListener
 	{
-		private static IBillingManager sBilling;
 		private FeatureAvailabilityNotifier mFeatureNotifier;
 		private PlayerDataV2 mPlayerDataV2;
 		private INewsManager mNews;
@@ -49,8 +49,6 @@ namespace Client.CoreLoop
 				mNews.Init();
 				mNews.LoadNewsData();
 			}
-			if (sBilling == null)
-				sBilling = new BillingManager();
 			UpdateProducts();
 			if (mNews != null)
 			{
@@ -75,7 +73,7 @@ namespace Client.CoreLoop
 
 		public SocialNetworks SocialNetworks
 		{
-			get { return null; }
+			get { return _context.SocialNetworks; }
 		}
 
 		public IInventoryDescriptionsProvider InventoryDescriptionsProvider
@@ -140,7 +138,7 @@ namespace Client.CoreLoop
 
 		public IStatisticProvider Statistics
 		{
-			get { return null; }
+			get { return _context.StatisticProv; }
 		}
 
 		public IMainMenuControlFrame ControlFrame
@@ -170,17 +168,17 @@ namespace Client.CoreLoop
 
 		public ITutorialManager Tutorial
 		{
-			get { return null; }
+			get { return _context.Tutorial; }
 		}
 
 		public ISupportService Support
 		{
-			get { return null; }
+			get { return _context.Support; }
 		}
 
 		public IBillingManager Billing
 		{
-			get { return sBilling; }
+			get { return _context.BillingManager; }
 		}
 
 		public INewsManager News

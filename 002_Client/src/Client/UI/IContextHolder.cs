@@ -33,7 +33,8 @@ namespace Client.UI
 
 #if CONTEXT_HOLDER_SUBSYSTEMS
         // The descriptions of subsystems no built screen reads (heroes, avatars, rewards queues,
-        // battle items, quests, achievements): their types are not in the build.
+        // battle items, quests, achievements): nothing implements their providers, and the quests'
+        // (IQuestsDescriptionProvider, another version's) is not in the build.
         IHeroDescriptionProvider HeroInfoProvider { get; }
         IAvatarDescriptionProvider AvatarDescriptionProvider { get; }
         IRewardsQueueDescriptionsProvider RewardsQueueInfoProvider { get; }
@@ -77,8 +78,10 @@ namespace Client.UI
         INewsManager News { get; }
 
 #if CONTEXT_HOLDER_SUBSYSTEMS
-        // Users, game search, party, chat, the meta context and leagues: subsystems no built
-        // screen reads, whose types are not in the build.
+        // Users, game search, party, chat, the meta context and leagues: no built screen reads them
+        // here. Nothing implements the users' storage or the game search, the chat screen gets the
+        // core loop's chat from the main menu itself; the party's and the meta context's types are
+        // not in the build, and no file holds MetaGame.Leagues or IServerTimeProvider.
         IUsersStorage UsersStorage { get; }
 
         IGameSearchSubstate GameSearch { get; }
