@@ -6,7 +6,7 @@
  * on the layer), then tells OnWindowShown and OnWindowInteraction (Open). A window hidden
  * (through HideWindow, by controller or by type, or its own HideWindow) leaves the pool, and
  * OnWindowInteraction (Close) is told. The back key (Escape: the device's back button) raises OnBackAction, then goes to the
- * shown windows that handle it (IBackActionHandler), the topmost first, until one uses it.
+ * windows shown before it that handle it (IBackActionHandler), the topmost first, until one uses it.
  */
 using System;
 using System.Collections.Generic;
@@ -168,12 +168,13 @@ namespace UISystem
         }
 
         /// <summary>
-        /// The back key: OnBackAction, then the topmost window that uses it.
+        /// The back key: OnBackAction, then the topmost window that uses it of those shown before the
+        /// press (a window an OnBackAction handler shows does not take the same press).
         /// </summary>
         private void BackAction()
         {
-            OnBackAction();
             var windows = new List<ShownWindow>(_windows);
+            OnBackAction();
             windows.Sort((a, b) => b.Priority.CompareTo(a.Priority));
             foreach (ShownWindow window in windows)
             {
