@@ -1,7 +1,8 @@
 /*
  * The core loop's BattleResults state: the end of a battle. The battle's HUD shows its result in
  * its place (a PVE mission's result window, else the after-battle scoreboard): won when the battle
- * server's result says the player won, lost otherwise (a surrender has no result). Its continue
+ * server's result says the player won, lost otherwise (a surrender has no result: the time shown
+ * is the battle's time when the player left). Its continue
  * button closes the battle (its view, the client battle) and goes back to the main menu; a special
  * offer the player has not seen yet is shown there then (ShowSpecialOfferTask).
  */
@@ -27,7 +28,7 @@ namespace Client.CoreLoop
 			long playerId = _context.PlayerData.PlayerID;
 			BattleResult result = mBattle.Result;
 			bool isVictory = result != null && result.PlayerResults.Any(p => p.PlayerId == playerId && p.ResultType == BattleResultType.Win);
-			int seconds = result != null ? (int)(result.Duration / 1000) : 0;
+			int seconds = result != null ? (int)(result.Duration / 1000) : (int)mBattle.Viewer.HUD.World.ServerTime.Seconds;
 			Log.i("Battle results: {0} after {1} s", isVictory ? "victory" : "defeat", seconds);
 			mBattle.Viewer.HUD.AfterBattleContinue += OnContinue;
 			mResultWindow = mBattle.Viewer.HUD.ShowBattleResult(isVictory, mBattle.IsPve, seconds, null);
