@@ -10,20 +10,24 @@
  *    connection, in order; every client message is operation RCALL {DATA: an uncompressed
  *    MessageWrapper}.
  *  - on connect: PrepareForBattle with a BattleDescription (battle id, the player's role, the
- *    topology, the arena, every player's hero). The client answers LoadingProgress (answered with
+ *    topology, the arena, every player's name and hero). The players are on teams A and B in turn
+ *    (one player: team A alone). The client answers LoadingProgress (answered with
  *    TotalLoadingProgress of its own role) and ReadyForBattle; once every player is ready, each gets
  *    StartBattle.
  *  - then a ServerLogicTick every TickMs (the logic rate): TrustedLogicTickData carrying, per unit,
- *    UnitCreate + UnitOnCreate the first time, then an EntityUpdateMessage chunk of its position;
- *    on a player's first tick its hero is its controllable unit (control Local, the others Trusted);
+ *    UnitCreate + UnitOnCreate the first time (a hero with the ability slots its description in
+ *    HeroDescriptions.bytes names), then an EntityUpdateMessage chunk of its position;
+ *    on a player's first tick its hero is its controllable unit (control Local, the others Trusted)
+ *    and a StatisticsMessage gives the battle's statistics (a line per team and per hero);
  *    one SyncTimeMessage per ClientLogicTick received. A hero moves by the MoveTo commands its
- *    player sends.
+ *    player sends; an ability cast it asks for (TryCastAbility) is logged.
  *  - after BattleSeconds, or when every player has left, the last tick carries a DisconnectMessage
  *    (team A wins: the players stayed to the end) and FinishBattle (a BattleResult) follows; the
  *    client answers BattleDataProcessed. Matchmaking is told the battle is over.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -52,6 +56,7 @@ namespace Servers
         private readonly ServerLog mLog;
         private readonly TransportServer mTransport;
         private readonly Dictionary<long, Battle> mBattles = new Dictionary<long, Battle>();
+        private static readonly Descriptions sHeroes = LoadHeroes();
 
         /// <summary>Binds the port (0 = a free one) for both TCP and UDP; battles last battleSeconds.</summary>
         public BattleServer(ServerLog log, int port, string serverName, int battleSeconds)
@@ -109,7 +114,16 @@ namespace Servers
             mTransport.Stop();
         }
 
-        /// <summary>Opens a battle of one team (A) on the arena for the players (id, hero, token).</summary>
+        /// <summary>The heroes' descriptions the game ships (their abilities).</summary>
+        private static Descriptions LoadHeroes()
+        {
+            string file = ArtefactHandlers.DataFile(Path.Combine("..", "Logic", "Blobs", "Descriptions", "Units", "HeroDescriptions.bytes"));
+            var heroes = new Descriptions();
+            heroes.SetDescriptionsData(file, File.ReadAllBytes(file));
+            return heroes;
+        }
+
+        /// <summary>Opens a battle on the arena for the players (id, name, hero, token).</summary>
         public void Open(long battleId, int arenaId, IList<BattleSeat> seats)
         {
             lock (mBattles)
@@ -211,14 +225,16 @@ namespace Servers
         /// <summary>A player's place in a battle: its hero, token, connection and unit.</summary>
         public sealed class BattleSeat
         {
-            public BattleSeat(long playerId, short heroId, string token)
+            public BattleSeat(long playerId, string name, short heroId, string token)
             {
                 PlayerId = playerId;
+                Name = name;
                 HeroId = heroId;
                 Token = token;
             }
 
             public long PlayerId { get; private set; }
+            public string Name { get; private set; }
             public short HeroId { get; private set; }
             public string Token { get; private set; }
 
@@ -242,6 +258,7 @@ namespace Servers
             private readonly BattleTopologyModel mTopology = new BattleTopologyModel();
             private readonly PlayerDataSet mPlayers = new PlayerDataSet();
             private readonly Dictionary<BattleSeat, UnitData> mHeroes = new Dictionary<BattleSeat, UnitData>();
+            private readonly StatisticsSummary mStatistics = new StatisticsSummary();
             private Timer mTicker;
             private int mTime;
             private bool mFinishing;
@@ -253,19 +270,21 @@ namespace Servers
                 Id = id;
                 mArenaId = arenaId;
                 Seats = seats;
-                var team = new IDLong<IClient>[seats.Count];
+                var teams = new[] { new List<IDLong<IClient>>(), new List<IDLong<IClient>>() };
                 for (int i = 0; i < seats.Count; ++i)
                 {
                     var seat = seats[i];
                     seat.Battle = this;
-                    seat.Role = new BattleTopology.PlayerRole(BattleTopology.Team.A, i);
+                    seat.Role = new BattleTopology.PlayerRole(BattleTopology.Team.A + i % 2, i / 2);
                     seat.Position = new Vector(-10f + 5f * i, 0f);
-                    team[i] = IDLong<IClient>.DeserializeFrom(seat.PlayerId);
+                    teams[i % 2].Add(IDLong<IClient>.DeserializeFrom(seat.PlayerId));
                     var player = new PlayerData();
+                    player.Name = seat.Name;
                     player.AddHero(new PlayerHero(seat.HeroId, 0, 1, new byte[0], new byte[0], new short[0]));
                     mPlayers.Add(seat.Role, player);
                 }
-                mTopology.playerRoles = new List<IDLong<IClient>[]> { new IDLong<IClient>[0], team, new IDLong<IClient>[0] };
+                mTopology.playerRoles = new List<IDLong<IClient>[]> { new IDLong<IClient>[0], teams[0].ToArray(), teams[1].ToArray() };
+                mStatistics.ConstructTeamsStatictics(BattleTopology.FromProtocolModel(mTopology));
             }
 
             public long Id { get; private set; }
@@ -358,7 +377,7 @@ namespace Servers
                 }
             }
 
-            private static void Apply(BattleSeat seat, UntrustedLogicTickData tick)
+            private void Apply(BattleSeat seat, UntrustedLogicTickData tick)
             {
                 if (tick.Commands == null)
                 {
@@ -366,6 +385,11 @@ namespace Servers
                 }
                 foreach (var command in tick.Commands)
                 {
+                    var cast = command as Commands.TryCastAbilityCommandData;
+                    if (cast != null)
+                    {
+                        Log("pid {0} casts ability {1} ({2} {3})", seat.PlayerId, cast.AbilityId, cast.SlotType, cast.SlotTypeId);
+                    }
                     var move = command as Commands.MoveToCommandData;
                     if (move != null && !move.IsHidden)
                     {
@@ -403,8 +427,9 @@ namespace Servers
                         if (!mHeroes.TryGetValue(seat, out hero))
                         {
                             var id = ID<IEntity>.DeserializeFrom(100 + Seats.IndexOf(seat) + 1);
+                            var description = sHeroes.GetUnitDescription(seat.HeroId);
                             var create = UnitCreateMessage.Construct(id, start, seat.Role, new UnitClassValue(UnitClassType.Hero),
-                                seat.HeroId, 0, new AbilitySetData(new AbilitySlotData[0]), new byte[0], new byte[0], 0);
+                                seat.HeroId, 0, description != null ? description.Abilities : new AbilitySetData(new AbilitySlotData[0]), new byte[0], new byte[0], 0);
                             hero = new UnitData(id, create, start, null);
                             hero.SpeedComponent.Set(5f, 1f, 1f);
                             hero.HealthComponent.Set(500, 500, 0, true);
@@ -413,6 +438,7 @@ namespace Servers
                             mHeroes[seat] = hero;
                             created.Add(create);
                             created.Add(UnitOnCreateMessage.Construct(id));
+                            mStatistics.ConstructHeroStatictics(seat.Role, id);
                         }
                         hero.PositionComponent.SetPosition(new Shared.TimeSpan(start, chunkLength), seat.Position, seat.Direction);
                         hero.TimeComponent.Advance(end);
@@ -430,6 +456,7 @@ namespace Servers
                         {
                             seat.Started = true;
                             messages.Add(ChangeControllableUnitSetMessage.Constuct(0, new[] { mHeroes[seat].Id }));
+                            messages.Add(StatisticsMessage.Construct(mStatistics.SerializeSummary(true)));
                         }
                         foreach (var ack in seat.TicksToAck)
                         {

@@ -159,7 +159,7 @@ namespace Servers
                 foreach (var member in team.Members)
                 {
                     team.Tokens[member.PlayerId] = GameState.NewKey();
-                    seats.Add(new BattleServer.BattleSeat(member.PlayerId, team.Heroes[member.PlayerId], team.Tokens[member.PlayerId]));
+                    seats.Add(new BattleServer.BattleSeat(member.PlayerId, member.Name, team.Heroes[member.PlayerId], team.Tokens[member.PlayerId]));
                 }
                 mBattles.Open(team.BattleId, team.Location == BattleScriptType.Pve ? PveArenaId : PvpArenaId, seats);
                 team.State = JoinBattleState.State.ProcessBattle;

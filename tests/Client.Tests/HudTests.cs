@@ -300,9 +300,11 @@ namespace Client.Tests
 			} };
 			mBattle.Viewer.HUD.ShowAbilityInfo(powers, 4);
 			string screen = ScreenDevice.Execute("dump");
-			// The hero has no abilities described: the passive's line (empty) and the power taken.
-			Assert.Contains("_lblTitles1 [TextMeshProUGUI] \" (Summoner's power)\"", screen);
-			Assert.DoesNotContain("_lblTitles2", screen);
+			// The abilities the hero's description names, its passive and the power taken.
+			Assert.Contains("_lblTitles0 [TextMeshProUGUI] \"Shield Bash\"", screen);
+			Assert.Contains("_lblTitles3 [TextMeshProUGUI] \"Iron Skin (Passive)\"", screen);
+			Assert.Contains("_lblTitles4 [TextMeshProUGUI] \" (Summoner's power)\"", screen);
+			Assert.DoesNotContain("_lblTitles5", screen);
 			ScreenDevice.Execute("click " + BattleFixture.PathTo<GUIIngameAbilityInfoView>() + "/_btnHide");
 			Assert.False(mBattle.Viewer.HUD.AbilityInfo.IsActive());
 		}

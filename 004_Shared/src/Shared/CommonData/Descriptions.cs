@@ -9,8 +9,11 @@
  *   RecommendedArtefacts  str, optional: artefact ids separated by commas
  *   Abilities             folder, optional: one folder per ability slot, with SlotType (str, an
  *                         AbilitySlotType name), SlotTypeId (int), AbilityId (int), and the
- *                         optional OverviewHeader and Overview (str, localization keys) and Icon
- *                         (str, the icon's asset path)
+ *                         optional OverviewHeader and Overview (str, localization keys), Icon
+ *                         (str, the icon's asset path) and how the ability aims (TargetSelectorData):
+ *                         Range (float; none: the ability does not aim), Targets (str, the
+ *                         UnitClassType of the units it targets; none: it aims at a point) and
+ *                         Side (str, a UnitSide name; Enemy when missing)
  * for example
  *   <folder name="Units">
  *     <folder name="Unit"><int name="DescriptionId">1</int><str name="Name">Knight</str><str name="ClassType">Hero</str></folder>
@@ -151,6 +154,12 @@ namespace Shared.CommonData
 					string icon = slot.GetItemAsString("Icon");
 					if (!string.IsNullOrEmpty(icon))
 						unit.SetAbilityIcon(data.SlotTypeId, icon);
+					string range = slot.GetItemAsString("Range");
+					if (!string.IsNullOrEmpty(range))
+						unit.SetTargetSelector(data.AbilityId, new TargetSelectorData(
+							(UnitClassType)Enum.Parse(typeof(UnitClassType), slot.GetItemAsString("Targets", "Unknown"), false),
+							(Shared.Battle.Common.UnitSide)Enum.Parse(typeof(Shared.Battle.Common.UnitSide), slot.GetItemAsString("Side", "Enemy"), false),
+							float.Parse(range, NumberStyles.Float, CultureInfo.InvariantCulture)));
 				}
 				unit.Abilities = new AbilitySetData(slots.ToArray());
 			}

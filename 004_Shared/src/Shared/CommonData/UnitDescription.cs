@@ -1,7 +1,7 @@
 /*
  * The design data of one unit kind (hero, minion, tower...): its description id, -1 for a
  * description that is no real unit, its name and class, the artefacts it recommends to its player,
- * its art (icons per skin), its abilities (slots and their icons) and the runes it can take,
+ * its art (icons per skin), its abilities (slots, their icons and how they aim) and the runes it can take,
  * and the texts shown for it: DisplayName and Description, set in the player's language when the
  * descriptions are loaded (null until then, or when the language has no text).
  */
@@ -19,9 +19,11 @@ namespace Shared.CommonData
 			UnitRunes = new UnitRunes();
 			Abilities = new AbilitySetData(new AbilitySlotData[0]);
 			mAbilityIcons = new System.Collections.Generic.Dictionary<int, string>();
+			mTargetSelectors = new System.Collections.Generic.Dictionary<int, Shared.Battle.Common.ITargetSelectorData>();
 		}
 
 		private readonly System.Collections.Generic.Dictionary<int, string> mAbilityIcons;
+		private readonly System.Collections.Generic.Dictionary<int, Shared.Battle.Common.ITargetSelectorData> mTargetSelectors;
 
 		/// <summary>
 		/// The unit's ability slots, as its ability descriptions show them (titles and texts are
@@ -41,6 +43,20 @@ namespace Shared.CommonData
 		public void SetAbilityIcon(int slotTypeId, string icon)
 		{
 			mAbilityIcons[slotTypeId] = icon;
+		}
+
+		/// <summary>
+		/// How the ability of that id aims, or null.
+		/// </summary>
+		public Shared.Battle.Common.ITargetSelectorData GetTargetSelector(int abilityId)
+		{
+			Shared.Battle.Common.ITargetSelectorData selector;
+			return mTargetSelectors.TryGetValue(abilityId, out selector) ? selector : null;
+		}
+
+		public void SetTargetSelector(int abilityId, Shared.Battle.Common.ITargetSelectorData selector)
+		{
+			mTargetSelectors[abilityId] = selector;
 		}
 
 		/// <summary>

@@ -982,7 +982,8 @@ namespace Shared.Battle
             public Time SynonymTillTime { get; set; }
 
             /// <summary>
-            /// The ability's static data; not known on the client yet (null).
+            /// How the ability aims (null: it does not); the ability's other data is not known on the
+            /// client (null).
             /// </summary>
             public ITargetSelectorData TargetSelector { get; set; }
             public IAbilityData AbilityData { get; set; }
@@ -996,7 +997,8 @@ namespace Shared.Battle
         }
 
         /// <summary>
-        /// The unit's ability slots, first as the unit's creation data lists them. Chunk: the slot
+        /// The unit's ability slots, first as the unit's creation data lists them, each with how its
+        /// ability aims as the unit's description gives it (none without one). Chunk: the slot
         /// count, then for each slot: slot type (byte), slot type id, ability id (int),
         /// readiness (Time), cooldown, active timeout (DeltaTime), synonym slot type id (int),
         /// synonym till (Time). OnAbilitySetChanged tells of a change of the slots or abilities,
@@ -1008,7 +1010,7 @@ namespace Shared.Battle
             private readonly List<AbilitySlotInfo> mAbilityChanged = new List<AbilitySlotInfo>();
             private bool mSetChanged;
 
-            public AbilitySetComponent(UnitData owner)
+            public AbilitySetComponent(UnitData owner, UnitDescription description)
                 : base(owner)
             {
                 var abilities = owner.StaticData.Abilities;
@@ -1020,6 +1022,7 @@ namespace Shared.Battle
                             continue;
                         var info = new AbilitySlotInfo(slot.SlotType, slot.SlotTypeId);
                         info.AbilityId = slot.AbilityId;
+                        info.TargetSelector = description != null ? description.GetTargetSelector(slot.AbilityId) : null;
                         mSlots.Add(info);
                     }
                 }

@@ -431,7 +431,7 @@ namespace Shared.Battle
                 AutoattackAimComponent = new AutoattackAimComponent(this);
                 EquipmentComponent = new UnitEquipmentComponent(this, data.EquipLevels);
                 VisualObjectsComponent = new VisualObjectSetComponent(this);
-                AbilitiesComponent = new AbilitySetComponent(this);
+                AbilitiesComponent = new AbilitySetComponent(this, world != null ? world.Descriptions.GetUnitDescription(data.DescriptionId) : null);
                 ControlComponent = new UnitControlComponent(this);
                 PingComponent = new UnitPingComponent(this);
 

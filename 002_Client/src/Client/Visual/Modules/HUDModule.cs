@@ -172,9 +172,14 @@ namespace Client.Visual.Modules
             AbilityInfo.UpdateDescription(World.Descriptions.GetUnitDescription(unit.DescriptionId), summonersPowers, summonerPowerId);
         }
 
+        /// <summary>
+        /// The player's input handler, given the input settings (UserInputConfig's) it aims with.
+        /// </summary>
         public void SetUserInputHandler(IUserInputHandler handler)
         {
             mInput = handler;
+            if (handler != null)
+                handler.SetUserInputHandlerConfig(new UserInputConfig());
         }
 
         public void SetControlledUnit(ID<IEntity> unitId)
