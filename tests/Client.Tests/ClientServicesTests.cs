@@ -22,7 +22,7 @@ namespace Client.Tests
 	[Collection("engine")]
 	public class ClientServicesTests : IDisposable
 	{
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = new StringWriter() });
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, PlayersPerBattle = 1, Log = new StringWriter() });
 		private readonly StringWriter mConsole = new StringWriter();
 		private readonly TextWriter mOut = Console.Out;
 		private GameObject mDirector;

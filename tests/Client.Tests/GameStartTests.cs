@@ -70,12 +70,20 @@ namespace Client.Tests
 	{
 		private static readonly LogRecorder sLog = GameTestSetup.Recorded;
 		private readonly StringWriter mServerLog = new StringWriter();
-		private readonly GameServers mServers;
+		private GameServers mServers;
 		private GameObject mDirector;
 
 		public GameStartTests()
 		{
-			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 2, Log = mServerLog });
+			UseServers(1, 2);
+		}
+
+		/// <summary>The servers the game plays against: players matchmaking puts in a battle, seconds a battle lasts.</summary>
+		private void UseServers(int playersPerBattle, int battleSeconds)
+		{
+			if (mServers != null)
+				mServers.Stop();
+			mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = battleSeconds, PlayersPerBattle = playersPerBattle, Log = mServerLog });
 			GameTestSetup.Prepare(mServers);
 		}
 
@@ -170,8 +178,12 @@ namespace Client.Tests
 		public void ABattleFromThePlayButtonIsAcceptedPlayedAndEndsWithItsScoreboardBackInTheMainMenu()
 		{
 			StartGame();
+			string name = mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey")).Name;
 			Click(MainMenu + "_btnPlay");
 			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
+			// The hero's abilities (the first hero described) are on their buttons; the result lists the player.
+			Frames(() => ScreenDevice.Execute("dump").Contains("Joystick(Clone)/_controlPanel/_buttonPanel/_ability3Button ["), 10);
+			Frames(() => ScreenDevice.Execute("dump").Contains("GUI_4_7_scoreboardafterbattle(Clone)/leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"" + name + "\""), 10);
 			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
 
@@ -201,6 +213,7 @@ namespace Client.Tests
 			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
 			Frames(() => ScreenDevice.Execute("dump").Contains(Pick + "hero1/_lblName [TextMeshProUGUI] \"Archer\""), 10);
 			Assert.DoesNotContain("opened on arena", mServerLog.ToString());
+			Assert.DoesNotContain("GUI_accept_battle_screen", ScreenDevice.Execute("dump"));
 			Click(Pick + "hero1/_btnHero");
 			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
@@ -222,6 +235,72 @@ namespace Client.Tests
 
 			Assert.Equal(new[] { "MainMenu -> PVEMenuState", "PVEMenuState -> SyncLobby", "SyncLobby -> BattleLoading", "BattleLoading -> Battle", "Battle -> BattleResults", "BattleResults -> MainMenu" }, StatesSinceMainMenu());
 			Assert.Contains("Battle loading: pve_mission_1 as Role(1:0)", sLog.Take("Battle loading: "));
+			Quit();
+		}
+
+		[Fact]
+		public void OneBackInThePveMenuGoesBackToTheMainMenuOnly()
+		{
+			StartGame();
+			Click(MainMenu + "_btnPve");
+			ScreenDevice.Execute("back");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
+
+			Assert.Equal(new[] { "MainMenu -> PVEMenuState", "PVEMenuState -> MainMenu" }, StatesSinceMainMenu());
+			Quit();
+		}
+
+		[Fact]
+		public void ThePlayButtonWaitsForASecondPlayerAndBothAreMatchedIntoOneTeam()
+		{
+			UseServers(2, 2);
+			StartGame();
+			Click(MainMenu + "_btnPlay");
+			Frames(() => mServerLog.ToString().Contains("waits in the queue (1 of 2)"), 5);
+			Assert.DoesNotContain("GUI_accept_battle_screen", ScreenDevice.Execute("dump"));
+
+			long other;
+			var second = ServerTests.ConnectGuest(mServers, out other);
+			try
+			{
+				((Meta.Client.Network.IMetaNetwork)second).SendQuery(MetaGame.MetaCommand.Battle, (byte)MetaGame.BattleSubCommand.JoinBattle,
+					new Shared.Protocol.JoinBattleRequest(Shared.Battle.BattleScriptType.R101, false), new ServerTests.Owner());
+				Frames(() =>
+				{
+					((Client.Network.IBaseNetwork)second).Service();
+					return ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"0/2\"");
+				}, 5);
+			}
+			finally
+			{
+				second.Stop();
+			}
+			Assert.Matches(@"team for battle \d+: pid \d+ 'Guest\d+', pid " + other + " ", mServerLog.ToString());
+			ScreenDevice.Execute("back");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("SyncLobby -> MainMenu"), 5);
+			Quit();
+		}
+
+		[Fact]
+		public void APveMissionSurrenderedShowsItsTimeAndNoQuestRow()
+		{
+			UseServers(1, 60);
+			StartGame();
+			Click(MainMenu + "_btnPve");
+			Click("UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/missionButton");
+			Frames(() => sLog.Take("Battle: ").Contains("Battle: started"), 10);
+			var played = DateTime.UtcNow.AddSeconds(1.2);
+			Frames(() => DateTime.UtcNow > played, 5);
+			Click("UI/Normal/SettingsButton(Clone)");
+			Click("UI/High/GUI_4_2_ingamesettings_screen(Clone)/BtnSurrenderButton");
+			Frames(() => ScreenDevice.Execute("dump").Contains("UI/High/AfterBattlePVE(Clone)/_continueButton ["), 5);
+
+			string screen = ScreenDevice.Execute("dump");
+			Assert.Matches("AfterBattlePVE\\(Clone\\)/TimeLabel \\[TextMeshProUGUI\\] \"00:0[1-9]\"", screen);
+			Assert.Contains("WinLose/DefeatText", screen);
+			Assert.DoesNotContain("LblProgress", screen);
+			Click("UI/High/AfterBattlePVE(Clone)/_continueButton");
+			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
 			Quit();
 		}
 

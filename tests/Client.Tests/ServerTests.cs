@@ -26,7 +26,7 @@ namespace Client.Tests
 	/// <summary>The game's meta and battle clients against the stand-in servers (stubs/Servers), in-process on free ports.</summary>
 	public class ServerTests : IDisposable
 	{
-		private sealed class Owner : INetworkResponseListener
+		internal sealed class Owner : INetworkResponseListener
 		{
 		}
 
@@ -83,7 +83,6 @@ namespace Client.Tests
 		}
 
 		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
-		private readonly System.Net.Http.HttpClient mHttp = new System.Net.Http.HttpClient();
 		private readonly List<IBaseNetwork> mNetworks = new List<IBaseNetwork>();
 
 		public ServerTests()
@@ -95,23 +94,24 @@ namespace Client.Tests
 		{
 			mNetworks.ForEach(n => n.Stop());
 			mServers.Stop();
-			mHttp.Dispose();
 		}
 
-		private JsonElement Http(string path, string body = null)
+		private static readonly System.Net.Http.HttpClient sHttp = new System.Net.Http.HttpClient();
+
+		private static JsonElement Http(GameServers servers, string path, string body = null)
 		{
-			var url = mServers.AuthUrl + path;
-			var response = body == null ? mHttp.GetAsync(url).Result : mHttp.PostAsync(url, new System.Net.Http.StringContent(body, Encoding.UTF8, "application/json")).Result;
+			var url = servers.AuthUrl + path;
+			var response = body == null ? sHttp.GetAsync(url).Result : sHttp.PostAsync(url, new System.Net.Http.StringContent(body, Encoding.UTF8, "application/json")).Result;
 			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
 			return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
 		}
 
 		/// <summary>A guest logged in over HTTP: its player id and the meta server it was given.</summary>
-		private ServerInfo Login(out long playerId)
+		private static ServerInfo Login(GameServers servers, out long playerId)
 		{
-			var guest = Http("create");
+			var guest = Http(servers, "create");
 			playerId = guest.GetProperty("playerId").GetInt64();
-			var login = Http("login", JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString(), protocol = "p", resource = "r", client = "test" }));
+			var login = Http(servers, "login", JsonSerializer.Serialize(new { accountKey = guest.GetProperty("accountKey").GetString(), protocol = "p", resource = "r", client = "test" }));
 			return new ServerInfo
 			{
 				ServerHost = login.GetProperty("host").GetString(),
@@ -121,15 +121,21 @@ namespace Client.Tests
 			};
 		}
 
-		/// <summary>A new guest logged in and connected to the meta server, its session acknowledged.</summary>
-		private MetaNetwork Connect(out long playerId, IResponseWaiter waiter = null)
+		/// <summary>A new guest of the servers logged in and connected to the meta server, its session acknowledged.</summary>
+		internal static MetaNetwork ConnectGuest(GameServers servers, out long playerId, IResponseWaiter waiter = null)
 		{
-			var info = Login(out playerId);
+			var info = Login(servers, out playerId);
 			var meta = new MetaNetwork(playerId, 5000, 3000, waiter ?? new DummyResponseWaiter());
-			mNetworks.Add(meta);
 			string error;
 			Assert.True(((IBaseNetwork)meta).ConnectToFrontServer(info, out error), error);
 			Pump(meta, () => meta.Connected, 5);
+			return meta;
+		}
+
+		private MetaNetwork Connect(out long playerId, IResponseWaiter waiter = null)
+		{
+			var meta = ConnectGuest(mServers, out playerId, waiter);
+			mNetworks.Add(meta);
 			return meta;
 		}
 
@@ -148,7 +154,7 @@ namespace Client.Tests
 		public void RenameIsAnsweredToItsOwnerByRequestIdAndABusyNameIsRejected()
 		{
 			long other, playerId;
-			Login(out other);
+			Login(mServers, out other);
 			var meta = Connect(out playerId);
 			var pushes = new Recorder(meta, MetaCommand.PlayerContext);
 			IMetaNetwork network = meta;
@@ -198,7 +204,7 @@ namespace Client.Tests
 		public void AWrongTokenIsKickedWithItsReason()
 		{
 			long playerId;
-			var info = Login(out playerId);
+			var info = Login(mServers, out playerId);
 			info.ServerKey = "not the login key";
 			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
 			mNetworks.Add(meta);

@@ -20,7 +20,7 @@ namespace Client.Tests
 	{
 		private const string Settings = "UI/High/GUI_4_2_ingamesettings_screen(Clone)/";
 		private static readonly LogRecorder sLog = GameTestSetup.Recorded;
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 60, Log = new StringWriter() });
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, BattleSeconds = 60, PlayersPerBattle = 1, Log = new StringWriter() });
 		private readonly string mSocialId = "device-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		private GameObject mDirector;
 

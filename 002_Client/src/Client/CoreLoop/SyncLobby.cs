@@ -1,15 +1,15 @@
 /*
  * The core loop's SyncLobby state: the way into a battle on the battle server, through the meta
  * server's matchmaking (MetaCommand.Battle), as the bot's JoinBattle follows it. It asks to join a
- * battle of the parameters' location (JoinBattle with matchNow, as the first commit's debug panel
- * forces a start: the team is made of the players waiting now), then follows the join-battle
+ * battle of the parameters' location (JoinBattle without matchNow, as the bot joins: the server
+ * makes the team by its own rule from the players waiting), then follows the join-battle
  * states the server pushes (CreateTeam, CheckTeam, CheckBattleBeginning):
  *   WaitAcceptTeam    the accept-battle window (GUIAcceptBattleController) with the team's size and
  *                     the time left (whether bots play too goes on to the battle's view); its
  *                     accept button sends AcceptTeam. A PVE mission's team is
  *                     accepted at once: the player chose the mission.
- *   WaitAcceptHeroes  the window shows who accepted, and the hero pick: the before-battle window
- *                     (GUIBeforeBattleScreenController) lists the heroes the player owns; the one
+ *   WaitAcceptHeroes  the team is accepted: the window goes. The hero pick: the before-battle
+ *                     window (GUIBeforeBattleScreenController) lists the heroes the player owns; the one
  *                     tapped is looked at (ViewHero), the hero the battle is played with. A player
  *                     owning no hero looks at the first hero described, as the bot does.
  *   ProcessBattle     GetBattleNode: its AcceptBattleResponse names the battle server and the
@@ -81,7 +81,7 @@ namespace Client.CoreLoop
 		private void JoinBattle()
 		{
 			Log.i("SyncLobby: join a battle at {0}", mParameters.Location);
-			Query(BattleSubCommand.JoinBattle, new JoinBattleRequest(mParameters.Location, true), null);
+			Query(BattleSubCommand.JoinBattle, new JoinBattleRequest(mParameters.Location, false), null);
 		}
 
 		private void AcceptTeam()
@@ -144,8 +144,7 @@ namespace Client.CoreLoop
 						WindowsPool.Instance.ShowWindow(mAcceptWindow, UISystem.Constants.WindowsLayer.High);
 					break;
 				case JoinBattleState.State.WaitAcceptHeroes:
-					if (mAcceptWindow.IsActive())
-						mAcceptWindow.FinalUpdate(state.playerAcceptTeam.Length);
+					WindowsPool.Instance.HideWindow(mAcceptWindow);
 					Shared.Protocol.PlayerContext.Heroes owned = _context.PlayerData.Heroes.Get();
 					if (owned.Items.Length > 0)
 					{
