@@ -9,7 +9,7 @@
  *    mission open, its parents completed (else AccessDenied); an automatic one costs the mission's
  *    AutocompletePrice in tokens (else NotEnoughResources). A completed one counts its stars (the
  *    best kept) and pays the loot's soft currency; the answer's rewards list it (a resource
- *    reward's subtype is the currency's inventory item). Pushes the common data, the missions, the
+ *    reward's subtype is a RewardResourcesSubtype). Pushes the common data, the missions, the
  *    acts (an act's stars: the fewest of its missions once all are completed, else 0) and the
  *    inventory.
  *  - PVE_MISSIONS/CLAIM_ACT_REWARD: an act with three stars whose reward is not taken yet (else
@@ -177,7 +177,7 @@ namespace Servers
                 data.Stars = (short)System.Math.Max(data.Stars, request.Stars);
                 int soft = mission.WinLootData.SoftCurrency;
                 player.Balance = player.Balance.Add(new Currencies(0, soft, 0, 0));
-                rewards = new RewardsResponse { WinRewards = new[] { new RewardInfo { Type = RewardType.Resources, Subtype = ItemOf(CurrencyItemType.Soft), Value = soft } } };
+                rewards = new RewardsResponse { WinRewards = new[] { new RewardInfo { Type = RewardType.Resources, Subtype = (short)RewardResourcesSubtype.Soft, Value = soft } } };
             }
             player.BattleResults.Add(request);
             long battleId = call.State.NextBattleId();
@@ -211,7 +211,7 @@ namespace Servers
             player.Balance = player.Balance.Add(new Currencies(ActRewardHard, 0, 0, 0));
             call.Push(player, PlayerContextSubCommand.UpdateCommonData, ShopHandlers.CommonData(player));
             call.Push(player, PlayerContextSubCommand.UpdatePveActs, ActsOf(player));
-            return Answer.Ok(new RewardsResponse { BaseRewards = new[] { new RewardInfo { Type = RewardType.Resources, Subtype = ItemOf(CurrencyItemType.Hard), Value = ActRewardHard } } },
+            return Answer.Ok(new RewardsResponse { BaseRewards = new[] { new RewardInfo { Type = RewardType.Resources, Subtype = (short)RewardResourcesSubtype.Hard, Value = ActRewardHard } } },
                 "act " + chapter.Uid + ": reward " + ActRewardHard + " hard");
         }
     }

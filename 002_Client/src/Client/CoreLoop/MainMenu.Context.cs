@@ -218,7 +218,7 @@ namespace Client.CoreLoop
 		/// </summary>
 		public void ShowRewardWindow(Shared.Protocol.Rewards.RewardsResponse reward, Action callback = null, bool showPremiumSection = false, bool shoudPlayChestFx = false)
 		{
-			GUIMessageAlertController alert = GUIMessageAlertController.CreateAlert(I2.Loc.ScriptLocalization.Get("rewards/title"), reward.ToString(), I2.Loc.ScriptLocalization.Get("common/ok"), callback);
+			GUIMessageAlertController alert = GUIMessageAlertController.CreateAlert(I2.Loc.ScriptLocalization.Get("rewards/title"), InventoryHelper.GetRewardsText(reward), I2.Loc.ScriptLocalization.Get("common/ok"), callback);
 			alert.SwitchToSuccessLayout();
 			WindowsPool.Instance.ShowWindow(alert, UISystem.Constants.WindowsLayer.Blocker);
 		}
