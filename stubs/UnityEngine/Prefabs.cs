@@ -15,7 +15,8 @@
  *
  * makes the child object at PATH (names joined by '/', below the root; missing ones on the way
  * are made blank), adds the component TYPE to it and sets its serialized fields named (an enum
- * value by name, a string, number or bool), as the editor would have set them. A line
+ * value by name, a string, number or bool; enabled=false a behaviour left disabled), as the editor
+ * would have set them. A line
  * "array: FIELD.FIELD... COUNT" gives an array (or List) field of engine objects COUNT elements,
  * each a blank child named as the field with its index (_buttons0, _buttons1...) filled as below:
  * the first FIELD is a serialized field of a root component (or, written PATH/FIELD, of a component
@@ -162,6 +163,11 @@ namespace UnityEngine.StandIn
 		private static void SetField(Component component, string word, string file)
 		{
 			int eq = word.IndexOf('=');
+			if (eq > 0 && word.Substring(0, eq) == "enabled" && component is Behaviour)
+			{
+				((Behaviour)component).mEnabled = bool.Parse(word.Substring(eq + 1));
+				return;
+			}
 			FieldInfo field = eq > 0 ? Array.Find(SerializedFields.Of(component.GetType()), f => f.Name == word.Substring(0, eq)) : null;
 			if (field == null)
 			{

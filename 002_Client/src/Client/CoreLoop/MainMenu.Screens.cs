@@ -6,7 +6,7 @@
  * (the window's own, no screen open). Asking for the screen on top again reloads it with the new
  * context. A screen built as a window only (chat, friends, hero roster: CreateWindowScreen) is held
  * as a non-modal screen over its window (WindowScreen). A type no screen stands for is logged and
- * changes nothing.
+ * opens nothing: the window's tabs go back to the screen shown (a tab tapped marks itself chosen).
  */
 using System.Collections.Generic;
 using Client.UI;
@@ -103,6 +103,8 @@ namespace Client.CoreLoop
 			if (screen == null)
 			{
 				Log.w("Main menu: no screen {0} in this build", type);
+				if (mMainMenu != null)
+					mMainMenu.SwitchToScreen(top != null ? top.Type : ScreenType.Home);
 				return;
 			}
 			if (!screen.IsModal)

@@ -7,7 +7,8 @@
  * IContextHolder (MainMenu.Context.cs). While the menu shows, a friend's party invitation opens
  * the invitation window. Its play button goes to a battle against other players (SyncLobby), its
  * PVE button to the PVE missions (PVEMenuState). The sound plays the menu's banks. Back closes the
- * top screen, and from the home screen leaves the game (ApplicationQuit).
+ * top screen, and from the home screen leaves the game (ApplicationQuit). Its player-info button
+ * opens the player's own profile.
  * The window's special-offer widget shows the first special offer the player has while there is
  * one; the offers' in-app products are made known to the store, which sells them. The daily event
  * (GameConfig.DailyEventUrl) shows once a day, not on the game's first launch.
@@ -39,6 +40,7 @@ namespace Client.CoreLoop
 			mMainMenu = new GUIMainMenuScreenController(_context.PlayerData);
 			mMainMenu.OnScreenRequested += ShowScreen;
 			mMainMenu.OnHomeRequested += HideAllScreen;
+			mMainMenu.OnPlayerInfoRequested += () => ShowScreen(ScreenType.PlayerProfile, new PlayerProfileContext { playerId = _context.PlayerData.PlayerID });
 			mMainMenu.OnBackRequested += HandleBack;
 			mMainMenu.OnPlayRequested += HandlePlay;
 			mMainMenu.OnPveRequested += HandlePve;

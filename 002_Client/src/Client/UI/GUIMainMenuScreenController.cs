@@ -3,7 +3,8 @@
  * as long as the main menu is. Its view shows the player's name, level and balances as the meta
  * server pushes them. A tap on a state button of the tab panel asks for that button's screen
  * (OnScreenRequested), the chat button for the chat's, the home and return buttons for the home
- * screen (OnHomeRequested), the play and PVE buttons for a battle (OnPlayRequested,
+ * screen (OnHomeRequested), the player-info button for the player's own profile
+ * (OnPlayerInfoRequested), the play and PVE buttons for a battle (OnPlayRequested,
  * OnPveRequested). The back
  * button, and the device's back key, go to the screen that listens to BackButtonHandler, else to
  * the owner (OnBackRequested: close the top screen, or leave the game from the home screen).
@@ -37,6 +38,7 @@ namespace Client.UI
         public event Action BackButtonHandler;
         public event Action<ScreenType> OnScreenRequested = type => { };
         public event Action OnHomeRequested = () => { };
+        public event Action OnPlayerInfoRequested = () => { };
         public event Action OnBackRequested = () => { };
         public event Action OnPlayRequested = () => { };
         public event Action OnPveRequested = () => { };
@@ -59,6 +61,7 @@ namespace Client.UI
             LocalView.BtnBack.Command.Clicked += HandleBackClick;
             LocalView.BtnHome.Command.Clicked += HandleHomeClick;
             LocalView.BtnReturn.Command.Clicked += HandleHomeClick;
+            LocalView.BtnPlayerInfo.Command.Clicked += HandlePlayerInfoClick;
             LocalView.BtnPlay.Command.Clicked += HandlePlayClick;
             LocalView.BtnPve.Command.Clicked += HandlePveClick;
             LocalView.BtnChat.Command.Clicked += HandleChatClick;
@@ -74,6 +77,7 @@ namespace Client.UI
             LocalView.BtnBack.Command.Clicked -= HandleBackClick;
             LocalView.BtnHome.Command.Clicked -= HandleHomeClick;
             LocalView.BtnReturn.Command.Clicked -= HandleHomeClick;
+            LocalView.BtnPlayerInfo.Command.Clicked -= HandlePlayerInfoClick;
             LocalView.BtnPlay.Command.Clicked -= HandlePlayClick;
             LocalView.BtnPve.Command.Clicked -= HandlePveClick;
             LocalView.BtnChat.Command.Clicked -= HandleChatClick;
@@ -88,6 +92,11 @@ namespace Client.UI
         private void HandleHomeClick(View sender)
         {
             OnHomeRequested();
+        }
+
+        private void HandlePlayerInfoClick(View sender)
+        {
+            OnPlayerInfoRequested();
         }
 
         private void HandlePlayClick(View sender)

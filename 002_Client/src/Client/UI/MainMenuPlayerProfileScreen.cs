@@ -1,6 +1,7 @@
 /*
  * The player profile screen (ScreenType.PlayerProfile): opened over the screen that asked for it
- * (modal; the friends screen's profile button) with the player's id (PlayerProfileContext), its
+ * (modal; the friends screen's profile button, the home screen's player-info button for the
+ * player's own) with the player's id (PlayerProfileContext), its
  * window (GUIPlayerProfileScreenController) shows that player's rates, asked through a
  * ProfileInfoProvider of its own.
  */
