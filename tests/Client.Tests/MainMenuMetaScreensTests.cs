@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Client.Core;
 using Servers;
 using UnityEngine;
@@ -118,6 +119,9 @@ namespace Client.Tests
 		{
 			OpenMarket();
 			int soft = Player().Balance.SoftValue;
+			// A new player can buy each artefact offered (the Epic one's premium slot is not offered).
+			Assert.Equal(4, Regex.Matches(Screen(), "_leftCountLabel \\[TextMeshProUGUI\\] \"[56] left\"").Count);
+			Assert.DoesNotContain("_purchasedLabelContainer", Screen());
 
 			BuyBladeShards();
 
@@ -175,8 +179,16 @@ namespace Client.Tests
 			Frames(() => player.Artefacts[1].Level == 2, 5);
 			Assert.Equal(0, player.Artefacts[1].Count);
 			Assert.Equal(soft - 500, player.Balance.SoftValue);
-			// The client takes the new balance and level too.
+			// The client takes the new balance and level too; the stat and its gain each with one sign.
 			Frames(() => Screen().Contains("_lblSoftBalance [TextMeshProUGUI] \"" + (soft - 500) + "\""), 5);
+			Assert.Contains(Collection + "_infoPanel/_statSample(Clone)/_statValue [TextMeshProUGUI] \"+15 <color=#7ADF5A>+7</color>\"", Screen());
+
+			// The top level takes no shards: coins alone.
+			Click(Collection + "_infoPanel/_upgradeButton");
+			Frames(() => Screen().Contains(Collection + "_scroll/row0/slots0/_infoLabel [TextMeshProUGUI] \"Max level\""), 5);
+			Assert.Equal(3, player.Artefacts[1].Level);
+			Assert.Equal(soft - 2000, player.Balance.SoftValue);
+			Assert.Contains(Collection + "_infoPanel/_statSample(Clone)/_statValue [TextMeshProUGUI] \"+22\"", Screen());
 		}
 
 		private const string Powers = "UI/Normal/GUI_2_20_summonerspower_screen(Clone)/";
@@ -292,6 +304,7 @@ namespace Client.Tests
 			Click(Missions + "_chaptersScroll/chapter0/cellButton");
 			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
 			Assert.Equal(hard + MissionHandlers.ActRewardHard, Player().Balance.HardValue);
+			Assert.Contains(Popup + "_lblMessage [TextMeshProUGUI] \"<sprite name=\\\"hard_currency\\\"> " + MissionHandlers.ActRewardHard + "\"", Screen());
 			Click(Popup + "_btnAccept");
 			Frames(() => Screen().Contains(Missions + "_chaptersScroll/chapter0/RewardClaimedGO"), 5);
 			Assert.Contains("act_1", Player().PveActsRewarded);
@@ -306,8 +319,9 @@ namespace Client.Tests
 		[Fact]
 		public void TheNewsAreShownTheOneShownMarkedReadAndItsLinkOpened()
 		{
-			// The feed (the auth server's) has two unread items: the News tab shows its badge.
+			// The feed (the auth server's) has two unread items: the News tab shows its badge, no other tab one.
 			Frames(() => Screen().Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image]"), 5);
+			Assert.Equal(10, Regex.Matches(Screen(), "_tabPanel/\\w+/_imgNotificationBadge \\[Image\\(disabled\\)\\]").Count);
 			Open(Menu + "_tabPanel/News", News + "_newsScroll/news1");
 			string screen = Screen();
 			Assert.Contains(News + "_content/_lblTitle [TextMeshProUGUI] \"Season of the Forest\"", screen);
@@ -456,6 +470,37 @@ namespace Client.Tests
 
 			Frames(() => Screen().Contains(Rates + "_lblWinStreak [TextMeshProUGUI] \"--\""), 5);
 			Assert.Contains(Rates + "_lblWinLoseMVP [TextMeshProUGUI] \"--/--\"", Screen());
+		}
+
+		[Fact]
+		public void TheHomeScreensPlayerInfoButtonOpensThePlayersOwnProfile()
+		{
+			lock (mServers.State.Sync)
+				Player().BattleResults.Add(new Shared.Protocol.SaveAsyncBattleResultRequest(Shared.Meta.BattleType.AsyncPVP,
+					new[] { new Shared.Meta.BattlePlayerResult { PlayerId = Player().PlayerId, ResultType = Shared.Meta.BattleResultType.Win } }, 0));
+
+			Click(Menu + "_btnPlayerInfo");
+
+			Frames(() => Screen().Contains(Rates + "_lblWinStreak [TextMeshProUGUI] \"1\""), 5);
+			Assert.DoesNotContain(Menu + "_btnPlayerInfo ", Screen());
+			ScreenDevice.Execute("back");
+			EngineLoop.RunFrame();
+			Assert.DoesNotContain("PlayerProfileScreen(Clone)/_ratesSection [", Screen());
+			Assert.Contains(Menu + "_btnPlayerInfo [Button", Screen());
+		}
+
+		[Fact]
+		public void ATabWithNoScreenLeavesTheTabsAsTheScreenShownHasThem()
+		{
+			Click(Menu + "_tabPanel/Quests");
+			Assert.Contains(Menu + "_tabPanel/Quests [Button, GUIMainMenuStateButtonView]\n", Screen());
+
+			Open(Menu + "_tabPanel/Powers", Powers);
+			Click(Menu + "_tabPanel/Inventory");
+			string screen = Screen();
+			Assert.Contains(Menu + "_tabPanel/Inventory [Button, GUIMainMenuStateButtonView]\n", screen);
+			Assert.Contains(Menu + "_tabPanel/Powers [Button, GUIMainMenuStateButtonView] not interactable", screen);
+			Assert.Contains(Powers, screen);
 		}
 	}
 }
