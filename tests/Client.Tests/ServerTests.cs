@@ -204,7 +204,7 @@ namespace Client.Tests
 		public void AMetaNetworkStoppedAndConnectedAgainIsAcknowledgedAndAnsweredAgain()
 		{
 			long playerId;
-			var info = Login(out playerId);
+			var info = Login(mServers, out playerId);
 			var meta = new MetaNetwork(playerId, 5000, 3000, new DummyResponseWaiter());
 			mNetworks.Add(meta);
 			IMetaNetwork network = meta;
