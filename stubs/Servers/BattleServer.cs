@@ -20,7 +20,8 @@
  *    on a player's first tick its hero is its controllable unit (control Local, the others Trusted)
  *    and a StatisticsMessage gives the battle's statistics (a line per team and per hero);
  *    one SyncTimeMessage per ClientLogicTick received. A hero moves by the MoveTo commands its
- *    player sends; an ability cast it asks for (TryCastAbility) is logged.
+ *    player sends; an ability cast it asks for (TryCastAbility) of a ready slot is logged and puts
+ *    the slot on a cooldown of CooldownMs (the hero's chunk carries the slot's readiness).
  *  - after BattleSeconds, or when every player has left, the last tick carries a DisconnectMessage
  *    (team A wins: the players stayed to the end) and FinishBattle (a BattleResult) follows; the
  *    client answers BattleDataProcessed. Matchmaking is told the battle is over.
@@ -52,6 +53,8 @@ namespace Servers
 
         /// <summary>Milliseconds of battle time each ServerLogicTick covers (the server's logic rate).</summary>
         public const int TickMs = 100;
+        /// <summary>Milliseconds an ability cast keeps its slot from being cast again.</summary>
+        public const int CooldownMs = 3000;
 
         private readonly ServerLog mLog;
         private readonly TransportServer mTransport;
@@ -386,9 +389,10 @@ namespace Servers
                 foreach (var command in tick.Commands)
                 {
                     var cast = command as Commands.TryCastAbilityCommandData;
-                    if (cast != null)
+                    UnitData hero;
+                    if (cast != null && mHeroes.TryGetValue(seat, out hero))
                     {
-                        Log("pid {0} casts ability {1} ({2} {3})", seat.PlayerId, cast.AbilityId, cast.SlotType, cast.SlotTypeId);
+                        Cast(seat, hero, cast);
                     }
                     var move = command as Commands.MoveToCommandData;
                     if (move != null && !move.IsHidden)
@@ -401,6 +405,24 @@ namespace Servers
                         }
                     }
                 }
+            }
+
+            /// <summary>
+            /// A cast of a ready slot: logged, and the slot is not ready again for CooldownMs (the
+            /// hero's next chunk carries it); a cast of a slot not ready yet is dropped.
+            /// </summary>
+            private void Cast(BattleSeat seat, UnitData hero, Commands.TryCastAbilityCommandData cast)
+            {
+                var slot = hero.AbilitiesComponent.GetSlotInfo(cast.SlotType, cast.SlotTypeId) as AbilitySlotInfo;
+                var now = Time.FromMiliseconds(mTime);
+                if (slot == null || slot.Readiness > now)
+                {
+                    return;
+                }
+                slot.Cooldown = DeltaTime.FromMiliseconds(CooldownMs);
+                slot.Readiness = now + slot.Cooldown;
+                hero.AbilitiesComponent.MarkChanged();
+                Log("pid {0} casts ability {1} ({2} {3})", seat.PlayerId, cast.AbilityId, cast.SlotType, cast.SlotTypeId);
             }
 
             private void Tick()

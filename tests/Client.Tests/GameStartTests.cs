@@ -189,18 +189,24 @@ namespace Client.Tests
 		[Fact]
 		public void ABattleFromThePlayButtonIsAcceptedPlayedAndEndsWithItsScoreboardBackInTheMainMenu()
 		{
+			UseServers(1, 3);
 			StartGame();
 			string name = mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey")).Name;
 			Click(MainMenu + "_btnPlay");
 			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
 			// The hero's abilities (the first hero described) are on their buttons; the result lists the player.
 			Frames(() => ScreenDevice.Execute("dump").Contains("Joystick(Clone)/_controlPanel/_buttonPanel/_ability3Button ["), 10);
+			// A pressed ability's cast reaches the battle server, once the hero is the player's to control.
+			var controlled = DateTime.UtcNow.AddSeconds(0.5);
+			Frames(() => DateTime.UtcNow > controlled, 1);
+			Click("UI/Normal/Joystick(Clone)/_controlPanel/_buttonPanel/_ability1Button");
+			Frames(() => mServerLog.ToString().Contains(" casts ability "), 2);
 			Frames(() => ScreenDevice.Execute("dump").Contains("GUI_4_7_scoreboardafterbattle(Clone)/leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"" + name + "\""), 10);
 			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
 
 			Assert.Equal(new[] { "MainMenu -> SyncLobby", "SyncLobby -> BattleLoading", "BattleLoading -> Battle", "Battle -> BattleResults", "BattleResults -> MainMenu" }, StatesSinceMainMenu());
-			Assert.Contains("Battle results: victory after 2 s", sLog.Take("Battle results: "));
+			Assert.Contains("Battle results: victory after 3 s", sLog.Take("Battle results: "));
 			string screen = ScreenDevice.Execute("dump");
 			Assert.Contains(MainMenu + "_btnPlay [", screen);
 			Assert.DoesNotContain("scoreboard", screen);

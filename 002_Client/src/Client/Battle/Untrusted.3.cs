@@ -359,11 +359,12 @@ namespace Client.Battle
                         }
                     }
 
-                    // A ready action is cast only while MicroAI sits in Idle with a real target.
+                    // A ready action is cast once MicroAI has ended its work (End: the action
+                    // aimed, no target still to reach) with a real target.
                     // After pushing the cast, the action flag and the target are cleared, so the
                     // same cast is not pushed again on the next step.
                     if (_microAI.IsActionAvailable && CalculateActionAbility(_microAI.ActiveActionType) &&
-                        _microAI.CurrentStateType == HumanInputState.Idle &&
+                        _microAI.CurrentStateType == HumanInputState.End &&
                         _microAI.UniversalTarget.Type != UniversalTarget.UniversalTargetType.None)
                     {
                         int slotTypeId;

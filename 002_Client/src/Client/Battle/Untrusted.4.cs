@@ -772,13 +772,13 @@ namespace Client.Battle
 			}
 
 			/// <summary>
-			/// Reaching None disables the AI, notifies OnWorkEnded and clears the temp target. The
+			/// Reaching End disables the AI, notifies OnWorkEnded and clears the temp target. The
 			/// cached IMicroAIState is null for states that have no Execute.
 			/// </summary>
 			public override void SwitchState(HumanInputState nextStateType, bool force = false)
 			{
 				base.SwitchState(nextStateType, force);
-				if (CurrentStateType == HumanInputState.None)
+				if (CurrentStateType == HumanInputState.End)
 				{
 					_enable = false;
 					OnWorkEnded();

@@ -908,9 +908,6 @@ namespace Client.Battle
 
         protected enum HumanInputState
         {
-            // No state: what the micro AI's machine reports when it is in none.
-            None = -1,
-
             End = 0,
 
             Idle = 1,
