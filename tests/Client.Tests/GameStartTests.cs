@@ -197,8 +197,7 @@ namespace Client.Tests
 			// The hero's abilities (the first hero described) are on their buttons; the result lists the player.
 			Frames(() => ScreenDevice.Execute("dump").Contains("Joystick(Clone)/_controlPanel/_buttonPanel/_ability3Button ["), 10);
 			// A pressed ability's cast reaches the battle server, once the hero is the player's to control.
-			var controlled = DateTime.UtcNow.AddSeconds(0.5);
-			Frames(() => DateTime.UtcNow > controlled, 1);
+			Frames(() => mServerLog.ToString().Contains(": 1 s: "), 5);
 			Click("UI/Normal/Joystick(Clone)/_controlPanel/_buttonPanel/_ability1Button");
 			Frames(() => mServerLog.ToString().Contains(" casts ability "), 2);
 			Frames(() => ScreenDevice.Execute("dump").Contains("GUI_4_7_scoreboardafterbattle(Clone)/leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"" + name + "\""), 10);
@@ -307,8 +306,8 @@ namespace Client.Tests
 			Click(MainMenu + "_btnPve");
 			Click("UI/Normal/PVEMenu(Clone)/_missionsScroll/slot0/missionButton");
 			Frames(() => sLog.Take("Battle: ").Contains("Battle: started"), 10);
-			var played = DateTime.UtcNow.AddSeconds(1.2);
-			Frames(() => DateTime.UtcNow > played, 5);
+			// The battle server's clock, not the wall clock: its ticks may lag on a loaded machine.
+			Frames(() => mServerLog.ToString().Contains(": 2 s: "), 10);
 			Click("UI/Normal/SettingsButton(Clone)");
 			Click("UI/High/GUI_4_2_ingamesettings_screen(Clone)/BtnSurrenderButton");
 			Frames(() => ScreenDevice.Execute("dump").Contains("UI/High/AfterBattlePVE(Clone)/_continueButton ["), 5);
