@@ -77,6 +77,11 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
         _buttons[(int)type].SetCoolDown(timeLeft, coolDownTime);
     }
 
+    public void EnableButton(JoystickButtonType type)
+    {
+        _buttons[(int)type].Enable();
+    }
+
     public void BlockButton(JoystickButtonType type)
     {
         if (!_blocked[(int)type])

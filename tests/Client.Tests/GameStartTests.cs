@@ -196,10 +196,12 @@ namespace Client.Tests
 			Click("UI/High/GUI_accept_battle_screen(Clone)/_btnAccept");
 			// The hero's abilities (the first hero described) are on their buttons; the result lists the player.
 			Frames(() => ScreenDevice.Execute("dump").Contains("Joystick(Clone)/_controlPanel/_buttonPanel/_ability3Button ["), 10);
-			// A pressed ability's cast reaches the battle server, once the hero is the player's to control.
+			// A pressed ability's cast reaches the battle server, once the hero is the player's to control;
+			// its button counts the slot's cooldown down.
 			Frames(() => mServerLog.ToString().Contains(": 1 s: "), 5);
 			Click("UI/Normal/Joystick(Clone)/_controlPanel/_buttonPanel/_ability1Button");
 			Frames(() => mServerLog.ToString().Contains(" casts ability "), 2);
+			Frames(() => ScreenDevice.Execute("dump").Contains("_ability1Button/_spriteController/_cooldownSprite ["), 2);
 			Frames(() => ScreenDevice.Execute("dump").Contains("GUI_4_7_scoreboardafterbattle(Clone)/leftTeam/_objTeamContent/ScoreHeroSlot(Clone)/_playerName/_name [TextMeshProUGUI] \"" + name + "\""), 10);
 			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);

@@ -221,9 +221,31 @@ namespace Client.Visual.Modules
                 Joystick.ShowButton(type);
                 var ui = slot.TargetSelector != null ? slot.TargetSelector.UIData : null;
                 Joystick.ChangeAbility(type, ui != null && ui.UseMiniJoystick, ui != null ? ui.JoystickIconPrefabId : (ushort)0, slot.AbilityId);
+            }
+            RefreshCooldowns();
+        }
+
+        /// <summary>
+        /// Each frame the controlled hero's buttons show the cooldown left of their slots; the
+        /// button of a ready slot is enabled again (after its cast or its cooldown).
+        /// </summary>
+        private void RefreshCooldowns()
+        {
+            IUnit unit = World.FindUnit(mControlledUnit);
+            if (unit == null || unit.AbilitySet == null)
+                return;
+            for (var type = JoystickButtonType.ATTACK; type < JoystickButtonType.COUNT; type++)
+            {
+                int slotTypeId;
+                AbilitySlotType slotType = Untrusted.GetSlot(type, out slotTypeId);
+                IAbilitySlotInfo slot = unit.AbilitySet.GetSlotInfo(slotType, slotTypeId);
+                if (slot == null || slot.AbilityId <= 0)
+                    continue;
                 float timeLeft = (float)(slot.Readiness - World.ServerTime).Seconds;
                 if (timeLeft > 0f)
                     Joystick.SetButtonCooldown(type, timeLeft, (float)slot.Cooldown.Seconds);
+                else
+                    Joystick.EnableAbilityButton(type);
             }
         }
 
@@ -282,6 +304,7 @@ namespace Client.Visual.Modules
         {
             if (mInput != null)
                 mAfk.Update(mInput.LastActivityTime);
+            RefreshCooldowns();
         }
 
         private void OnUserActivityChange(AfkState state)
