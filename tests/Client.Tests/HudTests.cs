@@ -422,9 +422,10 @@ namespace Client.Tests
 		[Fact]
 		public void TheCameraGoesToTheServersPointAndBackToTheHero()
 		{
-			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.MoveCameraToPoint.Construct(new Vector(50f, 60f), 20f, 0.2f, true, 0.5f, 0.2f));
+			float distance = CameraControl2.Default.Settings.Distance;
+			mBattle.Server.SendWithNextTick(Shared.Battle.Blueprints.MoveCameraToPoint.Construct(new Vector(50f, 60f), distance + 10f, 0.2f, true, 0.5f, 0.2f));
 			Assert.True(BattleFixture.Pump(() => Math.Abs(CameraControl2.Default.Position.x - 50f) < 0.1f && Math.Abs(CameraControl2.Default.Position.z - 60f) < 0.1f, 5), "the camera looks at the point");
-			Assert.True(BattleFixture.Pump(CameraAtTheHero, 5), "the camera went back to the hero");
+			Assert.True(BattleFixture.Pump(() => CameraAtTheHero() && CameraControl2.Default.Settings.Distance == distance, 5), "the camera went back to the hero at the battle's distance");
 		}
 
 		[Fact]

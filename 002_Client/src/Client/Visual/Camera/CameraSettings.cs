@@ -1,14 +1,15 @@
 /*
  * The battle camera's placement around the point it looks at: Alpha (the pitch, degrees), Beta
  * (the yaw, degrees), Distance from the point and FOV. A copy of a map's camera settings, so the
- * camera may change it; a map without camera settings gets the plain defaults below.
+ * camera may change it; a map without camera settings gets the plain defaults below. A value: each
+ * assignment is a copy, so a cinematic's settings leave the battle's as they are.
  */
 using Shared.Battle;
 using UnityEngine;
 
 namespace Client
 {
-    public class CameraSettings : ICameraSettings
+    public struct CameraSettings : ICameraSettings
     {
         public float Alpha = 50f;
         public float Beta;
