@@ -105,6 +105,8 @@ namespace Client.Tests
 		{
 			Environment.SetEnvironmentVariable("PLAYER_FACEBOOK_ID", mSocialId);
 			OpenSettingsInABattle();
+			// No Game Center here: its buttons are hidden with their parent.
+			Assert.DoesNotContain("GameCenter", Screen());
 
 			Click(Settings + "FacebookConnectButton");
 			Click(PopupButton("Facebook is connected: <sprite=facebook>" + mSocialId, "_btnAccept"));
@@ -162,11 +164,11 @@ namespace Client.Tests
 			lock (mServers.State.Sync)
 				Player().SocialIds["gc"] = "earlier";
 
-			Click(Settings + "GameCenterConnectButton");
+			Click(Settings + "GameCenterParent/GameCenterConnectButton");
 			Click(PopupButton("This player has another Game Center account", "_btnAccept"));
 			Frames(() => sLog.Take("Social networks: ").Contains("Social networks: bind failed"), 5);
 			Assert.Equal("earlier", Player().SocialIds["gc"]);
-			Assert.Contains(Settings + "GameCenterConnectButton [", Screen());
+			Assert.Contains(Settings + "GameCenterParent/GameCenterConnectButton [", Screen());
 			Quit();
 		}
 	}
