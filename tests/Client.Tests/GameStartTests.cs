@@ -189,7 +189,7 @@ namespace Client.Tests
 		[Fact]
 		public void ABattleFromThePlayButtonIsAcceptedPlayedAndEndsWithItsScoreboardBackInTheMainMenu()
 		{
-			UseServers(1, 3);
+			UseServers(1, 4);
 			StartGame();
 			string name = mServers.State.FindByKey(PlayerPrefs.GetString("AccountKey")).Name;
 			Click(MainMenu + "_btnPlay");
@@ -207,7 +207,7 @@ namespace Client.Tests
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("-> MainMenu"), 5);
 
 			Assert.Equal(new[] { "MainMenu -> SyncLobby", "SyncLobby -> BattleLoading", "BattleLoading -> Battle", "Battle -> BattleResults", "BattleResults -> MainMenu" }, StatesSinceMainMenu());
-			Assert.Contains("Battle results: victory after 3 s", sLog.Take("Battle results: "));
+			Assert.Contains("Battle results: victory after 4 s", sLog.Take("Battle results: "));
 			string screen = ScreenDevice.Execute("dump");
 			Assert.Contains(MainMenu + "_btnPlay [", screen);
 			Assert.DoesNotContain("scoreboard", screen);
