@@ -201,8 +201,7 @@ namespace Client.Visual.Modules
 
         /// <summary>
         /// The controlled hero's abilities: each button shows the ability in its slot (its icon,
-        /// an aiming stick when the ability aims, the cooldown left) or hides when the slot is
-        /// empty.
+        /// an aiming stick when the ability aims) or hides when the slot is empty.
         /// </summary>
         public void RefreshAbilitySet(IUnit unit, IAbilitySet abilitySet)
         {
@@ -222,7 +221,6 @@ namespace Client.Visual.Modules
                 var ui = slot.TargetSelector != null ? slot.TargetSelector.UIData : null;
                 Joystick.ChangeAbility(type, ui != null && ui.UseMiniJoystick, ui != null ? ui.JoystickIconPrefabId : (ushort)0, slot.AbilityId);
             }
-            RefreshCooldowns();
         }
 
         /// <summary>
