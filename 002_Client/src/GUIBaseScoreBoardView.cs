@@ -54,7 +54,7 @@ public class GUIBaseScoreBoardView : View
 
     /// <summary>
     /// The three score rows of each team, spawned into the team panels when first asked for
-    /// (again after ClearTeamPanels returned them).
+    /// (again after ClearTeamPanels returned them and hid the panels, which show again with them).
     /// </summary>
     public UIUserScoreControlView[] LeftTeamBoards
     {
@@ -92,6 +92,7 @@ public class GUIBaseScoreBoardView : View
 
     private static UIUserScoreControlView[] SpawnBoards(GUIScoreboardTeamView team)
     {
+        team.gameObject.SetActive(true);
         var boards = new UIUserScoreControlView[3];
         for (int i = 0; i < boards.Length; i++)
         {

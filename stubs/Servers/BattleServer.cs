@@ -23,8 +23,8 @@
  *    player sends; an ability cast it asks for (TryCastAbility) of a ready slot is logged and puts
  *    the slot on a cooldown of CooldownMs (the hero's chunk carries the slot's readiness).
  *  - after BattleSeconds, or when every player has left, the last tick carries a DisconnectMessage
- *    (team A wins: the players stayed to the end) and FinishBattle (a BattleResult) follows; the
- *    client answers BattleDataProcessed. Matchmaking is told the battle is over.
+ *    (team A wins) and FinishBattle (a BattleResult: Win for team A's players who stayed to the end,
+ *    Defeat for team B's, Leave for those who left) follows; the client answers BattleDataProcessed. Matchmaking is told the battle is over.
  */
 using System;
 using System.Collections.Generic;
@@ -540,7 +540,7 @@ namespace Servers
                     result.BattleType = BattleType.SyncPVP;
                     result.StartTime = mStartTime;
                     result.Duration = mTime;
-                    result.PlayerResults = Seats.Select(s => new BattlePlayerResult { PlayerId = s.PlayerId, HeroDescriptionId = s.HeroId, ResultType = s.Left ? BattleResultType.Leave : BattleResultType.Win }).ToArray();
+                    result.PlayerResults = Seats.Select(s => new BattlePlayerResult { PlayerId = s.PlayerId, HeroDescriptionId = s.HeroId, ResultType = s.Left ? BattleResultType.Leave : s.Role.TeamId == BattleTopology.Team.A ? BattleResultType.Win : BattleResultType.Defeat }).ToArray();
                     foreach (var seat in Seats.Where(s => s.Peer != null))
                     {
                         Send(seat, MessageType.FinishBattle, result);

@@ -44,6 +44,9 @@ namespace Servers
         /// <summary>How many players matchmaking puts in one battle.</summary>
         public int PlayersPerBattle = 2;
 
+        /// <summary>How long a team has to accept its battle, then to pick its heroes, in seconds.</summary>
+        public int TeamSeconds = 30;
+
         /// <summary>Where the log lines go; null = the console.</summary>
         public TextWriter Log;
     }
@@ -114,7 +117,7 @@ namespace Servers
             mMeta = new MetaServer(State, mLog, mOptions.MetaTcpPort, mOptions.MetaUdpPort, mOptions.MetaName);
             mMeta.AnswerDelayMs = mOptions.AnswerDelayMs;
             mBattle = new BattleServer(mLog, mOptions.BattlePort, mOptions.BattleName, mOptions.BattleSeconds);
-            new Matchmaking(mMeta, mBattle, State, mOptions.PlayersPerBattle);
+            new Matchmaking(mMeta, mBattle, State, mOptions.PlayersPerBattle, mOptions.TeamSeconds);
             mBattle.Start();
             BattlePort = mBattle.Port;
             mMeta.Start();

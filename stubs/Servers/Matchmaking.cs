@@ -1,10 +1,12 @@
 /*
  * Stand-in game servers: the meta server's matchmaking (MetaCommand.Battle), as the game's join-
- * battle code follows it. Players who send JoinBattle wait in a queue; PlayersPerBattle of them make
- * a team (a player who asks to match now, matchNow, waits for no one: those waiting make the team,
- * if only the player), and the team goes through the JoinBattleState states, each change pushed to every member
+ * battle code follows it. Players who send JoinBattle wait in the queue of the battle they asked for
+ * (its location: PVE or PVP); PlayersPerBattle of one queue make a team (a player who asks to match
+ * now, matchNow, waits for no one: those waiting make the team, if only the player), and the team
+ * goes through the JoinBattleState states, each change pushed to every member
  * (request id 0, so the client's battle handler takes it):
- *   CreateTeam (CreateTeamInfo) and CheckTeam (WaitAcceptTeam)     when the team is made;
+ *   CreateTeam (CreateTeamInfo) and CheckTeam (WaitAcceptTeam)     when the team is made, and
+ *                                                                  CheckTeam again at each accept;
  *   CheckTeam (WaitAcceptHeroes)                                   when every member sent AcceptTeam;
  *   CheckBattleBeginning (WaitStartBattle), then (ProcessBattle)   when every member sent ViewHero:
  *                                                                  the hero looked at is the one it plays,
@@ -12,13 +14,16 @@
  * GetBattleState answers the member's current state; GetBattleNode (in ProcessBattle) answers the
  * AcceptBattleResponse: battle id, the battle server's name and "host:port", the member's token.
  * A battle's arena: the PVE mission for a Pve location, else the PVP map (the shipped MissionsData).
- * When the battle server says the battle is over, the team is gone and its members may join again;
- * so is a team not accepted by its confirm time, once one of its members asks to join again: the
- * others are pushed StartBattle (true to those who accepted: they may join again, false to the rest).
+ * When the battle server says the battle is over, the team is gone and its members may join again.
+ * A team whose battle has not opened ends at its deadline (the accept's, then the hero pick's:
+ * the team's seconds each), or when one of its members asks to join again: the members are pushed StartBattle
+ * (true to those who did the step the team waits for, accepting or picking a hero: they join again;
+ * false to the rest).
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 using MetaGame;
 using Shared;
@@ -37,8 +42,10 @@ namespace Servers
         private readonly BattleServer mBattles;
         private readonly GameState mState;
         private readonly int mPlayersPerBattle;
-        private readonly List<Account> mQueue = new List<Account>();
+        private readonly int mTeamSeconds;
+        private readonly Dictionary<BattleScriptType, List<Account>> mQueues = new Dictionary<BattleScriptType, List<Account>>();
         private readonly Dictionary<long, Team> mTeams = new Dictionary<long, Team>();
+        private readonly Timer mDeadlines;
 
         private sealed class Team
         {
@@ -52,18 +59,20 @@ namespace Servers
             public readonly Dictionary<long, string> Tokens = new Dictionary<long, string>();
         }
 
-        public Matchmaking(MetaServer meta, BattleServer battles, GameState state, int playersPerBattle)
+        public Matchmaking(MetaServer meta, BattleServer battles, GameState state, int playersPerBattle, int teamSeconds)
         {
             mMeta = meta;
             mBattles = battles;
             mState = state;
             mPlayersPerBattle = playersPerBattle;
+            mTeamSeconds = teamSeconds;
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.JoinBattle, JoinBattle);
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.AcceptTeam, AcceptTeam);
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.ViewHero, ViewHero);
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.GetBattleState, GetBattleState);
             meta.Register(MetaCommand.Battle, (byte)BattleSubCommand.GetBattleNode, GetBattleNode);
             battles.BattleOver += OnBattleOver;
+            mDeadlines = new Timer(_ => EndLateTeams(), null, 500, 500);
         }
 
         private Answer JoinBattle(MetaCall call)
@@ -76,39 +85,38 @@ namespace Servers
             Team current;
             if (mTeams.TryGetValue(call.Player.PlayerId, out current))
             {
-                if (current.State != JoinBattleState.State.WaitAcceptTeam || UnixTime.UnixTimeMsNow() < current.ConfirmTime)
+                if (current.State == JoinBattleState.State.ProcessBattle)
                 {
-                    return Answer.Fail(Error.TeamOtherState, "already in a team");
+                    return Answer.Fail(Error.TeamOtherState, "already in a battle");
                 }
-                foreach (var member in current.Members)
-                {
-                    mTeams.Remove(member.PlayerId);
-                    if (member != call.Player)
-                    {
-                        call.Push(member, MetaCommand.Battle, (byte)BattleSubCommand.StartBattle, new ObjectValueBoolean(current.Accepted.Contains(member.PlayerId)));
-                    }
-                }
+                EndTeam(call, current);
             }
-            if (!mQueue.Contains(call.Player))
+            foreach (var waiting in mQueues.Values)
             {
-                mQueue.Add(call.Player);
+                waiting.Remove(call.Player);
             }
-            mQueue.RemoveAll(a => !a.Online);
-            int size = request.matchNow ? Math.Min(mQueue.Count, mPlayersPerBattle) : mPlayersPerBattle;
-            if (mQueue.Count < size)
+            List<Account> queue;
+            if (!mQueues.TryGetValue(request.locationId, out queue))
             {
-                return Answer.Ok(null, "waits in the queue (" + mQueue.Count + " of " + mPlayersPerBattle + ")");
+                queue = mQueues[request.locationId] = new List<Account>();
+            }
+            queue.Add(call.Player);
+            queue.RemoveAll(a => !a.Online);
+            int size = request.matchNow ? Math.Min(queue.Count, mPlayersPerBattle) : mPlayersPerBattle;
+            if (queue.Count < size)
+            {
+                return Answer.Ok(null, "waits in the queue (" + queue.Count + " of " + mPlayersPerBattle + ")");
             }
 
             var team = new Team
             {
                 BattleId = mState.NextBattleId(),
                 Location = request.locationId,
-                Members = mQueue.Take(size).ToList(),
+                Members = queue.Take(size).ToList(),
                 State = JoinBattleState.State.WaitAcceptTeam,
-                ConfirmTime = UnixTime.FutureUnixTimeMs(30000),
+                ConfirmTime = UnixTime.FutureUnixTimeMs(mTeamSeconds * 1000),
             };
-            mQueue.RemoveRange(0, size);
+            queue.RemoveRange(0, size);
             foreach (var member in team.Members)
             {
                 mTeams[member.PlayerId] = team;
@@ -133,8 +141,9 @@ namespace Servers
             if (team.Accepted.Count == team.Members.Count)
             {
                 team.State = JoinBattleState.State.WaitAcceptHeroes;
-                PushState(call, team, BattleSubCommand.CheckTeam);
+                team.ConfirmTime = UnixTime.FutureUnixTimeMs(mTeamSeconds * 1000);
             }
+            PushState(call, team, BattleSubCommand.CheckTeam);
             return Answer.Ok(null, team.Accepted.Count + " of " + team.Members.Count + " accepted");
         }
 
@@ -197,6 +206,42 @@ namespace Servers
                 {
                     mTeams.Remove(key);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Ends a team whose battle has not opened: each member but the caller is told whether it
+        /// joins again.
+        /// </summary>
+        private void EndTeam(MetaCall call, Team team)
+        {
+            foreach (var member in team.Members)
+            {
+                mTeams.Remove(member.PlayerId);
+                if (member != call.Player)
+                {
+                    bool done = team.State == JoinBattleState.State.WaitAcceptTeam ? team.Accepted.Contains(member.PlayerId) : team.Heroes.ContainsKey(member.PlayerId);
+                    call.Push(member, MetaCommand.Battle, (byte)BattleSubCommand.StartBattle, new ObjectValueBoolean(done));
+                }
+            }
+        }
+
+        private void EndLateTeams()
+        {
+            var ended = new List<KeyValuePair<Team, MetaCall>>();
+            lock (mState.Sync)
+            {
+                long now = UnixTime.UnixTimeMsNow();
+                foreach (var team in mTeams.Values.Distinct().Where(t => t.State != JoinBattleState.State.ProcessBattle && now >= t.ConfirmTime).ToList())
+                {
+                    var call = new MetaCall { State = mState };
+                    EndTeam(call, team);
+                    ended.Add(new KeyValuePair<Team, MetaCall>(team, call));
+                }
+            }
+            foreach (var team in ended)
+            {
+                mMeta.SendPushes(team.Value, "team for battle " + team.Key.BattleId + ": past its deadline at " + team.Key.State + ", ended");
             }
         }
 

@@ -260,15 +260,7 @@ namespace Servers
             var response = new MetaMessageResponse(answer.Data, request.Command, request.SubCommand, answer.State, request.RequestId);
             var outgoing = new List<KeyValuePair<ServerPeer, byte[]>>();
             outgoing.Add(new KeyValuePair<ServerPeer, byte[]>(peer, ProtocolSerializer.toArray(ref response)));
-            foreach (var push in call.Pushes)
-            {
-                if (push.Key.Online)
-                {
-                    var message = push.Value;
-                    outgoing.Add(new KeyValuePair<ServerPeer, byte[]>(push.Key.Peer, ProtocolSerializer.toArray(ref message)));
-                    mLog.Write(Name, "push to {0}: {1}.{2}", push.Key, message.Command, Meta.Client.Network.MetaNetwork.GetSubCommandName(message.Command, message.SubCommand));
-                }
-            }
+            AddPushes(call, outgoing);
 
             int delay = AnswerDelay != null ? AnswerDelay(request) : AnswerDelayMs;
             if (delay <= 0)
@@ -279,6 +271,28 @@ namespace Servers
             {
                 mLog.Write(Name, "{0} {1}: the answer waits {2} ms", call.Player, name, delay);
                 Task.Delay(delay).ContinueWith(_ => SendAll(outgoing));
+            }
+        }
+
+        /// <summary>Sends at once the pushes of a call no request made (a timer's), after a line for the log.</summary>
+        public void SendPushes(MetaCall call, string note)
+        {
+            mLog.Write(Name, "{0}", note);
+            var outgoing = new List<KeyValuePair<ServerPeer, byte[]>>();
+            AddPushes(call, outgoing);
+            SendAll(outgoing);
+        }
+
+        private void AddPushes(MetaCall call, List<KeyValuePair<ServerPeer, byte[]>> outgoing)
+        {
+            foreach (var push in call.Pushes)
+            {
+                if (push.Key.Online)
+                {
+                    var message = push.Value;
+                    outgoing.Add(new KeyValuePair<ServerPeer, byte[]>(push.Key.Peer, ProtocolSerializer.toArray(ref message)));
+                    mLog.Write(Name, "push to {0}: {1}.{2}", push.Key, message.Command, Meta.Client.Network.MetaNetwork.GetSubCommandName(message.Command, message.SubCommand));
+                }
             }
         }
 

@@ -14,6 +14,7 @@
  *     --battle-port=N      battle server port, TCP and UDP (default 4531)
  *     --battle-seconds=N   how long a battle lasts (default 20)
  *     --players-per-battle=N  players matchmaking puts in one battle (default 2)
+ *     --team-seconds=N     how long a team has to accept its battle, then to pick heroes (default 30)
  */
 using System;
 using System.Runtime.InteropServices;
@@ -42,6 +43,7 @@ namespace Servers
                     case "--battle-port" when isNumber: options.BattlePort = number; break;
                     case "--battle-seconds" when isNumber: options.BattleSeconds = number; break;
                     case "--players-per-battle" when isNumber: options.PlayersPerBattle = number; break;
+                    case "--team-seconds" when isNumber: options.TeamSeconds = number; break;
                     case "--products": options.ProductsFile = value; break;
                     case "--quests": options.QuestsFile = value; break;
                     default:

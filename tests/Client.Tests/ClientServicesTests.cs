@@ -279,7 +279,7 @@ namespace Client.Tests
 			int invites = 0;
 			social.OnInviteCompleted += () => invites++;
 			social.InviteFacebookFriends();
-			Frames(() => Statistics("endFriendsInvite").Length == 1);
+			Frames(() => Statistics("endFriendsInvite").Length == 1 && Statistics("beginFriendsInvite").Length == 1);
 			Assert.Equal(1, invites);
 			Assert.Single(Statistics("beginFriendsInvite"));
 			Assert.Equal(0, JsonDocument.Parse(Statistics("endFriendsInvite")[0].Json).RootElement.GetProperty("invitesCount").GetInt32());

@@ -2,7 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Client.Core;
+using Client.Network;
+using Client.Network.Photon;
+using Meta.Client.Network;
+using MetaGame;
+using Network.Core;
+using Shared.Battle;
+using Shared.BinarySerializer;
+using Shared.Protocol;
 using Servers;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -269,8 +278,33 @@ namespace Client.Tests
 			Quit();
 		}
 
+		private const string Accept = "UI/High/GUI_accept_battle_screen(Clone)/_btnAccept";
+
+		/// <summary>Frames of the game with the second player's meta connection serviced between them.</summary>
+		private static void Frames(IBaseNetwork second, Func<bool> done, double seconds)
+		{
+			Frames(() =>
+			{
+				second.Service();
+				return done();
+			}, seconds);
+		}
+
+		private static ClientMessage Query(IMetaNetwork second, BattleSubCommand command, IDataStruct data)
+		{
+			ClientMessage answer = null;
+			second.SendQuery(MetaCommand.Battle, (byte)command, data, new ServerTests.Owner()).ResponseHandler(m => answer = m);
+			Frames((IBaseNetwork)second, () => answer != null, 5);
+			return answer;
+		}
+
+		private static void JoinPvp(IMetaNetwork second)
+		{
+			Query(second, BattleSubCommand.JoinBattle, new JoinBattleRequest(BattleScriptType.R101, false));
+		}
+
 		[Fact]
-		public void ThePlayButtonWaitsForASecondPlayerAndBothAreMatchedIntoOneTeam()
+		public void ThePlayButtonWaitsForASecondPlayerTheAcceptsAreCountedAndATeamMadeAnewAfterADeclineCanBeAccepted()
 		{
 			UseServers(2, 2);
 			StartGame();
@@ -282,22 +316,75 @@ namespace Client.Tests
 			var second = ServerTests.ConnectGuest(mServers, out other);
 			try
 			{
-				((Meta.Client.Network.IMetaNetwork)second).SendQuery(MetaGame.MetaCommand.Battle, (byte)MetaGame.BattleSubCommand.JoinBattle,
-					new Shared.Protocol.JoinBattleRequest(Shared.Battle.BattleScriptType.R101, false), new ServerTests.Owner());
-				Frames(() =>
-				{
-					((Client.Network.IBaseNetwork)second).Service();
-					return ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"0/2\"");
-				}, 5);
+				JoinPvp(second);
+				Frames(second, () => ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"0/2\""), 5);
+				Assert.Matches(@"team for battle \d+: pid \d+ 'Guest\d+', pid " + other + " ", mServerLog.ToString());
+				Click(Accept);
+				Frames(second, () => ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"1/2\""), 5);
+
+				// The second player declined and plays again: the game joins again, and the new team's window takes its accept.
+				JoinPvp(second);
+				Frames(second, () => Regex.Matches(mServerLog.ToString(), "team for battle ").Count == 2 && ScreenDevice.Execute("dump").Contains("_lblAccepted [TextMeshProUGUI] \"0/2\""), 5);
+				Assert.DoesNotContain(Accept + " [Button, UIButtonView] not interactable", ScreenDevice.Execute("dump"));
+				Click(Accept);
+				Frames(second, () => Regex.Matches(mServerLog.ToString(), "AcceptTeam #\\d+: Success \\(1 of 2 accepted\\)").Count == 2, 5);
 			}
 			finally
 			{
 				second.Stop();
 			}
-			Assert.Matches(@"team for battle \d+: pid \d+ 'Guest\d+', pid " + other + " ", mServerLog.ToString());
 			ScreenDevice.Execute("back");
 			Frames(() => sLog.Take("CoreLoop: ").Last().EndsWith("SyncLobby -> MainMenu"), 5);
 			Quit();
+		}
+
+		[Fact]
+		public void ThePlayerOnTeamBOfABattleAgainstAnotherPlayerSeesItsDefeat()
+		{
+			UseServers(2, 2);
+			StartGame();
+			long other;
+			var second = ServerTests.ConnectGuest(mServers, out other);
+			var battle = new ClientNetwork(other, new PhotonEndPointFactory(new EndPointSettings { disconnectTimeout = 5000, connectTimeout = 1500 }), new BattleEvents());
+			try
+			{
+				// The other player waits first: team A is its.
+				JoinPvp(second);
+				Click(MainMenu + "_btnPlay");
+				Click(Accept);
+				Query(second, BattleSubCommand.AcceptTeam, null);
+				Query(second, BattleSubCommand.ViewHero, new ViewHeroRequest(1));
+				Frames(second, () => mServerLog.ToString().Contains("opened on arena"), 5);
+				var node = (AcceptBattleResponse)Query(second, BattleSubCommand.GetBattleNode, null).ResponseData;
+				ushort port = Convert.ToUInt16(node.battleHost.Split(':')[1]);
+				bool connected = false;
+				battle.OnConnect = () => connected = true;
+				string error;
+				Assert.True(((IBaseNetwork)battle).ConnectToFrontServer(new ServerInfo { ServerHost = "127.0.0.1", TcpPort = port, UdpPort = port, ServerName = node.battleNode, ServerKey = node.token }, out error), error);
+				Frames(battle, () => connected, 6);
+				using (var ready = new BattleProtocol.Serializer(false).ToArray(new MessageWrapper(MessageType.ReadyForBattle, null)))
+					((IBaseNetwork)battle).Send(new MessageData(ready.DataCopy()));
+				Frames(battle, () => sLog.Take("Battle results: ").Any(), 20);
+			}
+			finally
+			{
+				((IBaseNetwork)battle).Stop();
+				second.Stop();
+			}
+			Assert.Contains("Battle loading: pvp_map_1 as Role(2:0)", sLog.Take("Battle loading: "));
+			Assert.StartsWith("Battle results: defeat after ", sLog.Take("Battle results: ").Single());
+			// Its row is on the right, team B's side, of the after-battle scoreboard.
+			Frames(() => ScreenDevice.Execute("dump").Contains("GUI_4_7_scoreboardafterbattle(Clone)/rightTeam/_objTeamContent/ScoreHeroSlot(Clone)/_nameHighlight [Image]"), 5);
+			Click("UI/High/GUI_4_7_scoreboardafterbattle(Clone)/BtnContinue");
+			Quit();
+		}
+
+		/// <summary>The other player's battle connection: what the battle server sends it is not read.</summary>
+		private sealed class BattleEvents : IRCallProcessor
+		{
+			public void ProcessRCall(IEndPoint endPoint, MessageData data)
+			{
+			}
 		}
 
 		[Fact]

@@ -82,7 +82,8 @@ namespace Client.Tests
 			void IResponseWaiter.Clear() { mDeadlines.Clear(); }
 		}
 
-		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, Log = new StringWriter() });
+		// A team has 3 s to accept, then to pick its heroes.
+		private readonly GameServers mServers = new GameServers(new ServerOptions { AuthPort = 0, MetaTcpPort = 0, BattlePort = 0, TeamSeconds = 3, Log = new StringWriter() });
 		private readonly List<IBaseNetwork> mNetworks = new List<IBaseNetwork>();
 
 		public ServerTests()
@@ -277,6 +278,71 @@ namespace Client.Tests
 			{
 				Received.Add(data.GetData());
 			}
+		}
+
+		/// <summary>Sends a battle query and waits for its answer.</summary>
+		private static ClientMessage Battle(MetaNetwork meta, BattleSubCommand command, IDataStruct data)
+		{
+			ClientMessage answer = null;
+			((IMetaNetwork)meta).SendQuery(MetaCommand.Battle, (byte)command, data, new Owner()).ResponseHandler(m => answer = m);
+			Pump(meta, () => answer != null, 5);
+			return answer;
+		}
+
+		private static JoinBattleRequest Join(Shared.Battle.BattleScriptType location)
+		{
+			return new JoinBattleRequest(location, false);
+		}
+
+		/// <summary>The StartBattle pushes the player got: true, join again; false, go back.</summary>
+		private static bool[] Ended(MetaNetwork meta, Recorder pushes, int count)
+		{
+			Pump(meta, () => pushes.Received.Count(p => p.Key == (byte)BattleSubCommand.StartBattle) == count, 5);
+			return pushes.Received.Where(p => p.Key == (byte)BattleSubCommand.StartBattle).Select(p => ((ObjectValueBoolean)p.Value).value).ToArray();
+		}
+
+		[Fact]
+		public void ATeamEndsWhenAMemberJoinsAgainOrAtItsDeadlineAndItsPlayersCanPlayAgain()
+		{
+			long first, second;
+			var one = Connect(out first);
+			var two = Connect(out second);
+			var pushes = new Recorder(one, MetaCommand.Battle);
+			var otherPushes = new Recorder(two, MetaCommand.Battle);
+			Battle(one, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101));
+			Battle(two, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101));
+			Battle(one, BattleSubCommand.AcceptTeam, null);
+			Battle(two, BattleSubCommand.AcceptTeam, null);
+			Assert.Equal(Error.Success, Battle(one, BattleSubCommand.ViewHero, new ViewHeroRequest(1)).ResponseState);
+
+			// The second went back at the hero pick and plays again: the team ends, the first (its hero picked) joins again.
+			Assert.Equal(Error.Success, Battle(two, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101)).ResponseState);
+			Assert.Equal(new[] { true }, Ended(one, pushes, 1));
+			Battle(one, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101));
+			Battle(one, BattleSubCommand.AcceptTeam, null);
+
+			// The new team is not accepted by the second within its time: the one who accepted joins again, the other goes back.
+			Assert.Equal(new[] { true, true }, Ended(one, pushes, 2));
+			Assert.Equal(new[] { false }, Ended(two, otherPushes, 1));
+			Assert.Equal(Error.Success, Battle(two, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101)).ResponseState);
+		}
+
+		[Fact]
+		public void PlayersAreMatchedWithThoseWhoAskedForTheSameBattle()
+		{
+			long first, second, third;
+			var pve = Connect(out first);
+			var pvp = Connect(out second);
+			var pushes = new Recorder(pve, MetaCommand.Battle);
+			Battle(pve, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.Pve));
+			Battle(pvp, BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.R101));
+			Battle(Connect(out third), BattleSubCommand.JoinBattle, Join(Shared.Battle.BattleScriptType.Pve));
+
+			Pump(pve, () => pushes.Received.Exists(p => p.Key == (byte)BattleSubCommand.CreateTeam), 5);
+			var team = (CreateTeamInfo)pushes.Received.Find(p => p.Key == (byte)BattleSubCommand.CreateTeam).Value;
+			Assert.Equal(Shared.Battle.BattleScriptType.Pve, team.battleType);
+			Assert.Equal(new[] { first, third }, team.teams[0].players.Select(p => p.id));
+			Assert.Equal(JoinBattleState.State.Break, ((JoinBattleState)Battle(pvp, BattleSubCommand.GetBattleState, null).ResponseData).state);
 		}
 
 		[Fact]

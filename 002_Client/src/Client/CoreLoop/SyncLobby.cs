@@ -5,7 +5,8 @@
  * makes the team by its own rule from the players waiting), then follows the join-battle
  * states the server pushes (CreateTeam, CheckTeam, CheckBattleBeginning):
  *   WaitAcceptTeam    the accept-battle window (GUIAcceptBattleController) with the team's size and
- *                     the time left (whether bots play too goes on to the battle's view); its
+ *                     the time left (whether bots play too goes on to the battle's view), and
+ *                     how many accepted, as each accept is pushed; its
  *                     accept button sends AcceptTeam. A PVE mission's team is
  *                     accepted at once: the player chose the mission.
  *   WaitAcceptHeroes  the team is accepted: the window goes. The hero pick: the before-battle
@@ -15,7 +16,7 @@
  *   ProcessBattle     GetBattleNode: its AcceptBattleResponse names the battle server and the
  *                     player's token, which BattleLoading connects with.
  * A refused request (or none sent: the meta connection is gone), a StartBattle push or the Break state (the team fell apart; StartBattle true:
- * join again), and the back key go back to the main menu.
+ * join again, the ended team's windows gone), and the back key go back to the main menu.
  */
 using System.Linq;
 using Client.Network;
@@ -131,6 +132,8 @@ namespace Client.CoreLoop
 		private void OnStateChanged(IDataStruct data)
 		{
 			var state = data as JoinBattleState;
+			if (mActive && state != null && state.state == JoinBattleState.State.WaitAcceptTeam && WindowsPool.Instance.IsWindowControllerInPool(mAcceptWindow))
+				mAcceptWindow.UpdateAcceptedHeroes(state.playerAcceptTeam.Length);
 			if (!mActive || state == null || state.state == mState)
 				return;
 			mState = state.state;
@@ -210,6 +213,8 @@ namespace Client.CoreLoop
 			if (again != null && again.value)
 			{
 				mState = JoinBattleState.State.Break;
+				WindowsPool.Instance.HideWindow(mAcceptWindow);
+				WindowsPool.Instance.HideWindow(mHeroPick);
 				JoinBattle();
 			}
 			else
