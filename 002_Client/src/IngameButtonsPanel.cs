@@ -72,14 +72,13 @@ public class IngameButtonsPanel : MonoBehaviour, IJoystickButtonsMediator
         next.ChangeIcon(iconId);
     }
 
+    /// <summary>A cooldown with no time left enables the button again: its slot is ready.</summary>
     public void SetCooldown(JoystickButtonType type, float coolDownTime, float timeLeft)
     {
-        _buttons[(int)type].SetCoolDown(timeLeft, coolDownTime);
-    }
-
-    public void EnableButton(JoystickButtonType type)
-    {
-        _buttons[(int)type].Enable();
+        if (timeLeft > 0f)
+            _buttons[(int)type].SetCoolDown(timeLeft, coolDownTime);
+        else
+            _buttons[(int)type].Enable();
     }
 
     public void BlockButton(JoystickButtonType type)

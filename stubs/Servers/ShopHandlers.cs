@@ -5,6 +5,8 @@
  * game's Currencies methods, debits it, gives the item (a hero with one default rune set, a rune of
  * an owned hero, or one more rune set of an owned hero) and pushes the player context:
  * UpdateCommonData (the balance), UpdateHeroes, UpdateRunes (the hero's runes) and UpdateRuneSets;
+ * a hero owned already is refused OverPurchaseDenied, a rune owned already AlreadyPurchased (the
+ * codes the game's bot reads as owned);
  * an inventory item (a resource pack: its Count of the item) goes to the inventory, and
  * UpdateCommonData and UpdateInventory are pushed. Runes/UpdateRuneSet sets or
  * updates a rune set of an owned hero (a set id the hero lacks makes a new set, 0 the next free
@@ -112,7 +114,7 @@ namespace Servers
                 case ItemMall.Item.Type.Hero:
                     if (hero != null)
                     {
-                        return Answer.Fail(Error.AlreadyPurchased, what);
+                        return Answer.Fail(Error.OverPurchaseDenied, what);
                     }
 
                     break;

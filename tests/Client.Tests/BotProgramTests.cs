@@ -241,9 +241,9 @@ namespace Client.Tests
 		public void EachBotLoadsItsBattleAndItsCommandsMoveItsHero()
 		{
 			Assert.Equal(2, mRun.Count(@"OnPrepareForBattle \d+:\d+"));
-			// The two players are on the two teams.
-			Assert.Equal(1, mRun.Count(@"connected over \w+, role Role\(1:0\)"));
-			Assert.Equal(1, mRun.Count(@"connected over \w+, role Role\(2:0\)"));
+			// The two bots are on the two teams: each is told the loading progress of its own role.
+			Assert.Equal(1, mRun.Count(@"Refresh client Role\(1:0\) loading progress to 100"));
+			Assert.Equal(1, mRun.Count(@"Refresh client Role\(2:0\) loading progress to 100"));
 			Assert.Equal(2, mRun.Count(@"OnBattleStarted \d+ : \d+"));
 			var moved = Regex.Match(mRun.Output, @"4 s: pid \d+ hero at \((?<x>[-0-9.]+), [-0-9.]+\) \((?<moves>\d+) moves\)");
 			Assert.True(moved.Success);

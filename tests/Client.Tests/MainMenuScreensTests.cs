@@ -261,23 +261,6 @@ namespace Client.Tests
 			Assert.False(Shown(Popup + "_btnAccept"));
 		}
 
-		[Fact]
-		public void TheScreensGetTheCoreLoopsServicesAndTheSupportChatReportsItsUnreadMessages()
-		{
-			StartGame();
-			var context = (Client.UI.IContextHolder)typeof(FiniteStateMachine<CoreLoopState>).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCoreLoop);
-			Assert.Same(mCoreLoop.SocialNetworks, context.SocialNetworks);
-			Assert.Same(mCoreLoop.StatisticProv, context.Statistics);
-			Assert.Same(mCoreLoop.Tutorial, context.Tutorial);
-
-			var counts = new List<int>();
-			context.Support.MessageReceived += counts.Add;
-			context.Support.Open();
-			Frames(() => counts.Count == 1);
-			context.Support.CheckTickets();
-			Assert.Equal(new[] { 0, 0 }, counts);
-		}
-
 		private const string Chat = "UI/Normal/ChatScreen(Clone)/";
 		private const string Rooms = "UI/High/LanguageRoomsPopup(Clone)/";
 

@@ -2,7 +2,7 @@
  * Bundles what a scripted bot command needs about one account: its player id, metagame connection,
  * the session id from guest creation as AccountKey, the shared task queue and variable store, game
  * descriptions and startup settings. Setters are protected, so only subclasses can change values
- * after construction; the join-battle handler is set by the bot's first join.
+ * after construction.
  */
 using Shared.CommonData;
 using Meta.Client.Network;
@@ -32,9 +32,5 @@ namespace Client.Bot
 		public IContextVariables Vars { get; protected set; }
 		public Descriptions Descriptions { get; protected set; }
 		public IStartupData StartupData { get; protected set; }
-		/// <summary>
-		/// The bot's join-battle handler, registered on its network at the first join.
-		/// </summary>
-		internal JoinBattle JoinBattle { get; set; }
 	}
 }

@@ -225,9 +225,8 @@ namespace Client.Bot
 
 		void CheckFinishBattleScenario()
 		{
-			// Ends only when no battles remain, metagame checks are off and the login loop is off or
-			// over.
-			if (mBattles.Count == 0 && !mStartupData.EnabledMeta && !MetaLoopRunning)
+			// Ends only when no battles remain and metagame checks are off.
+			if (mBattles.Count == 0 && !mStartupData.EnabledMeta)
 			{
 				mFinished = true;
 			}
@@ -235,9 +234,9 @@ namespace Client.Bot
 
 		void CheckFinishMetaScenario()
 		{
-			// Ends only when no metagame connection remains, battles are off or none is left, and the
-			// login loop is off or over.
-			if (mMetaService.Count == 0 && (!mStartupData.EnabledBattle || mBattleService.Count == 0) && !MetaLoopRunning)
+			// Ends only when no metagame connection remains, battles are off and the login loop is
+			// off or over.
+			if (mMetaService.Count == 0 && !mStartupData.EnabledBattle && !MetaLoopRunning)
 			{
 				mFinished = true;
 			}
@@ -245,9 +244,8 @@ namespace Client.Bot
 
 		void CheckFinishBattleNetworkScenario()
 		{
-			// Any moment with no battle network left ends the run, unless the login loop runs: its
-			// next login joins a battle again.
-			if (this.mBattleService.Count == 0 && !MetaLoopRunning)
+			// Any moment with no battle network left ends the run, regardless of settings.
+			if (this.mBattleService.Count == 0)
 			{
 				mFinished = true;
 			}

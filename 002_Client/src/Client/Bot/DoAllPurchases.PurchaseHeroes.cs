@@ -83,7 +83,6 @@ namespace Client.Bot
         switch (response.ResponseState)
         {
           case Error.Success:
-          case Error.AlreadyPurchased:
           case Error.OverPurchaseDenied:
           {
             ProcessInternal(heroId, true);

@@ -38,18 +38,6 @@ namespace Client.Bot
             SendJoinBattle();
         }
 
-        /// <summary>
-        /// A later login of the bot joins anew through this handler, which its network keeps.
-        /// </summary>
-        public void Rejoin(GetBattleNode.OnJoinBattleCallback callback)
-        {
-            mCallback = callback;
-            mWaitAcceptTeamSend = false;
-            mWaitAcceptHeroesSend = false;
-            ResetCurrentState();
-            SendJoinBattle();
-        }
-
         private void ResetCurrentState()
         {
             mCurrentBattleState = JoinBattleState.State.Break;

@@ -22,15 +22,7 @@ namespace Client.Bot
 
         public override void ProcessCommand()
         {
-            // The network holds one Battle handler: the bot's first, made at its first join.
-            if (mContext.JoinBattle == null)
-            {
-                mContext.JoinBattle = new JoinBattle(mContext, mCallback);
-            }
-            else
-            {
-                mContext.JoinBattle.Rejoin(mCallback);
-            }
+            var cmd = new JoinBattle(mContext, mCallback);
         }
     }
 }

@@ -32,9 +32,9 @@ namespace Client.UI
         SocialNetworks SocialNetworks { get; }
 
 #if CONTEXT_HOLDER_SUBSYSTEMS
-        // The descriptions of subsystems no built screen reads (heroes, avatars, rewards queues,
-        // battle items, quests, achievements): nothing implements their providers, and the quests'
-        // (IQuestsDescriptionProvider, another version's) is not in the build.
+        // The description providers of the heroes, avatars, rewards queues, battle items, quests
+        // and achievements, which no screen reads through the context; compiled only with
+        // CONTEXT_HOLDER_SUBSYSTEMS.
         IHeroDescriptionProvider HeroInfoProvider { get; }
         IAvatarDescriptionProvider AvatarDescriptionProvider { get; }
         IRewardsQueueDescriptionsProvider RewardsQueueInfoProvider { get; }
@@ -78,10 +78,9 @@ namespace Client.UI
         INewsManager News { get; }
 
 #if CONTEXT_HOLDER_SUBSYSTEMS
-        // Users, game search, party, chat, the meta context and leagues: no built screen reads them
-        // here. Nothing implements the users' storage or the game search, the chat screen gets the
-        // core loop's chat from the main menu itself; the party's and the meta context's types are
-        // not in the build, and no file holds MetaGame.Leagues or IServerTimeProvider.
+        // Users, game search, party, chat, the meta context and leagues, which no screen reads
+        // through the context (the chat screen gets the core loop's chat from the main menu);
+        // compiled only with CONTEXT_HOLDER_SUBSYSTEMS.
         IUsersStorage UsersStorage { get; }
 
         IGameSearchSubstate GameSearch { get; }

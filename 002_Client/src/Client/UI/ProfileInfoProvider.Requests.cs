@@ -2,7 +2,7 @@
  * ProfileInfoProvider's requests: a section asked for and not cached is asked of the meta server
  * (command PROFILE); its answer is stored (SetSectionInfo, through the section's response handler),
  * a refusal stores null, which answers the waiting screen with null. Only the rates (Stats,
- * ProfileSubCommand.GetRates) are in this build; another section is answered null at once.
+ * ProfileSubCommand.GetRates) are asked for; another section is answered null at once.
  */
 namespace Client.UI
 {

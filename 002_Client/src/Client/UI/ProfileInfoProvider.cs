@@ -42,9 +42,8 @@ namespace Client.UI
 		//--------------------------------------------------------------------------------
 		#region Network responses wait methods
 #if PROFILE_OTHER_SECTIONS
-		// The heroes, account, achievements and karma sections are not in this build: the account and karma
-		// responses (over ranked leagues), the client's Achievement and the context's hero descriptions
-		// (IContextHolder.HeroInfoProvider) no file holds. RequestInfo asks for the rates (Stats) alone.
+		// The heroes, account, achievements and karma sections, compiled only with
+		// PROFILE_OTHER_SECTIONS; RequestInfo asks for the rates (Stats) alone.
 		//--------------------------------
 		//  HEROES
 		//--------------------------------

@@ -120,11 +120,6 @@ namespace Client.Visual.Controllers
             JoystickView.ControlPanel.ButtonPanel.SetCooldown(joystickButtonType, coolDownTime, timeLeft);
         }
 
-        public void EnableAbilityButton(JoystickButtonType joystickButtonType)
-        {
-            JoystickView.ControlPanel.ButtonPanel.EnableButton(joystickButtonType);
-        }
-
         /// <summary>
         /// Goes through the button types from ATTACK up to value 5. A null component blocks every
         /// button; Blind blocks only attack and Silence blocks the rest.

@@ -240,10 +240,7 @@ namespace Client.Visual.Modules
                 if (slot == null || slot.AbilityId <= 0)
                     continue;
                 float timeLeft = (float)(slot.Readiness - World.ServerTime).Seconds;
-                if (timeLeft > 0f)
-                    Joystick.SetButtonCooldown(type, timeLeft, (float)slot.Cooldown.Seconds);
-                else
-                    Joystick.EnableAbilityButton(type);
+                Joystick.SetButtonCooldown(type, timeLeft, (float)slot.Cooldown.Seconds);
             }
         }
 

@@ -206,7 +206,8 @@ namespace Meta.Client.Network
                     {
                         if (owner == null || j.owner == owner)
                         {
-                            if (mHandlingSubCommand >= 0 && i.Key == mHandlingSubCommand)
+                            // Uses > 0 while register uses >= 0.
+                            if (mHandlingSubCommand > 0 && i.Key == mHandlingSubCommand)
                             {
                                 DeferredUnregisterLocal(owner, i.Key);
                                 break;
