@@ -123,7 +123,7 @@ namespace Servers
             player.Market = NewMarket(call.State, market.CountOfRerolls + 1);
             call.Push(player, PlayerContextSubCommand.UpdateCommonData, ShopHandlers.CommonData(player));
             call.Push(player, PlayerContextSubCommand.UpdateArtefactMarket, player.Market);
-            return Answer.Ok(null, "reroll " + market.CountOfRerolls + " for " + price);
+            return Answer.Ok(null, "reroll " + market.CountOfRerolls + " for " + ShopHandlers.Text(price));
         }
 
         private static Answer BuySlot(MetaCall call)
@@ -164,7 +164,7 @@ namespace Servers
             call.Push(player, PlayerContextSubCommand.UpdateCommonData, ShopHandlers.CommonData(player));
             call.Push(player, PlayerContextSubCommand.UpdateArtefacts, ArtefactsOf(player));
             call.Push(player, PlayerContextSubCommand.UpdateArtefactMarket, market);
-            return Answer.Ok(null, request.Count + " shards of artefact " + artefact.Id + " for " + price);
+            return Answer.Ok(null, request.Count + " shards of artefact " + artefact.Id + " for " + ShopHandlers.Text(price));
         }
 
         private static Answer Upgrade(MetaCall call)
@@ -198,7 +198,7 @@ namespace Servers
             owned.Level++;
             call.Push(player, PlayerContextSubCommand.UpdateCommonData, ShopHandlers.CommonData(player));
             call.Push(player, PlayerContextSubCommand.UpdateArtefacts, ArtefactsOf(player));
-            return Answer.Ok(null, "artefact " + request.DescId + " at level " + owned.Level + " for " + upgrade.Price);
+            return Answer.Ok(null, "artefact " + request.DescId + " at level " + owned.Level + " for " + ShopHandlers.Text(upgrade.Price));
         }
 
         /// <summary>Debits the price when the client asked for it and the balance holds it; else the failure.</summary>
@@ -206,11 +206,11 @@ namespace Servers
         {
             if (!price.IsLessOrEqualThan(asked) || !price.IsGreaterOrEqualThan(asked))
             {
-                return Answer.Fail(Error.PriceNotFound, what + ": " + asked + " is not the price " + price);
+                return Answer.Fail(Error.PriceNotFound, what + ": " + ShopHandlers.Text(asked) + " is not the price " + ShopHandlers.Text(price));
             }
             if (!player.Balance.IsGreaterOrEqualThan(price))
             {
-                return Answer.Fail(Error.NotEnoughResources, what + ": the balance does not hold " + price);
+                return Answer.Fail(Error.NotEnoughResources, what + ": the balance does not hold " + ShopHandlers.Text(price));
             }
             player.Balance = player.Balance.Sub(price);
             return null;

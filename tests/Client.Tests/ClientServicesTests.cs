@@ -204,7 +204,8 @@ namespace Client.Tests
 			Assert.True(registered.GetProperty("status").GetBoolean());
 			Assert.Equal(Player.PlayerId, registered.GetProperty("playerId").GetInt64());
 			Assert.Equal("login", JsonDocument.Parse(Statistics("Metric").Single().Json).RootElement.GetProperty("metricId").GetString());
-			Assert.Equal(3, Statistics("endBundleLoad").Length);
+			// One a bundle: LogicResources, Resources, _CONTENT and _DATA.
+			Assert.Equal(4, Statistics("endBundleLoad").Length);
 			var connected = Statistics("endConnectMeta").Single();
 			Assert.Equal(playerId, connected.Key);
 			Assert.True(JsonDocument.Parse(connected.Json).RootElement.GetProperty("status").GetBoolean());

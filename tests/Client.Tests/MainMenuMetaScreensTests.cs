@@ -490,8 +490,10 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void ATabWithNoScreenLeavesTheTabsAsTheScreenShownHasThem()
+		public void TheFirstHomeScreenHasNoTabChosenAndATabWithNoScreenLeavesTheTabsAsTheScreenShownHasThem()
 		{
+			const string Chosen = @"_tabPanel/\w+/_imgHighlight \[Image\]\n";
+			Assert.Empty(Regex.Matches(Screen(), Chosen));
 			Click(Menu + "_tabPanel/Quests");
 			Assert.Contains(Menu + "_tabPanel/Quests [Button, GUIMainMenuStateButtonView]\n", Screen());
 
@@ -500,6 +502,7 @@ namespace Client.Tests
 			string screen = Screen();
 			Assert.Contains(Menu + "_tabPanel/Inventory [Button, GUIMainMenuStateButtonView]\n", screen);
 			Assert.Contains(Menu + "_tabPanel/Powers [Button, GUIMainMenuStateButtonView] not interactable", screen);
+			Assert.Equal("_tabPanel/Powers/_imgHighlight [Image]\n", Assert.Single(Regex.Matches(screen, Chosen)).Value);
 			Assert.Contains(Powers, screen);
 		}
 	}

@@ -68,6 +68,15 @@ namespace Client.UI
             LocalView.TabPanel.Init(this);
             _playerData.CommonData.TypedValueChanged += LocalView.SetPlayerInfo;
             LocalView.SetPlayerInfo(_playerData.CommonData.Get());
+        }
+
+        /// <summary>
+        /// The home screen once the view is active: a tab button takes its chosen or unchosen look
+        /// only while active.
+        /// </summary>
+        public override void OnWindowDidShow()
+        {
+            base.OnWindowDidShow();
             SwitchToScreen(ScreenType.Home);
         }
 
