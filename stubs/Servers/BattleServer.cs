@@ -24,7 +24,8 @@
  *    the slot on a cooldown of CooldownMs (the hero's chunk carries the slot's readiness).
  *  - after BattleSeconds, or when every player has left, the last tick carries a DisconnectMessage
  *    (team A wins) and FinishBattle (a BattleResult: Win for team A's players who stayed to the end,
- *    Defeat for team B's, Leave for those who left) follows; the client answers BattleDataProcessed. Matchmaking is told the battle is over.
+ *    Defeat for team B's, Leave for those who left) follows; the client answers
+ *    BattleDataProcessed. Matchmaking is told the battle is over.
  */
 using System;
 using System.Collections.Generic;

@@ -16,9 +16,9 @@
  * A battle's arena: the PVE mission for a Pve location, else the PVP map (the shipped MissionsData).
  * When the battle server says the battle is over, the team is gone and its members may join again.
  * A team whose battle has not opened ends at its deadline (the accept's, then the hero pick's:
- * the team's seconds each), or when one of its members asks to join again: the members are pushed StartBattle
- * (true to those who did the step the team waits for, accepting or picking a hero: they join again;
- * false to the rest).
+ * the team's seconds each), or when one of its members asks to join again: the members are pushed
+ * StartBattle (true to those who did the step the team waits for, accepting or picking a hero: they
+ * join again; false to the rest).
  */
 using System;
 using System.Collections.Generic;

@@ -290,19 +290,6 @@ namespace Client.Tests
 			}, seconds);
 		}
 
-		private static ClientMessage Query(IMetaNetwork second, BattleSubCommand command, IDataStruct data)
-		{
-			ClientMessage answer = null;
-			second.SendQuery(MetaCommand.Battle, (byte)command, data, new ServerTests.Owner()).ResponseHandler(m => answer = m);
-			Frames((IBaseNetwork)second, () => answer != null, 5);
-			return answer;
-		}
-
-		private static void JoinPvp(IMetaNetwork second)
-		{
-			Query(second, BattleSubCommand.JoinBattle, new JoinBattleRequest(BattleScriptType.R101, false));
-		}
-
 		[Fact]
 		public void ThePlayButtonWaitsForASecondPlayerTheAcceptsAreCountedAndATeamMadeAnewAfterADeclineCanBeAccepted()
 		{
@@ -316,14 +303,14 @@ namespace Client.Tests
 			var second = ServerTests.ConnectGuest(mServers, out other);
 			try
 			{
-				JoinPvp(second);
+				ServerTests.Battle(second, BattleSubCommand.JoinBattle, ServerTests.Join(BattleScriptType.R101));
 				Frames(second, () => ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"0/2\""), 5);
 				Assert.Matches(@"team for battle \d+: pid \d+ 'Guest\d+', pid " + other + " ", mServerLog.ToString());
 				Click(Accept);
 				Frames(second, () => ScreenDevice.Execute("dump").Contains("GUI_accept_battle_screen(Clone)/_lblAccepted [TextMeshProUGUI] \"1/2\""), 5);
 
 				// The second player declined and plays again: the game joins again, and the new team's window takes its accept.
-				JoinPvp(second);
+				ServerTests.Battle(second, BattleSubCommand.JoinBattle, ServerTests.Join(BattleScriptType.R101));
 				Frames(second, () => Regex.Matches(mServerLog.ToString(), "team for battle ").Count == 2 && ScreenDevice.Execute("dump").Contains("_lblAccepted [TextMeshProUGUI] \"0/2\""), 5);
 				Assert.DoesNotContain(Accept + " [Button, UIButtonView] not interactable", ScreenDevice.Execute("dump"));
 				Click(Accept);
@@ -349,13 +336,14 @@ namespace Client.Tests
 			try
 			{
 				// The other player waits first: team A is its.
-				JoinPvp(second);
+				ServerTests.Battle(second, BattleSubCommand.JoinBattle, ServerTests.Join(BattleScriptType.R101));
 				Click(MainMenu + "_btnPlay");
 				Click(Accept);
-				Query(second, BattleSubCommand.AcceptTeam, null);
-				Query(second, BattleSubCommand.ViewHero, new ViewHeroRequest(1));
+				Frames(() => mServerLog.ToString().Contains("(1 of 2 accepted)"), 5);
+				ServerTests.Battle(second, BattleSubCommand.AcceptTeam, null);
+				ServerTests.Battle(second, BattleSubCommand.ViewHero, new ViewHeroRequest(1));
 				Frames(second, () => mServerLog.ToString().Contains("opened on arena"), 5);
-				var node = (AcceptBattleResponse)Query(second, BattleSubCommand.GetBattleNode, null).ResponseData;
+				var node = (AcceptBattleResponse)ServerTests.Battle(second, BattleSubCommand.GetBattleNode, null).ResponseData;
 				ushort port = Convert.ToUInt16(node.battleHost.Split(':')[1]);
 				bool connected = false;
 				battle.OnConnect = () => connected = true;

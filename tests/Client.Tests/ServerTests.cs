@@ -281,7 +281,7 @@ namespace Client.Tests
 		}
 
 		/// <summary>Sends a battle query and waits for its answer.</summary>
-		private static ClientMessage Battle(MetaNetwork meta, BattleSubCommand command, IDataStruct data)
+		internal static ClientMessage Battle(MetaNetwork meta, BattleSubCommand command, IDataStruct data)
 		{
 			ClientMessage answer = null;
 			((IMetaNetwork)meta).SendQuery(MetaCommand.Battle, (byte)command, data, new Owner()).ResponseHandler(m => answer = m);
@@ -289,7 +289,7 @@ namespace Client.Tests
 			return answer;
 		}
 
-		private static JoinBattleRequest Join(Shared.Battle.BattleScriptType location)
+		internal static JoinBattleRequest Join(Shared.Battle.BattleScriptType location)
 		{
 			return new JoinBattleRequest(location, false);
 		}
