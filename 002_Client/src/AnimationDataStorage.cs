@@ -59,6 +59,10 @@ public class AnimationDataStorage : MonoBehaviour
             {
                 return false;
             }
+            if (data.IsLoopAnimation != IsLoopAnimation)
+            {
+                return false;
+            }
             if ((Events == null) != (data.Events == null))
             {
                 return false;
