@@ -17,7 +17,7 @@ namespace AssetBundles.Operations
 
         public override bool Update()
         {
-            if (www.isDone)
+            if (www != null && www.isDone)
             {
                 if (www.error != null)
                 {
@@ -36,6 +36,9 @@ namespace AssetBundles.Operations
                         Owner.StartupAssetBundlesInfo = new StartupAssetBundlesInfo();
                     }
                 }
+
+                www.Dispose();
+                www = null;
             }
 
             // Returning true keeps the operation running. It stops once the manifest is assigned
