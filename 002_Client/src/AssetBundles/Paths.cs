@@ -42,8 +42,10 @@ namespace AssetBundles
 				case RuntimePlatform.IPhonePlayer:
 				return "iOS";
 				case RuntimePlatform.WindowsPlayer:
+				case RuntimePlatform.WindowsEditor:
 				return "Windows";
 				case UnityEngine.RuntimePlatform.OSXPlayer:
+				case UnityEngine.RuntimePlatform.OSXEditor:
 				return "OSX";
 	 
 			 default:
