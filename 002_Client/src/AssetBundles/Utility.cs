@@ -1,5 +1,7 @@
 using System;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 
 namespace AssetBundles
@@ -43,8 +45,10 @@ namespace AssetBundles
                 case RuntimePlatform.IPhonePlayer:
                     return "iOS";
                 case RuntimePlatform.WindowsPlayer:
+                case RuntimePlatform.WindowsEditor:
                     return "Windows";
                 case RuntimePlatform.OSXPlayer:
+                case RuntimePlatform.OSXEditor:
                     return "OSX";
                 default:
                     return null;
