@@ -249,13 +249,13 @@ namespace Client.Battle
                     mChunkInterpolator = interpolator;
                     mComponentManager = componentManager;
                     mPositionComponent = position;
-                    // The handler is attached here, but DeInit only drops the reference and never
-                    // detaches it.
+                    // The handler is attached here and detached again in DeInit.
                     mComponentManager.OnReceiveData += ReceiveData;
                 }
 
                 protected override void DeInit()
                 {
+                    mComponentManager.OnReceiveData -= ReceiveData;
                     mChunkInterpolator = null;
                     mComponentManager = null;
                     mPositionComponent = null;
@@ -394,6 +394,7 @@ namespace Client.Battle
 
                 protected override void DeInit()
                 {
+                    mOwner.AbilitiesComponent.OnAbilitySetChanged -= this.OnAbilitySetChanged;
                     mOwner = null;
                     mWorld = null;
                     mHumanInput = null;
