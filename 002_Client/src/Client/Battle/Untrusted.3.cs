@@ -419,12 +419,18 @@ namespace Client.Battle
                         }
                     }
 
-                    // The summon-power callback fires on the first step after it is stored, with
-                    // no readiness check, unlike the ability callback above.
+                    // The summon-power callback fires once the summon-power slot's readiness has
+                    // moved into the future, as with the ability callback above.
                     if (!_summonPowerCastCallback.isNull())
                     {
-                        _summonPowerCastCallback.CastSended(_microAI.CurrentAbilitySelector);
-                        _summonPowerCastCallback = CastCallbackStructure.Null;
+                        int spSlotTypeId;
+                        AbilitySlotType spSlotType = GetSlot(JoystickButtonType.SUMMON_PW, out spSlotTypeId);
+                        IAbilitySlotInfo spSlot = spSlotType != AbilitySlotType.None ? mControlledUnit.AbilitySet.GetSlotInfo(spSlotType, spSlotTypeId) : null;
+                        if (spSlot != null && (float)(spSlot.Readiness - _world.ServerTime).Seconds > 0)
+                        {
+                            _summonPowerCastCallback.CastSended(_microAI.CurrentAbilitySelector);
+                            _summonPowerCastCallback = CastCallbackStructure.Null;
+                        }
                     }
 
                     // A pending ability cast is retried each step until its lifetime, counted from
@@ -464,9 +470,8 @@ namespace Client.Battle
                             _pressedAttackCastCallback = CastCallbackStructure.Null;
                     }
 
-                    // This runs after the summon-power check above, which already cleared the
-                    // field within the same step, so it only acts when nothing reached that
-                    // earlier branch.
+                    // This runs after the summon-power check above, so it only acts while the
+                    // summon-power cast has not yet been seen to go through.
                     if (!_summonPowerCastCallback.isNull())
                     {
                         if (_summonPowerCastCallback.IsValid(world.TickEnd))
