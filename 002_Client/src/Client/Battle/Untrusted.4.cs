@@ -755,9 +755,9 @@ namespace Client.Battle
 
 						SwitchState(HumanInputState.Idle);
 					}
-					else if (!force && !value)
+					else
 					{
-						if (World.TickStart.CompareTo(_lastStartTime + DeltaTime.FromMiliseconds(UninterruptedTime)) < 0)
+						if (!force && World.TickStart.CompareTo(_lastStartTime + DeltaTime.FromMiliseconds(UninterruptedTime)) < 0)
 						{
 							return _enable;
 						}
