@@ -631,9 +631,10 @@ namespace Client.Battle
                 Diagnostics.Assert(State == TransportState.BeforeBattle);
                 if (State == TransportState.BeforeBattle)
                 {
-                    // Throws if the role has no entry yet; the local role gets its entry in
+                    // A role with no entry yet counts as 0; the local role gets its entry in
                     // ProcessPrepareForBattle.
-                    var pp = mLoadingProgress[role];
+                    int pp;
+                    mLoadingProgress.TryGetValue(role, out pp);
                     Diagnostics.Assert(progress >= pp && progress <= 100);
 
                     progress = Math.Max(progress, pp); // must not decrease
