@@ -41,7 +41,8 @@ namespace Client.Bot
       mCallback = callback;
       mDisconnect = discn;
       mAIGen = gen;
-      Connect(cnn);
+      if (!Connect(cnn))
+        mDisconnect(mBattle, mBattleNest, CloseReason.FORCE_MAJOR);
     }
 
     protected bool Connect(AcceptBattleResponse cnn)
