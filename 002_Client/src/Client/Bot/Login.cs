@@ -57,6 +57,7 @@ namespace Client.Bot
                     if(!mContext.Meta.ConnectToFrontServer(server, out errorStr))
                     {
                         Log.e("Error: {0}", errorStr);
+                        mErrorCallback("Connect to front server failed: " + errorStr, me);
                         return;
                     }
                     // So, Hi Login is started... Waiting for OK...
