@@ -70,7 +70,7 @@ namespace Client.CoreLoop
 			}
 			else
 			{
-                PlayerData playerTeamHeroes = playersSet.GetPlayerRoleHeroes(targetTopology.GetPlayerRole(playerID));
+                PlayerData playerTeamHeroes = findOrCreatePlayer(playersSet, targetTopology.GetPlayerRole(playerID));
                 fillPlayersSet(UnityEngine.Application.isEditor && playerTeamHeroes.Heroes.Count == 0, sparksDescriptions, inv);
 			}
 		}
