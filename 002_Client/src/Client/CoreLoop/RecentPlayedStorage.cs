@@ -166,6 +166,7 @@ namespace Client.CoreLoop
                 // keeps a null playerInfo.
                 list[i] = recentData;
             }
+            list.RemoveAll(d => d.playerInfo == null);
 
             // Orders by battle first; within one battle the name that compares greater, ignoring
             // case, gets +1 and goes after the other.
