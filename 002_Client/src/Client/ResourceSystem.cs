@@ -327,9 +327,8 @@ namespace Client
 	    {
             IMapData mapData = null;
             IResourceFile dataFile = this.LoadResourceFile(path);
-            // LoadResourceFile may return null, and this line dereferences the result before the
-            // null data check below.
-            byte[] data = dataFile.ReadAllBytes();
+            // LoadResourceFile may return null, which leaves data null for the check below.
+            byte[] data = dataFile != null ? dataFile.ReadAllBytes() : null;
 
             if (data == null)
             {
@@ -546,6 +545,11 @@ namespace Client
 		{
 			var questsAssetName = "Assets/LogicResources/Runtime/Data/Quests/QuestsFullData.xml";
       		var dataQuests = this.LoadResourceFile(questsAssetName);
+      		if(dataQuests == null)
+      		{
+      			Log.e("Quests data is null!");
+      			return null;
+      		}
       		var xDoc = XMLExtensions.XDocumentFromBytes(dataQuests.ReadAllBytes());
       		var questsDescriptions =  new XmlQuestsReader(xDoc);
 			var simpleQuestDescriptions = questsDescriptions.Read();
