@@ -19,30 +19,34 @@ namespace Client
 
 		public string ReadAllText()
 		{
-			var www = UnityWebRequest.Get(this.url);
-			www.Send();
-
-			// Busy-waits on the calling thread until the request completes, so a slow download
-			// stalls that thread.
-			while(!www.isDone)
+			using (var www = UnityWebRequest.Get(this.url))
 			{
-				Thread.Sleep(1);
-			}
+				www.Send();
 
-            return www.downloadHandler.text;
+				// Busy-waits on the calling thread until the request completes, so a slow download
+				// stalls that thread.
+				while(!www.isDone)
+				{
+					Thread.Sleep(1);
+				}
+
+				return www.downloadHandler.text;
+			}
 		}
 
 		public byte[] ReadAllBytes()
 		{
-			var www = UnityWebRequest.Get(this.url);
-			www.Send();
-			
-			while(!www.isDone)
+			using (var www = UnityWebRequest.Get(this.url))
 			{
-				Thread.Sleep(1);
+				www.Send();
+
+				while(!www.isDone)
+				{
+					Thread.Sleep(1);
+				}
+
+				return www.downloadHandler.data;
 			}
-			
-            return www.downloadHandler.data;
 		}
 	}
 }
