@@ -325,6 +325,7 @@ namespace Client.Sound
 			AKRESULT eResult = AkSoundEngine.Init (memSettings, streamSettings, deviceSettings, initSettings, platformSettings, musicInit, PREPARE_POOL_SIZE);
 			if (eResult != AKRESULT.AK_Success) {
 				Log.e ("SoundSystem: Failed to initialize the sound engine. Abort. {0}", eResult);
+				return;
 			}
 
 			// Set BasePath
