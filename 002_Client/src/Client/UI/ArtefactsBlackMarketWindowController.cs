@@ -103,8 +103,8 @@ namespace Client.UI
             _playerCommonData = _playerCommonDataBind.Get();
             UpdateContent();
 
-            // The reset call is scheduled only on show. It is not rescheduled when market data
-            // changes, so the fresh NextRerollTime from an update does not move it.
+            // The reset call is scheduled on show and rescheduled when market data changes, so
+            // the fresh NextRerollTime from an update moves it.
             SetResetTimer();
         }
 
@@ -325,6 +325,8 @@ namespace Client.UI
         {
             _blackMartetData = blackMartetData;
             UpdateContent();
+            Director.Instance.GlobalScheduler.UnscheduleAllByTarget(this);
+            SetResetTimer();
         }
 
         private void OnUpdateItemMall(StructuredProducts structuredProducts)
