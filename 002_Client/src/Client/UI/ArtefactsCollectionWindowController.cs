@@ -488,9 +488,8 @@ namespace Client.UI
             }
             else
             {
-                // Falls back to the first unlocked artefact, else the first locked one; with both
-                // lists empty _lockedArtefacts[0] would throw.
-                SetSelectedElement(_unlockedArtefacts.Count > 0 ? _unlockedArtefacts[0] : _lockedArtefacts[0], 0);
+                // Falls back to the first unlocked artefact, else the first locked one, else none.
+                SetSelectedElement(_unlockedArtefacts.Count > 0 ? _unlockedArtefacts[0] : (_lockedArtefacts.Count > 0 ? _lockedArtefacts[0] : null), 0);
             }
         }
 
@@ -657,7 +656,10 @@ namespace Client.UI
         /// </summary>
         private void SetSelectedElement(ArtefactViewData artefactViewData, int rowIndex)
         {
-            _featureNotifier.SetArtefactShown(artefactViewData.artefactData.Id);
+            if (artefactViewData != null)
+            {
+                _featureNotifier.SetArtefactShown(artefactViewData.artefactData.Id);
+            }
             _selectedArtefactData = artefactViewData;
             _selectedIndex = rowIndex;
             localView.SetArtefactForInfoPanel(artefactViewData, !_isPremium);
@@ -699,7 +701,7 @@ namespace Client.UI
                             var selData = _unlockedArtefacts[newRowIndex];
                             if (GetRowIndexForData(ref selData, out newRowIndex))
                             {
-                                SetSelectedElement(_selectedArtefactData, newRowIndex);
+                                SetSelectedElement(selData, newRowIndex);
                                 UpdateScrollView(true);
                                 var cell = localView.GetCellByIndex(_selectedIndex) as ArtefactsCollectionCell;
                                 if (cell != null)
