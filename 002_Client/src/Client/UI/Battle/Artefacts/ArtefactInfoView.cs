@@ -300,6 +300,11 @@ namespace Client.UI.Battle.Artefacts
         {
             HideAllStatViews();
 
+            if (statBuffs == null)
+            {
+                return;
+            }
+
             // Each parameter keeps one cached row; the rows are reordered to follow buff order
             // because cached rows keep their old sibling position.
             foreach (IBuffData buff in statBuffs)
