@@ -199,7 +199,7 @@ namespace Client.UI.Battle.Artefacts
 
         private void UpdateArtefactsForCurrentCategory()
         {
-            artefactsForCurrentCategory.Clear();
+            this.artefactsForCurrentCategory.Clear();
 
             IEnumerable<IArtefactData> artefactsForCurrentCategory = isStarredFilterSelected ?
                 GetStarredArtefactsForCurrentCategory() :
@@ -221,7 +221,7 @@ namespace Client.UI.Battle.Artefacts
                 {
                     // With the recommended filter on, every listed artefact is recommended by
                     // construction.
-                    bool isRecommenede = (isStarredFilterSelected || starredArtefacts.Contains(artefactDesc.Id));
+                    bool isRecommenede = (isStarredFilterSelected || (starredArtefacts != null && starredArtefacts.Contains(artefactDesc.Id)));
 
                     ArtefactItemCellData data = new ArtefactItemCellData(
                         artefactDesc,
