@@ -82,6 +82,7 @@ namespace Client.UI.Battle.Artefacts
             // skipped and the description stays at its current alpha.
             if(isActiveAndEnabled)
             {
+                if (fadeOutCoroutine != null) StopCoroutine(fadeOutCoroutine);
                 fadeOutCoroutine = StartCoroutine(FadeOutDescriptionCoroutine());
             }
         }
