@@ -164,6 +164,14 @@ namespace Client.UI
         /// </summary>
         private void OnReset()
         {
+            foreach (var messageData in MessagesData)
+            {
+                if (null != messageData.Message)
+                {
+                    messageData.Message.CanBeMarkedAsReaded -= OnCanBeMarkedAsReaded;
+                }
+            }
+
             MessagesData.Clear();
             _onMessageUpdated(true);
         }
@@ -377,7 +385,7 @@ namespace Client.UI
 
             previousMessage = new MessageData {Type = CellType.Message, Date = date, Message = newMessage};
             MessagesData.Add(previousMessage);
-            // This subscription is undone only by ChangeChannel when the rows are rebuilt.
+            // This subscription is undone by ChangeChannel or OnReset when the rows are dropped.
             newMessage.CanBeMarkedAsReaded += OnCanBeMarkedAsReaded;
             _onCellAdded(MessagesData.Count - 1);
 
