@@ -42,6 +42,7 @@ namespace Client.UI {
             isHeroBought = false;
             heroLevel = 1;
             heroRuneLevel = 0;
+            heroExpProgress = 0f;
             prices = null;
 		}
 	}
