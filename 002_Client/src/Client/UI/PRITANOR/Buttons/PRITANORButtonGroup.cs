@@ -127,7 +127,11 @@ namespace Client.UI.PRITANOR.Buttons
 				j++;
 			}
 			SubscribeButtons();
-			// The stored index is kept; if the new array is shorter than it, this throws.
+			// The stored index is kept unless the new array is shorter than it; then it falls back to 0.
+			if (_selectedButtonIndex >= num2)
+			{
+				_selectedButtonIndex = 0;
+			}
 			UpdateSelectedButton();
 		}
 
@@ -145,8 +149,8 @@ namespace Client.UI.PRITANOR.Buttons
 
 		public void EnableTab(int index)
 		{
-			// The selected tab is skipped because it is already the active one.
-			if (_buttons != null && index >= 0 && index < _buttons.Length && index != _selectedButtonIndex)
+			// The selected tab is enabled too, since it may have been disabled while selected.
+			if (_buttons != null && index >= 0 && index < _buttons.Length)
 			{
 				PRITANORButton pritaNorButton = _buttons[index];
 				if (!pritaNorButton.Interactable)
@@ -234,7 +238,7 @@ namespace Client.UI.PRITANOR.Buttons
 
 		private void UpdateSelectedButton()
 		{
-			if (_buttons != null)
+			if (_buttons != null && _selectedButtonIndex < _buttons.Length)
 			{
 				SelectButton(_buttons[_selectedButtonIndex]);
 			}
