@@ -77,6 +77,14 @@ namespace Client.Visual.Controllers
             JoystickView.ControlPanel.TouchBeganEvent += OnTouchBeganEvent;
 
             JoystickView.ControlPanel.RegisterJoystick(_visibilityController);
+
+            var tapJoystickProp = Core.Director.Instance.GameConfig.UseJoystickWithTap;
+            tapJoystickProp.Detach(changeJoystickType);
+            tapJoystickProp.Bind(changeJoystickType, true);
+
+            var slimeJoystickProp = Core.Director.Instance.GameConfig.UseSlimeJoystick;
+            slimeJoystickProp.Detach(changeSlimeJoystick);
+            slimeJoystickProp.Bind(changeSlimeJoystick, true);
         }
 
         public override void OnWindowDidHide()
@@ -89,8 +97,7 @@ namespace Client.Visual.Controllers
 
             JoystickView.ControlPanel.UnregisterJoystick(_visibilityController);
 
-            // The config bindings are made in the constructor but detached on hide, so a
-            // shown-again window no longer follows setting changes.
+            // The config bindings are detached on hide and made again on show.
             var tapJoystickProp = Core.Director.Instance.GameConfig.UseJoystickWithTap;
             tapJoystickProp.Detach(changeJoystickType);
 
