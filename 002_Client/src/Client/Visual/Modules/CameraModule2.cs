@@ -700,7 +700,9 @@ namespace Client.Visual.Modules
             {
                 if (cinematicReturnToPlayer)
                 {
-                    StateCinematicPositionToPlayerAnimation(cinematicReturnToPlayerDuration);
+                    // With no player transform yet the camera stays here and returns once one is set.
+                    if (playerTransform != null)
+                        StateCinematicPositionToPlayerAnimation(cinematicReturnToPlayerDuration);
                     return;
                 }
 
