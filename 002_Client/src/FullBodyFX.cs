@@ -79,7 +79,7 @@ public class FullBodyFX : MonoBehaviour
 		// by assigning it back.
 		materials = bodyMesh.materials;
     var materialsList = new List<Material>(materials);
-		// A fresh instance is made on each start, and the earlier one is never destroyed.
+		// A fresh instance is made on each start and destroyed when the effect stops.
 		fullbodyFXMaterial_Instance = new Material(fullbodyFXMaterial);
     // Appending an extra material makes the renderer draw the last submesh again with the overlay.
     materialsList.Add(fullbodyFXMaterial_Instance);
@@ -114,6 +114,8 @@ public class FullBodyFX : MonoBehaviour
 		startFullbodyFXAnimation = false;
 		elapsedTime = 0;
 		bodyMesh.materials = materials;
+		Destroy(fullbodyFXMaterial_Instance);
+		fullbodyFXMaterial_Instance = null;
 	}
 
   private void SetMaterialParam() 
