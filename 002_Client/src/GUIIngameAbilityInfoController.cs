@@ -97,7 +97,8 @@ public class GUIIngameAbilityInfoController : BaseWindowController, IBackActionH
             }
         }
 
-        tempAbilityDescription.Add(passiveAbility);
+        if (passiveAbility.name != null)
+            tempAbilityDescription.Add(passiveAbility);
 
         ISummonersPower tempSummonerPower = null;
 
