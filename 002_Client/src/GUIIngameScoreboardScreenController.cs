@@ -102,7 +102,10 @@ public class GUIIngameScoreboardScreenController : GUIBaseScoreBoardController
         Shared.Time respawnTime = new Shared.Time();
         if (World != null) {
             World.RespawnTimes.RespawnTimeForUnit(id, out respawnTime);
-            _boards[id].SetRevieveTime(UnityEngine.Mathf.CeilToInt((float)(respawnTime - World.TickEnd).Seconds));
+            UIUserScoreControlView userView;
+            if (_boards.TryGetValue(id, out userView)) {
+                userView.SetRevieveTime(UnityEngine.Mathf.CeilToInt((float)(respawnTime - World.TickEnd).Seconds));
+            }
         }
     }
 }
