@@ -27,7 +27,7 @@ public class GUIIngameScoreboardScreenView : GUIBaseScoreBoardView
         RectTransform rectTransform = BtnRelease.transform as RectTransform;
         if (rectTransform != null)
         {
-            rectTransform.sizeDelta = new Vector2(Screen.width * rectTransform.lossyScale.x, Screen.height * rectTransform.lossyScale.x);
+            rectTransform.sizeDelta = new Vector2(Screen.width / rectTransform.lossyScale.x, Screen.height / rectTransform.lossyScale.x);
         }
     }
 }
