@@ -73,7 +73,7 @@ public class GUIPopupController : BaseWindowController
     /// <param name="acceptCallback">The button callback</param>
     public void SetupAction(string acceptLabel = "", Action acceptCallback = null, string cancelLabel = "", Action cancelCallback = null, string discardLabel = "", Action discardCallback = null){
 
-        localView.SetupButtons(acceptLabel,acceptCallback,cancelLabel,cancelCallback,string.Empty,null);
+        localView.SetupButtons(acceptLabel,acceptCallback,cancelLabel,cancelCallback,discardLabel,discardCallback);
     }
 
     /// <summary>
