@@ -19,8 +19,7 @@ public class HeroRosterSeparator : UIScrollViewCell
 
   public void SetupSeparator(string label, bool isOwned)
   {
-    // The not-owned branch leaves the highlight color untouched, so the last owned color stays on
-    // it.
+    // Both branches set the highlight color, so a reused cell shows the color of its current state.
     _lblSeparator.UpdateStatus(label, true);
     if (isOwned)
     {
@@ -34,6 +33,7 @@ public class HeroRosterSeparator : UIScrollViewCell
       _imgTopSeparator.color = _clrNotOwnedSeparator;
       _imgBottomSeparator.color = _clrNotOwnedSeparator;
       _lblSeparator.Color = _clrNotOwnedSeparator;
+      _imgSeparatorHighlight.color = _clrNotOwnedSeparator;
     }
   }
 
