@@ -118,14 +118,14 @@ namespace HttpClient
                     // waiting 
                     while (!www.isDone)
                     {
-                        // The 30 s limit is measured in scaled Time.deltaTime, so a paused or
-                        // slowed timescale stretches it.
+                        // The 30 s limit is measured in Time.unscaledDeltaTime, so a paused or
+                        // slowed timescale does not stretch it.
                         if (timer > TIMEOUT)
                         {
                             failed = true;
                             break;
                         }
-                        timer += Time.deltaTime;
+                        timer += Time.unscaledDeltaTime;
                         // waiting until next frame
                         yield return null; 
                     }
@@ -146,11 +146,8 @@ namespace HttpClient
                         }
                         _curr.callback(responce);
                     }
-                    // Only failed or timed-out requests are disposed here.
-                    if (failed || !String.IsNullOrEmpty(www.error))
-                    {
-                        www.Dispose();
-                    }
+                    // Every request is disposed here once it has been handled.
+                    www.Dispose();
                 }
             }
         }
@@ -178,8 +175,8 @@ namespace HttpClient
                     //  status: HTTP/1.1 404 Not Found, or
                     //  status-code: 404
                     //  status-code: 200
-                    MatchCollection models = Regex.Matches(responseStatus, @"\s\d{3}");
-                    // Needs exactly one three-digit group that follows whitespace; for example
+                    MatchCollection models = Regex.Matches(responseStatus, @"(?:^|\s)\d{3}");
+                    // Needs exactly one three-digit group that starts the value or follows whitespace; for example
                     // "HTTP/1.1 404 Not Found" yields " 404". Zero or several matches both give
                     // -1.
                     if (models.Count == 0 || models.Count > 1)
