@@ -27,8 +27,7 @@ namespace HttpClient
 
 		public override WWW getProvider()
 		{
-			// Keys and values are appended without URL encoding; spaces, '&' or '=' in them change
-			// the query.
+			// Keys and values are URL encoded before they are appended to the query.
 			var temp = url + _getParams(_param);
 			Log.d("GET " + temp);
 			return new WWW(temp);
@@ -47,10 +46,10 @@ namespace HttpClient
 				{
 					if (is1)
 						result.Append('&');
-					result.Append(item.Key);
+					result.Append(Uri.EscapeDataString(item.Key));
 					result.Append('=');
 					// Values are written with ToString(); a null value gives "key=".
-					result.Append(item.Value);
+					result.Append(Uri.EscapeDataString(Convert.ToString(item.Value)));
 					is1 = true;
 				}
 
