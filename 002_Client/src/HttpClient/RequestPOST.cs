@@ -61,9 +61,8 @@ namespace HttpClient
 
 		public override WWW getProvider()
 		{
-			// ASCII encoding turns every non-ASCII character into '?', so the JSON must be plain
-			// ASCII to arrive intact.
-			var bytes = Encoding.ASCII.GetBytes(_jsonData.ToCharArray());
+			// UTF-8 encoding keeps every character of the JSON intact.
+			var bytes = Encoding.UTF8.GetBytes(_jsonData.ToCharArray());
 			// The log is cut to the first 100 characters so large payloads don't flood it.
 			Log.d("POST {0}  {1}", url, _jsonData.Length <= 100 ? _jsonData : _jsonData.Substring(0, 100));
 
