@@ -148,6 +148,11 @@ public class HttpTest : MonoBehaviour, INetworkResponseListener
                                                             .ResponseHandler((ClientMessage msg) =>
             {
                 Shared.Meta.MatchmakerStatData.MatchmakerHoarder data = msg.ResponseData as Shared.Meta.MatchmakerStatData.MatchmakerHoarder;
+                if (data == null)
+                {
+                    Log.i("Response {0}", msg.ResponseState);
+                    return;
+                }
                 Log.i("Response - m:{0} t:{1}", data.PlayersCount, data.AvgTime);
             });
             Log.i("send Get Statistic");
