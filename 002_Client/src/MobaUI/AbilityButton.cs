@@ -573,6 +573,8 @@ namespace MobaUI
 		
 		protected class UnderStatusState : BaseState<AbilityButton, AbilityButtonStates>
 		{
+			private Color _iconColor;
+
 			public UnderStatusState(AbilityButton context) : base(context)
 			{
 			}
@@ -582,8 +584,9 @@ namespace MobaUI
 				_context.IsPressed = false;
 				_context._spriteController.SetSprite(AbilityButtonStates.UnderStatus);
 				_context._silenceImage.gameObject.SetActive(true);
-				// The icon takes the silence image's colour at 0.3 alpha; Exit keeps that colour
-				// at full alpha.
+				_iconColor = _context._icon.color;
+				// The icon takes the silence image's colour at 0.3 alpha; Exit restores the icon's
+				// own colour at full alpha.
 				_context._icon.color = new Color(_context._silenceImage.color.r, _context._silenceImage.color.g, _context._silenceImage.color.b, 0.3f);
 			}
 			
@@ -591,7 +594,7 @@ namespace MobaUI
 			{
 				base.Exit();
 				_context._silenceImage.gameObject.SetActive(false);
-				_context._icon.color = new Color(_context._silenceImage.color.r, _context._silenceImage.color.g, _context._silenceImage.color.b, 1);
+				_context._icon.color = new Color(_iconColor.r, _iconColor.g, _iconColor.b, 1);
 			}
 		}
 
