@@ -242,6 +242,7 @@ namespace Network
             if (msg.Timeout > 0 && passedTime >= msg.Timeout * 1000) //if reach timeout
             {
                 mMessageQuery.RemoveAt(0);
+                msg.HandleResponse(msg.ResponseState, null);
                 SendNext();
             }
         }
