@@ -160,7 +160,7 @@ namespace Network
 			int count = mRequests.Count;
 			// Count is read once and lowered per removal, so waiters added by a handler during
 			// this pass are left for the next one.
-			while (i < count)
+			while (i < count && i < mRequests.Count)
 			{
 				var req = mRequests[i];
 				if (req.CheckTimeout() && Hide(req))
