@@ -30,6 +30,8 @@ namespace Polygon
         [SerializeField]
         DropdownAdapter _animationsDropdown;
 
+        ModelController _subscribedModelController;
+
         #endregion
 
         #region Grounds
@@ -290,6 +292,13 @@ namespace Polygon
             _animationsDropdown.SetOptionsList(modelController.CurrentAnimationController.GetAnimationList(), modelController.CurrentAnimationController.CurrentAnimation);
 
             _clippedAnimationsWidget.SetController(modelController.ClippedAnimationController);
+
+            if (_subscribedModelController != null)
+            {
+                _subscribedModelController.ClippedAnimationController.OnAnimationChanged -= OnAnimationChanged;
+                _subscribedModelController.BlendedAnimationController.OnAnimationChanged -= OnAnimationChanged;
+            }
+            _subscribedModelController = modelController;
 
             modelController.ClippedAnimationController.OnAnimationChanged += OnAnimationChanged;
             modelController.BlendedAnimationController.OnAnimationChanged += OnAnimationChanged;
