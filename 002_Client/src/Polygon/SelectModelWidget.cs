@@ -82,7 +82,8 @@ namespace Polygon
                 return;
             }
 
-            if(_characterDropdown.options[_characterDropdown.value] == _createdModels[spawnPointNumber])
+            if(_characterDropdown.value < _characterDropdown.options.Count &&
+               _characterDropdown.options[_characterDropdown.value] == _createdModels[spawnPointNumber])
             {
                 _characterDropdown.captionText.text = string.Empty;
             }
