@@ -61,18 +61,9 @@ public class ResetableScrollRect : ScrollRect
 
     private void CheckPositionUpdate()
     {
-        if (horizontal)
+        if (horizontal || vertical)
         {
-            if (Math.Abs(velocity.x) <= Mathf.Epsilon)
-            {
-                _onScrollStop();
-                MonoSingleton<Director>.Instance.Scheduler.Unschedule(CheckPositionUpdate, false);
-            }
-        }
-
-        if (vertical)
-        {
-            if (Math.Abs(velocity.y) <= Mathf.Epsilon)
+            if ((!horizontal || Math.Abs(velocity.x) <= Mathf.Epsilon) && (!vertical || Math.Abs(velocity.y) <= Mathf.Epsilon))
             {
                 _onScrollStop();
                 MonoSingleton<Director>.Instance.Scheduler.Unschedule(CheckPositionUpdate, false);
