@@ -65,7 +65,6 @@ namespace Services.PushNotifications
 			if (mHandleNotificationCallback != null)
 			{
 				mHandleNotificationCallback(message, additionalData, isActive);
-				mHandleNotificationCallback = null;
 			}
 		}
 
