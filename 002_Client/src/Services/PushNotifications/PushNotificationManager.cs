@@ -48,7 +48,7 @@ namespace Services.PushNotifications
 
 			public override bool IsPushNotificationsAlertSettingEnabled()
 			{
-				return mNativeProxy.Call<bool>("ArePushNotificationsEnabled");
+				return mNativeProxy != null && mNativeProxy.Call<bool>("ArePushNotificationsEnabled");
 			}
 
 			public override bool RequestWasShown
@@ -164,7 +164,12 @@ namespace Services.PushNotifications
 				mPlayerInfo.ServerTimeDelta.Bind(ServerTimeDeltaChanged, true);
 			}
 
-			mPushProxyNative = new PushProxyAndroid();
+			if (UnityEngine.Application.isEditor)
+				mPushProxyNative = new EditorPushProxy();
+			else if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer)
+				mPushProxyNative = new PushProxyIos(mPushNotificationDataHolder);
+			else
+				mPushProxyNative = new PushProxyAndroid();
 		}
 		#endregion
 
