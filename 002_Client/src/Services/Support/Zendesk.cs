@@ -109,22 +109,26 @@ namespace Services.Support
 
 			public override void OpenChat()
 			{
-				mZendeskProxy.Call("OpenZendeskChatActivity");
+				if (mZendeskProxy != null)
+					mZendeskProxy.Call("OpenZendeskChatActivity");
 			}
 
 			public override void SetVisitorsInfo(string name, string email, string phoneNumber)
 			{
-				mZendeskProxy.Call("SetVisitorInfo", name, email, phoneNumber);
+				if (mZendeskProxy != null)
+					mZendeskProxy.Call("SetVisitorInfo", name, email, phoneNumber);
 			}
 
 			public override void SendAppPausedEvent(bool pauseStatus)
 			{
-				mZendeskProxy.Call("OnAppPausedEvent", pauseStatus);
+				if (mZendeskProxy != null)
+					mZendeskProxy.Call("OnAppPausedEvent", pauseStatus);
 			}
 
 			public override void Dispose()
 			{
-				mZendeskProxy.Call("Dispose");
+				if (mZendeskProxy != null)
+					mZendeskProxy.Call("Dispose");
 			}
 			#endregion
 
@@ -132,7 +136,8 @@ namespace Services.Support
 
 			private void InitZopimChat()
 			{
-				mZendeskProxy.Call("InitZopimChat", mAppId, mGameObjectName);
+				if (mZendeskProxy != null)
+					mZendeskProxy.Call("InitZopimChat", mAppId, mGameObjectName);
 			}
 			#endregion
 		}
@@ -305,7 +310,10 @@ namespace Services.Support
 		{
 			if (mNativeProxy == null)
 			{
-				mNativeProxy = new AndroidProxy(APP_ID, GAME_OBJECT_NAME);
+				if (Application.platform == RuntimePlatform.IPhonePlayer)
+					mNativeProxy = new IOSProxy(APP_ID, GAME_OBJECT_NAME);
+				else
+					mNativeProxy = new AndroidProxy(APP_ID, GAME_OBJECT_NAME);
 			}
 		}
 		#endregion
