@@ -9,7 +9,13 @@ public static class StringUtil
 		string.Empty,
 		"M",
 		"MM",
-		"MMM"
+		"MMM",
+		"MMMM",
+		"MMMMM",
+		"MMMMMM",
+		"MMMMMMM",
+		"MMMMMMMM",
+		"MMMMMMMMM"
 	};
 
 	private static readonly string[] ROMAN_HUNDREDS = new string[]
