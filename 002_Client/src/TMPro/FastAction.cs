@@ -40,14 +40,16 @@ namespace TMPro
 		}
 
 		/// <summary>
-		/// Delegates run in the order they were added. A delegate that removes the next node during
-		/// Call ends the walk early, because that node's Next becomes null.
+		/// Delegates run in the order they were added. A delegate may remove itself or a later one
+		/// during Call; the walk goes on with the next delegate still in the list.
 		/// </summary>
 		public void Call()
 		{
-			for (LinkedListNode<System.Action> node = delegates.First; node != null; node = node.Next)
+			for (LinkedListNode<System.Action> node = delegates.First; node != null; )
 			{
+				LinkedListNode<System.Action> next = node.Next;
 				node.Value();
+				node = node.List != null ? node.Next : next;
 			}
 		}
 	}
@@ -77,9 +79,11 @@ namespace TMPro
 
 		public void Call(A a)
 		{
-			for (LinkedListNode<System.Action<A>> node = delegates.First; node != null; node = node.Next)
+			for (LinkedListNode<System.Action<A>> node = delegates.First; node != null; )
 			{
+				LinkedListNode<System.Action<A>> next = node.Next;
 				node.Value(a);
+				node = node.List != null ? node.Next : next;
 			}
 		}
 	}
@@ -109,9 +113,11 @@ namespace TMPro
 
 		public void Call(A a, B b)
 		{
-			for (LinkedListNode<System.Action<A,B>> node = delegates.First; node != null; node = node.Next)
+			for (LinkedListNode<System.Action<A,B>> node = delegates.First; node != null; )
 			{
+				LinkedListNode<System.Action<A,B>> next = node.Next;
 				node.Value(a, b);
+				node = node.List != null ? node.Next : next;
 			}
 		}
 	}
