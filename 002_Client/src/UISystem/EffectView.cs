@@ -124,6 +124,9 @@ namespace UISystem
 			if (_animation != null)
 				_animation.Play();
 
+			if (state == EffectViewStates.PlayOnce)
+				Director.Instance.StateScheduler.Unschedule(StopPlayOnceEffect, false);
+
 			state = EffectViewStates.Play;
 		}
 		
