@@ -222,12 +222,12 @@ namespace UISystem
 		{
 			_currValue = currValue;
 
-			UpdateTitle();
-
 			if(_progressBar != null)
 			{
 				_progressBar.Progress = Mathf.Clamp01(_maxValue > 0.0f ? _currValue / _maxValue : 1.0f);
 			}
+
+			UpdateTitle();
 		}
 
 		/// <summary>
@@ -307,14 +307,14 @@ namespace UISystem
 			{
 				// Example: start 100, delta 200, at 60% of the time the value is 100 + 200 * 0.8 =
 				// 260.
-				_currValue = _startValue + (_deltaValue * _curve.Evaluate(_updateTime / _animationTime));
-
-				UpdateTitle();
+				_currValue = _startValue + (_deltaValue * _curve.Evaluate(_animationTime > 0.0f ? _updateTime / _animationTime : 1.0f));
 
 				if(_progressBar != null)
 				{
 					_progressBar.Progress = Mathf.Clamp01(_maxValue > 0.0f ? _currValue / _maxValue : 1.0f);
 				}
+
+				UpdateTitle();
 
 				_isAnimationRunning = _updateTime < _animationTime;
 
@@ -330,6 +330,11 @@ namespace UISystem
 			if(_progressBar == null)
 			{
 				return;
+			}
+
+			if(_titleFormat == null)
+			{
+				UpdateTitleType();
 			}
 
 			switch(_titleType)
@@ -364,7 +369,7 @@ namespace UISystem
 				{
 					// Example: delta 760 at speed 380 gives 2 seconds. With speed 0 or less the
 					// duration becomes 1 second.
-					_animationTime = _deltaValue / (_valueAnimationSpeed > 0.0f ? _valueAnimationSpeed : _deltaValue);
+					_animationTime = Mathf.Abs(_deltaValue) / (_valueAnimationSpeed > 0.0f ? _valueAnimationSpeed : Mathf.Abs(_deltaValue));
 
 					break;
 				}
