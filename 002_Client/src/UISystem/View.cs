@@ -135,7 +135,7 @@ namespace UISystem // namespace for UI
         {
             // Uses the current child count as the priority, so with 3 children the subview goes to
             // sibling index 3, after the existing ones.
-            AddSubviewWithPriority(subview, transform.childCount, false);
+            AddSubviewWithPriority(subview, transform.childCount, changeParent);
         }
 
         public void AddSubviewWithPriority(View subview,int priority, bool changeParent = false)
@@ -150,8 +150,8 @@ namespace UISystem // namespace for UI
                 // Show.
                 subview.gameObject.transform.SetSiblingIndex(priority);
                 subview.Show(priority);
+                _subviews.Add(subview);
             }
-            _subviews.Add(subview);
         }
 
         public void RemoveSubview(View subview)
