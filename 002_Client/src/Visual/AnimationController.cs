@@ -54,6 +54,8 @@ namespace Visual
 
         private const float NORMAL_SPEED = 1f;
 
+        private float _speed = NORMAL_SPEED;
+
         #endregion
 
         private AnimationDataStorage animationDataStorage;
@@ -188,6 +190,11 @@ namespace Visual
                 return false;
             }
 
+            if (!_isInited)
+            {
+                InitController();
+            }
+
             for (int i = 0; i < _animationParameters.Length; i++)
             {
                 if (_animationParameters[i] == parameterName)
@@ -250,7 +257,8 @@ namespace Visual
 
             _animator.SetBool(animationKey, true);
 
-            _animator.speed = speed;
+            _speed = speed;
+            _animator.speed = _isFrozen ? FREEZE_SPEED : speed;
 
             if (unitSounds != null)
             {
@@ -373,6 +381,10 @@ namespace Visual
         {
             // Repeated calls with the same value do nothing, so a freeze does not overwrite a
             // speed set by PlayAnimationByKey twice.
+            if (_animator == null)
+            {
+                return;
+            }
             if (freeze && !_isFrozen)
             {
                 _animator.speed = FREEZE_SPEED;
@@ -380,7 +392,7 @@ namespace Visual
             }
             else if (!freeze && _isFrozen)
             {
-                _animator.speed = NORMAL_SPEED;
+                _animator.speed = _speed;
                 _isFrozen = false;
             }
         }
@@ -393,7 +405,7 @@ namespace Visual
             }
             else
             {
-                Log.e("FlyInSky " + _animator.gameObject.name + " Cant fly in sky");                
+                Log.e("FlyInSky " + unitName + " Cant fly in sky");                
             }
         }
 
