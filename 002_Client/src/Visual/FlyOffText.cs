@@ -380,12 +380,12 @@ namespace Visual
         }
 
         /// <summary>
-        /// Every camera change in the scene replaces mCamera, including one that came from
-        /// targetCamera.
+        /// Every camera change in the scene replaces mCamera, unless targetCamera is assigned, in
+        /// which case targetCamera is kept.
         /// </summary>
         void Client.IGameCameraListener.OnCameraSet(Client.IGameCamera newCamera)
         {
-            mCamera = newCamera.CameraUtils;
+            mCamera = targetCamera != null ? targetCamera : newCamera.CameraUtils;
             mIsCameraNewSet = true;
         }
     }
