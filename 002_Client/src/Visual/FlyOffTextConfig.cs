@@ -26,13 +26,13 @@ namespace Visual
         private float _xSpeed;
 
         /// <summary>
-        /// Direction is random with even odds, and the magnitude is minXSpeed; Mathf.Sign returns 1
+        /// Direction is random with even odds, and the magnitude is between minXSpeed and maxXSpeed; Mathf.Sign returns 1
         /// at exactly 0.5. The result stays on the asset until the next call.
         /// </summary>
         public void CalculateXSpeed()
         {
             float value = Random.Range(0f, 1f);
-            _xSpeed = minXSpeed * Mathf.Sign(value - 0.5f);
+            _xSpeed = Random.Range(minXSpeed, maxXSpeed) * Mathf.Sign(value - 0.5f);
         }
 
         public void FillIngameConfig(ref IngameConfig cfg)
