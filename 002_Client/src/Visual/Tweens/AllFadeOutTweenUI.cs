@@ -49,9 +49,9 @@ namespace Visual.Tweens
 				propertyBlocks[i] = new MaterialPropertyBlock();
 			}
 
-			// Texts are collected without includeInactive, so texts that are inactive at Start are
-			// never faded or restored.
-			this.texts = GetComponentsInChildren<TMPro.TextMeshPro>();
+			// Texts are collected with includeInactive, so texts that are inactive at Start are
+			// also faded and restored.
+			this.texts = GetComponentsInChildren<TMPro.TextMeshPro>(true);
 			this.initialTextAlpha = new float[texts.Length];
 			for (int i = 0; i < texts.Length; ++i)
 			{
@@ -93,7 +93,7 @@ namespace Visual.Tweens
 				}
 				else
 				{
-					originColor = propertyBlocks[i].GetVector(colorID);
+					originColor = initialMaterialColors[i];
 				}
 				propertyBlocks[i].SetColor(colorID,
 				                           new Color(originColor.x,
@@ -108,15 +108,15 @@ namespace Visual.Tweens
 				var main = particleSystems[i].main;
 				var colorMinMax = main.startColor;
 				colorMinMax.color = new Color(colorMinMax.color.r, colorMinMax.color.g, colorMinMax.color.b, 
-					colorMinMax.color.a * (1 - this.NormalizedTime));
+					initialParticleSystemColors[i].a * (1 - this.NormalizedTime));
 				main.startColor = colorMinMax;
 			}
 
 			for (int i = 0; i < texts.Length; ++i)
 			{
-				// Text alpha is scaled from its current value each frame, so it compounds like the
-				// particle alpha; resetTween restores the alpha captured at Start.
-				texts[i].alpha = texts[i].alpha * (1f - NormalizedTime);
+				// Text alpha is scaled from the alpha captured at Start each frame;
+				// resetTween restores the alpha captured at Start.
+				texts[i].alpha = initialTextAlpha[i] * (1f - NormalizedTime);
 			}
 		}
 
