@@ -42,16 +42,15 @@ namespace Visual.Tweens
 			{
 				this.cachedRenderer.GetPropertyBlock(propertyBlock);
 				Vector4 originColor;
-				// When no block has been set yet, the base colour comes from the material
-				// instance; otherwise the block's last colour is used, so alpha compounds each
-				// frame.
+				// The base colour always comes from the material instance, so alpha does not
+				// compound across frames.
 				if (this.propertyBlock.isEmpty)
 				{
 					originColor = material.color;
 				}
 				else
 				{
-					originColor = propertyBlock.GetVector(colorID);
+					originColor = material.color;
 				}
 
 				this.propertyBlock.SetColor(this.colorID,
