@@ -31,7 +31,7 @@ namespace Visual.Tweens
 			var colorMinMax = main.startColor;
 			// Only the start colour changes, so particles that already exist keep their colour.
 			colorMinMax.color = new Color(colorMinMax.color.r, colorMinMax.color.g, colorMinMax.color.b,
-			                              colorMinMax.color.a * (1 - this.NormalizedTime));
+			                              this.initialColor.a * (1 - this.NormalizedTime));
 			main.startColor = colorMinMax;
 		}
 
