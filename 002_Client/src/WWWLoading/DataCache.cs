@@ -95,6 +95,8 @@ namespace WWWLoading {
         data.File = Guid.NewGuid().ToString();
         var objPath = System.IO.Path.Combine(_storagePath, data.File).Replace("\\", "/");
         System.IO.File.WriteAllBytes(objPath, objectRaw);
+      } else {
+        data.File = string.Empty;
       }
 
       _cache.Add(data);
@@ -171,6 +173,7 @@ namespace WWWLoading {
 
     public void RemoveFromCache(Data data) {
       RemoveFromMemoryCache(data);
+      data.Object = null;
       RemoveFromFileCache(data);
     }
 
@@ -220,6 +223,7 @@ namespace WWWLoading {
       Data data;
       if (TryGetDataFromCollection(localizedURL, objType, out data)) {
         DestroyObject(data.Object);
+        data.Object = null;
       }
     }
 
@@ -252,10 +256,10 @@ namespace WWWLoading {
         if (System.IO.File.Exists(objPath)) {
           System.IO.File.Delete(objPath);
         }
-        if (data.Object == null || data.Object.Equals(null)) {
-          _cache.Remove(data);
-          SaveIndex();
-        }
+      }
+      if (data.Object == null || data.Object.Equals(null)) {
+        _cache.Remove(data);
+        SaveIndex();
       }
     }
 
