@@ -117,8 +117,8 @@ namespace AbstractData
         }
 
         /// <summary>
-        /// Combines comma-separated names, case-insensitively, by OR. Enum.Parse throws on an
-        /// unknown name rather than returning null. The result is not shifted, so it suits flags
+        /// Combines comma-separated names, case-insensitively, by OR. An unknown name makes it
+        /// return false. The result is not shifted, so it suits flags
         /// enums.
         /// </summary>
         public bool ParseValueAsString(string str, out int val)
@@ -130,11 +130,19 @@ namespace AbstractData
             Type type = typeof(TEnum);
             foreach (var val_str in vals)
             {
-                var enum_val = Enum.Parse(type, val_str.Trim(), true);
+                object enum_val;
+                try
+                {
+                    enum_val = Enum.Parse(type, val_str.Trim(), true);
+                }
+                catch (ArgumentException)
+                {
+                    enum_val = null;
+                }
                 if (enum_val == null)
                 {
                     Log.e("Can not parse enum value {0} of type {1}", val_str, type.Name);
-                    continue;
+                    return false;
                 }
                 var enum_int = Convert.ToInt32(enum_val);
                 val |= enum_int;
@@ -174,11 +182,11 @@ namespace AbstractData
         }
 
         /// <summary>
-        /// ORs into the previous mValue, so bits already set in mValue stay set.
+        /// Replaces mValue with the new stored int, so it matches the base value.
         /// </summary>
         private void OnDataChanged(int newData)
         {
-            mValue = (TEnum)Enum.ToObject(typeof(TEnum), Convert.ToUInt64(mValue) | Convert.ToUInt64(newData));
+            mValue = (TEnum)Enum.ToObject(typeof(TEnum), newData);
         }
     }
 }
