@@ -28,7 +28,16 @@ namespace AbstractData
 
         public override bool Deserialze(string data)
         {
-            return TrySetData(new Guid(data));
+            Guid guid;
+            try
+            {
+                guid = new Guid(data);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            return TrySetData(guid);
         }
 
         protected override bool IsEqualTo(Guid data)
