@@ -106,9 +106,8 @@ namespace Client.Battle
         /// </summary>
         public void Service()
         {
-            // This runs before the null check below, so calling Service after ProcessData has
-            // cleared mNetwork throws here if sends are queued.
-            while (mClientToServer.Count > 0)
+            // Once ProcessData has cleared mNetwork, queued sends are kept and not sent.
+            while (mNetwork != null && mClientToServer.Count > 0)
             {
                 mNetwork.Send(mClientToServer.Dequeue());
             }
