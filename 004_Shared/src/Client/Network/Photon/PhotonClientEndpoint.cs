@@ -425,7 +425,7 @@ namespace Client.Network.Photon
 
                 // the user could have kicked off another connection in user code <- in NewState handler
                 // at this point we don't want to clear his state because the connection is active now
-                if (mState == EndPointState.Unconnected)
+                if (mState == EndPointState.Unconnected || mState == EndPointState.Disconnected)
                 {
                     // clear internal state in this case
                     mPeer = null;
