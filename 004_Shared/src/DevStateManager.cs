@@ -52,7 +52,7 @@ public class DevStateManager
 	private PropInfo GetPropInfo(string name) {
 		PropInfo info = null;
 		if (!mPropList.TryGetValue (name, out info)) {
-			info = new PropInfo (name);
+			info = new PropInfo (null);
 			mPropList.Add (name, info);
 		}
 		return info;
@@ -103,9 +103,10 @@ public class DevStateManager
 		return info;
 	}
 	public string InvokeQuery(string name, string[] sParams) {
-		var info = GetQueryInfo (name);
+		QueryInfo info = null;
+		mQueryList.TryGetValue (name, out info);
 		string result;
-		if (info.query != null) {
+		if (info != null && info.query != null) {
 			result = info.query (sParams);
 		} else {
 			result = "Unknow query '" + name + "'";
