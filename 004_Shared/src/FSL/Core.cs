@@ -721,6 +721,10 @@ namespace FSL
 
                 protected override IValue Evaluate(IValue[] args)
                 {
+                    if (mVariableSource == null)
+                    {
+                        return Values.NaV;
+                    }
                     return mVariableSource(args);
                 }
 
@@ -1335,6 +1339,10 @@ namespace FSL
                     switch (overloadId)
                     {
                         case 0:
+                            if ((int)value2.Value == 0)
+                            {
+                                return Values.NaV;
+                            }
                             return Values.Int((int)value1.Value / (int)value2.Value);
                         case 1:
                             return Values.Real((double)value1.Value / (double)value2.Value);
@@ -1360,7 +1368,7 @@ namespace FSL
                     switch (overloadId)
                     {
                         case 0:
-                            return Values.Int((int)(Math.Pow((int)value1.Value, (int)value2.Value) + 1e-05));
+                            return Values.Int((int)Math.Round(Math.Pow((int)value1.Value, (int)value2.Value)));
                         case 1:
                             return Values.Real(Math.Pow((double)value1.Value, (double)value2.Value));
                     }
