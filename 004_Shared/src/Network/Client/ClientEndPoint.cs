@@ -163,9 +163,10 @@ namespace Network.Client
 			else
 			{
 				int ticks = ExitGames.Client.Photon.SupportClass.GetTickCount();
-				if((ticks & this.mPeer.TimestampOfLastSocketReceive) != 0 && ticks-this.mPeer.TimestampOfLastSocketReceive > this.mPeer.DisconnectTimeout)
+				if(this.mPeer.TimestampOfLastSocketReceive != 0 && ticks-this.mPeer.TimestampOfLastSocketReceive > this.mPeer.DisconnectTimeout)
 				{
 					CloseConnection();
+					mUser.PeerStatusCallback(ExitGames.Client.Photon.StatusCode.TimeoutDisconnect);
 					return;
 				}
 			}
