@@ -146,6 +146,7 @@ namespace Network.Client
 			}
 			if (!ret_val)
 			{
+				Connecting = false;
 				Log.Log.d("Can't connect");
 			}
 			return ret_val;
