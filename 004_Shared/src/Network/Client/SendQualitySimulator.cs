@@ -66,10 +66,11 @@ namespace Network.Client
 		
 		public void SetNetworkQualityParam(NetworkQualityParameters param)
 		{	
-			if (mNetworkQuality == null || !mCEP.Connected)
+			if (!mCEP.Connected)
 				return;
 			
-			mNetworkQuality.SetBadChannelLag(false, mCEP);
+			if (mNetworkQuality != null)
+				mNetworkQuality.SetBadChannelLag(false, mCEP);
 			mNetworkQuality = param;
 			param.SetBadChannelLag(false, mCEP);
 		}
@@ -97,7 +98,7 @@ namespace Network.Client
 			if (mNetworkQuality.BadChannelPercent > 0)
 			{
 				int val = mRrndGen.Next(0, 100);
-				bool bLag = val % mNetworkQuality.BadChannelPercent == 0;
+				bool bLag = val < mNetworkQuality.BadChannelPercent;
 				if (bLag)
 					mBadChannelTime = DeltaTime.FromMiliseconds(mNetworkQuality.BadChannelLag);
 				if (mNetworkQuality.UseBadChannelLag != bLag)
