@@ -40,6 +40,8 @@ namespace Network.Client
 				if (nowTimeMs >= (_startTimeMs + periodMs)) {
 					if (!autoReset) {
 						stop();
+					} else {
+						_startTimeMs = nowTimeMs;
 					}
 					if(elapsed != null) {
 						elapsed();
@@ -52,9 +54,10 @@ namespace Network.Client
 		public void stop() {
 			_startTimeMs = 0;
 		}
+		private static readonly long _baseTicks = DateTime.Now.Ticks;
 		private int currTimeMs() {
 			
-			int timemillisecond = (int)(DateTime.Now.Ticks / (long)10000);
+			int timemillisecond = (int)((DateTime.Now.Ticks - _baseTicks) / (long)10000) + 1;
 			return timemillisecond;
 		}
 	}
