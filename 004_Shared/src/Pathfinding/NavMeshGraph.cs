@@ -69,7 +69,7 @@ namespace Pathfinding
         {
             this.nodes = nodes;
             // Assigned through the property so that the grid is built; a null source leaves Grid
-            // null, and ComputeTopology then cannot call Grid.AddNode.
+            // null until AddNode takes a vertex source from the first node.
             VerticesSource = vs;
         }
 
@@ -77,9 +77,9 @@ namespace Pathfinding
         {
             nodes.Add(node);
             if (verticesSource == null) {
-                // Assigns the field rather than the property, so taking the node's vertex source
-                // here does not create a grid.
-                verticesSource = node.VerticesSource;
+                // Assigns the property, so taking the node's vertex source here also creates a
+                // grid.
+                VerticesSource = node.VerticesSource;
             }
         }
 
