@@ -51,8 +51,8 @@ namespace Pathfinding
 
             // Only cells between the cells of the two bounds corners are checked, and a polygon is
             // kept in a cell only if it really intersects that cell's square.
-            CellXY(bounds.Pt00, out minColumn, out minRow);
-            CellXY(bounds.Pt11, out maxColumn, out maxRow);
+            CellXY(bounds.Pt00, out minColumn, out minRow, true);
+            CellXY(bounds.Pt11, out maxColumn, out maxRow, true);
             for (var y = minRow; y <= maxRow; ++y)
             {
                 for (var x = minColumn; x <= maxColumn; ++x)
