@@ -55,6 +55,7 @@ namespace RemoteProfiler
     {
       if(mIsActive)
       {
+        mIsActive = false;
         try
         {
           mTcpListener.Stop();
@@ -63,6 +64,13 @@ namespace RemoteProfiler
         {
           Log.wtf(exc);
         }
+
+        for(int i = 0; i < mTcpClients.Count; ++i)
+        {
+          mTcpClients[i].Close();
+        }
+        mTcpClients.Clear();
+        mTcpClientStreams.Clear();
       }
     }
 
