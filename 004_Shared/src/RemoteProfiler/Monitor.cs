@@ -149,9 +149,13 @@ namespace RemoteProfiler
       if(mIsActive)
       {
         Stopwatch timer = GetTimer(name);
-        int value = (int)timer.ElapsedMilliseconds;
-        timer.Reset();
-        timer.Start();
+        int value;
+        lock(timer)
+        {
+          value = (int)timer.ElapsedMilliseconds;
+          timer.Reset();
+          timer.Start();
+        }
 
         Event(name, EventType.PERIODIC, Shared.HighResDateTime.UtcNow, value);
       }
