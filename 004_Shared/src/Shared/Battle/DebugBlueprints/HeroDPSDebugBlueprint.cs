@@ -20,6 +20,8 @@ namespace Shared.Battle.DebugBlueprints
             mUnitId = unitId;
             mMaxShortOutgoingDps = dps.MaxShortOutgoingDps;
             mMaxLongOutgoingDps = dps.MaxLongOutgoingDps;
+            mMaxShortIncomingDps = dps.MaxShortIncomingDps;
+            mMaxLongIncomingDps = dps.MaxLongIncomingDps;
             dps.AfterSerialize();
         }
 
