@@ -194,7 +194,7 @@ namespace Shared.BinarySerializer
                 v.Release();
             byte[] value = null;
             Add(ref value);
-            v = ByteArray.AssumeControl(value, value.Length, true);
+            v = value == null ? null : ByteArray.AssumeControl(value, value.Length, true);
         }
 
         public void Add(ref byte[] v)
