@@ -462,6 +462,7 @@ namespace Shared.BinarySerializer
             if (v.Length > 32766)
             {
                 global::Log.e("Can't serialize data - string is too long ({0} chars)", v.Length);
+                Helper.WriteArraySize(_writer, -1);
                 return;
             }
 
@@ -482,6 +483,7 @@ namespace Shared.BinarySerializer
             if (count > 32766)
             {
                 global::Log.e("Can't serialize data - array is too long ({0} elements)", count);
+                Helper.WriteArraySize(_writer, -1);
                 return false;
             }
             Helper.WriteArraySize(_writer, count);
@@ -528,7 +530,7 @@ namespace Shared.BinarySerializer
         {
 
             if (!PrepareWriteArray(v))
-                return true;
+                return v == null;
 
             foreach (T current in v)
             {
