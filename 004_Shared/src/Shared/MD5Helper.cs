@@ -13,8 +13,8 @@ namespace Shared
         public static string msdnGetMd5Hash(byte[] data) 
 		{
 			// Compute the hash.
-			MD5 md5Hasher = MD5.Create();
-			data = md5Hasher.ComputeHash(data); 
+			using (MD5 md5Hasher = MD5.Create())
+				data = md5Hasher.ComputeHash(data); 
 			
 			// Create a new Stringbuilder to collect the bytes
 			// and create a string.
