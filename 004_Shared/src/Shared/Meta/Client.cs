@@ -82,7 +82,7 @@ namespace Shared.Meta
           description = ReplaceName(description, heroDescriptions);
 
           var rewards = new List<RewardInfo>();
-          if (q.Reward != null && q.Reward.resources != null)
+          if (q.Reward != null)
           {
             // Zero or negative amounts are dropped, so a reward with all-zero resources yields an
             // empty Rewards array.
@@ -91,13 +91,16 @@ namespace Shared.Meta
               if (value > 0)
                 rewards.Add(new RewardInfo() { Type = type, Subtype = subtype, Value = value });
             };
-            addReward.Invoke(RewardType.Resource, (short)ResourceType.Uncom, q.Reward.resources.UncomValue);
-            addReward.Invoke(RewardType.Resource, (short)ResourceType.Rare, q.Reward.resources.RareValue);
-            addReward.Invoke(RewardType.Resource, (short)ResourceType.Hard, q.Reward.resources.HardValue);
-            addReward.Invoke(RewardType.Resource, (short)ResourceType.Soft, q.Reward.resources.SoftValue);
+            if (q.Reward.resources != null)
+            {
+              addReward.Invoke(RewardType.Resource, (short)ResourceType.Uncom, q.Reward.resources.UncomValue);
+              addReward.Invoke(RewardType.Resource, (short)ResourceType.Rare, q.Reward.resources.RareValue);
+              addReward.Invoke(RewardType.Resource, (short)ResourceType.Hard, q.Reward.resources.HardValue);
+              addReward.Invoke(RewardType.Resource, (short)ResourceType.Soft, q.Reward.resources.SoftValue);
+            }
 
-            // Hero and account experience are added only when the reward also has a resources
-            // block, because they sit inside that check.
+            // Hero and account experience are added whether or not the reward has a resources
+            // block.
             if (q.Reward.experiences != null && q.Reward.experiences.Length > 0)
             {
               foreach (var heroExp in q.Reward.experiences)
