@@ -71,7 +71,7 @@ namespace Shared.Meta.FeaturesDescriptions
 					return true;
 			}
 			
-			return allAvatarsAvailable;
+			return false;
 		}
 
 		public bool IsSkinAvailable(short heroDescId, short skinDescId)
