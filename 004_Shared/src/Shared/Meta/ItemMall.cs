@@ -75,6 +75,7 @@ namespace Shared.Meta {
 			/// whose value is zero.
 			/// </summary>
 			public T ParamAs<T>(string name) where T : struct {
+				if (_params == null) { return default (T); }
 				for (int i = 0; i < _params.Length; ++i) {
 					ItemParam itemParam = _params[i];
 					if (itemParam != null && itemParam.Name.Equals (name, StringComparison.OrdinalIgnoreCase)) {
