@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Shared.Pool
 {
@@ -24,6 +25,7 @@ namespace Shared.Pool
 		Int32 IPool.Usage(out bool outIsInBytes)
 		{
 			outIsInBytes = true;
+			int elemSize = Marshal.SizeOf(typeof(TValue));
 
 			int sum = mLargeArrays.Keys.Count * sizeof(int) + mLargeArrays.Values.Count * sizeof(int);
 			foreach (var item in mLargeArrays)
@@ -34,7 +36,7 @@ namespace Shared.Pool
 					sum += l.Capacity * sizeof(int);
 					for (int i = 0; i < l.Count; i++)
 					{
-						sum += l[i].Length;
+						sum += l[i].Length * elemSize;
 					}
 				}
 			}
@@ -45,7 +47,7 @@ namespace Shared.Pool
 				var l = mSmallArrays[i];
 				if (l != null)
 				{
-					sum += l.Count * i;
+					sum += l.Count * i * elemSize;
 					sum += (l.Capacity - l.Count) * sizeof(int);
 				}
 			}
