@@ -20,7 +20,7 @@ namespace Shared.Protocol
 		{
 			dst.Add(ref MissionId);
             dst.Add(ref HeroId);
-			return false;
+			return true;
 		}
 	}
 }
