@@ -30,7 +30,7 @@ namespace Shared.Protocol
             dst.Add(ref IsCancelled);
             dst.Add(ref IsForced);
 
-            return false;
+            return true;
         }
 
         public bool Validate()
