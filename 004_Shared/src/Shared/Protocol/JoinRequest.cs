@@ -47,8 +47,8 @@ namespace Shared.Protocol
         public static MatchMakerBasketType getBasketType(int battlesCount, int beginnersMaxBattles)
         {
             return (battlesCount == 0) ?
-                    MatchMakerBasketType.beginners :
-                    (battlesCount > beginnersMaxBattles) ? MatchMakerBasketType.general : MatchMakerBasketType.intermediate;
+                    MatchMakerBasketType.FirstBattle :
+                    (battlesCount > beginnersMaxBattles) ? MatchMakerBasketType.Common : MatchMakerBasketType.Beginner;
         }
     }
 }

@@ -5,9 +5,6 @@ namespace Shared.Protocol
         Common = 0,
         FirstBattle = 1,
         Beginner = 2,
-        Max = 3,
-        beginners = FirstBattle,
-        intermediate = Beginner,
-        general = Common,
+        Max = 3
     }
 }
