@@ -83,8 +83,13 @@ namespace Shared.Protocol.PlayerContext
         {
             return string.Format(
                 "[Hero] ID = {0}; Level = {1}; Runes Level = {2}; Experience = {3}; ExperienceStartLevel = {4}; ExperienceEndLevel = {5}, Equipment = [{6}, {7}, {8}]",
-                Id, Level, RunesLevel, Experience, ExperienceStartLevel, ExperienceEndLevel, EquipmentLevels[0],
-                EquipmentLevels[1], EquipmentLevels[2]);
+                Id, Level, RunesLevel, Experience, ExperienceStartLevel, ExperienceEndLevel, EquipmentLevelAt(0),
+                EquipmentLevelAt(1), EquipmentLevelAt(2));
+        }
+
+        private byte EquipmentLevelAt(int index)
+        {
+            return EquipmentLevels != null && index < EquipmentLevels.Length ? EquipmentLevels[index] : (byte) 0;
         }
     }
 
