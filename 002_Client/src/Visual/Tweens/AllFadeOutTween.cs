@@ -116,10 +116,9 @@ namespace Visual.Tweens
 				// through them changes it in place.
 				var main = particleSystems[i].main;
 				var colorMinMax = main.startColor;
-				// Alpha is multiplied against the current start colour each frame, so the fade
-				// compounds over frames rather than tracking (1 - t) of the original alpha.
+				// Alpha is (1 - t) of the start colour's alpha captured at Start.
 				colorMinMax.color = new Color(colorMinMax.color.r, colorMinMax.color.g, colorMinMax.color.b,
-						colorMinMax.color.a * (1 - this.NormalizedTime));
+						initialParticleSystemColors[i].a * (1 - this.NormalizedTime));
 				main.startColor = colorMinMax;
 			}
 		}
