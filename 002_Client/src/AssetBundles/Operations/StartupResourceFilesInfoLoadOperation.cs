@@ -33,6 +33,7 @@ namespace AssetBundles.Operations {
 				}
 
 				State = OperationState.Finished;
+				www.Dispose();
 			}
 		}
 	}
