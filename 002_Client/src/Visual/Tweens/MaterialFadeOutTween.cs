@@ -41,17 +41,9 @@ namespace Visual.Tweens
 			if (this.cachedRenderer != null)
 			{
 				this.cachedRenderer.GetPropertyBlock(propertyBlock);
-				Vector4 originColor;
 				// The base colour always comes from the material instance, so alpha does not
 				// compound across frames.
-				if (this.propertyBlock.isEmpty)
-				{
-					originColor = material.color;
-				}
-				else
-				{
-					originColor = material.color;
-				}
+				Vector4 originColor = material.color;
 
 				this.propertyBlock.SetColor(this.colorID,
 				                       new Color(originColor.x,
