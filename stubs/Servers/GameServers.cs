@@ -76,6 +76,7 @@ namespace Servers
         private AuthServer mAuth;
         private MetaServer mMeta;
         private BattleServer mBattle;
+        private Matchmaking mMatchmaking;
 
         public GameServers(ServerOptions options)
         {
@@ -117,7 +118,7 @@ namespace Servers
             mMeta = new MetaServer(State, mLog, mOptions.MetaTcpPort, mOptions.MetaUdpPort, mOptions.MetaName);
             mMeta.AnswerDelayMs = mOptions.AnswerDelayMs;
             mBattle = new BattleServer(mLog, mOptions.BattlePort, mOptions.BattleName, mOptions.BattleSeconds);
-            new Matchmaking(mMeta, mBattle, State, mOptions.PlayersPerBattle, mOptions.TeamSeconds);
+            mMatchmaking = new Matchmaking(mMeta, mBattle, State, mOptions.PlayersPerBattle, mOptions.TeamSeconds);
             mBattle.Start();
             BattlePort = mBattle.Port;
             mMeta.Start();
@@ -152,6 +153,11 @@ namespace Servers
             if (mBattle != null)
             {
                 mBattle.Stop();
+            }
+
+            if (mMatchmaking != null)
+            {
+                mMatchmaking.Stop();
             }
         }
 

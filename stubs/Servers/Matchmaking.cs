@@ -75,6 +75,12 @@ namespace Servers
             mDeadlines = new Timer(_ => EndLateTeams(), null, 500, 500);
         }
 
+        /// <summary>Stops the deadline checks.</summary>
+        public void Stop()
+        {
+            mDeadlines.Dispose();
+        }
+
         private Answer JoinBattle(MetaCall call)
         {
             var request = call.Data as JoinBattleRequest;
