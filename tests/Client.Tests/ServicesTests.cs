@@ -216,6 +216,16 @@ namespace Client.Tests
 				recent.UpdateRecentPlayedStatus(meta);
 				Pump(() => changed == 1 && recent.RecentPlayers.Get()[0].onlineStatus == FriendOnlineStatus.Offline);
 				Assert.Equal(2, mServers.State.FindById(playerId).BattleResults.Count);
+
+				// Results saved while an upload is under way are all kept for the next one.
+				storage.AddResultAndSave(results, BattleType.AsyncPVP, null, null, false, 0, 1000);
+				long oneResult = new FileInfo(path).Length;
+				storage.SendBattleResults(meta);
+				storage.AddResultAndSave(results, BattleType.AsyncPVP, null, null, false, 0, 1000);
+				storage.AddResultAndSave(results, BattleType.AsyncPVP, null, null, false, 0, 1000);
+				Pump(() => new FileInfo(path).Length > oneResult);
+				storage.SendBattleResults(meta);
+				Pump(() => account.BattleResults.Count == 5);
 			}
 			finally
 			{

@@ -243,7 +243,7 @@ namespace Client
 				if (results != null)
 				{
 					shouldCancel = true;
-					postCancelAction = postAction;
+					postCancelAction += postAction;
 				}
 				else if (postAction != null)
 				{
@@ -285,11 +285,17 @@ namespace Client
 							return;
 					}
 
+					var sent = results;
 					var msg = meta.SendQuery(MetaGame.MetaCommand.Battle, (byte)commandType, query, this, false, 0);
 					if (msg != null)
 					{
 						msg.ResponseHandler((Meta.Client.Network.ClientMessage message) =>
 						{
+							// The answer to a send that a later SendAll replaced leaves that send's list alone.
+							if (results != sent)
+							{
+								return;
+							}
 							switch (message.ResponseState)
 							{
 								case MetaGame.Error.Success:
