@@ -88,6 +88,29 @@ namespace Client.Tests
 			EngineLoop.RunFrame();
 		}
 
+		/// <summary>Clicks path and gives what the click wrote to standard output, or with errors to standard error.</summary>
+		private static string ClickWritten(string path, bool errors)
+		{
+			var written = new StringWriter();
+			var console = errors ? Console.Error : Console.Out;
+			if (errors)
+				Console.SetError(written);
+			else
+				Console.SetOut(written);
+			try
+			{
+				Click(path);
+			}
+			finally
+			{
+				if (errors)
+					Console.SetError(console);
+				else
+					Console.SetOut(console);
+			}
+			return written.ToString();
+		}
+
 		private const string Hub = "UI/Normal/GUI_2_30_artefacts_screen(Clone)/";
 		private const string Market = "UI/Normal/GUI_2_33_black_market_screen(Clone)/";
 		private const string Collection = "UI/Normal/GUI_2_31_artefacts_collection_screen(Clone)/";
@@ -265,6 +288,16 @@ namespace Client.Tests
 			ScreenDevice.Execute("back");
 			Frames(() => !Screen().Contains(MissionInfo), 5);
 			Assert.Contains(Missions + "_missionsScroll/slot1/AvalibleSection", Screen());
+
+			// Closed before the answer came: the reward still shows, and the reopened mission completes.
+			Player().Inventory[MissionHandlers.TokensItem] = 20;
+			OpenMission("slot1");
+			Click(MissionInfo + "_btnAutoFight");
+			ScreenDevice.Execute("back");
+			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
+			Assert.DoesNotContain("Exception", ClickWritten(Popup + "_btnAccept", errors: true));
+			OpenMission("slot1");
+			AutoComplete("Completed with 3 stars");
 		}
 
 		[Fact]
@@ -339,18 +372,7 @@ namespace Client.Tests
 			Assert.Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image(disabled)]", screen);
 
 			Click(News + "_newsScroll/news0/_button");
-			var output = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				Click(News + "_content/_btnLink");
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", output.ToString());
+			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", ClickWritten(News + "_content/_btnLink", errors: false));
 		}
 
 		[Fact]

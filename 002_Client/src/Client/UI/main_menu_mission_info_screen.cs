@@ -375,12 +375,16 @@ namespace Client.UI
 
             // Shared by every answer path to re-enable the buttons and free the pending slot; it
             // runs after the alert or reward window closes, not when the answer arrives.
+            // An answer to a request that Hide dropped, or that a newer one replaced, leaves both alone.
+            ClientMessage sent = null;
             Action onAnswerProcess = () =>
             {
+                if (_processingMessage != sent)
+                    return;
                 _screenController.SetNetworkButtonsActive(true);
                 _processingMessage = null;                
             };
-            _processingMessage = _contextHolder.Network.SendQuery(
+            sent = _processingMessage = _contextHolder.Network.SendQuery(
                 MetaCommand.Battle,
                 (byte)BattleSubCommand.SaveBattleResult,
                 requestData,
@@ -401,12 +405,13 @@ namespace Client.UI
                         var message = msg.ResponseData as SaveAsyncBattleResultResponse;
                         if (message != null)
                         {
-                            // If the rewards are not valid, onAnswerProcess is not called here, so
-                            // the buttons stay disabled and the request slot stays taken until
-                            // Hide.
                             if (message.Rewards.IsValid)
                             {
                                 _contextHolder.ShowRewardWindow(message.Rewards, onAnswerProcess);
+                            }
+                            else
+                            {
+                                onAnswerProcess.Invoke();
                             }
                         }
                         else
