@@ -259,14 +259,15 @@ namespace Client.Tests
 			network.SendQuery(MetaCommand.Player, (byte)PlayerSubCommand.GetFriendStatistic, null, new Owner()).ResponseHandler(m => nextAnswer = m);
 			Pump(meta, () => timeouts > 0, 12);
 
-			// Dropped at 3.5 s, which let the next query go; the forced wait (from 3 s) then expired.
+			// Dropped at 3.5 s and handed to its handler unanswered, which let the next query go; the
+			// forced wait (from 3 s) then expired.
 			Assert.Equal(Error.Success, nextAnswer.ResponseState);
-			Assert.Null(slowAnswer);
+			Assert.Equal(Error.Undefined, slowAnswer.ResponseState);
 			Assert.Contains(new KeyValuePair<string, double>(MetaNetwork.GetMessageWaiterName(MetaCommand.Player, slow.SubCommand, slow.RequestId), 3.5), waiter.Shown);
 
 			// The late answer reaches the global handler only, never the dropped query's owner.
 			Pump(meta, () => answers.Received.Exists(p => p.Key == (byte)PlayerSubCommand.Rename), 5);
-			Assert.Null(slowAnswer);
+			Assert.Equal(Error.Undefined, slowAnswer.ResponseState);
 			Assert.Equal(1, timeouts);
 		}
 

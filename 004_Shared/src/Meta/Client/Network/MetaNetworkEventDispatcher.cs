@@ -368,11 +368,12 @@ namespace Meta.Client.Network
                     , null
                 );
             }
-            // Example: a 10 second timeout drops the head at 10000 ms and sends the next one. The
-            // dropped message gets no HandleResponse call.
+            // Example: a 10 second timeout drops the head at 10000 ms, hands it its unanswered
+            // state through HandleResponse, and sends the next one.
             if (msg.Timeout > 0 && ms >= (msg.Timeout * 1000))
             {
                 mMessageQuery.RemoveAt(0);
+                msg.HandleResponse(msg.ResponseState, null);
                 // The wait clock is not reset if nothing is sent, so the next pushed message
                 // inherits the old start time.
                 SendNext();
