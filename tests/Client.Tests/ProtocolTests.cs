@@ -27,6 +27,15 @@ namespace Client.Tests
 			Assert.Equal(Error.PlayerNameBusy, readResponse.State);
 			Assert.Null(readResponse.Data);
 			Assert.Equal(42, readResponse.RequestId);
+
+			var missions = new MetaMessageResponse(new Shared.Protocol.PlayerContext.PveMissions(new[] { new Shared.Protocol.PlayerContext.PveMission { MissionId = "pve_mission_1", Attempts = 3, AttemptsRemain = 2, Completed = true, Stars = 3 } }),
+				MetaCommand.PlayerContext, (byte)PlayerContextSubCommand.UpdatePveMissions, Error.Success, 0);
+			var readMission = Assert.IsType<Shared.Protocol.PlayerContext.PveMissions>(ProtocolSerializer.fromArray<MetaMessageResponse>(ProtocolSerializer.toArray(ref missions)).Data).Items.Single();
+			Assert.Equal(2, readMission.AttemptsRemain);
+			Assert.Equal(3, readMission.Stars);
+
+			var open = new InventoryItemOpenRequest(7, isForced: false);
+			Assert.False(ProtocolSerializer.fromArray<InventoryItemOpenRequest>(ProtocolSerializer.toArray(ref open)).IsForced);
 		}
 
 		[Fact]

@@ -25,6 +25,7 @@ namespace Shared.Protocol
         public bool Serialize(IBinarySerializer dst)
         {
             dst.Add(ref ItemId);
+            dst.Add(ref IsForced);
             return true;
         }
 

@@ -56,6 +56,7 @@ namespace Shared.Protocol.PlayerContext
         {
             dst.Add(ref MissionId);
             dst.Add(ref Attempts);
+            dst.Add(ref AttemptsRemain);
             dst.Add(ref Completed);
             dst.Add(ref Stars);
             return true;
