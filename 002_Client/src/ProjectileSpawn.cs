@@ -45,7 +45,7 @@ public class ProjectileSpawn : MonoBehaviour {
 
             float maffsZ = tmp2.z - tmp3.z;
 
-            Vector3 boomSpawn = new Vector3(transform.position.x, transform.position.y - 0.1f, transform.position.z + 0.05f);
+            Vector3 boomSpawn = new Vector3(transform.position.x, transform.position.y - 0.05f, transform.position.z + 0.05f);
             GameObject tmpProjectile = Instantiate(projectile, boomSpawn, Quaternion.Euler(0f, 0f, 0f)) as GameObject;
             tmpProjectile.GetComponent<ProjectileMover>().Dir = new Vector3(-maffsX, -maffsY, -maffsZ);
             tmpProjectile.GetComponent<ProjectileMover>().Destiny = new Vector3(tmp3.x, tmp3.y, tmp3.z);

@@ -30,6 +30,11 @@ namespace Client
 					Thread.Sleep(1);
 				}
 
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					throw new System.IO.IOException(www.error);
+				}
+
 				return www.downloadHandler.text;
 			}
 		}
@@ -43,6 +48,11 @@ namespace Client
 				while(!www.isDone)
 				{
 					Thread.Sleep(1);
+				}
+
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					throw new System.IO.IOException(www.error);
 				}
 
 				return www.downloadHandler.data;

@@ -25,14 +25,14 @@ namespace Control
 
         public override void OnPointerUp(PointerEventData eventData)
         {
-            // A release while disabled is not reported, so the mediator may never get false.
+            // The mediator hears every release as it hears every press, even while disabled.
+            _mediator.StartPressedAttackButton(false);
+
             if (_isDisabled)
             {
                 return;
             }
             
-            _mediator.StartPressedAttackButton(false);
-
             IsPressed = false;
         }
     }

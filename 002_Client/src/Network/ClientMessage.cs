@@ -56,7 +56,7 @@ namespace Network
                 return false; 
             }
             isSended = true;
-            Network.Send(Command, SubCommand, RequestData, RequestId, ShowProgress);
+            Network.Send(Command, SubCommand, RequestData, RequestId, ShowProgress, Timeout);
             return true;
         }
 

@@ -117,9 +117,8 @@ namespace AbstractData
         }
 
         /// <summary>
-        /// Combines comma-separated names, case-insensitively, by OR. An unknown name makes it
-        /// return false. The result is not shifted, so it suits flags
-        /// enums.
+        /// Combines comma-separated names, case-insensitively, by OR, each in the mask form that
+        /// SetData stores. An unknown name makes it return false.
         /// </summary>
         public bool ParseValueAsString(string str, out int val)
         {
@@ -144,8 +143,7 @@ namespace AbstractData
                     Log.e("Can not parse enum value {0} of type {1}", val_str, type.Name);
                     return false;
                 }
-                var enum_int = Convert.ToInt32(enum_val);
-                val |= enum_int;
+                val |= GetValue(enum_val);
             }
 
             return true;

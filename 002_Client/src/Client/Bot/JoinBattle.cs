@@ -41,6 +41,8 @@ namespace Client.Bot
         private void ResetCurrentState()
         {
             mCurrentBattleState = JoinBattleState.State.Break;
+            mWaitAcceptTeamSend = false;
+            mWaitAcceptHeroesSend = false;
         }
 
         private void ErrorHandler(Error error, IDataStruct data)

@@ -226,6 +226,12 @@ namespace Network.Client
 		private void HandleAcknoledgeResponse(int returnCode, Dictionary<byte, object> returnValues)
 		{
 			Log.Log.d("Handle Acknoledge. Ret code {0}", returnCode);
+			if (returnCode != 0)
+			{
+				mAcknowledgeCallback = null;
+				HandleKickClient(CloseReason.BAD_CLIENT_ACKNOWLEDGE, string.Empty);
+				return;
+			}
 			
 			mUser.OnAcknowledeResponse(mAcknowledgeCallback);
 			mAcknowledgeCallback = null;

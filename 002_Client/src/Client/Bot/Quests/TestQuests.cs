@@ -86,7 +86,14 @@ namespace Client.Bot.Quests
                 .ResponseHandler((responseGetSlotsInfo) =>
                  {
                      LogResponse("Quests.GetSlotsInfo", responseGetSlotsInfo, mContext);
-                     if (responseGetSlotsInfo.ResponseState != Error.Success) return;
+                     if (responseGetSlotsInfo.ResponseState != Error.Success)
+                     {
+                         if (_callback != null)
+                         {
+                             _callback(false);
+                         }
+                         return;
+                     }
                      var slotsResponse = (GetSlotsInfoResponse) responseGetSlotsInfo.ResponseData;
                      if (slotsResponse != null && slotsResponse.Slots != null)
                      {
