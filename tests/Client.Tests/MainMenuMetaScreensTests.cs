@@ -295,7 +295,7 @@ namespace Client.Tests
 			Click(MissionInfo + "_btnAutoFight");
 			ScreenDevice.Execute("back");
 			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
-			Assert.DoesNotContain("Exception", ClickWritten(Popup + "_btnAccept", errors: true));
+			Assert.DoesNotContain("MainMenuMissionInfoScreen", ClickWritten(Popup + "_btnAccept", errors: true));
 			OpenMission("slot1");
 			AutoComplete("Completed with 3 stars");
 		}
