@@ -88,25 +88,22 @@ namespace Client.Tests
 			EngineLoop.RunFrame();
 		}
 
-		/// <summary>Clicks path and gives what the click wrote to standard output, or with errors to standard error.</summary>
-		private static string ClickWritten(string path, bool errors)
+		/// <summary>Clicks path and gives what the click wrote to standard output and standard error.</summary>
+		private static string ClickWritten(string path)
 		{
 			var written = new StringWriter();
-			var console = errors ? Console.Error : Console.Out;
-			if (errors)
-				Console.SetError(written);
-			else
-				Console.SetOut(written);
+			var output = Console.Out;
+			var error = Console.Error;
+			Console.SetOut(written);
+			Console.SetError(written);
 			try
 			{
 				Click(path);
 			}
 			finally
 			{
-				if (errors)
-					Console.SetError(console);
-				else
-					Console.SetOut(console);
+				Console.SetOut(output);
+				Console.SetError(error);
 			}
 			return written.ToString();
 		}
@@ -295,7 +292,7 @@ namespace Client.Tests
 			Click(MissionInfo + "_btnAutoFight");
 			ScreenDevice.Execute("back");
 			Frames(() => Screen().Contains(Popup + "_btnAccept"), 5);
-			Assert.DoesNotContain("MainMenuMissionInfoScreen", ClickWritten(Popup + "_btnAccept", errors: true));
+			Assert.DoesNotContain("MainMenuMissionInfoScreen", ClickWritten(Popup + "_btnAccept"));
 			OpenMission("slot1");
 			AutoComplete("Completed with 3 stars");
 		}
@@ -372,7 +369,7 @@ namespace Client.Tests
 			Assert.Contains(Menu + "_tabPanel/News/_imgNotificationBadge [Image(disabled)]", screen);
 
 			Click(News + "_newsScroll/news0/_button");
-			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", ClickWritten(News + "_content/_btnLink", errors: false));
+			Assert.Contains("Application.OpenURL: https://example.com/news/season-of-the-forest", ClickWritten(News + "_content/_btnLink"));
 		}
 
 		[Fact]

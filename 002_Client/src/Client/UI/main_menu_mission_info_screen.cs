@@ -375,10 +375,10 @@ namespace Client.UI
 
             // Shared by every answer path to re-enable the buttons and free the pending slot; it
             // runs after the alert or reward window closes, not when the answer arrives.
-            // An answer to a request that Hide dropped, or that a newer one replaced, leaves both alone.
             ClientMessage sent = null;
             Action onAnswerProcess = () =>
             {
+                // An answer to a request that Hide dropped, or that a newer one replaced, leaves both alone.
                 if (_processingMessage != sent)
                     return;
                 _screenController.SetNetworkButtonsActive(true);
